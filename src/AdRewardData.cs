@@ -1,0 +1,6 @@
+public class AdRewardData
+{
+    public string Tag;
+    public int RewardAmount;
+    public string JsonData;
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+using UniRx;
+using Zenject;
+
+/// <summary>
+/// Plays the confirm sound on every click; the subscription lives from injection until OnDestroy.
+/// </summary>
+[RequireComponent(typeof(Button))]
+public class ButtonClickAudio_Confirm : MonoBehaviour
+{
+	private const string kAudioBlockPath = "Audio/AudioBlocks/ui/ui_clickConfirm";
+	private IDisposable _disposable;
+
+	[Inject]
+	private void OnInject(IAudioManager AudioManager)
+	{
+		if (string.IsNullOrEmpty(kAudioBlockPath))
+			return;
+
+		var btn = GetComponent<Button>();
+		if (btn.IsNull())
+			return;
+
+		_disposable = btn.OnClickAsObservable().Subscribe(delegate
+		{
+			AudioManager.PlaySFX(kAudioBlockPath);
+		});
+	}
+
+	/// <summary>
+	/// Disposing stops the click subscription from calling the audio manager after this object is
+	/// gone.
+	/// </summary>
+	void OnDestroy()
+	{
+		if (_disposable.IsAlive())
+		{
+			_disposable.Dispose();
+		}
+	}
+}

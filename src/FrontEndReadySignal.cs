@@ -1,0 +1,8 @@
+using Zenject;
+
+/// <summary>
+/// Empty Zenject signal. Its type alone identifies the event.
+/// </summary>
+public class FrontEndReadySignal : Signal<FrontEndReadySignal>
+{
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UniRx;
+using Fabric.Answers;
+using Zenject.Identifier;
+
+/// <summary>
+/// Selects which deck manager implementation is in use.
+/// </summary>
+public interface IDecksManagerExchanger
+{
+	DecksManagersType CurrentManagerType { get; set; }
+}

@@ -1,0 +1,14 @@
+using FortressFactories;
+using FortressMultiplayer;
+using HubMenu;
+using UnityEngine;
+using Zenject;
+
+/// <summary>
+/// Plays the front-end and matchmaking music.
+/// </summary>
+public interface IFortressAudioUtility
+{
+    void PlayFrontEndMusic();
+    void PlayFindMatchMusic();
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UltimateFractions;
+
+/// <summary>
+/// Null is returned when the hero is not waiting to respawn.
+/// </summary>
+public interface IHeroReviveComponent {
+	float? TimeUntilRespawn();
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class IListExtensionMethods
+{        
+    /// <summary>
+    /// Shuffles in place; returns the same list so calls can be chained.
+    /// </summary>
+    public static IList<T> Shuffle<T>(this IList<T> @this)
+    {
+        ShuffleInternal(@this);
+        return @this;
+    }
+    
+    public static List<T> Shuffle<T>(this List<T> @this)
+    {
+        ShuffleInternal(@this);
+        return @this;
+    }
+    
+    static void ShuffleInternal<T>(this IList<T> @this)
+    {
+        for (var i = 0; i < @this.Count; i++)
+        {
+            // Integer Random.Range excludes the upper bound, so this runs from 0 to Count - 1.
+            var randomIndex = Random.Range(0, @this.Count);
+            var temp = @this[randomIndex];
+            @this[randomIndex] = @this[i];
+            @this[i] = temp;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+public interface IShapeCollider
+{
+	bool Static { get; set; }
+
+	IGameUnit GameUnit { get; }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IStackTraceUtility
+{
+	string ExtractStackTrace();
+
+	string ExtractStringFromException(object exception);
+}

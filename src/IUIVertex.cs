@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IUIVertex
+{
+	UIVertex simpleVert { get; set; }
+}

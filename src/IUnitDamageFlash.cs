@@ -1,0 +1,4 @@
+public interface IUnitDamageFlash
+{
+	void Flash();
+}

@@ -1,0 +1,8 @@
+public interface IVRSettings
+{
+	bool enabled { get; set; }
+
+	bool showDeviceView { get; set; }
+
+	float renderScale { get; set; }
+}

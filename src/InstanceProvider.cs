@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using Utils;
+
+/// <summary>
+/// Holds one instance per registered type; registering the same T again replaces the previous
+/// instance.
+/// </summary>
+public class InstanceProvider : IInstanceProvider
+{
+	private readonly Dictionary<Type, object> _instances = new Dictionary<Type, object>();
+
+	public IDisposable Register<T>(object instance) where T : class
+	{
+		var type = typeof (T);
+		_instances[type] = instance;
+
+		// Held weakly so the returned disposable does not keep the provider alive.
+		var weakThis = new WeakObject(this);
+		// Removes by type, so disposing an older registration also removes a newer instance
+		// registered under the same T.
+		return UniRx.Disposable.Create(() => { if (weakThis.IsAlive()) weakThis.GetTarget<InstanceProvider>()._instances.Remove(type); });
+	}
+
+	public T Get<T>() where T : class
+	{
+		var instance = _instances.TryGetValue(typeof(T));
+		return (T)instance;
+	}
+
+	public bool Exists<T>() where T : class
+	{
+		return this.Get<T>().IsAlive();
+	}
+
+	public void RunUsing<T>(Action<T> action) where T : class
+	{
+		var item = this.Get<T>();
+		if (item.IsAlive())
+		{
+			Functional.SafeEvaluate(action, item);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Opponent shown in league play.
+/// </summary>
+public class OpponentData
+{
+    public string Name;
+}

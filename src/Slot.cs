@@ -1,0 +1,7 @@
+/// <summary>
+/// Has no members, so only its presence on a GameObject can matter.
+/// </summary>
+public class Slot : UnityEngine.MonoBehaviour
+{
+
+}

@@ -1,0 +1,147 @@
+using System;
+using UniRx;
+using UnityEngine;
+using Zenject;
+
+// ReSharper disable once CheckNamespace
+public class StatusCondition_OutgoingDamageAdder : IStatusConditionHandler, IDisposable
+{
+	/// <summary>
+	/// Handler that adds a flat bonus to outgoing damage and marks unit types that the bonus should
+	/// skip.
+	/// </summary>
+	private IGameUnit GameUnit;
+	private float _originalValue;
+
+	[Inject]
+	private StatusConditionUtils.AdderContainer AdderContainer;
+
+	[Inject]
+	private IDataTableManager DataTableManager;
+
+	CompositeDisposable _disposables = new CompositeDisposable();
+
+	#region IStatusConditionHandler implementation
+
+	public StatusConditionType StatusConditionType
+	{
+		get
+		{
+			return StatusConditionType.OutgoingDamageAdder;
+		}
+	}
+
+	public GameObject Target
+	{
+		set
+		{
+			AbilityController = value.GetComponent<IAbilityController>();
+			if (AbilityController != null)
+			{
+				_originalValue = AbilityController.OutgoingDamageAdder;
+			}
+
+			AdderContainer.Target = value;
+			GameUnit = value.GetComponent<IGameUnit>();
+		}
+	}
+
+	public void AddCondition(StatusConditionParameters parameters)
+	{
+		if (AbilityController == null)
+		{
+			return;
+		}
+
+		StatusConditionTypeData statusConditionTypeData = StatusConditionUtils.GetStatusConditionTypeData(DataTableManager, parameters.StatusConditionId, StatusConditionType);
+		if(!statusConditionTypeData.applyTo[GameUnit.UnitType])
+		{
+			return;
+		}
+
+		AdderContainer.AddValue(parameters, StatusConditionType);
+	
+		bool targetValue = true;
+		// Unit types the data leaves out are flagged to ignore the bonus, so the bonus only
+		// reaches the listed types.
+		if (!statusConditionTypeData.applyTo[UnitType.Structure])
+		{
+			AbilityController.OutgoingDamageAdder_IgnoreStructure = targetValue;
+		}
+		
+		if (!statusConditionTypeData.applyTo[UnitType.Hero])
+		{
+			AbilityController.OutgoingDamageAdder_IgnoreHero = targetValue;
+		}
+		
+		if (!statusConditionTypeData.applyTo[UnitType.Air])
+		{
+			AbilityController.OutgoingDamageAdder_IgnoreAir = targetValue;
+		}
+		
+		if (!statusConditionTypeData.applyTo[UnitType.Ground])
+		{
+			AbilityController.OutgoingDamageAdder_IgnoreGround = targetValue;
+		}
+	}
+
+	public void RemoveCondition(StatusConditionParameters parameters)
+	{
+		if (AbilityController == null)
+		{
+			return;
+		}
+
+		// Clears the same flags the data set on add. With two conditions active, removing one
+		// clears flags the other may still need.
+		StatusConditionTypeData statusConditionTypeData = StatusConditionUtils.GetStatusConditionTypeData(DataTableManager, parameters.StatusConditionId, StatusConditionType);
+
+		AdderContainer.RemoveValue(parameters);
+	
+		bool targetValue = false;
+		if (!statusConditionTypeData.applyTo[UnitType.Structure])
+		{
+			AbilityController.OutgoingDamageAdder_IgnoreStructure = targetValue;
+		}
+		
+		if (!statusConditionTypeData.applyTo[UnitType.Hero])
+		{
+			AbilityController.OutgoingDamageAdder_IgnoreHero = targetValue;
+		}
+		
+		if (!statusConditionTypeData.applyTo[UnitType.Air])
+		{
+			AbilityController.OutgoingDamageAdder_IgnoreAir = targetValue;
+		}
+		
+		if (!statusConditionTypeData.applyTo[UnitType.Ground])
+		{
+			AbilityController.OutgoingDamageAdder_IgnoreGround = targetValue;
+		}
+	}
+
+	public void Dispose()
+	{
+		_disposables.Dispose();
+	}
+
+	#endregion
+
+	#region DI
+
+	[Inject]
+	private void OnInject()
+	{
+		AdderContainer.AdderChanged().Subscribe(UpdateAdder).AddTo(_disposables);
+	}
+
+	#endregion
+
+	private void UpdateAdder(float adder)
+	{
+		// Additive, from the captured base. For example, base 5 and combined 10 give 15.
+		AbilityController.OutgoingDamageAdder = _originalValue + adder;
+	}
+
+	private IAbilityController AbilityController { get; set; }
+}
