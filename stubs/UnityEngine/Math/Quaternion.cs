@@ -28,7 +28,7 @@ namespace UnityEngine
                 double m10 = 2 * (xx * yy + ww * zz), m11 = 1 - 2 * (xx * xx + zz * zz);
                 double sinX = Math.Max(-1.0, Math.Min(1.0, -m12));
                 double ex = Math.Asin(sinX), ey, ez;
-                if (Math.Abs(sinX) < 0.9999999)
+                if (Math.Abs(sinX) < 0.999999)
                 {
                     ey = Math.Atan2(m02, m22);
                     ez = Math.Atan2(m10, m11);
@@ -48,7 +48,7 @@ namespace UnityEngine
         {
             float degrees = (float)(radians * 180.0 / Math.PI);
             if (degrees < 0f) degrees += 360f;
-            return degrees >= 360f ? 0f : degrees;
+            return degrees >= 360f ? 0f : degrees + 0f;
         }
 
         public static Quaternion Euler(float x, float y, float z)
