@@ -1,0 +1,14 @@
+// Stand-in for Unity's UnityEngine.CustomYieldInstruction (Unity is not on these machines): a yield instruction polled each frame.
+
+using System.Collections;
+
+namespace UnityEngine
+{
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public void Reset() { }
+    }
+}
