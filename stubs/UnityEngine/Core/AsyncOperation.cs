@@ -1,8 +1,39 @@
-// Stand-in for Unity's UnityEngine.AsyncOperation (Unity is not on these machines): an operation done over frames.
+// Stand-in for Unity's UnityEngine.AsyncOperation (Unity is not on these machines): done by the stand-in player loop on
+// the frame after it was made (a scene load waits at progress 0.9 while allowSceneActivation is false).
+using System;
 
 namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
     {
+        readonly Action _finish;
+        readonly int _frame;
+
+        public AsyncOperation() { }
+
+        internal AsyncOperation(Action finish)
+        {
+            _finish = finish;
+            _frame = Time.frameCount;
+            StandIn.Player.operations.Add(this);
+        }
+
+        public bool isDone { get; internal set; }
+        public float progress { get; internal set; }
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+        public event Action<AsyncOperation> completed;
+
+        internal bool Tick()
+        {
+            if (_frame >= Time.frameCount) return false;
+            progress = 0.9f;
+            if (!allowSceneActivation) return false;
+            if (_finish != null) _finish();
+            progress = 1f;
+            isDone = true;
+            if (completed != null) completed(this);
+            return true;
+        }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.CustomYieldInstruction (Unity is not on these machines): a yield instruction polled each frame.
-
+// Stand-in for Unity's UnityEngine.CustomYieldInstruction (Unity is not on these machines): a yield the stand-in loop
+// polls each frame, as a nested coroutine, until keepWaiting is false.
 using System.Collections;
 
 namespace UnityEngine
