@@ -24,9 +24,12 @@ namespace UnityEngine
         public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
+        // An operation that waits on something else (a web request) says so here.
+        internal virtual bool Waiting { get { return false; } }
+
         internal bool Tick()
         {
-            if (_frame >= Time.frameCount) return false;
+            if (_frame >= Time.frameCount || Waiting) return false;
             progress = 0.9f;
             if (!allowSceneActivation) return false;
             if (_finish != null) _finish();
