@@ -57,7 +57,7 @@ namespace UnityEngine
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type == typeof(Object))
             {
                 var prefab = Cached(path + ".prefab", () => File.Exists(file + ".prefab") ? PrefabFile.Load(file + ".prefab") : null) as GameObject;
-                if (prefab != null || type != typeof(Object)) return prefab == null || type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
+                if (prefab != null || type != typeof(Object)) return prefab == null || !typeof(Component).IsAssignableFrom(type) ? prefab : prefab.GetComponent(type);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(Object))
             {
