@@ -76,6 +76,15 @@ namespace UnityEngine.Networking
         }
     }
 
+    sealed class WebRequestOperation : AsyncOperation
+    {
+        readonly WebTransfer transfer;
+
+        internal WebRequestOperation(WebTransfer transfer) : base((Action)null) { this.transfer = transfer; }
+
+        internal override bool Waiting { get { return !transfer.done; } }
+    }
+
     public static class UnityWebRequestTexture
     {
         public static UnityWebRequest GetTexture(string uri) { return GetTexture(uri, false); }
