@@ -17,6 +17,8 @@ namespace UnityEngine
 
     public sealed class CanvasRenderer : Component
     {
+        public void SetAlpha(float alpha) { }
+
         public static void SplitUIVertexStreams(List<UIVertex> verts, List<Vector3> positions, List<Color32> colors, List<Vector2> uv0S, List<Vector2> uv1S, List<Vector3> normals, List<Vector4> tangents, List<int> indicies)
         {
             AddUIVertexStream(verts, positions, colors, uv0S, uv1S, normals, tangents);

@@ -15,7 +15,6 @@ namespace UnityEngine.UI
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public virtual Material material { get; set; }
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
         public void RegisterDirtyLayoutCallback(UnityAction action) { layoutCallbacks.Add(action); }

@@ -27,12 +27,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public float horizontalNormalizedPosition
-        {
-            get { return m_Position.x; }
-            set { normalizedPosition = new Vector2(value, m_Position.y); }
-        }
-
         public float verticalNormalizedPosition
         {
             get { return m_Position.y; }

@@ -8,13 +8,8 @@ namespace UnityEngine.UI
 {
     public class Selectable : UIBehaviour
     {
-        bool m_Interactable = true;
-
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public Graphic targetGraphic { get; set; }
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
-
-        public virtual bool IsInteractable() { return m_Interactable; }
+        public bool interactable { get; set; } = true;
+        public Image image { get; set; }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -26,7 +21,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (isActiveAndEnabled && IsInteractable()) onClick.Invoke();
+            if (isActiveAndEnabled && interactable) onClick.Invoke();
         }
     }
 
@@ -35,21 +30,19 @@ namespace UnityEngine.UI
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
-        bool m_IsOn;
-        ToggleGroup m_Group;
+        [SerializeField] bool m_IsOn;
+        [SerializeField] ToggleGroup m_Group;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        public ToggleGroup group
+        protected override void OnEnable()
         {
-            get { return m_Group; }
-            set
-            {
-                if (m_Group != null) m_Group.toggles.Remove(this);
-                m_Group = value;
-                if (m_Group != null) { m_Group.toggles.Add(this); if (m_IsOn) m_Group.NotifyToggleOn(this); }
-            }
+            if (m_Group == null) return;
+            m_Group.toggles.Add(this);
+            if (m_IsOn) m_Group.NotifyToggleOn(this);
         }
+
+        protected override void OnDisable() { if (m_Group != null) m_Group.toggles.Remove(this); }
 
         public bool isOn
         {
@@ -59,7 +52,7 @@ namespace UnityEngine.UI
                 if (m_IsOn == value) return;
                 if (!value && m_Group != null && !m_Group.allowSwitchOff && !m_Group.AnyOtherOn(this)) return;
                 m_IsOn = value;
-                if (value && m_Group != null) m_Group.NotifyToggleOn(this);
+                if (value && m_Group != null && isActiveAndEnabled) m_Group.NotifyToggleOn(this);
                 onValueChanged.Invoke(value);
             }
         }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI.Slider and Scrollbar (Unity is not on these machines):
-// the value is clamped to its range and a change raises onValueChanged.
+// the value is kept in 0..1 (Unity's default range) and a change raises onValueChanged.
 using System;
 using UnityEngine.Events;
 
@@ -13,18 +13,14 @@ namespace UnityEngine.UI
         float m_Value;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-        public bool wholeNumbers { get; set; }
         public RectTransform fillRect { get; set; }
 
         public float value
         {
-            get { return wholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set
             {
-                var v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
+                var v = Mathf.Clamp01(value);
                 if (m_Value == v) return;
                 m_Value = v;
                 onValueChanged.Invoke(v);

@@ -6,7 +6,5 @@ namespace UnityEngine.UI
         protected string m_Text = string.Empty;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? string.Empty; } }
-        public Font font { get; set; }
-        public int fontSize { get; set; }
     }
 }
