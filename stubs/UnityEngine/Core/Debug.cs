@@ -53,7 +53,7 @@ namespace UnityEngine
 
         static void Emit(LogType type, object message)
         {
-            Write(type, message == null ? "Null" : message.ToString(), new StackTrace(2, true).ToString());
+            Write(type, message == null ? "Null" : message.ToString(), new StackTrace(2, false).ToString());
         }
 
         static void Write(LogType type, string condition, string stackTrace)

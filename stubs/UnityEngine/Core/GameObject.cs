@@ -53,14 +53,20 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
         {
-            foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { r.m_Type0, r.m_Type1 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+            AddRequired(componentType, t => AddComponent(t));
             var c = (Component)Serializer.Create(componentType);
             Attach(c);
             var mb = c as MonoBehaviour;
             if (mb != null && !isAsset && Player.Suspended == 0 && activeInHierarchy) Player.Activate(mb);
             return c;
+        }
+
+        // Unity keeps the components that a [RequireComponent] names on the object.
+        internal void AddRequired(Type componentType, Action<Type> add)
+        {
+            foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var t in new[] { r.m_Type0, r.m_Type1 })
+                    if (t != null && GetComponent(t) == null) add(t);
         }
 
         internal void Attach(Component c)
