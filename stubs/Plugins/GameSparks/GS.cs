@@ -1,0 +1,73 @@
+// Stand-in for the GameSparks SDK's GS and IGSPlatform (GameSparks.Core): the client side of the connection to the
+// stand-in server. GS is available once a GameSparksUnity component has started, and until Disconnect; Reconnect and
+// Reset make it available again. It is authenticated only from the moment a device authentication succeeds in this
+// run, and not after Disconnect or Reset. Replies come on a later frame of the main loop, as network replies do.
+using System;
+using System.Collections.Generic;
+using UniRx;
+
+namespace GameSparks.Core
+{
+    public interface IGSPlatform
+    {
+        string ApiKey { get; }
+
+        string ApiStage { get; }
+    }
+
+    public class GSInstance
+    {
+        public IGSPlatform GSPlatform { get; internal set; }
+    }
+
+    public static class GS
+    {
+        static readonly GSInstance _instance = new GSInstance();
+
+        public static GSInstance Instance
+        {
+            get { return _instance; }
+        }
+
+        public static bool Available { get; private set; }
+
+        public static bool Authenticated { get; private set; }
+
+        public static void Disconnect()
+        {
+            Available = false;
+            Authenticated = false;
+            StandInServer.EndSession();
+        }
+
+        public static void Reconnect()
+        {
+            Available = _instance.GSPlatform != null;
+        }
+
+        public static void Reset()
+        {
+            Disconnect();
+            Reconnect();
+        }
+
+        internal static void Initialise(IGSPlatform platform)
+        {
+            _instance.GSPlatform = platform;
+            Available = true;
+        }
+
+        internal static void Send(IDictionary<string, object> request, Action<GSData> onResponse)
+        {
+            var reply = StandInServer.Answer(request);
+            MainThreadDispatcher.Post(_ =>
+            {
+                if ((string)request["@class"] == ".DeviceAuthenticationRequest" && !reply.ContainsKey("error"))
+                {
+                    Authenticated = true;
+                }
+                onResponse(new GSData(reply));
+            }, null);
+        }
+    }
+}

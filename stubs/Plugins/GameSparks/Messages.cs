@@ -1,0 +1,45 @@
+// Stand-in for the GameSparks SDK's messages (GameSparks.Api.Messages) that the game listens to, each with its static
+// Listener. The stand-in server sends only MatchNotFoundMessage; the others never come.
+using System;
+using System.Collections.Generic;
+using GameSparks.Core;
+
+namespace GameSparks.Api.Messages
+{
+    public class ScriptMessage
+    {
+        public static Action<ScriptMessage> Listener { get; set; }
+
+        public string ExtCode { get; private set; }
+
+        public GSData Data { get; private set; }
+    }
+
+    public class SessionTerminatedMessage
+    {
+        public static Action<SessionTerminatedMessage> Listener { get; set; }
+    }
+
+    public class MatchFoundMessage
+    {
+        public class _Participant
+        {
+            public string DisplayName { get; private set; }
+
+            public string Id { get; private set; }
+
+            public int? PeerId { get; private set; }
+        }
+
+        public static Action<MatchFoundMessage> Listener { get; set; }
+
+        public IEnumerable<_Participant> Participants { get; private set; }
+
+        public GSData ScriptData { get; private set; }
+    }
+
+    public class MatchNotFoundMessage
+    {
+        public static Action<MatchNotFoundMessage> Listener { get; set; }
+    }
+}

@@ -1,0 +1,241 @@
+// Stand-in for the game's GameSparks server, which is not rebuilt (this is no SDK class): it answers each request at
+// once with the smallest well-formed reply whose fields the game reads, built from the request, and plays no game
+// rules. GS delivers the replies on a later frame.
+// - DeviceAuthenticationRequest: the player id is derived from the device id. A device first seen in this data folder
+//   is a new player, named as the request names it ("?"), whose saved data is a copy of the JSON object in
+//   Assets/Resources/StandInServer/NewPlayerSaveData.json (empty without that file). Each player is kept in
+//   persistentDataPath/StandInServer/<player id>.json for later runs. Script data: RequiredVersion 0.0.0.
+//   This starts the session; GS.Disconnect and GS.Reset end it. Every request but an authentication needs a session.
+// - AuthenticationRequest (user name and password) and the Facebook and Google Play connects fail: no account has a
+//   password, no one is signed in to those services. A Google Play purchase is never verified.
+// - AccountDetailsRequest: the player's id and name, country US. ChangeUserDetailsRequest stores the display name.
+// - GetDownloadableRequest: a file:// url to Assets/Resources/DataFiles/<short code>.
+// - MatchmakingRequest is accepted but no opponent is ever found: MatchNotFoundMessage comes 10 s later, unless another
+//   matchmaking request (such as a cancel) comes first. There is no pending match to find or join; leaderboards are
+//   empty.
+// - LogEventRequest, event key controller_method: scriptData.Response is the JSON object in
+//   Assets/Resources/StandInServer/<event key>.json if there is one, else the reply below, else {}.
+//   SaveData_GetSaveData gives the player's saved data and SaveData_CheatDeleteProfile forgets the player;
+//   StoreManager_SetPendingPackId stores packId, which StoreManager_GetPendingPackId gives back;
+//   ServerTimeManager_GetServerTime gives this machine's UTC time in milliseconds since 1970.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using GameSparks.Api.Messages;
+using Newtonsoft.Json.Linq;
+using UniRx;
+using UnityEngine;
+
+namespace GameSparks.Core
+{
+    static class StandInServer
+    {
+        const string kEmptyChest = "{'hardCurrency':0,'softCurrency':0,'cards':{}}";
+
+        static readonly Dictionary<string, string> kEventReplies = new Dictionary<string, string>
+        {
+            { "AccountStatusManager_CheckBanned", "{'banned':false}" },
+            { "VersionManager_UpdateManifestShortCode", "{'shortCode':'DataFileManagerManifest.json'}" },
+            { "BattleMatchManager_GetBattleRewards", "{'heroXp':0,'medals':0,'chestTokens':0,'softCurrency':0,'hardCurrency':0,'lockedChest':null,'questRewards':{}}" },
+            { "ChestTokensManager_OpenChest", "{'UnlockTime':0,'OpenChest':" + kEmptyChest + "}" },
+            { "StoreManager_BuyChest", kEmptyChest },
+            { "LockedChestManager_OpenNow", kEmptyChest },
+            { "LockedChestManager_StartUnlocking", "{'ChestUnlockTime':0}" },
+            { "InboxManager_UpdateInbox", "{'result':{'RewardMessagesCount':0,'ClanMessagesCount':0,'InfoMessagesCount':0}}" },
+            { "InboxManager_GetMessages", "{'result':[]}" },
+            { "InboxManager_MarkViewedMessages", "{'result':true}" },
+            { "InboxManager_ObtainReward", "{'result':[]}" },
+            { "LeaguesManager_GetLeagueData", "{'result':null}" },
+            { "LeaguesManager_IsPlayerInLeague", "{'isInLeague':false}" },
+            { "LeaguesManager_StartParticipatingInLeague", "{'result':false}" },
+            { "LeaguesManager_GetLeagueLeaderboard", "{'leaderboard':[]}" },
+            { "LeaguesManager_GetDetailsData", "{'result':[]}" },
+            { "LeaguesDecksManager_GetBattleDeckForPlayer", "{'result':null}" },
+            { "ContestManager_FindAvailableEvent", "{'result':null}" },
+            { "ContestManager_IsParticipating", "{'result':false}" },
+            { "ContestManager_StartParticipatingInEvent", "{'result':false}" },
+            { "ContestManager_GetContestLeaderboard", "{'result':[]}" },
+            { "OnlineStatusManager_GetUsersOnlineStatus", "{'result':[]}" },
+            { "PendingMatchManager_GetPendingMatch", "{'result':null}" },
+        };
+
+        static string _userId;
+        static JObject _player;
+        static IDisposable _matchmaking;
+
+        internal static void EndSession()
+        {
+            _userId = null;
+        }
+
+        internal static IDictionary<string, object> Answer(IDictionary<string, object> request)
+        {
+            switch ((string)request["@class"])
+            {
+                case ".DeviceAuthenticationRequest":
+                    return AuthenticateDevice(request);
+                case ".AuthenticationRequest":
+                    return Error("DETAILS", "UNRECOGNISED");
+                case ".FacebookConnectRequest":
+                case ".GooglePlayConnectRequest":
+                    return Error("authentication", "NOTAUTHENTICATED");
+            }
+            if (_userId == null)
+            {
+                return Error("authentication", "NOTAUTHORIZED");
+            }
+            switch ((string)request["@class"])
+            {
+                case ".LogEventRequest":
+                    return Reply(new JObject { { "scriptData", new JObject { { "Response", LogEvent((string)request["eventKey"], request) } } } });
+                case ".AccountDetailsRequest":
+                    return Reply(new JObject
+                    {
+                        { "userId", _userId },
+                        { "displayName", _player["displayName"] },
+                        { "location", new JObject { { "country", "US" } } }
+                    });
+                case ".ChangeUserDetailsRequest":
+                    if (request.ContainsKey("displayName"))
+                    {
+                        _player["displayName"] = (string)request["displayName"];
+                        SavePlayer();
+                    }
+                    return Reply(new JObject());
+                case ".GetDownloadableRequest":
+                    var shortCode = (string)request["shortCode"];
+                    var file = Path.Combine(Path.Combine(UnityEngine.StandIn.Player.ResourcesRoot, "DataFiles"), shortCode);
+                    return Reply(new JObject { { "shortCode", shortCode }, { "url", "file://" + file } });
+                case ".MatchmakingRequest":
+                    Matchmake(request);
+                    return Reply(new JObject());
+                case ".FindPendingMatchesRequest":
+                    return Reply(new JObject { { "pendingMatches", new JArray() } });
+                case ".JoinPendingMatchRequest":
+                    return Error("pendingMatchId", "NOT_FOUND");
+                case ".LeaderboardDataRequest":
+                case ".AroundMeLeaderboardRequest":
+                    return Reply(new JObject { { "data", new JArray() } });
+                case ".GetLeaderboardEntriesRequest":
+                    var entries = new JObject();
+                    foreach (var leaderboard in (IEnumerable<string>)request["leaderboards"])
+                    {
+                        entries[leaderboard] = new JObject();
+                    }
+                    return Reply(entries);
+                case ".GooglePlayBuyGoodsRequest":
+                    return Error("verificationError", "1");
+                default:
+                    return Reply(new JObject());
+            }
+        }
+
+        static IDictionary<string, object> AuthenticateDevice(IDictionary<string, object> request)
+        {
+            object deviceId;
+            request.TryGetValue("deviceId", out deviceId);
+            using (var md5 = MD5.Create())
+            {
+                var hash = md5.ComputeHash(Encoding.UTF8.GetBytes((string)deviceId ?? string.Empty));
+                _userId = BitConverter.ToString(hash).Replace("-", string.Empty).Substring(0, 24).ToLowerInvariant();
+            }
+
+            var newPlayer = !File.Exists(PlayerFile());
+            if (newPlayer)
+            {
+                var template = Path.Combine(Path.Combine(UnityEngine.StandIn.Player.ResourcesRoot, "StandInServer"), "NewPlayerSaveData.json");
+                object displayName;
+                request.TryGetValue("displayName", out displayName);
+                _player = new JObject
+                {
+                    { "displayName", (string)displayName },
+                    { "saveData", File.Exists(template) ? JObject.Parse(File.ReadAllText(template)) : new JObject() }
+                };
+                SavePlayer();
+            }
+            else
+            {
+                _player = JObject.Parse(File.ReadAllText(PlayerFile()));
+            }
+
+            return Reply(new JObject
+            {
+                { "userId", _userId },
+                { "displayName", _player["displayName"] },
+                { "newPlayer", newPlayer },
+                { "scriptData", new JObject { { "RequiredVersion", new JObject { { "version", "0.0.0" } } } } }
+            });
+        }
+
+        static JObject LogEvent(string eventKey, IDictionary<string, object> request)
+        {
+            var file = Path.Combine(Path.Combine(UnityEngine.StandIn.Player.ResourcesRoot, "StandInServer"), eventKey + ".json");
+            if (File.Exists(file))
+            {
+                return JObject.Parse(File.ReadAllText(file));
+            }
+            switch (eventKey)
+            {
+                case "SaveData_GetSaveData":
+                    return (JObject)_player["saveData"];
+                case "SaveData_CheatDeleteProfile":
+                    File.Delete(PlayerFile());
+                    return new JObject();
+                case "StoreManager_SetPendingPackId":
+                    _player["pendingPackId"] = (string)request["packId"];
+                    SavePlayer();
+                    return new JObject();
+                case "StoreManager_GetPendingPackId":
+                    return new JObject { { "PendingPackId", (string)_player["pendingPackId"] ?? string.Empty } };
+                case "ServerTimeManager_GetServerTime":
+                    return new JObject { { "ServerTime", (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds } };
+            }
+            string reply;
+            return kEventReplies.TryGetValue(eventKey, out reply) ? JObject.Parse(reply) : new JObject();
+        }
+
+        static void Matchmake(IDictionary<string, object> request)
+        {
+            if (_matchmaking != null)
+            {
+                _matchmaking.Dispose();
+                _matchmaking = null;
+            }
+            object action;
+            if (request.TryGetValue("action", out action) && (string)action == "cancel")
+            {
+                return;
+            }
+            _matchmaking = Observable.Timer(TimeSpan.FromSeconds(10), Scheduler.MainThread).Subscribe(_ =>
+            {
+                if (MatchNotFoundMessage.Listener != null)
+                {
+                    MatchNotFoundMessage.Listener(new MatchNotFoundMessage());
+                }
+            });
+        }
+
+        static string PlayerFile()
+        {
+            return Path.Combine(Path.Combine(Application.persistentDataPath, "StandInServer"), _userId + ".json");
+        }
+
+        static void SavePlayer()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(PlayerFile()));
+            File.WriteAllText(PlayerFile(), _player.ToString());
+        }
+
+        static IDictionary<string, object> Reply(JObject reply)
+        {
+            return (IDictionary<string, object>)GSData.FromToken(reply);
+        }
+
+        static IDictionary<string, object> Error(string name, string value)
+        {
+            return Reply(new JObject { { "error", new JObject { { name, value } } } });
+        }
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for the Helpshift support SDK (Helpshift.HelpshiftSdk): it accepts the calls and sends nothing, so no
+// FAQ opens and no unread-message count ever comes back.
+using System.Collections.Generic;
+
+namespace Helpshift
+{
+    public class HelpshiftSdk
+    {
+        static readonly HelpshiftSdk _instance = new HelpshiftSdk();
+
+        public static HelpshiftSdk getInstance()
+        {
+            return _instance;
+        }
+
+        public void install()
+        {
+        }
+
+        public void registerForPush(string senderId)
+        {
+        }
+
+        public void login(string identifier, string name)
+        {
+        }
+
+        public void showFAQs(Dictionary<string, object> config)
+        {
+        }
+
+        public void requestUnreadMessagesCount(bool isAsync)
+        {
+        }
+    }
+}
