@@ -1,7 +1,8 @@
 // Stand-in for the GameSparks SDK's GS and IGSPlatform (GameSparks.Core): the client side of the connection to the
-// stand-in server. GS is available once a GameSparksUnity component has started, and until Disconnect; Reconnect and
-// Reset make it available again. It is authenticated only from the moment a device authentication succeeds in this
-// run, and not after Disconnect or Reset. Replies come on a later frame of the main loop, as network replies do.
+// stand-in server. GS is available once a GameSparksUnity component has started, and until Disconnect (or that
+// component's end); Reconnect and Reset make it available again. It is authenticated only from the moment a device
+// authentication succeeds in this run, and not after Disconnect or Reset. Replies come on a later frame of the main
+// loop, as network replies do.
 using System;
 using System.Collections.Generic;
 using UniRx;

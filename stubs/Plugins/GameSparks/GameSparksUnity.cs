@@ -1,5 +1,6 @@
 // Stand-in for the GameSparks SDK's GameSparksUnity component and GameSparksSettings (global namespace): the
-// component connects GS to the stand-in server when it starts; the settings hold the credentials that are set.
+// component connects GS to the stand-in server when it starts and disconnects it when destroyed (as a reboot of the
+// game destroys it); the settings hold the credentials that are set.
 using GameSparks.Core;
 using UnityEngine;
 
@@ -40,5 +41,10 @@ public class GameSparksUnity : MonoBehaviour, IGSPlatform
     void Start()
     {
         GS.Initialise(this);
+    }
+
+    void OnDestroy()
+    {
+        GS.Disconnect();
     }
 }
