@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Ember;
 using UnityEngine;
 using Zenject;
 using Object = UnityEngine.Object;

@@ -5,7 +5,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
-using Logspect;
 
 public partial class BattleIntroController : MonoBehaviour, IMenuControllerParameters, IMenuControllerInitialize, IMenuControllerExit
 {    

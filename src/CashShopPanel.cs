@@ -1,8 +1,6 @@
-using Assets.Scripts.Game.System.CashShop;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using Fortified;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
 using TMPro;
-using UI;
-using Fabric;
-using EltaDexUtils;
 using Zenject;
 
 /// <summary>

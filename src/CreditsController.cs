@@ -1,7 +1,4 @@
 using System;
-using EltaDexUtils;
-using UI;
-using UI.Extensions;
 using UniRx;
 using UnityEngine;
 using TMPro;
@@ -16,7 +13,7 @@ public class CreditsController : MonoBehaviour
 {
     [SerializeField] private RectTransform _textObject = null;
     [SerializeField] private RectTransform _scrollPanel = null;
-    [SerializeField] private UI.Extensions.ScrollRectEx _scrollRectEx = null;
+    [SerializeField] private UnityEngine.UI.Extensions.ScrollRectEx _scrollRectEx = null;
     [SerializeField] private RectTransform _contents = null;
 
     [Inject] private IMenuStack MenuStack;

@@ -3,25 +3,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Source.Logic.MenuManagement.Definitions;
-using Assets.Source.Logic.Services.SaveDataManagement;
-using Assets.Source.Logic.Services.CurrencyManagement;
-using Assets.Source.Logic.MenuManagement.HealthBarMenuDisplay;
-using Assets.Source.Logic.MenuManagement.MenuStackManagement;
-using Assets.Source.MenuManagement.FrontEndMessages;
-using Assets.Source.Logic.MenuManagement;
-using Assets.Source.Logic.Services.QuestManagement;
 using Newtonsoft.Json;
 using Zenject;
-using Assets.Source.Logic.DataCache;
-using Assets.Source.Logic.Services;
 using GameSparks.Api.Requests;
 using UniRx;
-using Assets.Source.Logic.Services.GameSparksManagement;
 using GameSparks.Core;
-using Assets.Source.Logic.Services.LoggingManager;
-using Assets.Source.Logic.Services.TransationManagement;
-using Soltavex.Utils;
 
 /*! @addtogroup DataCache DataCache
  *  @{

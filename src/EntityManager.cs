@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
-using BRAVEBEX.Entities;
-using Security;
 using UniRx;
 using UnityEngine;
 using Zenject;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Tacticsoft;
 using TMPro;
-using Assets._Project._Scripts.Menus;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

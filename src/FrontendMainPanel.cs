@@ -3,10 +3,7 @@ using Zenject;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Fabric;
 using UniRx;
-using Assets._Project._Scripts.Menus;
-using FortressCore;
 using UnityEngine.Serialization;
 
 public class FrontendMainPanel : MonoBehaviour 

@@ -1,6 +1,5 @@
 using System;
 using TransformMessaging;
-using UI;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using TransformMessaging;
-using UI;
 using UniRx;
 using UnityEngine;
 using Zenject;

@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Zenject;
 using UniRx;
-using Prime31;
 
 /// <summary>
 /// Per-team panel that shows portrait, display name, emotes, and core and gate health bars, and

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using HedgehogTeam.EasyTouch;
 using System;
 using GameSparks.Api.Requests;
 using GameSparks.Core;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UniRx;
-using Fabric.Answers;
 using Zenject.Identifier;
 
 /// <summary>

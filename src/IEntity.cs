@@ -1,5 +1,4 @@
 using System;
-using NetMessages;
 using UniRx;
 using UnityEngine;
 

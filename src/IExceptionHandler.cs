@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
-using Fabric.Crashlytics;
 using UnityEngine;
 using GameSparks.Core;
 

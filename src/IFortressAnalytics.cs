@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UniRx;
-using Fabric.Answers;
 using Zenject;
 
 /// <summary>

@@ -1,6 +1,3 @@
-using FortressFactories;
-using FortressMultiplayer;
-using HubMenu;
 using UnityEngine;
 using Zenject;
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UniRx;
-using Fabric.Answers;
 using UnityEngine.UI;
 using Zenject;
 using ModestTree;

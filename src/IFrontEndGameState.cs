@@ -4,7 +4,6 @@ using UniRx;
 using Zenject;
 using UnityEngine.UI;
 using Zenject.Identifier;
-using FortressDynamicAssets;
 
 /// <summary>
 /// Front-end page navigation and UI blockers.

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UniRx;
 using Zenject;
-using Fabric.Answers;
 
 /// <summary>
 /// Queues front-end messages and exposes value-change streams.

@@ -7,7 +7,6 @@ using GameSparks.Core;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Networking;
-using Logger = Utility.Logger;
 
 /// <summary>
 /// Backend access plus authentication, with a reconnection flow driven from outside through the

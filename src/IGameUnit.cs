@@ -1,7 +1,6 @@
 using System;
 using UniRx;
 using UnityEngine;
-using UltimateFractions;
 using System.Collections.Generic;
 
 public enum UnitType {

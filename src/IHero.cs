@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UniRx;
 using System;
-using UltimateFractions;
-using Statuses.Unity;
 
 /// <summary>
 /// Contract for a hero: cards, energy, cooldowns, respawn and input.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UltimateFractions;
 
 /// <summary>
 /// Null is returned when the hero is not waiting to respawn.

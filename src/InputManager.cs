@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using AsmDef.Core.Input;
 using UnityEngine;
 using System;
 using System.Linq;
 using Zenject;
-using DebugEx = Utils.DebugEx;
 
 /// <summary>
 /// Routes button presses to named handlers, with subscribe and unsubscribe requests queued and

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Utils;
 
 /// <summary>
 /// Holds one instance per registered type; registering the same T again replaces the previous

@@ -1,5 +1,4 @@
 using Zenject;
-using Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;

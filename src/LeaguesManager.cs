@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BattleFront.SmartConsole;
-using ClientServices.Common.Data;
 using Newtonsoft.Json.Linq;
 using UniRx;
 using UnityEngine;
 using Zenject;
-using BattleFront.Localization;
-using LeaguesServer.Responses;
 
 public class LeaguesManager :
     ILeagueManager, IDisposable

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
 using UniRx;
-using DebugEx = Utils.DebugEx;
 
 /// <summary>
 /// Shows a loading prefab with a progress circle that eases towards the last set Progress value.

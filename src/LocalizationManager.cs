@@ -2,7 +2,6 @@ using UniRx;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System;
-using DebugEx = Utils.DebugEx;
 using System.Diagnostics;
 using Zenject;
 using UnityEngine;

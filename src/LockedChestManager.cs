@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Zenject;
 using UniRx;
-using UniRx.Async.Operators;
-using UniRx.Async;
 using Disposable = UniRx.Disposable;
 using GameSparks.Api.Responses;
 using GameSparks.Api.Requests;

@@ -1,7 +1,6 @@
 using System;
 using Zenject;
 using UniRx;
-using UniRx.Async.Operators;
 using Disposable = UniRx.Disposable;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;

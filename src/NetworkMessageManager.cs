@@ -3,7 +3,6 @@ using UnityEngine;
 using Zenject;
 using System.Diagnostics;
 using UniRx;
-using DebugEx = Utils.DebugEx;
 
 /// <summary>
 /// Sends messages through the networking layer and dispatches received ones to handlers keyed by

@@ -5,7 +5,6 @@ using GameSparks.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UniRx;
-using UniRx.Async.Operators;
 using UnityEngine;
 using Zenject;
 using Disposable = UniRx.Disposable;

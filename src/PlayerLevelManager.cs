@@ -1,8 +1,6 @@
 using System;
 using Zenject;
 using UniRx;
-using UniRx.Async.Operators;
-using UniRx.Async;
 using Disposable = UniRx.Disposable;
 using GameSparks.Api.Responses;
 using GameSparks.Api.Requests;

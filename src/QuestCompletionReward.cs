@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SimpleJSON_2;
 
 
 /// <summary>

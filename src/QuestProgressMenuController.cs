@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GameSparks.Core;
-using ZenviTia.FiniteStateMachine;
 using TMPro;
 using UnityEngine;
 using UniRx;

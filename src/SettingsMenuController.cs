@@ -1,6 +1,5 @@
 using GameSparks.Api.Messages;
 using GameSparks.Api.Requests;
-using ZenviTia.FiniteStateMachine;
 using System;
 using System.Collections.Generic;
 using TMPro;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Assets.Scripts.Utils;
 using Facebook.Unity;
 
 using UniRx;

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UniRx;
 using Zenject;
-using Util;
 
 /// <summary>
 /// Helpers and containers that track the status conditions applied to one unit, spawn their visual

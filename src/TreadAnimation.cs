@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Exceptions;
 using GameSparks.Api;
 using GameSparks.Api.Responses;
 using Zenject;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using ModestTree.Util;
 using System;
-using Fabric;
 using UniRx;
 using Zenject;
 
