@@ -1,10 +1,5 @@
 using Zenject.Identifier;
 
-public interface IDecksManagerExchanger
-{
-    DecksManagersType CurrentManagerType { get; set; }
-}
-
 /// <summary>
 /// Holds which decks manager the factory returns; one shared instance is the single source of that
 /// choice.

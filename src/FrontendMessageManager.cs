@@ -4,27 +4,6 @@ using UniRx;
 using UnityEngine;
 using Zenject;
 
-/// <summary>
-/// Contract for the front-end queue that holds player-facing changes and replays them one per frame
-/// once no menu or popup is open.
-/// </summary>
-public interface IFrontEndMessageManager : IDisposable
-{
-    IObservable<Change<int>> ObserveSoftCurrencyChange();
-    IObservable<Change<int>> ObserveHardCurrencyChange();
-    IObservable<Change<int>> ObservePlayerXPChange();
-    IObservable<Change<int>> ObservePlayerLevelChange();
-    IObservable<Change_XPOrLevel> ObservePlayerXPOrLevelChange();
-
-    void AddMedalLevelIncrement(int newLevel);
-    void AddOpenChest(string chestId, IObservable<OpenChest> openChest, string forcedLevelText = "");
-    void AddQuestCompletion(string questId);
-
-    bool HasPending { get; }
-
-    void PushNameMenu();
-}
-
 public class Change_XPOrLevel
 {
     public int PreviousXP { get; set; }

@@ -75,66 +75,66 @@ public static class Functional {
     /// Returns its argument unchanged; this gives a lambda a delegate type so it can be stored with
     /// var.
     /// </summary>
-    public static Action Lambda(Action action) {
+    public static Action Lambda(this Action action) {
         return action;
     }
 
-    public static Action<T1> Lambda<T1>(Action<T1> action) {
+    public static Action<T1> Lambda<T1>(this Action<T1> action) {
         return action;
     }
 
-    public static Action<T1, T2> Lambda<T1, T2>(Action<T1, T2> action) {
+    public static Action<T1, T2> Lambda<T1, T2>(this Action<T1, T2> action) {
         return action;
     }
 
     public static Action<T1, T2, T3> Lambda<T1, T2, T3>(
-        Action<T1, T2, T3> action) {
+        this Action<T1, T2, T3> action) {
         return action;
     }
 
     public static Action<T1, T2, T3, T4> Lambda<T1, T2, T3, T4>(
-        Action<T1, T2, T3, T4> action) {
+        this Action<T1, T2, T3, T4> action) {
         return action;
     }
 
     public static Action<T1, T2, T3, T4, T5> Lambda<T1, T2, T3, T4, T5>(
-        Action<T1, T2, T3, T4, T5> action) {
+        this Action<T1, T2, T3, T4, T5> action) {
         return action;
     }
 
     public static Action<T1, T2, T3, T4, T5, T6> Lambda<T1, T2, T3, T4, T5, T6>(
-        Action<T1, T2, T3, T4, T5, T6> action) {
+        this Action<T1, T2, T3, T4, T5, T6> action) {
         return action;
     }
 
     /// <summary>
     /// The same for Func, where the result type comes from the lambda body.
     /// </summary>
-    public static Func<TResult> Lambda<TResult>(Func<TResult> func) {
+    public static Func<TResult> Lambda<TResult>(this Func<TResult> func) {
         return func;
     }
 
-    public static Func<T, TResult> Lambda<T, TResult>(Func<T, TResult> func) {
+    public static Func<T, TResult> Lambda<T, TResult>(this Func<T, TResult> func) {
         return func;
     }
 
     public static Func<T1, T2, TResult> Lambda<T1, T2, TResult>(
-        Func<T1, T2, TResult> func) {
+        this Func<T1, T2, TResult> func) {
         return func;
     }
 
     public static Func<T1, T2, T3, TResult> Lambda<T1, T2, T3, TResult>(
-        Func<T1, T2, T3, TResult> func) {
+        this Func<T1, T2, T3, TResult> func) {
         return func;
     }
 
     public static
         Func<T1, T2, T3, T4, TResult> Lambda<T1, T2, T3, T4, TResult>(
-        Func<T1, T2, T3, T4, TResult> func) {
+        this Func<T1, T2, T3, T4, TResult> func) {
         return func;
     }
 
-    public static void SafeEvaluate(Action action) {
+    public static void SafeEvaluate(this Action action) {
 
         // A null action is ignored; otherwise it is invoked with the given arguments.
         if (action != null) {
@@ -142,14 +142,14 @@ public static class Functional {
         }
     }
 
-    public static void SafeEvaluate<T1>(Action<T1> action, T1 p1) {
+    public static void SafeEvaluate<T1>(this Action<T1> action, T1 p1) {
 
         if (action != null) {
             action(p1);
         }
     }
 
-    public static void SafeEvaluate<T1, T2>(Action<T1, T2> action, T1 p1, T2 p2) {
+    public static void SafeEvaluate<T1, T2>(this Action<T1, T2> action, T1 p1, T2 p2) {
 
         if (action != null) {
             action(p1, p2);
@@ -157,7 +157,7 @@ public static class Functional {
     }
 
     public static
-        void SafeEvaluate<T1, T2, T3>(Action<T1, T2, T3> action, T1 p1, T2 p2,
+        void SafeEvaluate<T1, T2, T3>(this Action<T1, T2, T3> action, T1 p1, T2 p2,
             T3 p3) {
 
         if (action != null) {

@@ -6,7 +6,7 @@ using Zenject;
 /// <summary>
 /// Queues front-end messages and exposes value-change streams.
 /// </summary>
-public interface IFrontEndMessageManager
+public interface IFrontEndMessageManager : IDisposable
 {
 	IObservable<Change<int>> ObserveSoftCurrencyChange();
 

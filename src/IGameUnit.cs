@@ -11,6 +11,9 @@ public enum UnitType {
     Tower,
     Collectable,
 	ChallengeSpawner,
+	Structure,
+	Ground,
+	Air,
 }
 /// <summary>
 /// Contract for anything on the battlefield; as an ITransform, IAbilityEffectHandler and

@@ -5,7 +5,9 @@ public enum StackResult {
     CanStackPartial,
     CanStackAll,
     InvalidType,
-    MaxOut
+    MaxOut,
+    All,
+    Some
 }
 
 /// <summary>

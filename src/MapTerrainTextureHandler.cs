@@ -3,12 +3,6 @@ using UnityEngine;
 using UniRx;
 using Zenject;
 
-public interface IMapTerrainTextureHandler
-{
-    void SetTexture(Team team, Texture texture);
-    void SetLightmap(Team team, Texture lightmap);
-}
-
 public class MapTerrainTextureHandler : MonoBehaviour, IMapTerrainTextureHandler
 {
     /// <summary>

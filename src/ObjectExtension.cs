@@ -7,6 +7,16 @@ public static class ObjectExtension
         return !obj.IsNull();
     }
 
+    public static bool IsNotAlive(this object obj)
+    {
+        return obj.IsNull();
+    }
+
+    public static bool IsNotNull(this object obj)
+    {
+        return !obj.IsNull();
+    }
+
     public static bool IsNull(this object obj)
     {
         // A destroyed Unity object equals null only through Unity's overloaded ==, hence the cast

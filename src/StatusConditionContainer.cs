@@ -215,7 +215,7 @@ public class StatusConditionContainer : MonoBehaviour, IStatusConditionContainer
                 GetLocalHero().OnUseAbility().Where(abilityId =>
                 {
                     return FortressDataCache.GetTable<AbilityDataTable>().GetValue(abilityId).abilityType ==
-                           Definitions.AbilityType.Basic;
+                           AbilityType.Basic;
                 }).Take((int) numBa.Value).DoOnCompleted(() =>
                 {
                     remove();
@@ -242,7 +242,7 @@ public class StatusConditionContainer : MonoBehaviour, IStatusConditionContainer
 
         // Each stored shield condition adds one, and removal subtracts one, so the count matches
         // the stored shields.
-        if (GetStatusConditionData(scid).statusConditionTypes.ContainsKey(Definitions.StatusConditionType.Shield))
+        if (GetStatusConditionData(scid).statusConditionTypes.ContainsKey(StatusConditionType.Shield))
         {
             _shieldCount++;
         }
@@ -289,7 +289,7 @@ public class StatusConditionContainer : MonoBehaviour, IStatusConditionContainer
 
             // The check against zero keeps the count from going below zero.
             if (_shieldCount > 0 &&
-                GetStatusConditionData(scid).statusConditionTypes.ContainsKey(Definitions.StatusConditionType.Shield))
+                GetStatusConditionData(scid).statusConditionTypes.ContainsKey(StatusConditionType.Shield))
             {
                 _shieldCount--;
             }

@@ -1,0 +1,8 @@
+/// <summary>
+/// Mirrors UnityEngineInternal.MathfInternal, the smallest floats the engine works with.
+/// </summary>
+public interface IMathfInternal {
+    float FloatMinNormal { get; }
+    float FloatMinDenormal { get; }
+    bool IsFlushToZeroEnabled { get; }
+}

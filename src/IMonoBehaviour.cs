@@ -1,0 +1,6 @@
+/// <summary>
+/// Mirrors the static member of UnityEngine.MonoBehaviour.
+/// </summary>
+public interface IMonoBehaviour {
+    void print(object message);
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Mirrors UnityEngine.ParticlePhysicsExtensions.
+/// </summary>
+public interface IParticlePhysicsExtensions {
+    int GetSafeCollisionEventSize(ParticleSystem ps);
+}
