@@ -42,6 +42,27 @@ public static class GameObjectExtensionMethods
         return false;
     }
 
+    /// <summary>
+    /// The layers that objects on layer collide with, as a mask; layer -1 stands for the
+    /// object's own layer.
+    /// </summary>
+    public static int GetCollisionMask(this GameObject @this, int layer = -1)
+    {
+        if (layer == -1)
+        {
+            layer = @this.layer;
+        }
+        var mask = 0;
+        for (var i = 0; i < 32; i++)
+        {
+            if (!Physics.GetIgnoreLayerCollision(layer, i))
+            {
+                mask |= 1 << i;
+            }
+        }
+        return mask;
+    }
+
     public static RectTransform GetRectTransform(this GameObject @this)
     {
         return @this.GetComponent<RectTransform>();
