@@ -1,7 +1,6 @@
 using System;
 using UniRx;
 using UnityEngine;
-using UltimateFractions;
 using System.Collections.Generic;
 
 public enum UnitType {
@@ -12,6 +11,9 @@ public enum UnitType {
     Tower,
     Collectable,
 	ChallengeSpawner,
+	Structure,
+	Ground,
+	Air,
 }
 /// <summary>
 /// Contract for anything on the battlefield; as an ITransform, IAbilityEffectHandler and
