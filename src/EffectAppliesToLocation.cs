@@ -1,0 +1,14 @@
+/// <summary>
+/// Which units an ability effect applies to.
+/// </summary>
+public enum EffectAppliesToLocation
+{
+	Caster,
+	Target,
+	AreaFriendly,
+	AreaFriendlyExceptCaster,
+	AreaEnemy,
+	AreaLandEnemy,
+	WorldFriendly,
+	WorldEnemy
+}

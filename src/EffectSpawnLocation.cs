@@ -1,0 +1,10 @@
+/// <summary>
+/// Where an ability effect's prefab is spawned.
+/// </summary>
+public enum EffectSpawnLocation
+{
+	Self,
+	Target,
+	TargetPosition,
+	CasterDeath
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of front-end event.
+/// </summary>
+public enum EventDataType
+{
+	News
+}

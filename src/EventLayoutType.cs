@@ -1,0 +1,8 @@
+/// <summary>
+/// Where an event panel puts its header.
+/// </summary>
+public enum EventLayoutType
+{
+	HeaderTop,
+	HeaderBottom
+}

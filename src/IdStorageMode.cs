@@ -1,0 +1,10 @@
+/// <summary>
+/// Phase that UniqueIdentifier draws new ids for; each has its own range.
+/// </summary>
+public enum IdStorageMode
+{
+	Initial,
+	BeforeBattle,
+	BattleHost,
+	BattleClient
+}

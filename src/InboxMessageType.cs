@@ -1,0 +1,8 @@
+/// <summary>
+/// Kind of inbox message.
+/// </summary>
+public enum InboxMessageType
+{
+	RewardMessage,
+	InfoMessage
+}

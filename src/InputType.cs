@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of input InputManager polls for.
+/// </summary>
+public enum InputType
+{
+	ButtonDown
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Op codes of battle-wide network messages, apart from EntityManager's negative ones.
+/// </summary>
+public enum NetworkMessageType
+{
+	SetUnitForTeam,
+	Pinata
+}

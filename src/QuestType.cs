@@ -1,0 +1,8 @@
+/// <summary>
+/// Kind of quest.
+/// </summary>
+public enum QuestType
+{
+	Daily,
+	Event
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Card rarity; the number orders cards from common to legendary.
+/// </summary>
+public enum RarityType
+{
+	Common,
+	Uncommon,
+	Rare,
+	Legendary,
+	Weapon
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Social sign-in services.
+/// </summary>
+public enum SocialServiceType
+{
+	Facebook,
+	GooglePlay,
+	GameCenter
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// A store purchase, as IStoreManager reports it.
+/// </summary>
+public class StorePurchaseData
+{
+	public int HardCurrencyPurchased;
+	public int SoftCurrencyPurchased;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Creep wave row; the game reads none of its fields.
+/// </summary>
+public class WaveData
+{
+}
