@@ -209,8 +209,9 @@ public class MenuStack : IMenuStack, IDisposable
   /// </summary>
   /// <param name="menuPrefab">The menu to push.</param>
   /// <param name="menuParams">The parameters to be passed to the menu controller.</param>
-  public void PushMenu(string menuPrefab, object menuParams = null, bool ignoreStateChange = false)
+  public void PushMenu(string menuPrefab, object menuParams = null, bool ignoreStateChange = false, bool animate = false)
   {
+    ignoreStateChange |= animate;
     if(ignoreStateChange || !(Pushing || Popping))
     {
       if(string.IsNullOrEmpty(menuPrefab))
@@ -298,8 +299,9 @@ public class MenuStack : IMenuStack, IDisposable
   /// <summary>
   /// Pop the current menu off the stack.
   /// </summary>
-  public void PopMenu(bool ignoreStateChange = false)
+  public void PopMenu(bool ignoreStateChange = false, bool animate = false, bool waitForInit = false, bool containerCloseRequest = false)
   {
+    ignoreStateChange |= animate || waitForInit || containerCloseRequest;
     if(ignoreStateChange || !(Pushing || Popping))
     {
       // An empty stack logs an error and returns before the margin starts.

@@ -67,5 +67,33 @@ public class MessageMenuController : MonoBehaviour, IMenuControllerEnter, IMenuC
         }
     }
 
+    /// <summary>
+    /// Slides the text in from the left; once in, it stays for the stay duration and then the
+    /// queue pops it.
+    /// </summary>
+    public IObservable<Unit> Enter()
+    {
+        var entered = new AsyncSubject<Unit>();
+        Easing.ObservableEase(_easeIn, _easingDuration, -Text.rectTransform.rect.width, 0f)
+            .Subscribe(x => Text.rectTransform.SetLocalX(x), () =>
+            {
+                entered.OnNext(Unit.Default);
+                entered.OnCompleted();
+                TimerManager.ObserveAfter(_stayDuration).Subscribe(_ => MessageQueue.PopMessage()).AddTo(this);
+            })
+            .AddTo(this);
+        return entered;
+    }
+
+    /// <summary>
+    /// Slides the text on out to the right.
+    /// </summary>
+    public IObservable<Unit> Exit()
+    {
+        return Easing.ObservableEase(_easeOut, _easingDuration, 0f, Text.rectTransform.rect.width)
+            .Do(x => Text.rectTransform.SetLocalX(x))
+            .AsUnitObservable();
+    }
+
     private MessageMenuControllerParams TypedParams { get { return (MessageMenuControllerParams) MenuParams; } }
 }

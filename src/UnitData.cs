@@ -15,6 +15,7 @@ public class UnitData
 	public string basicAbilityId;
 	public Dictionary<UnitType, string> basicAbilityOverrides;
 	public string deathAbilityId;
+	public string birthStatusConditionId;
 	public float? decayPercentagePerSecond;
 	public string locName;
 	public string idleAnimationPath;

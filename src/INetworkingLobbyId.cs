@@ -1,0 +1,6 @@
+/// <summary>
+/// Identifies a network lobby.
+/// </summary>
+public interface INetworkingLobbyId
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a component that has a place in the world; ITransformExtensionMethods reads and sets it.
+/// </summary>
+public interface ITransform
+{
+}
