@@ -1140,7 +1140,7 @@ public class Hero : MonoBehaviour, IHero, ITransform
 	{
 		var attackTarget = Targeter.GetAttackTarget();
 
-		return Actor.TryBasicAttack(attackTarget, lookAtTarget: true);
+		return Actor.TryBasicAttack(attackTarget, allowBasicAttack: true);
 	}
 
 	private void ThrottledUpdate()

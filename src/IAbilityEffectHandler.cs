@@ -1,6 +1,7 @@
 /// <summary>
 /// Something ability effects act on: it takes damage, healing and status conditions. UnitType is
-/// null for a target that is not a unit.
+/// null for a target that is not a unit. ApplyDamage's bypassShield and reflectOverlayOverride are
+/// Actor's suppressPinata and sendPinata.
 /// </summary>
 public interface IAbilityEffectHandler
 {
@@ -8,7 +9,7 @@ public interface IAbilityEffectHandler
 	Team Team { get; }
 	bool IsDead { get; }
 
-	void ApplyDamage(float amount, bool suppressPinata = false, bool sendPinata = false, bool suppressFlash = false);
+	void ApplyDamage(float amount, bool bypassShield = false, bool reflectOverlayOverride = false, bool suppressFlash = false);
 	void RestoreHealth(float amount);
 	void ApplyStatusCondition(StatusConditionParameters parameters);
 	void RemoveStatusCondition(StatusConditionParameters parameters);

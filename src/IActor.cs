@@ -1,5 +1,6 @@
 /// <summary>
 /// A battle unit driven by its unit data: basic attacks, decay, and stat rescaling.
+/// TryBasicAttack's allowBasicAttack is Actor's lookAtTarget.
 /// </summary>
 public interface IActor : IGameUnit
 {
@@ -9,7 +10,7 @@ public interface IActor : IGameUnit
 	bool AllowBasicAttack { get; set; }
 	bool CanBeTargeted { get; }
 
-	bool TryBasicAttack(IGameUnit target, bool lookAtTarget = false, bool interruptAbilities = false);
+	bool TryBasicAttack(IGameUnit target, bool allowBasicAttack = false, bool interruptAbilities = false);
 	void TryStartDecay();
 	void Replicate(float statMultiplier);
 	void RescaleStats(float scaleFactor);

@@ -267,12 +267,13 @@ public class Projectile : MonoBehaviour
 					CalculatedDamage *= ProjectileData.damageMultiplier[(abilityEffectHandler as IGameUnit).UnitType];
 				}
 
-				// A reflecting target takes nothing itself; the damage goes to the caster instead.
+				// A reflecting target takes nothing itself; the damage goes to the caster instead,
+				// bypassing the caster's shield.
 				if ((abilityEffectHandler as Actor).IsReflectingAbility)
 				{
 					// Apply damage to our caster if possible.
 					if (CasterUnit.IsAlive() && !CasterUnit.IsDead)
-					{ ((IAbilityEffectHandler)CasterUnit).ApplyDamage(CalculatedDamage, suppressPinata: true, sendPinata: true); }
+					{ ((IAbilityEffectHandler)CasterUnit).ApplyDamage(CalculatedDamage, bypassShield: true, reflectOverlayOverride: true); }
 				}
 				else
 				{

@@ -5,4 +5,5 @@ public class StorePurchaseData
 {
 	public int HardCurrencyPurchased;
 	public int SoftCurrencyPurchased;
+	public string ChestPurchased;
 }
