@@ -21,7 +21,7 @@ public interface IQuestManager
     int ProgressForQuestId(string questId);
     int LoopingIndexForQuestId(string questId);
 
-    void MatchPlayed(bool win, bool tutorial);
+    void MatchPlayed(bool win, bool tutorial = false);
 
     void PlayerLevelUp();
     void MedalLevelUp();

@@ -1,0 +1,75 @@
+// Stand-in for the game's SaveDataManager, which the first commit lacks: written from ISaveDataManager and its callers.
+using System;
+using System.Collections.Generic;
+using GameSparks.Core;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UniRx;
+using Zenject;
+
+/// <summary>
+/// Loads the player's save data from the server once and hands each manager its JSON by key. The
+/// reply of SaveData_GetSaveData is one object with a member per key.
+/// </summary>
+public class SaveDataManager : ISaveDataManager, IDisposable
+{
+	/// <summary>
+	/// What a new account gets for a key its save data lacks, where the reader needs more than "{}".
+	/// </summary>
+	static readonly Dictionary<string, string> kNewAccountJSON = new Dictionary<string, string>
+	{
+		{ "PlayerLevelManagerData", "{\"xp\":0,\"level\":0}" },
+		{ "LockedChestManagerData", "{\"ChestIdForSlot\":[null,null,null,null],\"MedalLevelForSlot\":[0,0,0,0],\"CurrentUnlockingChestIndex\":-1,\"ChestUnlockTime\":0}" },
+		{ "AchievementManagerData", "{\"AchievementPotentials\":{},\"AchievementLevels\":{},\"CollectedCardIds\":[],\"LevelFiveHeroCardIds\":[]}" },
+		{ "DecksManagerData", "{\"Decks\":{},\"OwnedCards\":{}}" },
+	};
+
+	[Inject]
+	IGameSparksManager GameSparksManager;
+
+	[Inject]
+	IUpdateManager UpdateManager;
+
+	JObject _saveData;
+
+	readonly CompositeDisposable _disposables = new CompositeDisposable();
+
+	public IObservable<Unit> WhenReady()
+	{
+		return UpdateManager.WhenAsObservable(() => _saveData != null);
+	}
+
+	public string GetJSON(string key)
+	{
+		var json = TryGetJSON(key);
+		if (json != null)
+		{
+			return json;
+		}
+
+		// TutorialStepManager reads "{}" as a new account.
+		return kNewAccountJSON.ContainsKey(key) ? kNewAccountJSON[key] : "{}";
+	}
+
+	public string TryGetJSON(string key)
+	{
+		JToken token;
+		return _saveData.TryGetValue(key, out token) ? token.ToString(Formatting.None) : null;
+	}
+
+	public void Dispose()
+	{
+		_disposables.Dispose();
+	}
+
+	[Inject]
+	void OnInject()
+	{
+		// Nothing else signs in at boot: SendRequest authenticates the device first when GS is not
+		// authenticated, so this request is what starts the sign-in.
+		UpdateManager.WhenAsObservable(() => GS.Available)
+			.SelectMany(_ => GameSparksManager.SendRequest("SaveData", "GetSaveData"))
+			.Subscribe(response => _saveData = JObject.Parse(response))
+			.AddTo(_disposables);
+	}
+}
