@@ -6,9 +6,9 @@ using UniRx;
 using Zenject;
 
 /// <summary>
-/// Three quest slots loaded from save data. Progress is counted here, one step per matching event;
-/// a quest that reaches its amount is reported as completed and the server answers with the rewards
-/// and the quests for the slots (QuestCompletionResults).
+/// Three quest slots loaded from save data. Progress is counted here, one step per level-up of the
+/// quest's kind; a quest that reaches its amount is reported as completed. The server answers with
+/// the rewards and the quests for the slots (QuestCompletionResults).
 /// </summary>
 public class QuestManager : IQuestManager, IDisposable
 {
@@ -81,20 +81,14 @@ public class QuestManager : IQuestManager, IDisposable
 	}
 
 	/// <summary>
-	/// Tutorial matches count for no quest.
+	/// The server answers with the quests for the slots and any rewards the match completed.
 	/// </summary>
 	public void MatchPlayed(bool win, bool tutorial)
 	{
-		if (tutorial)
-		{
-			return;
-		}
-
-		Progress(CompleteConditionType.MatchPlayed);
-		if (win)
-		{
-			Progress(CompleteConditionType.MatchWon);
-		}
+		GameSparksManager.SendRequest("QuestManager", "MatchPlayed", "win", win.ToString(), "tutorial", tutorial.ToString())
+			.Select(JsonConvert.DeserializeObject<QuestCompletionResults>)
+			.Subscribe(results => ReceiveQuestResults(results, true))
+			.AddTo(_disposables);
 	}
 
 	public void PlayerLevelUp()
