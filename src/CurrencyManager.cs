@@ -16,11 +16,13 @@ public class CurrencyManager : ICurrencyManager, IDisposable
 	readonly CompositeDisposable _disposables = new CompositeDisposable();
 	bool _hasLoaded;
 
-	[Inject]
-	ISaveDataManager SaveDataManager;
-
+	// Injected first: WhenReady needs only this, and it can be called while the other fields are
+	// still being resolved (the startup graph is circular).
 	[Inject]
 	IUpdateManager UpdateManager;
+
+	[Inject]
+	ISaveDataManager SaveDataManager;
 
 	public IObservable<Unit> WhenReady()
 	{

@@ -14,16 +14,19 @@ public class QuestManager : IQuestManager, IDisposable
 {
 	const int kSlotCount = 3;
 
-	[Inject] ICurrencyManager CurrencyManager;
-	[Inject] IDecksManager DecksManager;
-	[Inject] IDesignDataManager DesignDataManager;
+	// Injected first: WhenReady needs only these, and it can be called while the other fields are
+	// still being resolved (the startup graph is circular).
 	[Inject] IFortressDataCache FortressDataCache;
-	[Inject] IFrontEndMessageManager FrontEndMessageManager;
+	[Inject] IUpdateManager UpdateManager;
+	[Inject] ICurrencyManager CurrencyManager;
+	[Inject] IDesignDataManager DesignDataManager;
 	[Inject] IGameSparksManager GameSparksManager;
 	[Inject] IPlayerLevelManager PlayerLevelManager;
 	[Inject] ISaveDataManager SaveDataManager;
 	[Inject] IServerTime ServerTime;
-	[Inject] IUpdateManager UpdateManager;
+
+	IDecksManager DecksManager;
+	IFrontEndMessageManager FrontEndMessageManager;
 
 	QuestManagerData _questManagerData;
 	readonly ReactiveProperty<string>[] _questInSlot = new ReactiveProperty<string>[kSlotCount];
@@ -195,9 +198,16 @@ public class QuestManager : IQuestManager, IDisposable
 		_disposables.Dispose();
 	}
 
+	/// <summary>
+	/// These two lead back to FrontEndMessageManager, whose OnInject calls WhenReady, so they are
+	/// taken once every field is set.
+	/// </summary>
 	[Inject]
-	void OnInject()
+	void OnInject(IDecksManager decksManager, IFrontEndMessageManager frontEndMessageManager)
 	{
+		DecksManager = decksManager;
+		FrontEndMessageManager = frontEndMessageManager;
+
 		SaveDataManager.WhenReady()
 			.Subscribe(_ =>
 			{

@@ -24,11 +24,13 @@ public class SaveDataManager : ISaveDataManager, IDisposable
 		{ "DecksManagerData", "{\"Decks\":{},\"OwnedCards\":{}}" },
 	};
 
-	[Inject]
-	IGameSparksManager GameSparksManager;
-
+	// Injected first: WhenReady needs only this, and it can be called while the other fields are
+	// still being resolved (the startup graph is circular).
 	[Inject]
 	IUpdateManager UpdateManager;
+
+	[Inject]
+	IGameSparksManager GameSparksManager;
 
 	JObject _saveData;
 
