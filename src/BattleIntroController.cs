@@ -720,6 +720,7 @@ public partial class BattleIntroController : MonoBehaviour, IMenuControllerParam
             { BattleFindStatus.Found           ,OnFound                         },
             { BattleFindStatus.NotFound        ,OnNotFound                      },
             { BattleFindStatus.Started         ,OnRandomBattleStarted           },
+            { BattleFindStatus.MatchPlayed     ,OnRandomBattleStarted           },
             { BattleFindStatus.AssemblingTeam  ,OnStartedAssemblingTeam         },
         }[status]();
     }
