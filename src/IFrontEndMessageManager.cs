@@ -2,12 +2,11 @@ using System;
 using UnityEngine;
 using UniRx;
 using Zenject;
-using Fabric.Answers;
 
 /// <summary>
 /// Queues front-end messages and exposes value-change streams.
 /// </summary>
-public interface IFrontEndMessageManager
+public interface IFrontEndMessageManager : IDisposable
 {
 	IObservable<Change<int>> ObserveSoftCurrencyChange();
 
