@@ -24,6 +24,12 @@ public class BatchRecord : IDataBlob
 		MatchExtension
 	}
 
+	// Bits of the flags byte that follows the type.
+	private const int kFlag = 1;
+	private const int kFlag2 = 2;
+	private const int kHasWaypoint = 4;
+	private const int kHasForcedRotation = 8;
+
 	public RecordType Type;
 	public ushort Id;
 	public ushort CasterId;
@@ -40,6 +46,9 @@ public class BatchRecord : IDataBlob
 	/// The effect index, batch index, capture state or energy.
 	/// </summary>
 	public int Number;
+	/// <summary>
+	/// Sent as a whole number, as EntityHealth rounds health down.
+	/// </summary>
 	public float Health;
 	/// <summary>
 	/// sendPinata, knockbackOn or addOrRemove.
@@ -55,7 +64,11 @@ public class BatchRecord : IDataBlob
 
 	public int ReadBytes(INetworkSerializer NetworkSerializer, List<Byte> bytes, int counter)
 	{
+		byte flags = 0;
 		var i = NetworkSerializer.ReadEnum(bytes, counter, ref Type);
+		i = NetworkSerializer.ReadByte(bytes, i, ref flags);
+		Flag = (flags & kFlag) != 0;
+		Flag2 = (flags & kFlag2) != 0;
 		switch (Type)
 		{
 			case RecordType.UnitSpawn:
@@ -75,28 +88,24 @@ public class BatchRecord : IDataBlob
 				i = NetworkSerializer.ReadUShort(bytes, i, ref TargetId);
 				return NetworkSerializer.ReadVector3(bytes, i, ref TargetPosition);
 			case RecordType.Health:
+				var health = 0;
 				i = NetworkSerializer.ReadUShort(bytes, i, ref Id);
-				i = NetworkSerializer.ReadFloat32(bytes, i, ref Health);
-				i = NetworkSerializer.ReadBool(bytes, i, ref Flag);
-				return NetworkSerializer.ReadBool(bytes, i, ref Flag2);
+				i = NetworkSerializer.ReadInt(bytes, i, ref health);
+				Health = health;
+				return i;
 			case RecordType.Ability:
 				i = NetworkSerializer.ReadUShort(bytes, i, ref Id);
 				i = NetworkSerializer.ReadString(bytes, i, ref AbilityId);
 				return NetworkSerializer.ReadUShort(bytes, i, ref TargetId);
 			case RecordType.Waypoint:
-				var hasWaypoint = false;
-				var hasForcedRotation = false;
 				i = NetworkSerializer.ReadInt(bytes, i, ref Number);
-				i = NetworkSerializer.ReadBool(bytes, i, ref hasWaypoint);
-				if (hasWaypoint)
-				{
-					i = NetworkSerializer.ReadVector3(bytes, i, ref Waypoint);
-				}
-				i = NetworkSerializer.ReadBool(bytes, i, ref Flag);
-				i = NetworkSerializer.ReadBool(bytes, i, ref Flag2);
 				i = NetworkSerializer.ReadUShort(bytes, i, ref TargetId);
-				i = NetworkSerializer.ReadBool(bytes, i, ref hasForcedRotation);
-				if (hasForcedRotation)
+				if ((flags & kHasWaypoint) != 0)
+				{
+					i = NetworkSerializer.ReadVector3(bytes, i, ref Position);
+					Waypoint = Position;
+				}
+				if ((flags & kHasForcedRotation) != 0)
 				{
 					i = NetworkSerializer.ReadQuaternion(bytes, i, ref Rotation);
 					ForcedRotation = Rotation;
@@ -107,7 +116,6 @@ public class BatchRecord : IDataBlob
 				return NetworkSerializer.ReadUShort(bytes, i, ref TargetId);
 			case RecordType.StatusCondition:
 				i = NetworkSerializer.ReadUShort(bytes, i, ref Id);
-				i = NetworkSerializer.ReadBool(bytes, i, ref Flag);
 				i = NetworkSerializer.ReadString(bytes, i, ref Text);
 				return NetworkSerializer.ReadVector3(bytes, i, ref Position);
 			case RecordType.Despawn:
@@ -131,6 +139,8 @@ public class BatchRecord : IDataBlob
 	public void WriteBytes(INetworkSerializer NetworkSerializer, List<Byte> bytes)
 	{
 		NetworkSerializer.AddEnum(bytes, Type);
+		NetworkSerializer.AddByte(bytes, (byte)((Flag ? kFlag : 0) | (Flag2 ? kFlag2 : 0)
+			| (Waypoint.HasValue ? kHasWaypoint : 0) | (ForcedRotation.HasValue ? kHasForcedRotation : 0)));
 		switch (Type)
 		{
 			case RecordType.UnitSpawn:
@@ -153,9 +163,7 @@ public class BatchRecord : IDataBlob
 				break;
 			case RecordType.Health:
 				NetworkSerializer.AddUShort(bytes, Id);
-				NetworkSerializer.AddFloat32(bytes, Health);
-				NetworkSerializer.AddBool(bytes, Flag);
-				NetworkSerializer.AddBool(bytes, Flag2);
+				NetworkSerializer.AddInt(bytes, (int)Health);
 				break;
 			case RecordType.Ability:
 				NetworkSerializer.AddUShort(bytes, Id);
@@ -164,15 +172,11 @@ public class BatchRecord : IDataBlob
 				break;
 			case RecordType.Waypoint:
 				NetworkSerializer.AddInt(bytes, Number);
-				NetworkSerializer.AddBool(bytes, Waypoint.HasValue);
+				NetworkSerializer.AddUShort(bytes, TargetId);
 				if (Waypoint.HasValue)
 				{
 					NetworkSerializer.AddVector3(bytes, Waypoint.Value);
 				}
-				NetworkSerializer.AddBool(bytes, Flag);
-				NetworkSerializer.AddBool(bytes, Flag2);
-				NetworkSerializer.AddUShort(bytes, TargetId);
-				NetworkSerializer.AddBool(bytes, ForcedRotation.HasValue);
 				if (ForcedRotation.HasValue)
 				{
 					NetworkSerializer.AddQuaternion(bytes, ForcedRotation.Value);
@@ -184,7 +188,6 @@ public class BatchRecord : IDataBlob
 				break;
 			case RecordType.StatusCondition:
 				NetworkSerializer.AddUShort(bytes, Id);
-				NetworkSerializer.AddBool(bytes, Flag);
 				NetworkSerializer.AddString(bytes, Text);
 				NetworkSerializer.AddVector3(bytes, Position);
 				break;

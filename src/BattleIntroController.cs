@@ -209,7 +209,7 @@ public partial class BattleIntroController : MonoBehaviour, IMenuControllerParam
 
     public IObservable<Unit> ForceExit()
     {
-        return Observable.FromEvent<Action>(
+        return Observable.FromEvent(
             e => _onExited += e,
             e => _onExited -= e)
             .DoOnSubscribe(() => MenuStack.PopMenu(containerCloseRequest: false));
