@@ -5,7 +5,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
-using Logspect;
 
 public partial class BattleIntroController : MonoBehaviour, IMenuControllerParameters, IMenuControllerInitialize, IMenuControllerExit
 {    
@@ -210,7 +209,7 @@ public partial class BattleIntroController : MonoBehaviour, IMenuControllerParam
 
     public IObservable<Unit> ForceExit()
     {
-        return Observable.FromEvent<Action>(
+        return Observable.FromEvent(
             e => _onExited += e,
             e => _onExited -= e)
             .DoOnSubscribe(() => MenuStack.PopMenu(containerCloseRequest: false));
@@ -720,6 +719,7 @@ public partial class BattleIntroController : MonoBehaviour, IMenuControllerParam
             { BattleFindStatus.Found           ,OnFound                         },
             { BattleFindStatus.NotFound        ,OnNotFound                      },
             { BattleFindStatus.Started         ,OnRandomBattleStarted           },
+            { BattleFindStatus.MatchPlayed     ,OnRandomBattleStarted           },
             { BattleFindStatus.AssemblingTeam  ,OnStartedAssemblingTeam         },
         }[status]();
     }
