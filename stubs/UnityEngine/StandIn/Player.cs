@@ -115,6 +115,13 @@ namespace UnityEngine.StandIn
             Resources.cache.Clear();
             PlayerPrefs.Forget();
             Time.Reset();
+            if (HasQuit)
+            {
+                // UniRx's dispatcher refuses to come back once OnApplicationQuit has reached it.
+                var dispatcher = Type.GetType("UniRx.MainThreadDispatcher, UniRx");
+                var quitting = dispatcher == null ? null : dispatcher.GetField("isQuitting", BindingFlags.Static | BindingFlags.NonPublic);
+                if (quitting != null) quitting.SetValue(null, false);
+            }
             HasQuit = false;
             _lastFrame = _clock.Elapsed.TotalSeconds;
         }
