@@ -21,8 +21,6 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
 
         // An operation that waits on something else (a web request) says so here.
         internal virtual bool Waiting { get { return false; } }
@@ -35,7 +33,6 @@ namespace UnityEngine
             if (_finish != null) _finish();
             progress = 1f;
             isDone = true;
-            if (completed != null) completed(this);
             return true;
         }
     }

@@ -12,13 +12,10 @@ namespace UnityEngine.SceneManagement
 
         SceneManager.Data Data { get { return SceneManager.Get(_handle); } }
 
-        public int handle { get { return _handle; } }
+        internal int handle { get { return _handle; } }
         public string name { get { return Data == null ? null : Data.name; } }
-        public string path { get { return Data == null ? "" : Data.path; } }
-        public int buildIndex { get { return Data == null ? -1 : Data.buildIndex; } }
         public bool isLoaded { get { return Data != null && Data.isLoaded; } }
         public bool IsValid() { return Data != null; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
 
         public GameObject[] GetRootGameObjects()
         {

@@ -13,7 +13,6 @@ namespace UnityEngine.SceneManagement
         internal class Data
         {
             public string name, path;
-            public int buildIndex;
             public bool isLoaded;
         }
 
@@ -31,7 +30,7 @@ namespace UnityEngine.SceneManagement
             _scenes.Clear(); _loaded.Clear(); _pending.Clear();
             _active = _building = 0;
             _nextHandle = DontDestroyOnLoadHandle + 1;
-            _scenes[DontDestroyOnLoadHandle] = new Data { name = "DontDestroyOnLoad", path = "", buildIndex = -1, isLoaded = true };
+            _scenes[DontDestroyOnLoadHandle] = new Data { name = "DontDestroyOnLoad", path = "", isLoaded = true };
         }
 
         internal static Data Get(int handle) { Data d; return _scenes.TryGetValue(handle, out d) ? d : null; }
@@ -48,7 +47,7 @@ namespace UnityEngine.SceneManagement
         static Scene NewScene(string name, int buildIndex)
         {
             var h = _nextHandle++;
-            _scenes[h] = new Data { name = name, path = buildIndex < 0 ? "" : "Assets/" + name + ".unity", buildIndex = buildIndex };
+            _scenes[h] = new Data { name = name, path = buildIndex < 0 ? "" : "Assets/" + name + ".unity" };
             return new Scene(h);
         }
 
@@ -125,7 +124,7 @@ namespace UnityEngine.SceneManagement
         {
             if (!scene.isLoaded || scene.handle == DontDestroyOnLoadHandle) return false;
             if (_loaded.Count > 1) return true;
-            Debug.LogWarning("Unloading the last loaded scene " + scene.path + "(" + scene.name + "), is not supported.");
+            Debug.LogWarning("Unloading the last loaded scene (" + scene.name + ") is not supported.");
             return false;
         }
 
