@@ -17,6 +17,7 @@ namespace UnityEngine
         internal bool isAsset, destroying;
         internal bool _activeSelf = true;
 
+        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
 
         internal GameObject(string name, bool asset)
@@ -30,6 +31,7 @@ namespace UnityEngine
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
         public bool activeSelf { get { return _activeSelf; } }
         public bool activeInHierarchy { get { return _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         public Scene scene { get { return new Scene(transform.root.gameObject.sceneHandle); } }

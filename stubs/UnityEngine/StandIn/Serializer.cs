@@ -158,7 +158,7 @@ namespace UnityEngine.StandIn
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name, false) { tag = source.tag, _activeSelf = source._activeSelf };
+            var go = new GameObject(source.name, false) { tag = source.tag, layer = source.layer, _activeSelf = source._activeSelf };
             map[source] = go;
             var st = source.transform;
             if (st is RectTransform) go.Attach((Component)New(typeof(RectTransform)));
