@@ -19,4 +19,13 @@ public static class DictionaryExtensions
         dictionary.TryGetValue(key, out value);
         return value;
     }
+
+    /// <summary>
+    /// The value stored under key, or defaultValue when the key is missing.
+    /// </summary>
+    public static TValue TryGetValue<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue)
+    {
+        TValue value;
+        return dictionary.TryGetValue(key, out value) ? value : defaultValue;
+    }
 }

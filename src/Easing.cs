@@ -1,3 +1,4 @@
+using System;
 using UniRx;
 using UnityEngine;
 
@@ -95,5 +96,13 @@ public static class Easing
             .TakeWhile(elapsed => elapsed < time)
             .Select(elapsed => Interpolate(from, to, elapsed / time, function))
             .Concat(Observable.Return(Interpolate(from, to, 1, function)));
+    }
+
+    /// <summary>
+    /// The same, with from and to read when the ease is subscribed to.
+    /// </summary>
+    public static IObservable<float> ObservableEase(Function function, float time, Func<float> from, Func<float> to)
+    {
+        return Observable.Defer(() => ObservableEase(function, time, from(), to()));
     }
 }

@@ -2,13 +2,29 @@ using UnityEngine;
 
 public static class RectTransformExtensionMethods {
 
+    public static float GetWidth(this RectTransform @this) {
+        return @this.rect.width;
+    }
+
+    public static float GetHeight(this RectTransform @this) {
+        return @this.rect.height;
+    }
+
+    public static void SetWidth(this RectTransform @this, float width) {
+        @this.sizeDelta = new Vector2(width, @this.sizeDelta.y);
+    }
+
+    public static void SetHeight(this RectTransform @this, float height) {
+        @this.sizeDelta = new Vector2(@this.sizeDelta.x, height);
+    }
+
     /// <summary>
-    /// The rect's area in world space, from its bottom-left to its top-right world corner.
+    /// The rect's area in world space, from its bottom-left to its top-right corner.
     /// </summary>
     public static Rect WorldRect(this RectTransform @this) {
-        var corners = new Vector3[4];
-        @this.GetWorldCorners(corners);
-        return new Rect(corners[0].x, corners[0].y, corners[2].x - corners[0].x, corners[2].y - corners[0].y);
+        Vector2 min = @this.TransformPoint(@this.rect.min);
+        Vector2 max = @this.TransformPoint(@this.rect.max);
+        return new Rect(min.x, min.y, max.x - min.x, max.y - min.y);
     }
 
     /// <summary>

@@ -94,7 +94,7 @@ public static class UIExtensions
 	/// </summary>
 	/// <param name="obj">Object where we need to raise the event</param>
 	/// <param name="eventData">Event data.</param>
-	public static void BubbleUpEvent<T> (GameObject obj, BaseEventData eventData) where T : class, IEventSystemHandler
+	public static void BubbleUpEvent<T> (this GameObject obj, BaseEventData eventData) where T : class, IEventSystemHandler
 	{
 		if (obj.transform.parent != null) {
 			// Finds the nearest ancestor that handles T, starting from the parent so the object
