@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a component that checks its own setup.
+/// </summary>
+public interface IValidate
+{
+}
