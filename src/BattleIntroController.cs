@@ -209,7 +209,7 @@ public partial class BattleIntroController : MonoBehaviour, IMenuControllerParam
 
     public IObservable<Unit> ForceExit()
     {
-        return Observable.FromEvent<Action>(
+        return Observable.FromEvent(
             e => _onExited += e,
             e => _onExited -= e)
             .DoOnSubscribe(() => MenuStack.PopMenu(containerCloseRequest: false));
@@ -719,6 +719,7 @@ public partial class BattleIntroController : MonoBehaviour, IMenuControllerParam
             { BattleFindStatus.Found           ,OnFound                         },
             { BattleFindStatus.NotFound        ,OnNotFound                      },
             { BattleFindStatus.Started         ,OnRandomBattleStarted           },
+            { BattleFindStatus.MatchPlayed     ,OnRandomBattleStarted           },
             { BattleFindStatus.AssemblingTeam  ,OnStartedAssemblingTeam         },
         }[status]();
     }
