@@ -1,0 +1,9 @@
+/// <summary>
+/// Outcome of asking the server for a new display name.
+/// </summary>
+public enum SetDisplayNameResult
+{
+	Success,
+	Unavailable,
+	Error
+}
