@@ -1,5 +1,5 @@
 /// <summary>
-/// Outcome of changing the player's display name.
+/// Outcome of asking the server for a new display name.
 /// </summary>
 public enum SetDisplayNameResult
 {
