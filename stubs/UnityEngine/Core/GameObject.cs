@@ -19,10 +19,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool asset)
         {
@@ -39,7 +35,6 @@ namespace UnityEngine
         public bool activeSelf { get { return _activeSelf; } }
         public bool activeInHierarchy { get { return _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         public Scene scene { get { return new Scene(transform.root.gameObject.sceneHandle); } }
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SetActive(bool value)
         {
@@ -53,14 +48,20 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType)
         {
-            foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { r.m_Type0, r.m_Type1 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+            AddRequired(componentType, t => AddComponent(t));
             var c = (Component)Serializer.Create(componentType);
             Attach(c);
             var mb = c as MonoBehaviour;
             if (mb != null && !isAsset && Player.Suspended == 0 && activeInHierarchy) Player.Activate(mb);
             return c;
+        }
+
+        // Unity keeps the components that a [RequireComponent] names on the object.
+        internal void AddRequired(Type componentType, Action<Type> add)
+        {
+            foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var t in new[] { r.m_Type0, r.m_Type1 })
+                    if (t != null && GetComponent(t) == null) add(t);
         }
 
         internal void Attach(Component c)
