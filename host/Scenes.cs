@@ -1,0 +1,115 @@
+// The scenes of the build, in build order. Unity's scene assets are not in this repo: each builder creates only the root
+// objects the game's code names and the serialized values its path reads (prefab file form, see PrefabFile), nothing
+// visual. The Boot scene's name is never written in code; the others are named as the code loads them.
+using UnityEngine.StandIn;
+
+namespace Host
+{
+    public static class Scenes
+    {
+        public static void Register()
+        {
+            Player.RegisterScene("Boot", _ => Player.Build("""
+                {
+                  "name": "BootGameState",
+                  "components": [
+                    { "type": "Zenject.SceneContext" },
+                    {
+                      "type": "BootGameState",
+                      "fields": {
+                        "_logos": [ { "ref": "Logo" } ], "_sublogos": [ { "ref": "Sublogo" } ], "_logoAudio": [ { "_Path": "" } ],
+                        "_nextGameState": { "_Path": "FrontendGameStateScene" }, "_preTutorialGameState": { "_Path": "PreTutorialGameStateScene" }
+                      }
+                    }
+                  ],
+                  "children": [
+                    { "name": "Logo", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                    { "name": "Sublogo", "components": [ { "type": "UnityEngine.UI.Image" } ] }
+                  ]
+                }
+                """));
+
+            Player.RegisterScene("PreTutorialGameStateScene", _ => Player.Build("""
+                {
+                  "name": "PreTutorialGameState",
+                  "components": [
+                    { "type": "Zenject.SceneContext" },
+                    { "type": "PreTutorialGameState", "fields": { "HeroSelectController": { "ref": "HeroSelectMenu" } } }
+                  ],
+                  "children": [
+                    {
+                      "name": "HeroSelectMenu", "active": false,
+                      "components": [
+                        {
+                          "type": "HeroSelectController",
+                          "fields": {
+                            "_grid": { "ref": "HeroSelectMenu/Grid" }, "_heroName": { "ref": "HeroSelectMenu/Text" }, "_levelText": { "ref": "HeroSelectMenu/Text" },
+                            "_xpText": { "ref": "HeroSelectMenu/Text" }, "_xpBar": { "ref": "HeroSelectMenu/Image" }, "_heroCutoutShade": { "ref": "HeroSelectMenu/Image" },
+                            "_heroCutout": { "ref": "HeroSelectMenu/Grid" }, "_CloseButton": { "ref": "HeroSelectMenu/Text" },
+                            "_wldInfoBackdrop": { "ref": "HeroSelectMenu/Text" }, "_spdInfoBackdrop": { "ref": "HeroSelectMenu/Text" }, "_dedInfoBackdrop": { "ref": "HeroSelectMenu/Text" }
+                          }
+                        }
+                      ],
+                      "children": [
+                        { "name": "Grid", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                        { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                        { "name": "Image", "components": [ { "type": "UnityEngine.UI.Image" } ] }
+                      ]
+                    }
+                  ]
+                }
+                """));
+
+            Player.RegisterScene("FrontendGameStateScene", _ => Player.Build("""
+                {
+                  "name": "FrontEndGameState",
+                  "components": [
+                    { "type": "Zenject.SceneContext", "fields": { "_monoInstallers": [ { "ref": "", "type": "FrontEndGameStateInstaller" } ] } },
+                    { "type": "FrontEndGameStateInstaller", "fields": { "_frontEndGameState": { "ref": "", "type": "FrontEndGameState" } } },
+                    {
+                      "type": "FrontEndGameState",
+                      "fields": {
+                        "_horizontalScrollSnap": { "ref": "Pages" }, "HorizonalScrollSnalCanvasGroup": { "ref": "Pages" },
+                        "_chestAreaFull": { "ref": "ChestAreaFull" }, "_panelBlocker": { "ref": "PanelBlocker" }, "NetCont": { "ref": "NetworkController" }
+                      }
+                    }
+                  ],
+                  "children": [
+                    {
+                      "name": "Pages",
+                      "components": [
+                        {
+                          "type": "HorizontalScrollSnap_Enhanced",
+                          "fields": { "StartingScreen": 2, "ChildObjects": [ { "ref": "Pages/CashShop" }, { "ref": "Pages/Fortress" }, { "ref": "Pages/Fight" }, { "ref": "Pages/Decks" }, { "ref": "Pages/Leaderboard" } ] }
+                        },
+                        { "type": "UnityEngine.CanvasGroup" }
+                      ],
+                      "children": [
+                        { "name": "CashShop" },
+                        { "name": "Fortress" },
+                        {
+                          "name": "Fight",
+                          "components": [
+                            {
+                              "type": "FrontendMainPanel",
+                              "fields": {
+                                "_battleButtonImage": { "ref": "Pages/Fight/BattleButton" }, "_parentObject": { "ref": "Pages/Fight" },
+                                "_loadingVeil": { "ref": "Pages/Fight/BattleButton" }, "_FindBattleMenu": { "_Path": "Menus/BattleIntroMenu" }
+                              }
+                            }
+                          ],
+                          "children": [ { "name": "BattleButton", "components": [ { "type": "UnityEngine.UI.Image" } ] } ]
+                        },
+                        { "name": "Decks" },
+                        { "name": "Leaderboard" }
+                      ]
+                    },
+                    { "name": "ChestAreaFull", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                    { "name": "PanelBlocker" },
+                    { "name": "NetworkController", "components": [ { "type": "NetworkController" } ] }
+                  ]
+                }
+                """));
+        }
+    }
+}
