@@ -14,7 +14,7 @@ namespace UnityEngine
         public static CameraCallback onPostRender;
 
         public static Camera current { get; private set; }
-        public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
+        public static Camera main { get { return allCameras.FirstOrDefault(c => c.gameObject.tag == "MainCamera"); } }
         public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).ToArray(); } }
         public static int allCamerasCount { get { return allCameras.Length; } }
 
@@ -32,9 +32,9 @@ namespace UnityEngine
         public float farClipPlane { get; set; } = 1000f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-        public float aspect { get { return (float)pixelWidth / pixelHeight; } }
+        public DepthTextureMode depthTextureMode { get; set; }
+
+        static float Aspect { get { return (float)Screen.width / Screen.height; } }
 
         // Unity's camera space looks down -z
         public Matrix4x4 worldToCameraMatrix
@@ -55,13 +55,13 @@ namespace UnityEngine
                 var m = new Matrix4x4();
                 if (orthographic)
                 {
-                    m.m00 = 1f / (orthographicSize * aspect); m.m11 = 1f / orthographicSize;
+                    m.m00 = 1f / (orthographicSize * Aspect); m.m11 = 1f / orthographicSize;
                     m.m22 = -2f / (f - n); m.m23 = -(f + n) / (f - n); m.m33 = 1f;
                 }
                 else
                 {
                     float c = 1f / (float)Math.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
-                    m.m00 = c / aspect; m.m11 = c;
+                    m.m00 = c / Aspect; m.m11 = c;
                     m.m22 = -(f + n) / (f - n); m.m23 = -2f * f * n / (f - n); m.m32 = -1f;
                 }
                 return m;
@@ -87,13 +87,15 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             var v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
 
         public Ray ScreenPointToRay(Vector3 position)
         {
-            var origin = ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, nearClipPlane));
+            var origin = ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, nearClipPlane));
             return new Ray(origin, orthographic ? transform.forward : origin - transform.position);
         }
     }
+
+    public enum DepthTextureMode { }
 }

@@ -8,6 +8,7 @@ namespace UnityEngine
 {
     public sealed class Light : Behaviour
     {
+        public float intensity { get; set; } = 1f;
         public static Light[] GetLights(LightType type, int layer) { return new Light[0]; }
     }
 
@@ -30,12 +31,11 @@ namespace UnityEngine
 
         public static GameObject CreateTerrainGameObject(TerrainData assignTerrain)
         {
-            var go = new GameObject("Terrain", typeof(Terrain));
-            go.GetComponent<Terrain>().terrainData = assignTerrain;
+            var go = new GameObject("Terrain");
+            go.AddComponent<Terrain>();
             return go;
         }
 
-        public TerrainData terrainData { get; set; }
         public void UpdateGIMaterials() { }
         public void UpdateGIMaterials(int x, int y, int width, int height) { }
     }
@@ -53,8 +53,6 @@ namespace UnityEngine
 
     public struct SortingLayer
     {
-        int m_Id;
-
         public static SortingLayer[] layers { get { return new[] { new SortingLayer() }; } }
         public static int GetLayerValueFromID(int id) { return 0; }
         public static int GetLayerValueFromName(string name) { return 0; }

@@ -2,9 +2,19 @@
 // and CubemapFace (Unity is not on these machines): meshes keep what is set; nothing is uploaded or drawn.
 namespace UnityEngine
 {
-    public sealed class Mesh : Object { }
+    public sealed class Mesh : Object
+    {
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public Vector2[] uv { get; set; } = new Vector2[0];
+        public int[] triangles { get; set; } = new int[0];
 
-    public sealed class MeshFilter : Component { }
+        public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
+    }
+
+    public sealed class MeshFilter : Component
+    {
+        public Mesh sharedMesh { get; set; }
+    }
 
     public enum MeshTopology { }
 
