@@ -4,7 +4,7 @@ namespace UnityEngine
 {
     public static class Handheld
     {
-        static int s_IndicatorStyle = -1;
+        static int s_IndicatorStyle = (int)AndroidActivityIndicatorStyle.DontShow;
 
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode = FullScreenMovieControlMode.Full, FullScreenMovieScalingMode scalingMode = FullScreenMovieScalingMode.AspectFit) { return false; }
         public static bool PlayFullScreenMovie(string path) { return false; }
