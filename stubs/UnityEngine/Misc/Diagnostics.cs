@@ -1,18 +1,10 @@
-// Stand-in for Unity's UnityEngine.CrashReport, StackTraceUtility, UnityEventQueueSystem and Caching (Unity is not on
-// these machines): no crash has been recorded, stack traces come from .NET, there is no native event queue and the
-// asset-bundle cache holds nothing.
+// Stand-in for Unity's UnityEngine.StackTraceUtility, UnityEventQueueSystem and Caching (Unity is not on these machines):
+// stack traces come from .NET, there is no native event queue and the asset-bundle cache holds nothing.
 using System;
 using System.Diagnostics;
 
 namespace UnityEngine
 {
-    public sealed class CrashReport
-    {
-        public static CrashReport[] reports { get { return new CrashReport[0]; } }
-        public static CrashReport lastReport { get { return null; } }
-        public static void RemoveAll() { }
-    }
-
     public class StackTraceUtility
     {
         public static string ExtractStackTrace() { return new StackTrace(1, true).ToString(); }

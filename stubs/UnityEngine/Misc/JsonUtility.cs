@@ -51,8 +51,6 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json)) return;
             using (var reader = new JsonTextReader(new StringReader(json)))
                 Json.Populate(reader, objectToOverwrite);
-            var receiver = objectToOverwrite as ISerializationCallbackReceiver;
-            if (receiver != null) receiver.OnAfterDeserialize();
         }
 
         class UnityFields : DefaultContractResolver

@@ -1,6 +1,6 @@
-// Stand-in for Unity's UnityEngine.ParticleSystem, its emission module, ParticlePhysicsExtensions and the legacy
-// ParticleEmitter (Unity is not on these machines): no particle is made. A system keeps whether it was played or stopped
-// (isPlaying, IsAlive) and whether emission is on, as the game reads them back.
+// Stand-in for Unity's UnityEngine.ParticleSystem, its emission module, ParticleSystemRenderer, ParticlePhysicsExtensions
+// and the legacy ParticleEmitter (Unity is not on these machines): no particle is made. A system keeps whether it was
+// played or stopped (isPlaying, IsAlive) and whether emission is on, as the game reads them back.
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
@@ -33,6 +33,8 @@ namespace UnityEngine
     {
         public static int GetSafeCollisionEventSize(this ParticleSystem ps) { return 0; }
     }
+
+    public sealed class ParticleSystemRenderer : Renderer { }
 
     public sealed class ParticleEmitter : Behaviour { }
 }
