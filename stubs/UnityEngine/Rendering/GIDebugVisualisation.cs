@@ -18,9 +18,3 @@ namespace UnityEngineInternal
 
     public enum GITextureType { }
 }
-
-// Unity's UnityEngine.Collections namespace, which several Di* files import and take nothing from.
-namespace UnityEngine.Collections
-{
-    public enum Allocator { }
-}
