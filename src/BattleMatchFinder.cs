@@ -76,6 +76,12 @@ public class BattleMatchFinder : IBattleMatchFinder
 		return this.MedalsManager.WhenReady();
 	}
 
+	public IObservable<Unit> WhenReadyToFindMatch()
+	{
+		// A search starts with the ban check, so it also waits for the account status.
+		return Observable.WhenAll(WhenReady(), this.AccountStatusManager.WhenReady());
+	}
+
 	public IObservable<BattleFindData> FindMatch()
 	{
 		// Only one find may run at a time; _cancelMatchAction stays set from the moment the ban

@@ -41,17 +41,41 @@ public class PinataText : MonoBehaviour, IPoolable
   readonly CompositeDisposable _disposables = new CompositeDisposable();
 
   /// <summary>
+  /// Floats the text up by its own height while it fades out over the display time, then hands it
+  /// back to the pool.
+  /// </summary>
+  public void BeforeRent()
+  {
+    var displayTime = DesignDataManager.GetCachedValue<float>(kDamageNumberDisplayTimeKey);
+    var easeY = DesignDataManager.GetCachedValue<Easing.Function>(kDamageNumberEaseYKey);
+    var easeFade = DesignDataManager.GetCachedValue<Easing.Function>(kDamageNumberEaseFadeKey);
+    var textTransform = TextComponent.rectTransform;
+    var startPosition = textTransform.anchoredPosition;
+    var height = textTransform.rect.height;
+
+    Easing.ObservableEase(easeY, displayTime).Subscribe(t => textTransform.anchoredPosition = startPosition + Vector2.up * height * t).AddTo(_disposables);
+    Easing.ObservableEase(easeFade, displayTime, 1f, 0f).Subscribe(a => TextComponent.color = new Color(_color.r, _color.g, _color.b, _color.a * a)).AddTo(_disposables);
+    TimerManager.InvokeAfterDelay(displayTime, ReturnToPool);
+  }
+
+  /// <summary>
   /// Ends the overlay attachment and any local subscriptions before the pool takes the object back.
   /// </summary>
   public void BeforeReturn()
   {
+    TimerManager.Cancel(ReturnToPool);
+
     if (Disposable != null)
       Disposable.Dispose();
 
-    // A CompositeDisposable stays disposed, so subscriptions added to it after the first return
-    // are disposed at once.
+    // Cleared rather than disposed, so the next rent's subscriptions live.
     if (_disposables != null)
-      _disposables.Dispose();
+      _disposables.Clear();
+  }
+
+  void ReturnToPool()
+  {
+    UnityObjectManager.Destroy(gameObject);
   }
 
   void OnDestroy()

@@ -6,6 +6,8 @@ using System;
 // Deriving the Purchaser class from IStoreListener enables it to receive messages from Unity Purchasing.
 namespace CompleteProject
 {
+    using Product = UnityEngine.Purchasing.Product;
+
     /// <summary>
     /// Unity IAP listener for one consumable, one non-consumable and one subscription product. The
     /// store references are static, so one successful initialization serves every Purchaser

@@ -22,6 +22,12 @@ namespace UnityEngine
                 if (index == 1) return y;
                 throw new IndexOutOfRangeException("Invalid Vector2 index!");
             }
+            set
+            {
+                if (index == 0) x = value;
+                else if (index == 1) y = value;
+                else throw new IndexOutOfRangeException("Invalid Vector2 index!");
+            }
         }
 
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }

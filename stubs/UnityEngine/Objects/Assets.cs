@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Material, Font and AssetBundle (Unity is not on these machines): a material keeps
 // the property values set on it and has every property asked about; nothing is drawn or loaded, and there are no OS fonts.
+// There are no asset bundles: every load gives null, as Unity does for a file that is not a bundle.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -36,5 +37,23 @@ namespace UnityEngine
         public static int GetMaxVertsForString(string str) { return str.Length * 4 + 4; }
     }
 
-    public class AssetBundle : Object { }
+    public class AssetBundle : Object
+    {
+        public static AssetBundle LoadFromFile(string path) { return null; }
+        public static AssetBundle LoadFromFile(string path, uint crc) { return null; }
+        public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) { return null; }
+        public static AssetBundle LoadFromMemory(byte[] binary) { return null; }
+        public static AssetBundle LoadFromMemory(byte[] binary, uint crc) { return null; }
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest(); }
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) { return new AssetBundleCreateRequest(); }
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc, ulong offset) { return new AssetBundleCreateRequest(); }
+        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return new AssetBundleCreateRequest(); }
+        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary, uint crc) { return new AssetBundleCreateRequest(); }
+    }
+
+    public class AssetBundleCreateRequest : AsyncOperation
+    {
+        internal AssetBundleCreateRequest() : base(() => { }) { }
+        public AssetBundle assetBundle { get { return null; } }
+    }
 }
