@@ -1,4 +1,5 @@
 using UniRx;
+using UniRx.Diagnostics;
 using UnityEngine;
 using Zenject;
 

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Zenject;
-using Pathfinding.Ionic.Zip;
 using TMPro;
 using UniRx;
 using System;

@@ -44,7 +44,7 @@ public static class Functional {
     /// <param name="this">The object to store a weak reference to</param>
     /// <param name="action">The method to wrap, e.g. "SomeMethod". This can be made object agnostic, so can also pass "SomeOtherObjectsMethod"</param>
     /// <returns>An Action that executes the specified method on the weakly referenced object, if it still exists</returns>
-    public static Action WeakLambda<T>(T @this, Action<T> action) where T : class {
+    public static Action WeakLambda<T>(this T @this, Action<T> action) where T : class {
         // The returned delegate captures weakSelf and action, not @this itself. When the object is
         // gone, calling it does nothing.
         var weakSelf = new WeakObject(@this);
@@ -61,7 +61,7 @@ public static class Functional {
     /// <param name="this">The object to store a weak reference to</param>
     /// <param name="action">The method to wrap, e.g. "SomeMethod". This can be made object agnostic, so can also use "SomeOtherObjectsMethod"</param>
     /// <returns>An Action that executes the specified method on the weakly referenced object, if it still exists</returns>
-    public static Action<T1> WeakLambda<T, T1>(T @this,
+    public static Action<T1> WeakLambda<T, T1>(this T @this,
         Action<T, T1> action) where T : class {
         var weakSelf = new WeakObject(@this);
         return t1 => {

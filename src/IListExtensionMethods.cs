@@ -18,6 +18,22 @@ public static class IListExtensionMethods
         return @this;
     }
     
+    /// <summary>
+    /// The item at index, or the type's default when index is outside the list.
+    /// </summary>
+    public static T TryGetValue<T>(this IList<T> @this, int index)
+    {
+        return @this.TryGetValue(index, default(T));
+    }
+
+    /// <summary>
+    /// The item at index, or defaultValue when index is outside the list.
+    /// </summary>
+    public static T TryGetValue<T>(this IList<T> @this, int index, T defaultValue)
+    {
+        return index >= 0 && index < @this.Count ? @this[index] : defaultValue;
+    }
+
     static void ShuffleInternal<T>(this IList<T> @this)
     {
         for (var i = 0; i < @this.Count; i++)

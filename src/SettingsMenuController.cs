@@ -1,5 +1,6 @@
 using GameSparks.Api.Messages;
 using GameSparks.Api.Requests;
+using TransformMessaging;
 using System;
 using System.Collections.Generic;
 using TMPro;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Zenject;
 using System;
+using UniRx;
 
 [RequireComponent(typeof(EntityTeam))]
 [RequireComponent(typeof(EntityHealth))]

@@ -3,6 +3,10 @@ using System.Text;
 
 public static class StringExtensionMethods {
 
+    public static bool IsNullOrEmpty(this string @this) {
+        return string.IsNullOrEmpty(@this);
+    }
+
     /// <summary>
     /// Removes the first occurrance in @this of each enumerated remove.
     /// </summary>
