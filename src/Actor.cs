@@ -100,7 +100,7 @@ public class Actor : MonoBehaviour,
             // RVOHeroAgent in both branches.
             if (UnitData.unitType == UnitType.Hero)
             {
-                ((Mover.Agent as RVOHeroAgent)).SetRotationTarget(target, lookAtTarget: true);
+                ((Mover.Agent as RVOHeroAgent)).SetRotationTarget(target, rotationInstant: true);
 
             }
             else
@@ -108,7 +108,7 @@ public class Actor : MonoBehaviour,
                 //hack: structures can do this
                 if (lookAtTarget)
                 {
-                    ((Mover.Agent as RVOHeroAgent)).SetRotationTarget(target, lookAtTarget: false);
+                    ((Mover.Agent as RVOHeroAgent)).SetRotationTarget(target, rotationInstant: false);
 
                 }
 

@@ -154,7 +154,7 @@ public class CardController : MonoBehaviour, ICardController
             {
                 tooltip
                     .ObserveShow()
-                    .Subscribe(_ => AudioManager.PlaySFX(_showTooltipAudioBlock.Path, volumeScale: 1.0f));
+                    .Subscribe(_ => AudioManager.PlaySFX(_showTooltipAudioBlock.Path, volumeMultiplier: 1.0f));
             }
         }
 

@@ -49,7 +49,7 @@ public class CardInfoPopupController : MonoBehaviour, IMenuControllerParameters,
       // during Initialize.
       _displayStatsPanel.WhenReady().Subscribe(_ =>
       {
-        _displayStatsPanel.ShowLevelUpStats(Params.currentDisplayStatValueId, Params.nextDisplayStatValueId);
+        _displayStatsPanel.ShowLevelUpStats(Params.currentDisplayStatValueId, Params.nextDisplayStatValueId, false);
       }).AddTo(_disposables);
     }
   }

@@ -383,7 +383,7 @@ public class FrontEndGameState : MonoBehaviour, IFrontEndGameState
 				heroSelectController.Close_Superficial();
 			}
 			else if (weaponSelectController != null) {
-				weaponSelectController.Close_Superficial(toBeContinued:false);
+				weaponSelectController.Close_Superficial(instant:false);
 			}
 			else {
 				MenuStack.PopMenu(animate: false);

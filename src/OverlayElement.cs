@@ -50,7 +50,7 @@ public class OverlayElement : MonoBehaviour, IOverlayElement {
             _prefabDisposables = new CompositeDisposable();
 
             // Keeps one copy of the prefab cached while this overlay lives.
-            UnityObjectManager.Cache(Prefab, prewarm: 1).Subscribe().AddTo(_prefabDisposables);
+            UnityObjectManager.Cache(Prefab, preloadCount: 1).Subscribe().AddTo(_prefabDisposables);
             _instantiatedPrefab = UnityObjectManager.Instantiate(Prefab);
             _overlay = _instantiatedPrefab.GetComponent<CanvasGroup>();
             _overlayIndependent = _instantiatedPrefab.GetComponent<Image>();

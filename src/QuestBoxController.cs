@@ -35,6 +35,8 @@ public class QuestBoxController : MonoBehaviour
 	[Inject] IQuestManager QuestManager;
 	[Inject] IResourceManager ResourceManager;
 
+	const float kProgressAnimationTime = 1f;
+
 	CompositeDisposable _disposables = new CompositeDisposable();
 	string _questId;
 	bool _cancelEnabled;
@@ -202,6 +204,25 @@ public class QuestBoxController : MonoBehaviour
 		{
 			_progressText.text = FormatProgress(progress, required);
 		}
+	}
+
+	/// <summary>
+	/// Runs the fill and the count up from the earlier progress to the current one.
+	/// </summary>
+	public void AnimateProgress(int previousProgress, int progress)
+	{
+		var required = FortressDataCache.GetTable<QuestDataTable>().GetValue(_questId).amountToComplete;
+		Easing.ObservableEase(Easing.Function.QuadraticEaseOut, kProgressAnimationTime, previousProgress, progress).Subscribe(value =>
+		{
+			if (_progressImage.IsAlive() && required != 0)
+			{
+				_progressImage.fillAmount = value / required;
+			}
+			if (_progressText.IsAlive())
+			{
+				_progressText.text = FormatProgress(Mathf.RoundToInt(value), required);
+			}
+		}).AddTo(_disposables);
 	}
 
 	string FormatProgress(int progress, int required)

@@ -5,5 +5,5 @@ public class RarityLevelData
 {
 	public int cardCount;
 	public int costToUpgrade;
-	public int playerXPReward;
+	public int? playerXPReward;
 }

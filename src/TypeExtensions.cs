@@ -11,7 +11,7 @@ public static class TypeExtensions {
     public static
         string ToGenericTypeString(this Type @this) {
         if (!@this.IsGenericType) {
-            return @this.Name();
+            return @this.PrettyName();
         }
 
         var f = @this.GetGenericTypeDefinition();
