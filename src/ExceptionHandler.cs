@@ -22,7 +22,6 @@ public class ExceptionHandler : MonoBehaviour, IDisposable, IExceptionHandler
     [Inject] ITimerManager TimerManager;
     [Inject] ILocalizationManager LocalizationManager;
     [Inject(Id = "PopupStack")] IMenuStack PopupStack;
-    [Inject] DisposableManager _disposeableManager;
 
     private Thread _bgThread;
     private Thread _mainThread;
