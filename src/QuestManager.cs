@@ -208,7 +208,7 @@ public class QuestManager : IQuestManager, IDisposable
 		DecksManager = decksManager;
 		FrontEndMessageManager = frontEndMessageManager;
 
-		SaveDataManager.WhenReady()
+		Observable.WhenAll(SaveDataManager.WhenReady(), DesignDataManager.WhenReady())
 			.Subscribe(_ =>
 			{
 				_questManagerData = JsonConvert.DeserializeObject<QuestManagerData>(SaveDataManager.GetJSON("QuestManagerData"));
