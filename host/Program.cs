@@ -7,6 +7,7 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Reflection;
 using System.Threading;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -18,6 +19,8 @@ namespace Host
         /// <summary>The player's setup, shared with the tests: data folder, hosts, scenes.</summary>
         public static void Prepare(string persistentDataPath, string versionFolder)
         {
+            // As the player loads the scripts' assemblies, so that scenes and prefabs can name their types.
+            foreach (var name in new[] { "Assembly-CSharp", "Plugins", "Zenject", "UniRx" }) Assembly.Load(name);
             Player.PersistentDataPath = Path.GetFullPath(persistentDataPath);
             WebHosts.Map["versions.example"] = Path.GetFullPath(versionFolder);
             // The game's error reporter posts with .NET's own web client; a dead local proxy keeps that on this machine.

@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UniRx;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -25,7 +26,7 @@ public class StartTests : IDisposable
     {
         Player.Reset();
         Player.FixedStep = 1f / kSecond;
-        Player.LogToConsole = false;
+        Player.LogToConsole = true;
     }
 
     public void Dispose()
@@ -50,6 +51,7 @@ public class StartTests : IDisposable
         for (var frame = 0; frame < seconds * kSecond; frame++)
         {
             Player.RunFrame();
+            Thread.Sleep(1); // the web transfers run on threads of their own
             if (done()) return true;
         }
         return false;
