@@ -26,7 +26,7 @@ public class StartTests : IDisposable
     {
         Player.Reset();
         Player.FixedStep = 1f / kSecond;
-        Player.LogToConsole = true;
+        Player.LogToConsole = false;
     }
 
     public void Dispose()
