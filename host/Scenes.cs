@@ -43,17 +43,22 @@ namespace Host
                         {
                           "type": "HeroSelectController",
                           "fields": {
-                            "_grid": { "ref": "HeroSelectMenu/Grid" }, "_heroName": { "ref": "HeroSelectMenu/Text" }, "_levelText": { "ref": "HeroSelectMenu/Text" },
-                            "_xpText": { "ref": "HeroSelectMenu/Text" }, "_xpBar": { "ref": "HeroSelectMenu/Image" }, "_heroCutoutShade": { "ref": "HeroSelectMenu/Image" },
-                            "_heroCutout": { "ref": "HeroSelectMenu/Grid" }, "_CloseButton": { "ref": "HeroSelectMenu/Text" },
-                            "_wldInfoBackdrop": { "ref": "HeroSelectMenu/Text" }, "_spdInfoBackdrop": { "ref": "HeroSelectMenu/Text" }, "_dedInfoBackdrop": { "ref": "HeroSelectMenu/Text" }
+                            "_grid": { "ref": "HeroSelectMenu/Grid" }, "_heroName": { "ref": "HeroSelectMenu/Name" }, "_levelText": { "ref": "HeroSelectMenu/Level" },
+                            "_xpText": { "ref": "HeroSelectMenu/Xp" }, "_xpBar": { "ref": "HeroSelectMenu/XpBar" }, "_heroCutout": { "ref": "HeroSelectMenu/Cutout" },
+                            "_heroCutoutShade": { "ref": "HeroSelectMenu/Cutout" }, "_CloseButton": { "ref": "HeroSelectMenu/Close" },
+                            "_wldInfoBackdrop": { "ref": "HeroSelectMenu/WldBackdrop" }, "_spdInfoBackdrop": { "ref": "HeroSelectMenu/SpdBackdrop" },
+                            "_dedInfoBackdrop": { "ref": "HeroSelectMenu/DedBackdrop" }
                           }
                         }
                       ],
                       "children": [
                         { "name": "Grid", "components": [ { "type": "UnityEngine.RectTransform" } ] },
-                        { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
-                        { "name": "Image", "components": [ { "type": "UnityEngine.UI.Image" } ] }
+                        { "name": "Name", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                        { "name": "Level", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                        { "name": "Xp", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                        { "name": "XpBar", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                        { "name": "Cutout", "components": [ { "type": "UnityEngine.UI.Image" } ], "children": [ { "name": "card_ded_damien_cutout" } ] },
+                        { "name": "Close" }, { "name": "WldBackdrop" }, { "name": "SpdBackdrop" }, { "name": "DedBackdrop" }
                       ]
                     }
                   ]
