@@ -115,6 +115,79 @@ namespace Host
                   ]
                 }
                 """));
+
+            Player.RegisterScene("BattleGameStateScene", _ => Player.Build("""
+                {
+                  "name": "BattleGameState",
+                  "components": [
+                    { "type": "Zenject.SceneContext", "fields": { "_monoInstallers": [ { "ref": "", "type": "BattleGameStateInstaller" } ] } },
+                    { "type": "BattleGameStateInstaller", "fields": { "_battleGameState": { "ref": "", "type": "BattleGameState" } } },
+                    { "type": "BattleGameState", "fields": { "MainFollowCameraController": { "ref": "Camera" } } }
+                  ],
+                  "children": [
+                    {
+                      "name": "SpawnPoints",
+                      "components": [ { "type": "Zenject.ZenjectBinding", "fields": { "_components": [ { "ref": "SpawnPoints", "type": "UnityEngine.Transform" } ], "_identifier": "SpawnPoints" } } ],
+                      "children": [
+                        {
+                          "name": "TeamA",
+                          "children": [
+                            { "name": "Hero", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": -20 } } } ] },
+                            { "name": "LeftGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": 10, "z": -25 } } } ] },
+                            { "name": "RightGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": -10, "z": -25 } } } ] },
+                            { "name": "Core", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": -35 } } } ] },
+                            { "name": "CoreFocus" }
+                          ]
+                        },
+                        {
+                          "name": "TeamB",
+                          "children": [
+                            { "name": "Hero", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": 20 } } } ] },
+                            { "name": "LeftGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": -10, "z": 25 } } } ] },
+                            { "name": "RightGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": 10, "z": 25 } } } ] },
+                            { "name": "Core", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": 35 } } } ] },
+                            { "name": "CoreFocus" }
+                          ]
+                        }
+                      ]
+                    },
+                    {
+                      "name": "Camera",
+                      "components": [
+                        { "type": "UnityEngine.Camera" }, { "type": "FollowCameraController" },
+                        { "type": "Zenject.ZenjectBinding", "fields": { "_components": [ { "ref": "Camera", "type": "FollowCameraController" } ], "_bindType": "AllInterfaces" } }
+                      ]
+                    },
+                    {
+                      "name": "Terrain",
+                      "components": [
+                        { "type": "UnityEngine.MeshRenderer" }, { "type": "MapTerrainTextureHandler" },
+                        { "type": "Zenject.ZenjectBinding", "fields": { "_components": [ { "ref": "Terrain", "type": "MapTerrainTextureHandler" } ], "_bindType": "AllInterfaces" } }
+                      ]
+                    },
+                    {
+                      "name": "Notifications",
+                      "components": [
+                        { "type": "TMPro.TextMeshProUGUI" }, { "type": "BattleNotificationController", "fields": { "CountdownTimer": { "ref": "Notifications" } } },
+                        { "type": "Zenject.ZenjectBinding", "fields": { "_components": [ { "ref": "Notifications", "type": "BattleNotificationController" } ] } }
+                      ]
+                    },
+                    {
+                      "name": "Overlay",
+                      "components": [
+                        { "type": "UnityEngine.RectTransform" }, { "type": "OverlayPanel", "fields": { "_viewableRect": { "ref": "Overlay" } } },
+                        { "type": "Zenject.ZenjectBinding", "fields": { "_components": [ { "ref": "Overlay", "type": "OverlayPanel" } ], "_bindType": "AllInterfaces" } }
+                      ]
+                    },
+                    {
+                      "name": "AstarPath",
+                      "components": [
+                        { "type": "AstarPath", "fields": { "tagNames": [ "Basic Ground", "TeamA", "TeamB", "TeamALeftGate", "TeamARightGate", "TeamBLeftGate", "TeamBRightGate", "Middle" ] } }
+                      ]
+                    }
+                  ]
+                }
+                """));
         }
     }
 }
