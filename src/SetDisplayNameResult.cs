@@ -1,5 +1,5 @@
 /// <summary>
-/// Outcome of asking the server for a new display name.
+/// Outcome of changing the player's display name.
 /// </summary>
 public enum SetDisplayNameResult
 {
