@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.Resources (Unity is not on these machines): assets are files under
 // StandIn.Player.ResourcesRoot (the repo's Assets/Resources), named without extension: <path>.prefab is a prefab and
 // <path>.asset a ScriptableObject (format in StandIn/PrefabFile.cs), any other <path>.<ext> or <path> itself a TextAsset.
-// A missing prefab or text is null; any other missing asset type (Sprite, AudioClip, ...) loads as a blank instance.
+// Paths ignore case, as Unity's do. A missing prefab or text is null; any other missing asset type (Sprite, AudioClip, ...)
+// loads as a blank instance.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,7 +54,7 @@ namespace UnityEngine
 
         static Object Find(string path, Type type, bool blank)
         {
-            var file = Path.Combine(Player.ResourcesRoot, path);
+            var file = OnDisk(path);
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type == typeof(Object))
             {
                 var prefab = Cached(path + ".prefab", () => File.Exists(file + ".prefab") ? PrefabFile.Load(file + ".prefab") : null) as GameObject;
@@ -77,6 +78,23 @@ namespace UnityEngine
             }
             if (!blank || type.IsAbstract) return null;
             return Cached(path + "|" + type.FullName, () => { var o = Serializer.Create(type); o.name = Path.GetFileName(path); return o; });
+        }
+
+        // Unity's resource paths ignore case; the files on this disk may not.
+        static string OnDisk(string path)
+        {
+            var dir = Player.ResourcesRoot;
+            var parts = path.Split('/');
+            for (var i = 0; i < parts.Length; i++)
+            {
+                var part = parts[i];
+                var last = i == parts.Length - 1;
+                var entry = !Directory.Exists(dir) ? null : Directory.GetFileSystemEntries(dir).Select(Path.GetFileName).FirstOrDefault(n =>
+                    n.Length >= part.Length && string.Compare(n, 0, part, 0, part.Length, StringComparison.OrdinalIgnoreCase) == 0
+                    && (n.Length == part.Length || last && n[part.Length] == '.'));
+                dir = Path.Combine(dir, entry == null ? part : entry.Substring(0, part.Length));
+            }
+            return dir;
         }
 
         static Object Cached(string key, Func<Object> load)
