@@ -115,9 +115,10 @@ public class ThreadManager : IThreadManager, IDisposable
     public void Dispose()
     {
         UpdateManager.Unsubscribe(Update);
-        // The worker is a background thread, so it also ends with the process if Abort is never
-        // reached.
-        _bgThread.Abort();
+        // The worker is a background thread, so it also ends with the process if Interrupt is never
+        // reached. Interrupt, not Abort: .NET Core and later refuse to abort a thread, and the
+        // interrupt ends the worker's wait the same way.
+        _bgThread.Interrupt();
     }
 
     #region Internals
