@@ -109,6 +109,7 @@ namespace Host
                         { "name": "Leaderboard" }
                       ]
                     },
+                    { "name": "Hud", "components": [ { "type": "FrontEndHudUI", "fields": { "_heroImage": { "ref": "Hud/Hero" } } } ], "children": [ { "name": "Hero", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
                     { "name": "ChestAreaFull", "components": [ { "type": "UnityEngine.UI.Image" } ] },
                     { "name": "PanelBlocker" },
                     { "name": "NetworkController", "components": [ { "type": "NetworkController" } ] }

@@ -2,6 +2,7 @@
 // StandIn.Player.ResourcesRoot (the repo's Assets/Resources), named without extension: <path>.prefab is a prefab and
 // <path>.asset a ScriptableObject (format in StandIn/PrefabFile.cs), any other <path>.<ext> or <path> itself a TextAsset.
 // A missing prefab or text is null; any other missing asset type (Sprite, AudioClip, ...) loads as a blank instance.
+// As in Unity, a path matches whatever its case.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,7 +54,7 @@ namespace UnityEngine
 
         static Object Find(string path, Type type, bool blank)
         {
-            var file = Path.Combine(Player.ResourcesRoot, path);
+            var file = Locate(path);
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type == typeof(Object))
             {
                 var prefab = Cached(path + ".prefab", () => File.Exists(file + ".prefab") ? PrefabFile.Load(file + ".prefab") : null) as GameObject;
@@ -77,6 +78,21 @@ namespace UnityEngine
             }
             if (!blank || type.IsAbstract) return null;
             return Cached(path + "|" + type.FullName, () => { var o = Serializer.Create(type); o.name = Path.GetFileName(path); return o; });
+        }
+
+        static string Locate(string path)
+        {
+            var found = Player.ResourcesRoot;
+            foreach (var part in path.Split('/'))
+            {
+                var dir = found;
+                found = Path.Combine(dir, part);
+                if (File.Exists(found) || Directory.Exists(found) || !Directory.Exists(dir) || Directory.GetFiles(dir, part + ".*").Length > 0) continue;
+                var entry = Directory.GetFileSystemEntries(dir).Select(e => Path.GetFileName(e))
+                    .FirstOrDefault(n => string.Equals(n, part, StringComparison.OrdinalIgnoreCase) || n.StartsWith(part + ".", StringComparison.OrdinalIgnoreCase));
+                if (entry != null) found = Path.Combine(dir, entry.Substring(0, part.Length));
+            }
+            return found;
         }
 
         static Object Cached(string key, Func<Object> load)

@@ -115,6 +115,7 @@ namespace UnityEngine.StandIn
             Resources.cache.Clear();
             PlayerPrefs.Forget();
             Time.Reset();
+            Input._key = null; Input._click = false; Input._mouse = Vector3.zero;
             if (HasQuit)
             {
                 // UniRx's dispatcher refuses to come back once OnApplicationQuit has reached it.
@@ -125,6 +126,11 @@ namespace UnityEngine.StandIn
             HasQuit = false;
             _lastFrame = _clock.Elapsed.TotalSeconds;
         }
+
+        /// <summary>For tests: the key is down during the next frame.</summary>
+        public static void Press(KeyCode key) { Input._key = key; Input._click = false; Input._downFrame = Time.frameCount + 1; }
+        /// <summary>For tests: the left mouse button goes down at this screen point during the next frame.</summary>
+        public static void Click(Vector3 position) { Input._key = null; Input._click = true; Input._mouse = position; Input._downFrame = Time.frameCount + 1; }
 
         /// <summary>Sends OnApplicationPause(paused) to every active behaviour, as the player does when the app goes to the background and back.</summary>
         public static void Pause(bool paused) { Send("OnApplicationPause", paused); }

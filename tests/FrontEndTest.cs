@@ -1,0 +1,52 @@
+// The base of the front-end job tests: a booted, named player in the ready front end, and the small steps a player takes
+// there (push a menu, press its buttons, wait for the stacks).
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Zenject;
+
+public abstract class FrontEndTest : PlayerLoopTest
+{
+    protected static IMenuStack Menus => Resolve<IMenuStack>();
+    protected static IMenuStack Popups => ProjectContext.Instance.Container.ResolveId<IMenuStack>("PopupStack");
+
+    /// <summary>Boots to the front end and answers its name prompt as a new player does.</summary>
+    protected void BootNamed(string name = "Tester")
+    {
+        BootToFrontEnd();
+        var prompt = Shown<PromptNameMenuController>(Menus);
+        Find<TMPro.TextMeshProUGUI>(prompt, "Contents/Input/Text").text = name;
+        Press(prompt, "Contents/Confirm");
+        Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 10), "the name prompt did not close");
+    }
+
+    /// <summary>Pushes a menu as its opener does and waits until it shows.</summary>
+    protected static T Push<T>(string path, object menuParams = null) where T : Component
+    {
+        Menus.PushMenu(path, menuParams);
+        return Shown<T>(Menus);
+    }
+
+    /// <summary>Waits until the stack shows a menu with that controller.</summary>
+    protected static T Shown<T>(IMenuStack stack) where T : Component
+    {
+        T shown = null;
+        Assert.True(RunUntil(() => !stack.Pushing && stack.CurrentMenu != null && (shown = stack.CurrentMenu.GetComponent<T>()) != null, 10), typeof(T).Name + " did not show");
+        return shown;
+    }
+
+    protected static void Wait(float seconds) => RunUntil(() => false, seconds);
+
+    protected static bool Idle(IMenuStack stack) => stack.Count == 0 && stack.CurrentMenu == null && !stack.Pushing && !stack.Popping;
+
+    protected static T Find<T>(Component root, string path) where T : Component
+    {
+        var child = root.transform.Find(path);
+        Assert.True(child != null, path + " is not under " + root.name);
+        return child.GetComponent<T>();
+    }
+
+    protected static void Press(Component root, string path) => Find<Button>(root, path).onClick.Invoke();
+}
