@@ -137,7 +137,7 @@ namespace Host
                             { "name": "LeftGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": 10, "z": -25 } } } ] },
                             { "name": "RightGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": -10, "z": -25 } } } ] },
                             { "name": "Core", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": -35 } } } ] },
-                            { "name": "CoreFocus" }
+                            { "name": "CoreFocus", "components": [ { "type": "CircleMeshGenerator" } ] }
                           ]
                         },
                         {
@@ -147,15 +147,15 @@ namespace Host
                             { "name": "LeftGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": -10, "z": 25 } } } ] },
                             { "name": "RightGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": 10, "z": 25 } } } ] },
                             { "name": "Core", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": 35 } } } ] },
-                            { "name": "CoreFocus" }
+                            { "name": "CoreFocus", "components": [ { "type": "CircleMeshGenerator" } ] }
                           ]
                         }
                       ]
                     },
                     {
-                      "name": "Camera",
+                      "name": "Camera", "tag": "MainCamera",
                       "components": [
-                        { "type": "UnityEngine.Camera" }, { "type": "FollowCameraController" },
+                        { "type": "UnityEngine.Camera" }, { "type": "FollowCameraController", "fields": { "Camera": { "ref": "Camera" } } },
                         { "type": "Zenject.ZenjectBinding", "fields": { "_components": [ { "ref": "Camera", "type": "FollowCameraController" } ], "_bindType": "AllInterfaces" } }
                       ]
                     },

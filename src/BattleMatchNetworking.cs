@@ -348,6 +348,8 @@ public class BattleMatchNetworking : INetworking, IBattleMatchRewards, IBattleMa
 
 						if (localObserver != null) {
 							localObserver.OnNext(Unit.Default);
+						}
+						if (localObserver != null) {
 							localObserver.OnCompleted();
 						}
 					});

@@ -22,9 +22,14 @@ public static class InterfaceFinder
         }
     }
 
+    /// <summary>
+    /// The component's own object always counts: Zenject injects a new prefab instance while it is
+    /// still inactive, and colliders look up their shapes then.
+    /// </summary>
     public static List<T> GetInterfaceComponents<T>(this Component component, bool includeInactive = true) where T : class
     {
-        return component.GetComponentsInChildren<Component>(includeInactive)
+        return component.GetComponentsInChildren<Component>(true)
+            .Where(c => includeInactive || c.gameObject == component.gameObject || c.gameObject.activeInHierarchy)
             .Where(c => InterfacesOf(c.GetType()).Contains(typeof(T)))
             .Cast<T>()
             .ToList();
