@@ -123,7 +123,7 @@ namespace Host
                   "components": [
                     { "type": "Zenject.SceneContext", "fields": { "_monoInstallers": [ { "ref": "", "type": "BattleGameStateInstaller" } ] } },
                     { "type": "BattleGameStateInstaller", "fields": { "_battleGameState": { "ref": "", "type": "BattleGameState" } } },
-                    { "type": "BattleGameState", "fields": { "MainFollowCameraController": { "ref": "Camera" } } }
+                    { "type": "BattleGameState", "fields": { "MainFollowCameraController": { "ref": "Camera" }, "CameraToggle": { "ref": "Hud/CameraToggle" } } }
                   ],
                   "children": [
                     {
@@ -178,6 +178,20 @@ namespace Host
                       "components": [
                         { "type": "UnityEngine.RectTransform" }, { "type": "OverlayPanel", "fields": { "_viewableRect": { "ref": "Overlay" } } },
                         { "type": "Zenject.ZenjectBinding", "fields": { "_components": [ { "ref": "Overlay", "type": "OverlayPanel" } ], "_bindType": "AllInterfaces" } }
+                      ]
+                    },
+                    {
+                      "name": "Hud",
+                      "components": [ { "type": "UnityEngine.Canvas" } ],
+                      "children": [
+                        { "name": "CameraToggle", "components": [ { "type": "UnityEngine.UI.Button" }, { "type": "CoreCameraLook", "fields": { "_button": { "ref": "Hud/CameraToggle" } } } ] },
+                        {
+                          "name": "Card0",
+                          "components": [
+                            { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" }, { "type": "Draggable" },
+                            { "type": "AbilityButton", "fields": { "_cardType": "Deck", "_cardIndex": 0, "_draggable": { "ref": "Hud/Card0" }, "_icon": { "ref": "Hud/Card0" } } }
+                          ]
+                        }
                       ]
                     },
                     {
