@@ -1,0 +1,21 @@
+// What the game logs while a test runs (Application.logMessageReceived), for the jobs that answer in the log.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+sealed class LogCapture : IDisposable
+{
+    public readonly List<string> Lines = new List<string>();
+    readonly List<string> _lines = new List<string>();
+
+    public LogCapture() { Application.logMessageReceived += Add; }
+
+    public bool Has(string text) { return _lines.Any(l => l.Contains(text)); }
+
+    public int Count(string text) { return _lines.Count(l => l.Contains(text)); }
+
+    public void Dispose() { Application.logMessageReceived -= Add; }
+
+    void Add(string message, string stack, LogType type) { _lines.Add(message); Lines.Add(type + ": " + message); }
+}
