@@ -6,7 +6,6 @@ using UnityEngine;
 
 sealed class LogCapture : IDisposable
 {
-    public readonly List<string> Lines = new List<string>();
     readonly List<string> _lines = new List<string>();
 
     public LogCapture() { Application.logMessageReceived += Add; }
@@ -17,5 +16,5 @@ sealed class LogCapture : IDisposable
 
     public void Dispose() { Application.logMessageReceived -= Add; }
 
-    void Add(string message, string stack, LogType type) { _lines.Add(message); Lines.Add(type + ": " + message); }
+    void Add(string message, string stack, LogType type) { _lines.Add(message); }
 }
