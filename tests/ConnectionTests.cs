@@ -1,8 +1,7 @@
 // Job 3, connection loss: the front end's pings (NetworkController) count a lost connection and tell the player.
-using System.Linq;
-using TMPro;
 using UnityEngine.StandIn;
 using Xunit;
+using static OnScreen;
 
 public class ConnectionTests : PlayerLoopTest
 {
@@ -15,6 +14,4 @@ public class ConnectionTests : PlayerLoopTest
         SmartConsole.ExecuteLine("setdisconnect");
         Assert.True(RunUntil(() => Shows("No Network Connection"), 10));
     }
-
-    static bool Shows(string text) { return UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>().Any(t => t.text == text); }
 }

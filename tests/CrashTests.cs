@@ -1,10 +1,9 @@
 // Job 4, crash capture and restart: an uncaught exception is reported, the game reboots (a new project context,
 // scene 0) and the boot tells the player with the restart popup.
-using System.Linq;
-using TMPro;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Zenject;
+using static OnScreen;
 
 public class CrashTests : PlayerLoopTest
 {
@@ -21,6 +20,6 @@ public class CrashTests : PlayerLoopTest
             Assert.True(log.Has("127.0.0.1:9"));
         }
         Assert.NotSame(before, ProjectContext.Instance);
-        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>().Any(t => t.text == "error_restart_title"), 5));
+        Assert.True(RunUntil(() => Shows("error_restart_title"), 5));
     }
 }

@@ -12,8 +12,6 @@ sealed class LogCapture : IDisposable
 
     public bool Has(string text) { return _lines.Any(l => l.Contains(text)); }
 
-    public int Count(string text) { return _lines.Count(l => l.Contains(text)); }
-
     public void Dispose() { Application.logMessageReceived -= Add; }
 
     void Add(string message, string stack, LogType type) { _lines.Add(message); }

@@ -1,6 +1,6 @@
 // Job 2, backend sign-in and session: the device sign-in makes a new player once and the same player on later runs;
-// the console's login and disconnect. (The client version check is not reached: the stand-in server always requires
-// 0.0.0 and reads nothing that could make it ask for more.)
+// the console's login (refused, so the device signs in again) and disconnect (the front end signs in again). The client
+// version check is not reached: the stand-in server always requires 0.0.0 and reads nothing that could ask for more.
 using GameSparks.Core;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -20,20 +20,21 @@ public class SessionTests : PlayerLoopTest
     }
 
     [Fact]
-    public void ConsoleDisconnectEndsTheSessionAndLoginFallsBackToTheDevice()
+    public void ConsoleLoginFallsBackToTheDeviceAndDisconnectEndsTheSession()
     {
         BootToFrontEnd();
         var userId = Resolve<IAuthentication>().UserId;
         using (var log = new LogCapture())
         {
-            SmartConsole.ExecuteLine("disconnect");
-            Assert.True(RunUntil(() => log.Has("Application was disconnected. Authenticated = False"), 1));
-
             // No account has a password, so the server refuses it and the game signs in with the device again.
             SmartConsole.ExecuteLine("login someone secret");
-            Assert.True(RunUntil(() => GS.Authenticated, 0.5f));
+            Assert.True(RunUntil(() => log.Has("Device Authenticated"), 1));
             Assert.True(log.Has("Login failed, switching to AuthenticateDevice"));
             Assert.Equal(userId, Resolve<IAuthentication>().UserId);
+
+            SmartConsole.ExecuteLine("disconnect");
+            Assert.True(RunUntil(() => log.Has("Application was disconnected. Authenticated = False"), 1));
+            Assert.True(RunUntil(() => GS.Authenticated, 6)); // the front end's watchdog signs in again
         }
     }
 
