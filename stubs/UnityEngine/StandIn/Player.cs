@@ -107,7 +107,7 @@ namespace UnityEngine.StandIn
         /// <summary>For tests: destroys every object and forgets scenes, loaded resources, PlayerPrefs' cache and Time.</summary>
         public static void Reset()
         {
-            // Until none is left: a disposal can create an object (UniRx's dispatcher, on a post) while the others go.
+            // Until none is left: a disposal can create one (AudioManager's music fade makes UniRx's dispatcher) while the others go.
             while (objects.Any(go => go.transform.parent == null))
                 foreach (var go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             objects.Clear(); _behaviours.Clear(); _sorted = new MonoBehaviour[0];
