@@ -16,10 +16,14 @@ public abstract class FrontEndTest : PlayerLoopTest
     protected void BootNamed(string name = "Tester")
     {
         BootToFrontEnd();
-        var prompt = Shown<PromptNameMenuController>(Menus);
+        EnterName(Shown<PromptNameMenuController>(Menus), name);
+        Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 10), "the name prompt did not close");
+    }
+
+    protected static void EnterName(PromptNameMenuController prompt, string name)
+    {
         Find<TMPro.TextMeshProUGUI>(prompt, "Contents/Input/Text").text = name;
         Press(prompt, "Contents/Confirm");
-        Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 10), "the name prompt did not close");
     }
 
     /// <summary>Pushes a menu as its opener does and waits until it shows.</summary>

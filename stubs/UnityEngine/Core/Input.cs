@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Input, KeyCode and Touch (Unity is not on these machines): the player has no keyboard,
-// mouse or touch screen, so no key is down and there are no touches, except a key press or a left click that a test
-// makes with StandIn.Player.Press or Click: down for one frame (the mouse then stays where it clicked).
+// mouse or touch screen, so no key is down and there are no touches, except a key press or a tap that a test makes with
+// StandIn.Player.Press or Tap: down for one frame (a tap is one touch and a left click; the mouse then stays there).
 namespace UnityEngine
 {
     public enum KeyCode
@@ -22,22 +22,23 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static bool GetKey(KeyCode key) { return false; }
         internal static KeyCode? _key;
-        internal static bool _click;
+        internal static bool _tap;
         internal static int _downFrame;
         internal static Vector3 _mouse;
 
+        public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyDown(KeyCode key) { return _key == key && Time.frameCount == _downFrame; }
         public static bool GetKeyDown(string name) { return false; }
         public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && _click && Time.frameCount == _downFrame; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Tapped; }
         public static bool GetMouseButtonUp(int button) { return false; }
         public static Vector3 mousePosition { get { return _mouse; } }
         public static bool mousePresent { get { return false; } }
         public static bool multiTouchEnabled { get; set; }
-        public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
+        public static int touchCount { get { return Tapped ? 1 : 0; } }
+        public static Touch[] touches { get { return Tapped ? new[] { new Touch { position = _mouse } } : new Touch[0]; } }
+        static bool Tapped { get { return _tap && Time.frameCount == _downFrame; } }
         public static Touch GetTouch(int index) { return touches[index]; }
     }
 }
