@@ -105,7 +105,26 @@ namespace Host
                           ],
                           "children": [ { "name": "BattleButton", "components": [ { "type": "UnityEngine.UI.Image" } ] } ]
                         },
-                        { "name": "Decks" },
+                        {
+                          "name": "Decks",
+                          "components": [
+                            {
+                              "type": "DeckPanel",
+                              "fields": {
+                                "_availableCardsContentParent": { "ref": "Pages/Decks/Available" }, "_notFoundCardsHeader": { "ref": "Pages/Decks/NotFound" },
+                                "_notFoundCardsContentParent": { "ref": "Pages/Decks/NotFound" }, "_notFoundCardsBottom": { "ref": "Pages/Decks/NotFound" },
+                                "_comingSoonCardsHeader": { "ref": "Pages/Decks/ComingSoon" }, "_comingSoonCardsContentParent": { "ref": "Pages/Decks/ComingSoon" },
+                                "_comingSoonCardsBottom": { "ref": "Pages/Decks/ComingSoon" }
+                              }
+                            }
+                          ],
+                          "children": [
+                            { "name": "Available", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                            { "name": "NotFound", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                            { "name": "ComingSoon", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                            { "name": "SelectWeapon", "components": [ { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "select_weapon" } } ] }
+                          ]
+                        },
                         { "name": "Leaderboard" }
                       ]
                     },

@@ -78,7 +78,7 @@ public class WeaponCardController : MonoBehaviour, IWeaponCardController
 
     private void UpdateCardController()
     {
-        var cardController = GetComponentInChildren<ICardController>();
+        var cardController = GetComponentInChildren<ICardController>(true);
         cardController.CardIconOverride = true;
 		cardController.CardId = (WeaponCardId);
 		

@@ -1,7 +1,9 @@
 // The base of the front-end job tests: a booted, named player in the ready front end, and the small steps a player takes
 // there (push a menu, press its buttons, wait for the stacks).
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using GameSparks.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,6 +13,8 @@ public abstract class FrontEndTest : PlayerLoopTest
 {
     protected static IMenuStack Menus => Resolve<IMenuStack>();
     protected static IMenuStack Popups => ProjectContext.Instance.Container.ResolveId<IMenuStack>("PopupStack");
+
+    protected static IFrontEndGameState Hub => Resolve<IInstanceProvider>().Get<IFrontEndGameState>();
 
     /// <summary>Boots to the front end and answers its name prompt as a new player does.</summary>
     protected void BootNamed(string name = "Tester")
@@ -51,6 +55,10 @@ public abstract class FrontEndTest : PlayerLoopTest
         Assert.True(child != null, path + " is not under " + root.name);
         return child.GetComponent<T>();
     }
+
+    /// <summary>The last log event of that key that the server got, or null.</summary>
+    protected static IDictionary<string, object> Sent(string eventKey) =>
+        StandInServerLog.Requests.LastOrDefault(r => r.TryGetValue("eventKey", out var key) && (string)key == eventKey);
 
     protected static void Press(Component root, string path) => Find<Button>(root, path).onClick.Invoke();
 }

@@ -18,6 +18,7 @@
 //   SaveData_GetSaveData gives the player's saved data and SaveData_CheatDeleteProfile forgets the player;
 //   StoreManager_SetPendingPackId stores packId, which StoreManager_GetPendingPackId gives back;
 //   ServerTimeManager_GetServerTime gives this machine's UTC time in milliseconds since 1970.
+// - StandInServerLog.Requests keeps the requests of the session since its device authentication, for tests to read.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,6 +73,7 @@ namespace GameSparks.Core
 
         internal static IDictionary<string, object> Answer(IDictionary<string, object> request)
         {
+            StandInServerLog.Requests.Add(new Dictionary<string, object>(request));
             switch ((string)request["@class"])
             {
                 case ".DeviceAuthenticationRequest":
@@ -134,6 +136,7 @@ namespace GameSparks.Core
 
         static IDictionary<string, object> AuthenticateDevice(IDictionary<string, object> request)
         {
+            StandInServerLog.Requests.RemoveRange(0, StandInServerLog.Requests.Count - 1);
             object deviceId;
             request.TryGetValue("deviceId", out deviceId);
             using (var md5 = MD5.Create())
@@ -237,5 +240,10 @@ namespace GameSparks.Core
         {
             return Reply(new JObject { { "error", new JObject { { name, value } } } });
         }
+    }
+
+    public static class StandInServerLog
+    {
+        public static readonly List<IDictionary<string, object>> Requests = new List<IDictionary<string, object>>();
     }
 }

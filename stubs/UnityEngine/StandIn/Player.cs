@@ -107,8 +107,8 @@ namespace UnityEngine.StandIn
         /// <summary>For tests: destroys every object and forgets scenes, loaded resources, PlayerPrefs' cache and Time.</summary>
         public static void Reset()
         {
-            // What an OnDestroy creates (UniRx's dispatcher, say) goes too, or it would outlive the lists it runs from.
-            for (var pass = 0; pass < 3 && objects.Count > 0; pass++)
+            // Until none is left: a disposal can create an object (UniRx's dispatcher, on a post) while the others go.
+            while (objects.Any(go => go.transform.parent == null))
                 foreach (var go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             objects.Clear(); _behaviours.Clear(); _sorted = new MonoBehaviour[0];
             coroutines.Clear(); operations.Clear(); _destroyQueue.Clear(); _delayedDestroys.Clear();

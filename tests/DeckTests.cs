@@ -1,0 +1,29 @@
+// Decks and cards on the deck page: build and edit a deck (job 26), inspect and upgrade a card (job 27).
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class DeckTests : FrontEndTest
+{
+    [Fact]
+    public void ACardGoesIntoTheTappedSlotAndTheServerIsTold()
+    {
+        BootNamed();
+        Hub.GoToScreen3(true);
+        Press(Card("card_ded_deck9"), "Use");
+        var useCard = Shown<UseCardController>(Menus);
+        Player.Tap(useCard.transform.Find("Slot0").position);
+
+        Assert.True(RunUntil(() => Idle(Menus), 5), "the use-card menu did not close");
+        Assert.Equal("card_ded_deck9", Resolve<IDecksManager>().GetDeckCardIdForSlot(0));
+        var sent = Sent("DecksManager_SetDeckCardIdForSlot");
+        Assert.Equal("card_ded_deck9", sent["deckCardId"]);
+        Assert.Equal(0L, sent["deckSlotIndex"]);
+        Assert.NotNull(Card("card_ded_deck1"));
+    }
+
+    /// <summary>The card the deck page lists as owned and not equipped, or null.</summary>
+    static CardController Card(string cardId) =>
+        Object.FindObjectOfType<DeckPanel>().GetComponentsInChildren<CardController>().SingleOrDefault(c => c.CardId == cardId);
+}
