@@ -78,7 +78,7 @@ public class WeaponCardController : MonoBehaviour, IWeaponCardController
 
     private void UpdateCardController()
     {
-        var cardController = GetComponentInChildren<ICardController>(true);
+        var cardController = GetComponentInChildren<ICardController>();
         cardController.CardIconOverride = true;
 		cardController.CardId = (WeaponCardId);
 		

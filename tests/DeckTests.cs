@@ -7,7 +7,7 @@ using Xunit;
 public class DeckTests : FrontEndTest
 {
     [Fact]
-    public void ACardGoesIntoTheTappedSlotAndTheServerIsTold()
+    public void ACardGoesIntoTheTappedSlotAndAWeaponIsPicked()
     {
         BootNamed();
         Hub.GoToScreen3(true);
@@ -21,6 +21,13 @@ public class DeckTests : FrontEndTest
         Assert.Equal("card_ded_deck9", sent["deckCardId"]);
         Assert.Equal(0L, sent["deckSlotIndex"]);
         Assert.NotNull(Card("card_ded_deck1"));
+
+        Press(Object.FindObjectOfType<DeckPanel>(), "SelectWeapon");
+        var weapons = Shown<WeaponSelectController>(Menus);
+        Press(weapons.GetComponentsInChildren<CardController>().Single(c => c.CardId == "card_ded_axe"), "Use");
+        Assert.True(RunUntil(() => Idle(Menus), 5), "the weapon menu did not close");
+        Assert.Equal("card_ded_axe", Resolve<IDecksManager>().GetWeaponCardId());
+        Assert.Equal("card_ded_axe", Sent("DecksManager_SetWeaponCardId")["weaponCardId"]);
     }
 
     /// <summary>The card the deck page lists as owned and not equipped, or null.</summary>

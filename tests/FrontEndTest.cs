@@ -41,7 +41,7 @@ public abstract class FrontEndTest : PlayerLoopTest
     protected static T Shown<T>(IMenuStack stack) where T : Component
     {
         T shown = null;
-        Assert.True(RunUntil(() => !stack.Pushing && stack.CurrentMenu != null && (shown = stack.CurrentMenu.GetComponent<T>()) != null, 10), typeof(T).Name + " did not show");
+        Assert.True(RunUntil(() => !stack.Pushing && stack.CurrentMenu != null && stack.CurrentMenu.activeInHierarchy && (shown = stack.CurrentMenu.GetComponent<T>()) != null, 10), typeof(T).Name + " did not show");
         return shown;
     }
 

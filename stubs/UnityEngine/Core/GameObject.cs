@@ -96,12 +96,19 @@ namespace UnityEngine
         public Component[] GetComponentsInParent(Type type) { return GetComponentsInParent(type, false); }
         public Component[] GetComponentsInParent(Type type, bool includeInactive) { return InParent(type, includeInactive).ToArray(); }
 
+        // The object asked is searched whatever its state (the game looks its own parts up on a hidden menu); below it,
+        // only active objects unless includeInactive.
         IEnumerable<Component> InChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) yield break;
             foreach (var c in components.ToArray()) if (type.IsInstanceOfType(c)) yield return c;
             foreach (var child in transform.children.ToArray())
-                foreach (var c in child.gameObject.InChildren(type, includeInactive)) yield return c;
+                foreach (var c in child.gameObject.Below(type, includeInactive)) yield return c;
+        }
+
+        IEnumerable<Component> Below(Type type, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy) yield break;
+            foreach (var c in InChildren(type, includeInactive)) yield return c;
         }
 
         IEnumerable<Component> InParent(Type type, bool includeInactive)
