@@ -1,5 +1,6 @@
 // Decks and cards on the deck page: build and edit a deck (job 26), inspect and upgrade a card (job 27).
 using System.Linq;
+using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -28,6 +29,33 @@ public class DeckTests : FrontEndTest
         Assert.True(RunUntil(() => Idle(Menus), 5), "the weapon menu did not close");
         Assert.Equal("card_ded_axe", Resolve<IDecksManager>().GetWeaponCardId());
         Assert.Equal("card_ded_axe", Sent("DecksManager_SetWeaponCardId")["weaponCardId"]);
+    }
+
+    [Fact]
+    public void AnUpgradeIsRefusedShortOfGoldAndSpendsItOtherwise()
+    {
+        BootNamed();
+        Hub.GoToScreen3(true);
+        var decks = Resolve<IDecksManager>();
+        var currency = Resolve<ICurrencyManager>();
+
+        Press(Card("card_ded_deck9"), "Info");
+        Press(Shown<CardInfoController>(Menus), "Upgrade");
+        Assert.Equal("info_not_enough_gold_message", Find<TextMeshProUGUI>(Shown<InfoController>(Popups), "Message").text);
+        Assert.Equal(1, decks.GetOwnedCardLevel("card_ded_deck9"));
+        Assert.Null(Sent("DecksManager_UpgradeCard"));
+        Player.Tap(Vector2.zero);
+        Assert.True(RunUntil(() => Idle(Popups) && Idle(Menus), 5));
+
+        currency.CreditSoftCurrency(25, CreditReason.QuestReward);
+        Press(Card("card_ded_deck9"), "Info");
+        var info = Shown<CardInfoController>(Menus);
+        Assert.Equal("20 <sprite name=Coin>", Find<TextMeshProUGUI>(info, "Upgrade/Cost").text);
+        Press(info, "Upgrade");
+        Assert.Equal(2, decks.GetOwnedCardLevel("card_ded_deck9"));
+        Assert.Equal(5, currency.SoftCurrency.Value);
+        Assert.Equal("card_ded_deck9", Sent("DecksManager_UpgradeCard")["cardId"]);
+        Assert.False(Find<Transform>(info, "Upgrade").gameObject.activeSelf);
     }
 
     /// <summary>The card the deck page lists as owned and not equipped, or null.</summary>
