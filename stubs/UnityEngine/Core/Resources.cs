@@ -1,8 +1,8 @@
 // Stand-in for Unity's UnityEngine.Resources (Unity is not on these machines): assets are files under
 // StandIn.Player.ResourcesRoot (the repo's Assets/Resources), named without extension: <path>.prefab is a prefab and
 // <path>.asset a ScriptableObject (format in StandIn/PrefabFile.cs), any other <path>.<ext> or <path> itself a TextAsset.
-// A missing prefab or text is null; any other missing asset type (Sprite, AudioClip, ...) loads as a blank instance.
-// As in Unity, a path matches whatever its case.
+// Paths ignore case, as Unity's do. A missing prefab or text is null; any other missing asset type (Sprite, AudioClip, ...)
+// loads as a blank instance.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,7 +54,7 @@ namespace UnityEngine
 
         static Object Find(string path, Type type, bool blank)
         {
-            var file = Locate(path);
+            var file = OnDisk(path);
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type == typeof(Object))
             {
                 var prefab = Cached(path + ".prefab", () => File.Exists(file + ".prefab") ? PrefabFile.Load(file + ".prefab") : null) as GameObject;
@@ -80,19 +80,21 @@ namespace UnityEngine
             return Cached(path + "|" + type.FullName, () => { var o = Serializer.Create(type); o.name = Path.GetFileName(path); return o; });
         }
 
-        static string Locate(string path)
+        // Unity's resource paths ignore case; the files on this disk may not.
+        static string OnDisk(string path)
         {
-            var found = Player.ResourcesRoot;
-            foreach (var part in path.Split('/'))
+            var dir = Player.ResourcesRoot;
+            var parts = path.Split('/');
+            for (var i = 0; i < parts.Length; i++)
             {
-                var dir = found;
-                found = Path.Combine(dir, part);
-                if (File.Exists(found) || Directory.Exists(found) || !Directory.Exists(dir) || Directory.GetFiles(dir, part + ".*").Length > 0) continue;
-                var entry = Directory.GetFileSystemEntries(dir).Select(e => Path.GetFileName(e))
-                    .FirstOrDefault(n => string.Equals(n, part, StringComparison.OrdinalIgnoreCase) || n.StartsWith(part + ".", StringComparison.OrdinalIgnoreCase));
-                if (entry != null) found = Path.Combine(dir, entry.Substring(0, part.Length));
+                var part = parts[i];
+                var last = i == parts.Length - 1;
+                var entry = !Directory.Exists(dir) ? null : Directory.GetFileSystemEntries(dir).Select(Path.GetFileName).FirstOrDefault(n =>
+                    n.Length >= part.Length && string.Compare(n, 0, part, 0, part.Length, StringComparison.OrdinalIgnoreCase) == 0
+                    && (n.Length == part.Length || last && n[part.Length] == '.'));
+                dir = Path.Combine(dir, entry == null ? part : entry.Substring(0, part.Length));
             }
-            return found;
+            return dir;
         }
 
         static Object Cached(string key, Func<Object> load)
