@@ -75,7 +75,10 @@ namespace Host
                       "type": "FrontEndGameState",
                       "fields": {
                         "_horizontalScrollSnap": { "ref": "Pages" }, "HorizonalScrollSnalCanvasGroup": { "ref": "Pages" },
-                        "_chestAreaFull": { "ref": "ChestAreaFull" }, "_panelBlocker": { "ref": "PanelBlocker" }, "NetCont": { "ref": "NetworkController" }
+                        "_chestAreaFull": { "ref": "ChestAreaFull" }, "_panelBlocker": { "ref": "PanelBlocker" }, "NetCont": { "ref": "NetworkController" },
+                        "_cashShopPanelScrollRectEx": { "ref": "Pages/CashShop" }, "_cashShopContentPanel": { "ref": "Pages/CashShop/Content" },
+                        "_hardCurrencyHeader": { "ref": "Pages/CashShop/Content/GemsHeader" }, "_softCurrencyHeader": { "ref": "Pages/CashShop/Content/GoldHeader" },
+                        "_panelBlockerForChestOpen": { "ref": "ChestOpenBlocker" }
                       }
                     }
                   ],
@@ -90,7 +93,24 @@ namespace Host
                         { "type": "UnityEngine.CanvasGroup" }
                       ],
                       "children": [
-                        { "name": "CashShop" },
+                        {
+                          "name": "CashShop",
+                          "components": [
+                            { "type": "UnityEngine.UI.Extensions.ScrollRectEx", "fields": { "content": { "ref": "Pages/CashShop/Content" } } },
+                            { "type": "CashShopPanel", "fields": { "_chestPanels": [], "_hardCurrencyPanels": [ { "ref": "Pages/CashShop/Content/Gems" } ], "_softCurrencyPanels": [ { "ref": "Pages/CashShop/Content/Gold" } ] } }
+                          ],
+                          "children": [
+                            {
+                              "name": "Content", "components": [ { "type": "UnityEngine.RectTransform" } ],
+                              "children": [
+                                { "name": "GemsHeader", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                                { "name": "Gems", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/StoreItemPanel" } } } ] },
+                                { "name": "GoldHeader", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                                { "name": "Gold", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/StoreItemPanel" } } } ] }
+                              ]
+                            }
+                          ]
+                        },
                         { "name": "Fortress" },
                         {
                           "name": "Fight",
@@ -103,7 +123,47 @@ namespace Host
                               }
                             }
                           ],
-                          "children": [ { "name": "BattleButton", "components": [ { "type": "UnityEngine.UI.Image" } ] } ]
+                          "children": [
+                            { "name": "BattleButton", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                            {
+                              "name": "Chest0",
+                              "components": [
+                                { "type": "UnityEngine.UI.Button" }, { "type": "UnityEngine.UI.Image" }, { "type": "AnimationPeriodicPlayback" },
+                                {
+                                  "type": "PlayerLockedChest",
+                                  "fields": {
+                                    "_chestIndex": 0, "_button": { "ref": "Pages/Fight/Chest0" }, "_chestIcon": { "ref": "Pages/Fight/Chest0/Icon" }, "_medalLevel": { "ref": "Pages/Fight/Chest0/Level/Text" },
+                                    "_medalLevelParent": { "ref": "Pages/Fight/Chest0/Level" }, "_emptyParent": { "ref": "Pages/Fight/Chest0/Empty" }, "_lockedChestParent": { "ref": "Pages/Fight/Chest0/Locked" },
+                                    "_openChestParent": { "ref": "Pages/Fight/Chest0/Open" }, "_inProgressChestParent": { "ref": "Pages/Fight/Chest0/InProgress" }, "_stateBackgroundImage": { "ref": "Pages/Fight/Chest0" }
+                                  }
+                                }
+                              ],
+                              "children": [
+                                { "name": "Icon", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                                { "name": "Level", "children": [ { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ] },
+                                { "name": "Empty" }, { "name": "Locked" }, { "name": "Open" }, { "name": "InProgress" }
+                              ]
+                            },
+                            {
+                              "name": "Chest1",
+                              "components": [
+                                { "type": "UnityEngine.UI.Button" }, { "type": "UnityEngine.UI.Image" }, { "type": "AnimationPeriodicPlayback" },
+                                {
+                                  "type": "PlayerLockedChest",
+                                  "fields": {
+                                    "_chestIndex": 1, "_button": { "ref": "Pages/Fight/Chest1" }, "_chestIcon": { "ref": "Pages/Fight/Chest1/Icon" }, "_medalLevel": { "ref": "Pages/Fight/Chest1/Level/Text" },
+                                    "_medalLevelParent": { "ref": "Pages/Fight/Chest1/Level" }, "_emptyParent": { "ref": "Pages/Fight/Chest1/Empty" }, "_lockedChestParent": { "ref": "Pages/Fight/Chest1/Locked" },
+                                    "_openChestParent": { "ref": "Pages/Fight/Chest1/Open" }, "_inProgressChestParent": { "ref": "Pages/Fight/Chest1/InProgress" }, "_stateBackgroundImage": { "ref": "Pages/Fight/Chest1" }
+                                  }
+                                }
+                              ],
+                              "children": [
+                                { "name": "Icon", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                                { "name": "Level", "children": [ { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ] },
+                                { "name": "Empty" }, { "name": "Locked" }, { "name": "Open" }, { "name": "InProgress" }
+                              ]
+                            }
+                          ]
                         },
                         {
                           "name": "Decks",
@@ -131,6 +191,7 @@ namespace Host
                     { "name": "Hud", "components": [ { "type": "FrontEndHudUI", "fields": { "_heroImage": { "ref": "Hud/Hero" } } } ], "children": [ { "name": "Hero", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
                     { "name": "ChestAreaFull", "components": [ { "type": "UnityEngine.UI.Image" } ] },
                     { "name": "PanelBlocker" },
+                    { "name": "ChestOpenBlocker", "active": false },
                     { "name": "NetworkController", "components": [ { "type": "NetworkController" } ] }
                   ]
                 }
