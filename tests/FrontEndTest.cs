@@ -60,5 +60,7 @@ public abstract class FrontEndTest : PlayerLoopTest
     protected static IDictionary<string, object> Sent(string eventKey) =>
         StandInServerLog.Requests.LastOrDefault(r => r.TryGetValue("eventKey", out var key) && (string)key == eventKey);
 
+    protected static string Message(InfoController info) => Find<TMPro.TextMeshProUGUI>(info, "Message").text;
+
     protected static void Press(Component root, string path) => Find<Button>(root, path).onClick.Invoke();
 }

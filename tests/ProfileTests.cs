@@ -15,7 +15,7 @@ public class ProfileTests : FrontEndTest
         var prompt = Shown<PromptNameMenuController>(Menus);
 
         EnterName(prompt, "ab");
-        Assert.Equal("display_name_too_short", Find<TextMeshProUGUI>(Shown<InfoController>(Popups), "Message").text);
+        Assert.Equal("display_name_too_short", Message(Shown<InfoController>(Popups)));
         Player.Tap(Vector2.zero);
         Assert.True(RunUntil(() => Idle(Popups), 5));
 

@@ -24,7 +24,7 @@ public class StoreTests : FrontEndTest
         var info = TapChest(0);
         Assert.Equal("6 <sprite name=Gem>", Find<TextMeshProUGUI>(info, "Buttons/UnlockNow/Cost").text);
         Press(info, "Buttons/UnlockNow");
-        Assert.Equal("info_not_enough_gems_message", Find<TextMeshProUGUI>(Shown<InfoController>(Popups), "Message").text);
+        Assert.Equal("info_not_enough_gems_message", Message(Shown<InfoController>(Popups)));
         Assert.Equal("chest_wood", chests.GetChestIdForSlot(0));
         Assert.Null(Sent("LockedChestManager_OpenNow"));
         Player.Tap(Vector2.zero);
@@ -37,6 +37,37 @@ public class StoreTests : FrontEndTest
         Assert.Null(chests.GetChestIdForSlot(0));
         Assert.Equal(0, currency.HardCurrency.Value);
     }
+
+    [Fact]
+    public void GoldIsBoughtForGemsAndAGemPackIsNeverPaidFor()
+    {
+        BootNamed();
+        var currency = Resolve<ICurrencyManager>();
+        Hub.GoToScreen0(true);
+
+        Press(StoreItem("Gold"), "Buy");
+        Press(Shown<GoldInfoController>(Menus), "Buy");
+        Assert.Equal("store_collect_more_gems", Message(Shown<InfoController>(Popups)));
+        Assert.Equal(0, currency.SoftCurrency.Value);
+        Assert.Null(Sent("StoreManager_BuySC"));
+        Player.Tap(Vector2.zero);
+        Assert.True(RunUntil(() => Idle(Popups) && Idle(Menus), 5));
+
+        currency.CreditHardCurrency(10, CreditReason.AdReward);
+        Press(StoreItem("Gold"), "Buy");
+        Press(Shown<GoldInfoController>(Menus), "Buy");
+        Assert.True(RunUntil(() => Sent("StoreManager_BuySC") != null, 5));
+        Assert.Equal("sc_pack_small", Sent("StoreManager_BuySC")["packId"]);
+        Assert.Equal(100, currency.SoftCurrency.Value);
+        Assert.Equal(0, currency.HardCurrency.Value);
+        Assert.True(RunUntil(() => Idle(Menus), 5));
+
+        Press(StoreItem("Gems"), "Buy");
+        Assert.Equal("info_purchase_failure_message", Message(Shown<InfoController>(Popups)));
+        Assert.Equal(0, currency.HardCurrency.Value);
+    }
+
+    static StoreItemPanel StoreItem(string name) => GameObject.Find("Pages/CashShop/Content/" + name).GetComponentInChildren<StoreItemPanel>();
 
     static ChestInfoController TapChest(int slot)
     {
