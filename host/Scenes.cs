@@ -106,7 +106,14 @@ namespace Host
                                 { "name": "GemsHeader", "components": [ { "type": "UnityEngine.RectTransform" } ] },
                                 { "name": "Gems", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/StoreItemPanel" } } } ] },
                                 { "name": "GoldHeader", "components": [ { "type": "UnityEngine.RectTransform" } ] },
-                                { "name": "Gold", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/StoreItemPanel" } } } ] }
+                                { "name": "Gold", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/StoreItemPanel" } } } ] },
+                                {
+                                  "name": "AdReward",
+                                  "components": [
+                                    { "type": "UnityEngine.UI.Button" }, { "type": "UnityEngine.UI.Image" },
+                                    { "type": "AdRewardButton", "fields": { "_rewardTag": "gems", "_availableImage": { "resource": "Content/UI/ad_available" }, "_unavailableImage": { "resource": "Content/UI/ad_unavailable" } } }
+                                  ]
+                                }
                               ]
                             }
                           ]

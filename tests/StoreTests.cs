@@ -67,6 +67,22 @@ public class StoreTests : FrontEndTest
         Assert.Equal(0, currency.HardCurrency.Value);
     }
 
+    [Fact]
+    public void NoRewardedVideoIsEverReadySoATapGivesNoReward()
+    {
+        BootNamed();
+        var ad = GameObject.Find("Pages/CashShop/Content/AdReward").GetComponent<Button>();
+        Assert.True(RunUntil(() => ad.interactable, 5), "the ad button never answered");
+
+        ad.onClick.Invoke();
+        Assert.False(ad.interactable);
+        Assert.Equal("ad_unavailable", ad.GetComponent<Image>().sprite.name);
+        Assert.True(RunUntil(() => ad.interactable, 5), "the ad button stayed off");
+        Assert.Null(Sent("CurrencyManager_RewardHardCurrency"));
+        Assert.Equal(0, Resolve<ICurrencyManager>().HardCurrency.Value);
+        Assert.True(Idle(Popups));
+    }
+
     static StoreItemPanel StoreItem(string name) => GameObject.Find("Pages/CashShop/Content/" + name).GetComponentInChildren<StoreItemPanel>();
 
     static ChestInfoController TapChest(int slot)
