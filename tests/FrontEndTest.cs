@@ -47,6 +47,20 @@ public abstract class FrontEndTest : PlayerLoopTest
 
     protected static void Wait(float seconds) => RunUntil(() => false, seconds);
 
+    /// <summary>Taps the screen every other frame until done holds, with frames paced in real time: UniRx's Delay
+    /// counts the wall clock, the engine the fixed step.</summary>
+    protected static bool TapUntil(Func<bool> done, float seconds)
+    {
+        for (var frame = 0; frame < seconds * kSecond; frame++)
+        {
+            if (frame % 2 == 0) UnityEngine.StandIn.Player.Tap(Vector2.zero);
+            UnityEngine.StandIn.Player.RunFrame();
+            System.Threading.Thread.Sleep(1000 / kSecond);
+            if (done()) return true;
+        }
+        return false;
+    }
+
     protected static bool Idle(IMenuStack stack) => stack.Count == 0 && stack.CurrentMenu == null && !stack.Pushing && !stack.Popping;
 
     protected static T Find<T>(Component root, string path) where T : Component
