@@ -197,6 +197,17 @@ namespace Host
                     },
                     { "name": "Hud", "components": [ { "type": "FrontEndHudUI", "fields": { "_heroImage": { "ref": "Hud/Hero" } } } ], "children": [ { "name": "Hero", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
                     { "name": "ChestAreaFull", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                    {
+                      "name": "TooltipMessage",
+                      "components": [
+                        { "type": "UnityEngine.RectTransform" },
+                        { "type": "IntroTipMessageController", "fields": { "_panel": { "ref": "TooltipMessage/Panel" }, "_glowTooltip": { "ref": "TooltipMessage/Panel" }, "_tmp": { "ref": "TooltipMessage/Text" } } }
+                      ],
+                      "children": [
+                        { "name": "Panel", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" } ] },
+                        { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] }
+                      ]
+                    },
                     { "name": "PanelBlocker" },
                     { "name": "ChestOpenBlocker", "active": false },
                     { "name": "NetworkController", "components": [ { "type": "NetworkController" } ] }

@@ -70,9 +70,11 @@ public abstract class FrontEndTest : PlayerLoopTest
         return child.GetComponent<T>();
     }
 
-    /// <summary>The last log event of that key that the server got, or null.</summary>
-    protected static IDictionary<string, object> Sent(string eventKey) =>
-        StandInServerLog.Requests.LastOrDefault(r => r.TryGetValue("eventKey", out var key) && (string)key == eventKey);
+    /// <summary>The log events of that key that the server got in this session.</summary>
+    protected static IEnumerable<IDictionary<string, object>> SentAll(string eventKey) =>
+        StandInServerLog.Requests.Where(r => r.TryGetValue("eventKey", out var key) && (string)key == eventKey).ToList();
+
+    protected static IDictionary<string, object> Sent(string eventKey) => SentAll(eventKey).LastOrDefault();
 
     protected static string Message(InfoController info) => Find<TMPro.TextMeshProUGUI>(info, "Message").text;
 

@@ -1,0 +1,31 @@
+// Quests (job 31) and achievements (job 32).
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class QuestTests : FrontEndTest
+{
+    [Fact]
+    public void TheQuestBoxListsTheQuestsAndACancelStartsTheCooldown()
+    {
+        BootNamed();
+        var quests = Resolve<IQuestManager>();
+        Object.FindObjectOfType<FrontendMainPanel>().ShowQuestBox();
+        var boxes = Shown<QuestBoxMenuController>(Menus).GetComponentsInChildren<QuestBoxController>();
+        Assert.Equal("quest_level2_title", Find<TextMeshProUGUI>(boxes[0], "Quest/Title").text);
+        Assert.Equal("0/1", Find<TextMeshProUGUI>(boxes[0], "Quest/Progress").text);
+        Assert.Equal("5", Find<TextMeshProUGUI>(boxes[1], "Quest/Amount").text);
+        Assert.True(Find<Transform>(boxes[2], "NoQuest").gameObject.activeSelf);
+        Assert.True(Find<Transform>(boxes[0], "Quest/Cancel").gameObject.activeSelf);
+
+        boxes[0].CancelQuest();
+        Assert.Equal("quest_level2", Sent("QuestManager_CancelQuest")["questId"]);
+        Assert.True(RunUntil(() => Find<Transform>(boxes[0], "NoQuest").gameObject.activeSelf, 1));
+        Assert.Null(quests.QuestInSlot(0).Value);
+        Assert.True(RunUntil(() => !Find<Transform>(boxes[1], "Quest/Cancel").gameObject.activeSelf, 1), "the cooldown did not hide the cancel buttons");
+
+        boxes[1].CancelQuest();
+        Assert.Equal("quest_hero2", quests.QuestInSlot(1).Value);
+        Assert.Single(SentAll("QuestManager_CancelQuest"));
+    }
+}
