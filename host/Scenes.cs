@@ -118,7 +118,51 @@ namespace Host
                             }
                           ]
                         },
-                        { "name": "Fortress" },
+                        {
+                          "name": "Fortress",
+                          "children": [
+                            {
+                              "name": "Achievements",
+                              "components": [ { "type": "AchievementsSubPanel" } ],
+                              "children": [
+                                {
+                                  "name": "AchievementsboardScrollView",
+                                  "children": [
+                                    {
+                                      "name": "Viewport",
+                                      "children": [
+                                        {
+                                          "name": "Content",
+                                          "children": [
+                                            {
+                                              "name": "ach_collect",
+                                              "children": [
+                                                { "name": "Title", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                                { "name": "Description", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                                { "name": "Level", "children": [ { "name": "Filled0" }, { "name": "Empty0" }, { "name": "Filled1" }, { "name": "Empty1" }, { "name": "Filled2" }, { "name": "Empty2" }, { "name": "Filled3" }, { "name": "Empty3" }, { "name": "Filled4" }, { "name": "Empty4" } ] },
+                                                { "name": "CounterText", "children": [ { "name": "CounterText", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ] },
+                                                { "name": "CompleteToggle" },
+                                                {
+                                                  "name": "RewardInfo",
+                                                  "children": [
+                                                    { "name": "MedalAmount Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                                    { "name": "GemAmount Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] }
+                                                  ]
+                                                },
+                                                { "name": "Fill Area", "children": [ { "name": "Fill", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
+                                                { "name": "FX_Placement", "children": [ { "name": "UI_Achievement_Fireworks", "components": [ { "type": "UnityEngine.ParticleSystem" } ] } ] }
+                                              ]
+                                            }
+                                          ]
+                                        }
+                                      ]
+                                    }
+                                  ]
+                                }
+                              ]
+                            }
+                          ]
+                        },
                         {
                           "name": "Fight",
                           "components": [

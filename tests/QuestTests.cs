@@ -1,4 +1,5 @@
 // Quests (job 31) and achievements (job 32).
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -27,5 +28,30 @@ public class QuestTests : FrontEndTest
         boxes[1].CancelQuest();
         Assert.Equal("quest_hero2", quests.QuestInSlot(1).Value);
         Assert.Single(SentAll("QuestManager_CancelQuest"));
+    }
+
+    [Fact]
+    public void AnAchievementLevelIsClaimedOnlyWhenItsProgressAllowsIt()
+    {
+        BootNamed();
+        var achievements = Resolve<IAchievementManager>();
+        var currency = Resolve<ICurrencyManager>();
+        Hub.GoToScreen1(true);
+        var panel = Resources.FindObjectsOfTypeAll<AchievementsSubPanel>().Single();
+        var row = panel.transform.Find("AchievementsboardScrollView/Viewport/Content/ach_collect");
+        Assert.Equal("5/5", Find<TextMeshProUGUI>(row, "CounterText/CounterText").text);
+        Assert.True(Find<Transform>(row, "Level/Filled0").gameObject.activeSelf);
+
+        panel.OnClick("ach_collect");
+        Assert.Equal("ach_collect", Sent("AchievementManager_UpgradeAchievement")["achievementId"]);
+        Assert.Equal(1, achievements.GetAchievementLevel("ach_collect"));
+        Assert.Equal(3, currency.HardCurrency.Value);
+        Assert.Equal(10, Resolve<IPlayerLevelManager>().XP.Value);
+        Assert.Equal("5/20", Find<TextMeshProUGUI>(row, "CounterText/CounterText").text);
+        Assert.True(Find<Transform>(row, "Level/Empty0").gameObject.activeSelf);
+
+        panel.OnClick("ach_collect");
+        Assert.Equal(1, achievements.GetAchievementLevel("ach_collect"));
+        Assert.Equal(3, currency.HardCurrency.Value);
     }
 }
