@@ -75,7 +75,10 @@ namespace Host
                       "type": "FrontEndGameState",
                       "fields": {
                         "_horizontalScrollSnap": { "ref": "Pages" }, "HorizonalScrollSnalCanvasGroup": { "ref": "Pages" },
-                        "_chestAreaFull": { "ref": "ChestAreaFull" }, "_panelBlocker": { "ref": "PanelBlocker" }, "NetCont": { "ref": "NetworkController" }
+                        "_chestAreaFull": { "ref": "ChestAreaFull" }, "_panelBlocker": { "ref": "PanelBlocker" }, "NetCont": { "ref": "NetworkController" },
+                        "_cashShopPanelScrollRectEx": { "ref": "Pages/CashShop" }, "_cashShopContentPanel": { "ref": "Pages/CashShop/Content" },
+                        "_hardCurrencyHeader": { "ref": "Pages/CashShop/Content/GemsHeader" }, "_softCurrencyHeader": { "ref": "Pages/CashShop/Content/GoldHeader" },
+                        "_panelBlockerForChestOpen": { "ref": "ChestOpenBlocker" }
                       }
                     }
                   ],
@@ -90,8 +93,76 @@ namespace Host
                         { "type": "UnityEngine.CanvasGroup" }
                       ],
                       "children": [
-                        { "name": "CashShop" },
-                        { "name": "Fortress" },
+                        {
+                          "name": "CashShop",
+                          "components": [
+                            { "type": "UnityEngine.UI.Extensions.ScrollRectEx", "fields": { "content": { "ref": "Pages/CashShop/Content" } } },
+                            { "type": "CashShopPanel", "fields": { "_chestPanels": [], "_hardCurrencyPanels": [ { "ref": "Pages/CashShop/Content/Gems" } ], "_softCurrencyPanels": [ { "ref": "Pages/CashShop/Content/Gold" } ] } }
+                          ],
+                          "children": [
+                            {
+                              "name": "Content", "components": [ { "type": "UnityEngine.RectTransform" } ],
+                              "children": [
+                                { "name": "GemsHeader", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                                { "name": "Gems", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/StoreItemPanel" } } } ] },
+                                { "name": "GoldHeader", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                                { "name": "Gold", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/StoreItemPanel" } } } ] },
+                                {
+                                  "name": "AdReward",
+                                  "components": [
+                                    { "type": "UnityEngine.UI.Button" }, { "type": "UnityEngine.UI.Image" },
+                                    { "type": "AdRewardButton", "fields": { "_rewardTag": "gems", "_availableImage": { "resource": "Content/UI/ad_available" }, "_unavailableImage": { "resource": "Content/UI/ad_unavailable" } } }
+                                  ]
+                                }
+                              ]
+                            }
+                          ]
+                        },
+                        {
+                          "name": "Fortress",
+                          "children": [
+                            {
+                              "name": "Achievements",
+                              "components": [ { "type": "AchievementsSubPanel" } ],
+                              "children": [
+                                {
+                                  "name": "AchievementsboardScrollView",
+                                  "children": [
+                                    {
+                                      "name": "Viewport",
+                                      "children": [
+                                        {
+                                          "name": "Content",
+                                          "children": [
+                                            {
+                                              "name": "ach_collect",
+                                              "children": [
+                                                { "name": "Title", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                                { "name": "Description", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                                { "name": "Level", "children": [ { "name": "Filled0" }, { "name": "Empty0" }, { "name": "Filled1" }, { "name": "Empty1" }, { "name": "Filled2" }, { "name": "Empty2" }, { "name": "Filled3" }, { "name": "Empty3" }, { "name": "Filled4" }, { "name": "Empty4" } ] },
+                                                { "name": "CounterText", "children": [ { "name": "CounterText", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ] },
+                                                { "name": "CompleteToggle" },
+                                                {
+                                                  "name": "RewardInfo",
+                                                  "children": [
+                                                    { "name": "MedalAmount Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                                    { "name": "GemAmount Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] }
+                                                  ]
+                                                },
+                                                { "name": "Fill Area", "children": [ { "name": "Fill", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
+                                                { "name": "FX_Placement", "children": [ { "name": "UI_Achievement_Fireworks", "components": [ { "type": "UnityEngine.ParticleSystem" } ] } ] }
+                                              ]
+                                            }
+                                          ]
+                                        }
+                                      ]
+                                    }
+                                  ]
+                                }
+                              ]
+                            }
+                          ]
+                        },
                         {
                           "name": "Fight",
                           "components": [
@@ -103,15 +174,86 @@ namespace Host
                               }
                             }
                           ],
-                          "children": [ { "name": "BattleButton", "components": [ { "type": "UnityEngine.UI.Image" } ] } ]
+                          "children": [
+                            { "name": "BattleButton", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                            {
+                              "name": "Chest0",
+                              "components": [
+                                { "type": "UnityEngine.UI.Button" }, { "type": "UnityEngine.UI.Image" }, { "type": "AnimationPeriodicPlayback" },
+                                {
+                                  "type": "PlayerLockedChest",
+                                  "fields": {
+                                    "_chestIndex": 0, "_button": { "ref": "Pages/Fight/Chest0" }, "_chestIcon": { "ref": "Pages/Fight/Chest0/Icon" }, "_medalLevel": { "ref": "Pages/Fight/Chest0/Level/Text" },
+                                    "_medalLevelParent": { "ref": "Pages/Fight/Chest0/Level" }, "_emptyParent": { "ref": "Pages/Fight/Chest0/Empty" }, "_lockedChestParent": { "ref": "Pages/Fight/Chest0/Locked" },
+                                    "_openChestParent": { "ref": "Pages/Fight/Chest0/Open" }, "_inProgressChestParent": { "ref": "Pages/Fight/Chest0/InProgress" }, "_stateBackgroundImage": { "ref": "Pages/Fight/Chest0" }
+                                  }
+                                }
+                              ],
+                              "children": [
+                                { "name": "Icon", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                                { "name": "Level", "children": [ { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ] },
+                                { "name": "Empty" }, { "name": "Locked" }, { "name": "Open" }, { "name": "InProgress" }
+                              ]
+                            },
+                            {
+                              "name": "Chest1",
+                              "components": [
+                                { "type": "UnityEngine.UI.Button" }, { "type": "UnityEngine.UI.Image" }, { "type": "AnimationPeriodicPlayback" },
+                                {
+                                  "type": "PlayerLockedChest",
+                                  "fields": {
+                                    "_chestIndex": 1, "_button": { "ref": "Pages/Fight/Chest1" }, "_chestIcon": { "ref": "Pages/Fight/Chest1/Icon" }, "_medalLevel": { "ref": "Pages/Fight/Chest1/Level/Text" },
+                                    "_medalLevelParent": { "ref": "Pages/Fight/Chest1/Level" }, "_emptyParent": { "ref": "Pages/Fight/Chest1/Empty" }, "_lockedChestParent": { "ref": "Pages/Fight/Chest1/Locked" },
+                                    "_openChestParent": { "ref": "Pages/Fight/Chest1/Open" }, "_inProgressChestParent": { "ref": "Pages/Fight/Chest1/InProgress" }, "_stateBackgroundImage": { "ref": "Pages/Fight/Chest1" }
+                                  }
+                                }
+                              ],
+                              "children": [
+                                { "name": "Icon", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                                { "name": "Level", "children": [ { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ] },
+                                { "name": "Empty" }, { "name": "Locked" }, { "name": "Open" }, { "name": "InProgress" }
+                              ]
+                            }
+                          ]
                         },
-                        { "name": "Decks" },
+                        {
+                          "name": "Decks",
+                          "components": [
+                            {
+                              "type": "DeckPanel",
+                              "fields": {
+                                "_availableCardsContentParent": { "ref": "Pages/Decks/Available" }, "_notFoundCardsHeader": { "ref": "Pages/Decks/NotFound" },
+                                "_notFoundCardsContentParent": { "ref": "Pages/Decks/NotFound" }, "_notFoundCardsBottom": { "ref": "Pages/Decks/NotFound" },
+                                "_comingSoonCardsHeader": { "ref": "Pages/Decks/ComingSoon" }, "_comingSoonCardsContentParent": { "ref": "Pages/Decks/ComingSoon" },
+                                "_comingSoonCardsBottom": { "ref": "Pages/Decks/ComingSoon" }
+                              }
+                            }
+                          ],
+                          "children": [
+                            { "name": "Available", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                            { "name": "NotFound", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                            { "name": "ComingSoon", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                            { "name": "SelectWeapon", "components": [ { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "select_weapon" } } ] }
+                          ]
+                        },
                         { "name": "Leaderboard" }
                       ]
                     },
                     { "name": "Hud", "components": [ { "type": "FrontEndHudUI", "fields": { "_heroImage": { "ref": "Hud/Hero" } } } ], "children": [ { "name": "Hero", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
                     { "name": "ChestAreaFull", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                    {
+                      "name": "TooltipMessage",
+                      "components": [
+                        { "type": "UnityEngine.RectTransform" },
+                        { "type": "IntroTipMessageController", "fields": { "_panel": { "ref": "TooltipMessage/Panel" }, "_glowTooltip": { "ref": "TooltipMessage/Panel" }, "_tmp": { "ref": "TooltipMessage/Text" } } }
+                      ],
+                      "children": [
+                        { "name": "Panel", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" } ] },
+                        { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] }
+                      ]
+                    },
                     { "name": "PanelBlocker" },
+                    { "name": "ChestOpenBlocker", "active": false },
                     { "name": "NetworkController", "components": [ { "type": "NetworkController" } ] }
                   ]
                 }
