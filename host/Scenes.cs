@@ -52,13 +52,32 @@ namespace Host
                         }
                       ],
                       "children": [
-                        { "name": "Grid", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                        {
+                          "name": "Grid", "components": [ { "type": "UnityEngine.RectTransform" } ],
+                          "children": [
+                            {
+                              "name": "card_ded_damien", "components": [ { "type": "HeroCardController", "fields": { "_heroId": "card_ded_damien", "_contents": { "ref": "HeroSelectMenu/Grid/card_ded_damien/Use" } } } ],
+                              "children": [ { "name": "Use", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "use_card" } } ] } ]
+                            }
+                          ]
+                        },
                         { "name": "Name", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                         { "name": "Level", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                         { "name": "Xp", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                         { "name": "XpBar", "components": [ { "type": "UnityEngine.UI.Image" } ] },
-                        { "name": "Cutout", "components": [ { "type": "UnityEngine.UI.Image" } ], "children": [ { "name": "card_ded_damien_cutout" } ] },
+                        { "name": "Cutout", "components": [ { "type": "UnityEngine.UI.Image" } ], "children": [ { "name": "card_ded_damien_cutout", "active": false } ] },
                         { "name": "Close" }, { "name": "WldBackdrop" }, { "name": "SpdBackdrop" }, { "name": "DedBackdrop" }
+                      ]
+                    },
+                    {
+                      "name": "TooltipMessage",
+                      "components": [
+                        { "type": "UnityEngine.RectTransform" },
+                        { "type": "IntroTipMessageController", "fields": { "_panel": { "ref": "TooltipMessage/Panel" }, "_glowTooltip": { "ref": "TooltipMessage/Panel" }, "_tmp": { "ref": "TooltipMessage/Text" } } }
+                      ],
+                      "children": [
+                        { "name": "Panel", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" } ] },
+                        { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] }
                       ]
                     }
                   ]

@@ -17,6 +17,8 @@
 //   Assets/Resources/StandInServer/<event key>.json if there is one, else the reply below, else {}.
 //   SaveData_GetSaveData gives the player's saved data and SaveData_CheatDeleteProfile forgets the player;
 //   StoreManager_SetPendingPackId stores packId, which StoreManager_GetPendingPackId gives back;
+//   TutorialStepManager_SetCurrentStep stores the step in the saved TutorialStepManagerData, which
+//   TutorialStepManager_CheatRestartTutorial removes;
 //   ServerTimeManager_GetServerTime gives this machine's UTC time in milliseconds since 1970.
 using System;
 using System.Collections.Generic;
@@ -185,6 +187,17 @@ namespace GameSparks.Core
                     return new JObject();
                 case "StoreManager_SetPendingPackId":
                     _player["pendingPackId"] = (string)request["packId"];
+                    SavePlayer();
+                    return new JObject();
+                case "TutorialStepManager_SetCurrentStep":
+                    var tutorial = (JObject)_player["saveData"]["TutorialStepManagerData"] ?? new JObject();
+                    tutorial["CurrentStep"] = (string)request["currentStep"];
+                    tutorial["CurrentStepValue"] = Convert.ToInt32(request["currentStepValue"]);
+                    _player["saveData"]["TutorialStepManagerData"] = tutorial;
+                    SavePlayer();
+                    return new JObject();
+                case "TutorialStepManager_CheatRestartTutorial":
+                    ((JObject)_player["saveData"]).Remove("TutorialStepManagerData");
                     SavePlayer();
                     return new JObject();
                 case "StoreManager_GetPendingPackId":

@@ -1,0 +1,93 @@
+// The tutorial (jobs 7 and 8): a new account's first hero pick in the pre-tutorial scene, which starts the prepared
+// tutorial match, and the step machine's front-end steps (tutorialStepData.json), saved on the server, and its skip cheat.
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class TutorialTests : FrontEndTest
+{
+    static ITutorialStepManager Tutorial => Resolve<ITutorialStepManager>();
+
+    [Fact]
+    public void NewAccountPicksItsFirstHeroAndTheTutorialMatchStarts()
+    {
+        RestartTutorial();
+        var pick = Shown<HeroSelectController>(Menus);
+        Assert.True(RunUntil(() => pick.transform.Find("Cutout/card_ded_damien_cutout").gameObject.activeSelf, 5), "damien is not preselected");
+        Assert.Equal("step_guardianSelect", Tutorial.CurrentStep);
+
+        Press(pick, "Grid/card_ded_damien/Use");
+        Shown<BattleIntroController>(Menus);
+        var match = Resolve<CurrentMatchParameters>();
+        Assert.True(match.SinglePlayer && match.IsTutorial);
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "BattleGameStateScene", 10), "the battle scene did not load");
+    }
+
+    [Fact]
+    public void FrontEndStepsRunTheirCommandsAndAdvanceToTheEnd()
+    {
+        BootToFrontEnd();
+        // Back from the tutorial match at its checkpoint, the player starts the game again.
+        PlayerPrefs.SetString("CurrentStep", "step_frontEnd");
+        Player.Reset();
+        BootToFrontEnd();
+        var hub = Resolve<IInstanceProvider>().Get<IFrontEndGameState>();
+
+        var message = Shown<TutorialMessagePopupController>(Popups);
+        Assert.Equal("TUTORIAL_DECKS", Find<TMPro.TextMeshProUGUI>(message, "Panel/Message").text);
+        Assert.Equal(3, hub.CurrentPage);
+        Tap(message);
+
+        var prompt = Shown<PromptNameMenuController>(Menus);
+        Assert.True(RunUntil(() => SavedStep() == "step_name", 5), "the step was not saved");
+        Assert.False(hub.BattleButton.gameObject.activeSelf);
+        Find<TMPro.TextMeshProUGUI>(prompt, "Contents/Input/Text").text = "Tester";
+        Press(prompt, "Contents/Confirm");
+
+        message = Shown<TutorialMessagePopupController>(Popups);
+        Assert.Equal(2, hub.CurrentPage);
+        Assert.True(hub.BattleButton.gameObject.activeSelf);
+        Tap(message);
+        Assert.True(RunUntil(() => Tutorial.TutorialDone, 5), "the tutorial did not end");
+        Assert.True(RunUntil(() => SavedStep() == "step_done", 5), "the last step was not saved");
+    }
+
+    [Fact]
+    public void SkipTutorialEndsItAndRestartsIntoTheFrontEnd()
+    {
+        RestartTutorial();
+        Shown<HeroSelectController>(Menus);
+        SmartConsole.ExecuteLine("cheat.skipTutorial");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "FrontendGameStateScene", 60), "the game did not restart into the front end");
+        Assert.True(Tutorial.TutorialDone);
+        Assert.Equal("step_done", SavedStep());
+        Assert.Equal(3, PlayerPrefs.GetInt("AiMatchCount"));
+    }
+
+    /// <summary>A booted player restarts the tutorial from the console, which reboots into the pre-tutorial scene.</summary>
+    void RestartTutorial()
+    {
+        BootToFrontEnd();
+        SmartConsole.ExecuteLine("cheat.restartTutorial");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "PreTutorialGameStateScene", 60), "no pre-tutorial scene");
+    }
+
+    /// <summary>Taps a tutorial message once it takes taps; it closes and the step moves on.</summary>
+    void Tap(TutorialMessagePopupController message)
+    {
+        Wait(3);
+        Press(message, "Tap");
+        Assert.True(RunUntil(() => Idle(Popups), 5), "the message did not close");
+    }
+
+    /// <summary>The tutorial step the stand-in server keeps for the player.</summary>
+    string SavedStep()
+    {
+        var player = JObject.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(Root, "data", "StandInServer")).Single()));
+        return (string)player["saveData"]["TutorialStepManagerData"]["CurrentStep"];
+    }
+}
