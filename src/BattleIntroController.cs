@@ -562,8 +562,8 @@ public partial class BattleIntroController : MonoBehaviour, IMenuControllerParam
     private void CloseCancelMenu()
     {
         // Only closes the top popup when it is the cancel-match info popup; the popup on top must
-        // carry an InfoController with InfoParams for this check.
-        if(PopupStack.Count > 0 &&
+        // carry an InfoController with InfoParams for this check, and one still loading is left.
+        if(PopupStack.Count > 0 && PopupStack.CurrentMenu != null &&
             (PopupStack.CurrentMenu.GetComponent<InfoController>().MenuParams as InfoController.InfoParams).TitleKey == "CancelMatch")
         {
             PopupStack.PopMenu(true);

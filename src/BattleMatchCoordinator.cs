@@ -96,7 +96,7 @@ public class BattleMatchCoordinator : IBattleMatchCoordinator, IDisposable
 		Action<BattleFindData> onFindComplete = Functional.Lambda<BattleFindData>(delegate(BattleFindData findData)
 		{
 			onFindReport(findData);
-			_findObserver.OnCompleted();
+			_findObserver?.OnCompleted();
 		});
 
 		// A found match is reported first, then the networking handshake runs. The search

@@ -2,7 +2,7 @@
 // stand-in server. GS is available once a GameSparksUnity component has started, and until Disconnect (or that
 // component's end); Reconnect and Reset make it available again. It is authenticated only from the moment a device
 // authentication succeeds in this run, and not after Disconnect or Reset. Replies come on a later frame of the main
-// loop, as network replies do.
+// loop, as network replies do; a reply whose connection ended first (Disconnect, Reset, a reboot) is dropped.
 using System;
 using System.Collections.Generic;
 using UniRx;
@@ -24,6 +24,7 @@ namespace GameSparks.Core
     public static class GS
     {
         static readonly GSInstance _instance = new GSInstance();
+        static int _connection;
 
         public static GSInstance Instance
         {
@@ -38,6 +39,7 @@ namespace GameSparks.Core
         {
             Available = false;
             Authenticated = false;
+            _connection++;
             StandInServer.EndSession();
         }
 
@@ -61,8 +63,13 @@ namespace GameSparks.Core
         internal static void Send(IDictionary<string, object> request, Action<GSData> onResponse)
         {
             var reply = StandInServer.Answer(request);
+            var connection = _connection;
             MainThreadDispatcher.Post(_ =>
             {
+                if (connection != _connection)
+                {
+                    return;
+                }
                 if ((string)request["@class"] == ".DeviceAuthenticationRequest" && !reply.ContainsKey("error"))
                 {
                     Authenticated = true;

@@ -107,7 +107,9 @@ namespace UnityEngine.StandIn
         /// <summary>For tests: destroys every object and forgets scenes, loaded resources, PlayerPrefs' cache and Time.</summary>
         public static void Reset()
         {
-            foreach (var go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
+            // Again while a destroyed object's OnDestroy made new ones (such as UniRx's dispatcher, asked for there).
+            while (objects.Any(go => go.transform.parent == null))
+                foreach (var go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             objects.Clear(); _behaviours.Clear(); _sorted = new MonoBehaviour[0];
             coroutines.Clear(); operations.Clear(); _destroyQueue.Clear(); _delayedDestroys.Clear();
             SceneManager.registered.Clear();
