@@ -1,7 +1,9 @@
 // The base of the front-end job tests: a booted, named player in the ready front end, and the small steps a player takes
 // there (push a menu, press its buttons, wait for the stacks).
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using GameSparks.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,14 +14,20 @@ public abstract class FrontEndTest : PlayerLoopTest
     protected static IMenuStack Menus => Resolve<IMenuStack>();
     protected static IMenuStack Popups => ProjectContext.Instance.Container.ResolveId<IMenuStack>("PopupStack");
 
+    protected static IFrontEndGameState Hub => Resolve<IInstanceProvider>().Get<IFrontEndGameState>();
+
     /// <summary>Boots to the front end and answers its name prompt as a new player does.</summary>
     protected void BootNamed(string name = "Tester")
     {
         BootToFrontEnd();
-        var prompt = Shown<PromptNameMenuController>(Menus);
+        EnterName(Shown<PromptNameMenuController>(Menus), name);
+        Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 10), "the name prompt did not close");
+    }
+
+    protected static void EnterName(PromptNameMenuController prompt, string name)
+    {
         Find<TMPro.TextMeshProUGUI>(prompt, "Contents/Input/Text").text = name;
         Press(prompt, "Contents/Confirm");
-        Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 10), "the name prompt did not close");
     }
 
     /// <summary>Pushes a menu as its opener does and waits until it shows.</summary>
@@ -33,11 +41,25 @@ public abstract class FrontEndTest : PlayerLoopTest
     protected static T Shown<T>(IMenuStack stack) where T : Component
     {
         T shown = null;
-        Assert.True(RunUntil(() => !stack.Pushing && stack.CurrentMenu != null && (shown = stack.CurrentMenu.GetComponent<T>()) != null, 10), typeof(T).Name + " did not show");
+        Assert.True(RunUntil(() => !stack.Pushing && stack.CurrentMenu != null && stack.CurrentMenu.activeInHierarchy && (shown = stack.CurrentMenu.GetComponent<T>()) != null, 10), typeof(T).Name + " did not show");
         return shown;
     }
 
     protected static void Wait(float seconds) => RunUntil(() => false, seconds);
+
+    /// <summary>Taps the screen every other frame until done holds, with frames paced in real time: UniRx's Delay
+    /// counts the wall clock, the engine the fixed step.</summary>
+    protected static bool TapUntil(Func<bool> done, float seconds)
+    {
+        for (var frame = 0; frame < seconds * kSecond; frame++)
+        {
+            if (frame % 2 == 0) UnityEngine.StandIn.Player.Tap(Vector2.zero);
+            UnityEngine.StandIn.Player.RunFrame();
+            System.Threading.Thread.Sleep(1000 / kSecond);
+            if (done()) return true;
+        }
+        return false;
+    }
 
     protected static bool Idle(IMenuStack stack) => stack.Count == 0 && stack.CurrentMenu == null && !stack.Pushing && !stack.Popping;
 
@@ -47,6 +69,12 @@ public abstract class FrontEndTest : PlayerLoopTest
         Assert.True(child != null, path + " is not under " + root.name);
         return child.GetComponent<T>();
     }
+
+    /// <summary>The last log event of that key that the server got, or null.</summary>
+    protected static IDictionary<string, object> Sent(string eventKey) =>
+        StandInServerLog.Requests.LastOrDefault(r => r.TryGetValue("eventKey", out var key) && (string)key == eventKey);
+
+    protected static string Message(InfoController info) => Find<TMPro.TextMeshProUGUI>(info, "Message").text;
 
     protected static void Press(Component root, string path) => Find<Button>(root, path).onClick.Invoke();
 }

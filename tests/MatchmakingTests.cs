@@ -10,7 +10,7 @@ public class MatchmakingTests : FrontEndTest
     [Fact]
     public void PvpSearchFindsNoOpponentAndShowsNotFound()
     {
-        var intro = SearchPvp("medals 400");
+        var intro = SearchPvp("medals 1000");
         Assert.Equal("battleintro_searching", Find<TMPro.TextMeshProUGUI>(intro, "Searching").text);
         Assert.False(Resolve<CurrentMatchParameters>().SinglePlayer);
 
@@ -24,7 +24,7 @@ public class MatchmakingTests : FrontEndTest
     [Fact]
     public void NotFoundAtALowMedalLevelFallsBackToAnAiMatch()
     {
-        SearchPvp("medals 300");
+        SearchPvp("medals 600");
         Assert.True(RunUntil(() => Resolve<CurrentMatchParameters>().SinglePlayer, 15), "no AI match after the search");
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "BattleGameStateScene", 10), "the battle scene did not load");
     }
@@ -32,7 +32,7 @@ public class MatchmakingTests : FrontEndTest
     [Fact]
     public void CancelWaitsForTheSearchToEndAndReturnsToTheFrontEnd()
     {
-        Press(SearchPvp("medals 400"), "Cancel");
+        Press(SearchPvp("medals 1000"), "Cancel");
         Assert.Contains("cancel_match_title", Texts(Shown<InfoController>(Popups)));
         Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 15), "the search did not end");
         Wait(4);

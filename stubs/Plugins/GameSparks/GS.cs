@@ -2,7 +2,7 @@
 // stand-in server. GS is available once a GameSparksUnity component has started, and until Disconnect (or that
 // component's end); Reconnect and Reset make it available again. It is authenticated only from the moment a device
 // authentication succeeds in this run, and not after Disconnect or Reset. Replies come on a later frame of the main
-// loop, as network replies do; a reply whose connection ended first (Disconnect, Reset, a reboot) is dropped.
+// loop, as network replies do; a reply still on its way when the connection ends (Disconnect, Reset) never comes.
 using System;
 using System.Collections.Generic;
 using UniRx;
@@ -37,9 +37,9 @@ namespace GameSparks.Core
 
         public static void Disconnect()
         {
+            _connection++;
             Available = false;
             Authenticated = false;
-            _connection++;
             StandInServer.EndSession();
         }
 
