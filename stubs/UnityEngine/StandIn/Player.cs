@@ -107,7 +107,7 @@ namespace UnityEngine.StandIn
         /// <summary>For tests: destroys every object and forgets scenes, loaded resources, PlayerPrefs' cache and Time.</summary>
         public static void Reset()
         {
-            // Until none is left: a disposal can create one (AudioManager's music fade makes UniRx's dispatcher) while the others go.
+            // Until none is left: a disposal can create an object (UniRx's dispatcher, on a post) while the others go.
             while (objects.Any(go => go.transform.parent == null))
                 foreach (var go in objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
             objects.Clear(); _behaviours.Clear(); _sorted = new MonoBehaviour[0];
@@ -117,7 +117,7 @@ namespace UnityEngine.StandIn
             Resources.cache.Clear();
             PlayerPrefs.Forget();
             Time.Reset();
-            Input._key = null; Input._click = false; Input._mouse = Vector3.zero;
+            Input._key = null; Input._tap = false; Input._mouse = Vector3.zero;
             if (HasQuit)
             {
                 // UniRx's dispatcher refuses to come back once OnApplicationQuit has reached it.
@@ -130,9 +130,9 @@ namespace UnityEngine.StandIn
         }
 
         /// <summary>For tests: the key is down during the next frame.</summary>
-        public static void Press(KeyCode key) { Input._key = key; Input._click = false; Input._downFrame = Time.frameCount + 1; }
-        /// <summary>For tests: the left mouse button goes down at this screen point during the next frame.</summary>
-        public static void Click(Vector3 position) { Input._key = null; Input._click = true; Input._mouse = position; Input._downFrame = Time.frameCount + 1; }
+        public static void Press(KeyCode key) { Input._key = key; Input._tap = false; Input._downFrame = Time.frameCount + 1; }
+        /// <summary>For tests: a finger touches this screen point (and the left mouse button goes down there) during the next frame.</summary>
+        public static void Tap(Vector2 position) { Input._key = null; Input._tap = true; Input._mouse = position; Input._downFrame = Time.frameCount + 1; }
 
         /// <summary>Sends OnApplicationPause(paused) to every active behaviour, as the player does when the app goes to the background and back.</summary>
         public static void Pause(bool paused) { Send("OnApplicationPause", paused); }
