@@ -316,6 +316,7 @@ namespace Host
                     {
                       "name": "Camera", "tag": "MainCamera",
                       "components": [
+                        { "type": "UnityEngine.Transform", "fields": { "localPosition": { "y": 30 }, "localEulerAngles": { "x": 60 } } },
                         { "type": "UnityEngine.Camera" }, { "type": "FollowCameraController", "fields": { "Camera": { "ref": "Camera" } } },
                         { "type": "Zenject.ZenjectBinding", "fields": { "_components": [ { "ref": "Camera", "type": "FollowCameraController" } ], "_bindType": "AllInterfaces" } }
                       ]

@@ -52,7 +52,7 @@ public class BattleTests : PlayerLoopTest
         StartAiMatch();
         var regularTime = Timer.MatchTime;
 
-        // The clock as a spectator's log sets it: three seconds before the end, with every gate and core standing.
+        // The clock as a spectator's log sets it: 2.5 s before the end, with every gate and core standing.
         Timer.AddDeltaTime((long)(regularTime * 60000) - 2500);
         Assert.True(RunUntil(() => Timer.MatchTime > regularTime, 5), "a draw got no overtime");
         Timer.AddDeltaTime((long)(Timer.MatchTime * 60000) - 500);
@@ -98,14 +98,16 @@ public class BattleTests : PlayerLoopTest
     }
 
     [Fact]
-    public void HeroWalksToItsMoveGoalAndRevivesAtItsSpawnAfterDying()
+    public void HeroWalksWhereTheGroundIsTouchedAndRevivesAtItsSpawnAfterDying()
     {
         StartAiMatch();
         var hero = LocalHero;
         var start = hero.transform.position;
         var goal = start + new Vector3(4, 0, 6);
 
-        hero.GetMover().SetMoveGoal((Vector3?)goal);
+        Assert.True(RunUntil(() => !Timer.BlockHeroMotion, 6), "the countdown did not end");
+        // A finger on the ground where the hero is to go.
+        Player.Tap(Camera.main.WorldToScreenPoint(goal));
         Assert.True(RunUntil(() => (hero.transform.position - goal).magnitude < 1, 5), "the hero did not get to its goal");
 
         SmartConsole.ExecuteLine("die");
