@@ -239,7 +239,16 @@ namespace Host
                         { "name": "Leaderboard" }
                       ]
                     },
-                    { "name": "Hud", "components": [ { "type": "FrontEndHudUI", "fields": { "_heroImage": { "ref": "Hud/Hero" } } } ], "children": [ { "name": "Hero", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
+                    {
+                      "name": "Hud", "components": [ { "type": "FrontEndHudUI", "fields": { "_heroImage": { "ref": "Hud/Hero" } } } ],
+                      "children": [
+                        { "name": "Hero", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                        { "name": "Level", "components": [ { "type": "PlayerLevel" } ], "children": [ { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ] },
+                        { "name": "Trophies", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerTrophies" } ] },
+                        { "name": "MedalLevel", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerMedalLevel" } ] },
+                        { "name": "Gold", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerSoftCurrency", "fields": { "_coinBurstPrefab": { "resource": "Content/UI/CoinBurst" } } } ] }
+                      ]
+                    },
                     { "name": "ChestAreaFull", "components": [ { "type": "UnityEngine.UI.Image" } ] },
                     {
                       "name": "TooltipMessage",

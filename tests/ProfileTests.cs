@@ -24,4 +24,33 @@ public class ProfileTests : FrontEndTest
         Assert.True(account.IsValidDisplayName);
         Assert.Equal("Tester", account.DisplayName);
     }
+
+    [Fact]
+    public void XpLevelsThePlayerUpAndTheHudShowsLevelTrophiesAndGold()
+    {
+        BootNamed();
+        var levels = Resolve<IPlayerLevelManager>();
+        var medals = Resolve<IMedalsManager>();
+        var currency = Resolve<ICurrencyManager>();
+        Assert.Equal("1", Hud("Level/Text"));
+
+        levels.AwardPlayerXp(130);
+        Assert.Equal(1, levels.Level.Value);
+        Assert.Equal(30, levels.XP.Value);
+        Assert.Equal("2", Hud("Level/Text"));
+
+        medals.MedalsCount = 120;
+        Assert.Equal(1, medals.MedalsLevel);
+        Assert.Equal(180, medals.MedalCountToNextLevel);
+        Assert.Equal("120", Hud("Trophies"));
+        Assert.Equal("medal_level_1", Hud("MedalLevel"));
+
+        currency.CreditSoftCurrency(50, CreditReason.BattleResult);
+        Assert.True(RunUntil(() => Hud("Gold") == "50", 3), "the gold counter did not count up");
+        Assert.False(currency.DebitSoftCurrency(60));
+        Assert.True(currency.DebitSoftCurrency(20));
+        Assert.True(RunUntil(() => Hud("Gold") == "30", 3), "the gold counter did not count down");
+    }
+
+    static string Hud(string path) => GameObject.Find("Hud/" + path).GetComponent<TextMeshProUGUI>().text;
 }
