@@ -236,7 +236,174 @@ namespace Host
                             { "name": "SelectWeapon", "components": [ { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "select_weapon" } } ] }
                           ]
                         },
-                        { "name": "Leaderboard" }
+                        {
+                          "name": "Leaderboard",
+                          "children": [
+                            {
+                              "name": "Board",
+                              "components": [
+                                { "type": "UnityEngine.UI.ScrollRect" },
+                                {
+                                  "type": "LeaderboardPanel",
+                                  "fields": {
+                                    "_entryPrefab": { "_Path": "Panels/LeaderboardEntryPanel" },
+                                    "_leaderboardScrollRect": { "ref": "Pages/Leaderboard/Board" },
+                                    "_tableView": { "ref": "Pages/Leaderboard/Board/Table" }
+                                  }
+                                }
+                              ],
+                              "children": [
+                                { "name": "Table", "components": [ { "type": "Tacticsoft.TableView" } ] },
+                                {
+                                  "name": "Player",
+                                  "components": [ { "type": "UnityEngine.UI.Toggle" }, { "type": "TransformMessaging.ToggleMessageSender", "fields": { "_message": "show_player" } } ]
+                                },
+                                {
+                                  "name": "World",
+                                  "components": [ { "type": "UnityEngine.UI.Toggle" }, { "type": "TransformMessaging.ToggleMessageSender", "fields": { "_message": "show_world" } } ]
+                                },
+                                {
+                                  "name": "Region",
+                                  "components": [ { "type": "UnityEngine.UI.Toggle" }, { "type": "TransformMessaging.ToggleMessageSender", "fields": { "_message": "show_region" } } ]
+                                }
+                              ]
+                            },
+                            {
+                              "name": "Contest",
+                              "components": [
+                                { "type": "UnityEngine.UI.ScrollRect" },
+                                {
+                                  "type": "EventsPanel",
+                                  "fields": {
+                                    "_cover": { "ref": "Pages/Leaderboard/Contest/Cover" },
+                                    "_coverTitle": { "ref": "Pages/Leaderboard/Contest/Cover/Title" },
+                                    "_coverClock": { "ref": "Pages/Leaderboard/Contest/Cover/ClockFrame/Clock" },
+                                    "_coverClockHand": { "ref": "Pages/Leaderboard/Contest/Cover/Hand" },
+                                    "_coverClockText": { "ref": "Pages/Leaderboard/Contest/Cover/ClockText" },
+                                    "_nameText": { "ref": "Pages/Leaderboard/Contest/Name" },
+                                    "_timerText": { "ref": "Pages/Leaderboard/Contest/Timer" },
+                                    "_endedText": { "ref": "Pages/Leaderboard/Contest/Ended" },
+                                    "_showInfoButton": { "ref": "Pages/Leaderboard/Contest/Info" },
+                                    "_entryPrefab": { "_Path": "Panels/LeaderboardEntryPanel" },
+                                    "_leaderboardScrollRect": { "ref": "Pages/Leaderboard/Contest" },
+                                    "_tableView": { "ref": "Pages/Leaderboard/Contest/Table" }
+                                  }
+                                }
+                              ],
+                              "children": [
+                                {
+                                  "name": "Cover",
+                                  "children": [
+                                    { "name": "Title", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                    { "name": "ClockFrame", "children": [ { "name": "Clock", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
+                                    { "name": "Hand", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                                    { "name": "ClockText", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] }
+                                  ]
+                                },
+                                { "name": "Name", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                { "name": "Timer", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                { "name": "Ended", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                { "name": "Info", "components": [ { "type": "UnityEngine.UI.Button" } ] },
+                                { "name": "Table", "components": [ { "type": "Tacticsoft.TableView" } ] }
+                              ]
+                            },
+                            {
+                              "name": "News",
+                              "components": [
+                                {
+                                  "type": "EventPanel",
+                                  "fields": {
+                                    "_eventPanelHeader": { "ref": "Pages/Leaderboard/News/Header" },
+                                    "_eventPanelBody": { "ref": "Pages/Leaderboard/News/Body" },
+                                    "_newsEntryLink": { "_Path": "Panels/NewsEntry" },
+                                    "_newsSeparatorTopLink": { "_Path": "" },
+                                    "_newsSeparatorLink": { "_Path": "" },
+                                    "_newsBottomLink": { "_Path": "" },
+                                    "_newsContent": { "ref": "Pages/Leaderboard/News/Content" }
+                                  }
+                                }
+                              ],
+                              "children": [ { "name": "Header" }, { "name": "Body" }, { "name": "Content" } ]
+                            },
+                            {
+                              "name": "League",
+                              "components": [
+                                { "type": "UnityEngine.UI.ScrollRect" },
+                                { "type": "TransformMessaging.ObservableListener" },
+                                {
+                                  "type": "LeaguesPanel",
+                                  "fields": {
+                                    "_cover": { "ref": "Pages/Leaderboard/League/Cover" },
+                                    "_coverTitle": { "ref": "Pages/Leaderboard/League/Cover/Title" },
+                                    "_coverClock": { "ref": "Pages/Leaderboard/League/Cover/ClockFrame/Clock" },
+                                    "_coverClockHand": { "ref": "Pages/Leaderboard/League/Cover/Hand" },
+                                    "_coverClockText": { "ref": "Pages/Leaderboard/League/Cover/ClockText" },
+                                    "_nameText": { "ref": "Pages/Leaderboard/League/Name" },
+                                    "_timerText": { "ref": "Pages/Leaderboard/League/Timer" },
+                                    "_descriptionText": { "ref": "Pages/Leaderboard/League/Description" },
+                                    "_priceText": { "ref": "Pages/Leaderboard/League/Price" },
+                                    "_showInfoButton": { "ref": "Pages/Leaderboard/League/Info" },
+                                    "_startParticipation": { "ref": "Pages/Leaderboard/League/Join" },
+                                    "_startParticipationImage": { "ref": "Pages/Leaderboard/League/Join" },
+                                    "_entryPrefab": { "_Path": "Panels/LeaderboardEntryPanel" },
+                                    "_leaderboardScrollRect": { "ref": "Pages/Leaderboard/League" },
+                                    "_tableView": { "ref": "Pages/Leaderboard/League/Table" }
+                                  }
+                                }
+                              ],
+                              "children": [
+                                {
+                                  "name": "Cover",
+                                  "children": [
+                                    { "name": "Title", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                    { "name": "ClockFrame", "children": [ { "name": "Clock", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
+                                    { "name": "Hand", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                                    { "name": "ClockText", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] }
+                                  ]
+                                },
+                                { "name": "Name", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                { "name": "Timer", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                { "name": "Description", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                { "name": "Price", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                { "name": "Info", "components": [ { "type": "UnityEngine.UI.Button" } ] },
+                                { "name": "Join", "components": [ { "type": "UnityEngine.UI.Button" }, { "type": "UnityEngine.UI.Image" } ] },
+                                { "name": "Table", "components": [ { "type": "Tacticsoft.TableView" } ] }
+                              ]
+                            },
+                            {
+                              "name": "Inbox",
+                              "components": [
+                                { "type": "UnityEngine.UI.ScrollRect" },
+                                { "type": "TransformMessaging.ObservableListener" },
+                                {
+                                  "type": "InfoInboxPanel",
+                                  "fields": {
+                                    "_entryPrefab": { "_Path": "Panels/InfoMessageEntry" },
+                                    "_scrollRect": { "ref": "Pages/Leaderboard/Inbox" },
+                                    "_tableView": { "ref": "Pages/Leaderboard/Inbox/Table" }
+                                  }
+                                }
+                              ],
+                              "children": [ { "name": "Table", "components": [ { "type": "Tacticsoft.TableView" } ] } ]
+                            },
+                            {
+                              "name": "Rewards",
+                              "components": [
+                                { "type": "UnityEngine.UI.ScrollRect" },
+                                { "type": "TransformMessaging.ObservableListener" },
+                                {
+                                  "type": "EventRewardsPanel",
+                                  "fields": {
+                                    "_entryPrefab": { "_Path": "Panels/EventMessageEntry" },
+                                    "_scrollRect": { "ref": "Pages/Leaderboard/Rewards" },
+                                    "_tableView": { "ref": "Pages/Leaderboard/Rewards/Table" }
+                                  }
+                                }
+                              ],
+                              "children": [ { "name": "Table", "components": [ { "type": "Tacticsoft.TableView" } ] } ]
+                            }
+                          ]
+                        }
                       ]
                     },
                     {
