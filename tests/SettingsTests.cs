@@ -1,0 +1,63 @@
+// Settings (job 38), social account linking (job 39), support and FAQ (job 40), audio (job 43).
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SettingsTests : FrontEndTest
+{
+    [Fact]
+    public void MuteIsSavedWhenTheSettingsCloseAndTheCreditsShow()
+    {
+        BootNamed();
+        var settings = OpenSettings();
+        Assert.False(Find<Toggle>(settings, "Music").isOn);
+        settings.ToggleMusicMute(true);
+        settings.ToggleSoundEffectMute(true);
+        Assert.Equal("", PlayerPrefs.GetString("AudioManager"));
+
+        Press(settings, "Credits");
+        Assert.Equal("credits_text", Find<TextMeshProUGUI>(Shown<CreditsController>(Popups), "Text").text);
+
+        Press(settings, "Cancel");
+        Assert.True(RunUntil(() => PlayerPrefs.GetString("AudioManager") != "", 5), "the mute was not saved");
+        Assert.Equal("{\"MusicMute\":true,\"SfxMute\":true}", PlayerPrefs.GetString("AudioManager"));
+    }
+
+    [Fact]
+    public void LinkingAnAccountFailsForNoOneIsSignedIn()
+    {
+        BootNamed();
+        var social = Resolve<ISocialManager>();
+        var settings = OpenSettings();
+        foreach (var service in new[] { "Facebook", "GooglePlay" })
+        {
+            Press(settings, "Social/" + service);
+            Assert.True(Popups.Pushing || Popups.Count > 0, service + " did not block input while linking");
+            Assert.True(RunUntil(() => Idle(Popups), 5), service + " left its blocker up");
+        }
+        Assert.False(social.UsingService(SocialServiceType.Facebook));
+        Assert.False(social.UsingService(SocialServiceType.GooglePlay));
+        Assert.Equal("googleplay_off", Find<Image>(settings, "Social/GooglePlay").sprite.name);
+        Assert.True(Menus.CurrentMenu == settings.gameObject);
+    }
+
+    [Fact]
+    public void TheFaqOpensThroughHelpshiftAndNoRepliesAreUnread()
+    {
+        BootNamed();
+        var settings = OpenSettings();
+        Assert.True(Find<Button>(settings, "Faq").interactable);
+        Assert.False(Find<Transform>(settings, "Faq/Unread").gameObject.activeSelf);
+        Press(settings, "Faq");
+        Wait(3);
+        Assert.Equal(0, Hub.UnreadMessagesCount);
+        Assert.True(Idle(Popups));
+    }
+
+    static SettingsMenuController OpenSettings()
+    {
+        Hub.ShowSettings();
+        return Shown<SettingsMenuController>(Menus);
+    }
+}
