@@ -55,6 +55,23 @@ public class SettingsTests : FrontEndTest
         Assert.True(Idle(Popups));
     }
 
+    [Fact]
+    public void MusicFollowsTheHerosFactionAndMuteSilencesIt()
+    {
+        BootNamed();
+        var audio = Resolve<IAudioManager>();
+        var music = GameObject.Find("AudioManager/MusicAudioSource").GetComponent<AudioSource>();
+        Assert.True(RunUntil(() => music.clip != null && music.clip.name == "frontEnd", 2), "no front-end music");
+
+        Resolve<IDecksManager>().SetSelectedHero("card_spd_vianna");
+        Assert.True(RunUntil(() => music.clip.name == "frontEndSpeed" && music.volume == 0.1f, 3), "the music did not follow the hero");
+
+        audio.MusicMute = true;
+        Assert.Equal(0f, music.volume);
+        audio.MusicMute = false;
+        Assert.Equal(0.1f, music.volume);
+    }
+
     static SettingsMenuController OpenSettings()
     {
         Hub.ShowSettings();
