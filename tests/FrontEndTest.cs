@@ -1,5 +1,5 @@
 // The base of the front-end job tests: a booted, named player in the ready front end, and the small steps a player takes
-// there (push a menu, press its buttons, wait for the stacks).
+// there (open a menu, press its buttons, tap the screen, wait for the stacks) and what the stand-in server was sent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,13 +28,6 @@ public abstract class FrontEndTest : PlayerLoopTest
     {
         Find<TMPro.TextMeshProUGUI>(prompt, "Contents/Input/Text").text = name;
         Press(prompt, "Contents/Confirm");
-    }
-
-    /// <summary>Pushes a menu as its opener does and waits until it shows.</summary>
-    protected static T Push<T>(string path, object menuParams = null) where T : Component
-    {
-        Menus.PushMenu(path, menuParams);
-        return Shown<T>(Menus);
     }
 
     /// <summary>Waits until the stack shows a menu with that controller.</summary>

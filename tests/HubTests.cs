@@ -13,10 +13,9 @@ public class HubTests : FrontEndTest
     public void PagesHudAndBackKeyQuitConfirm()
     {
         BootNamed();
-        var hub = Resolve<IInstanceProvider>().Get<IFrontEndGameState>();
-        Assert.Equal(2, hub.CurrentPage);
-        hub.GoToScreen3(true);
-        Assert.Equal(3, hub.CurrentPage);
+        Assert.Equal(2, Hub.CurrentPage);
+        Hub.GoToScreen3(true);
+        Assert.Equal(3, Hub.CurrentPage);
         Assert.Equal("hud_damien", GameObject.Find("Hud/Hero").GetComponent<Image>().sprite.name);
 
         Wait(4); // the back key counts from the hub's fourth second
