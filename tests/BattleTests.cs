@@ -13,7 +13,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 
-public class BattleTests : PlayerLoopTest
+public class BattleTests : FrontEndTest
 {
     static IInstanceProvider Instances => Resolve<IInstanceProvider>();
     static BattleGameState Game => (BattleGameState)Instances.Get<IBattleGameState>();
@@ -22,7 +22,6 @@ public class BattleTests : PlayerLoopTest
     static Hero LocalHero => (Hero)State.HeroForTeam(Game.LocalTeam);
     static Actor EnemyGate => (Actor)State.GateForTeam(Game.OpponentTeam, MapSide.ServerSide.Left);
     static T InBattle<T>() => Game.GetComponent<SceneContext>().Container.Resolve<T>();
-    static IMenuStack Menus => Resolve<IMenuStack>();
 
     [Fact]
     public void AiMatchLoadsSpawnsBothTeamsAndStarts()
@@ -77,16 +76,16 @@ public class BattleTests : PlayerLoopTest
 
         SmartConsole.ExecuteLine("win");
         var results = ShownResults(5);
-        var proceed = Child<UnityEngine.UI.Button>(results, "Proceed");
+        var proceed = Find<UnityEngine.UI.Button>(results, "Proceed");
         Assert.True(RunRealtimeUntil(() => proceed.gameObject.activeSelf, 10), "the rewards were not shown");
-        Assert.Equal("ResultsVictory", Child<TMPro.TextMeshProUGUI>(results, "WinLose/Text").text);
-        Assert.Equal("+5", Child<TMPro.TextMeshProUGUI>(results, "Hero/Change").text);
+        Assert.Equal("ResultsVictory", Find<TMPro.TextMeshProUGUI>(results, "WinLose/Text").text);
+        Assert.Equal("+5", Find<TMPro.TextMeshProUGUI>(results, "Hero/Change").text);
         proceed.onClick.Invoke();
 
-        var continueButton = Child<UnityEngine.UI.Button>(results, "Continue");
+        var continueButton = Find<UnityEngine.UI.Button>(results, "Continue");
         Assert.True(RunRealtimeUntil(() => continueButton.gameObject.activeSelf, 10), "the results did not get to their end");
         Assert.Equal("FrontendGameStateScene", SceneManager.GetActiveScene().name);
-        Assert.Equal("40", Child<TMPro.TextMeshProUGUI>(results, "SoftCurrency/Count").text);
+        Assert.Equal("40", Find<TMPro.TextMeshProUGUI>(results, "SoftCurrency/Count").text);
         continueButton.onClick.Invoke();
         Assert.True(RunUntil(() => Menus.CurrentMenu == null, 5), "the results menu stayed");
 
@@ -255,27 +254,16 @@ public class BattleTests : PlayerLoopTest
         Assert.Equal(gate.EntityHealth.CurrentHealth, received.Health);
     }
 
-    /// <summary>Boots (the server chosen before, so without the first run's restart), answers the name prompt, presses
-    /// the battle button and waits for the match clock.</summary>
+    /// <summary>Boots to the front end as a named player, presses the battle button and waits for the match clock.</summary>
     void StartAiMatch()
     {
-        Boot();
-        PlayerPrefs.SetString("server", "GAMESPARKS_SERVER_DEVELOP");
-        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "FrontendGameStateScene", 60), "the front end did not load");
-        var ready = false;
-        Resolve<FrontEndReadySignal>().AsObservable.Subscribe(_ => ready = true);
-        PromptNameMenuController prompt = null;
-        Assert.True(RunUntil(() => ready && (prompt = UnityEngine.Object.FindObjectOfType<PromptNameMenuController>()) != null, 30), "no name prompt");
-        Child<TMPro.TextMeshProUGUI>(prompt, "Contents/Input/Text").text = "Tester";
-        Child<UnityEngine.UI.Button>(prompt, "Contents/Confirm").onClick.Invoke();
+        BootNamed();
         var frontEnd = UnityEngine.Object.FindObjectOfType<FrontEndGameState>();
-        Assert.True(RunUntil(() => Idle(Menus) && Idle(Resolve<IMenuStack>("PopupStack")) && frontEnd.BattleButton != null, 10), "the front end is not ready");
+        Assert.True(RunUntil(() => frontEnd.BattleButton != null, 10), "the front end has no battle button");
 
         frontEnd.BattleButton.onClick.Invoke();
         Assert.True(RunUntil(() => Instances.Get<IMatchTimer>() != null && Timer.TimeElapsed > 0 && Idle(Menus), 30), "the match did not start");
     }
-
-    static bool Idle(IMenuStack stack) => stack.Count == 0 && !stack.Pushing && !stack.Popping;
 
     static BattleResultsController ShownResults(float seconds)
     {
@@ -301,8 +289,4 @@ public class BattleTests : PlayerLoopTest
     }
 
     static void Tap(Draggable card) => card.OnPointerClick(new PointerEventData(EventSystem.current));
-
-    static T Child<T>(Component root, string path) => root.transform.Find(path).GetComponent<T>();
-
-    static T Resolve<T>(string id) => ProjectContext.Instance.Container.ResolveId<T>(id);
 }
