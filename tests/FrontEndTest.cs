@@ -71,5 +71,11 @@ public abstract class FrontEndTest : PlayerLoopTest
 
     protected static string Message(InfoController info) => Find<TMPro.TextMeshProUGUI>(info, "Message").text;
 
-    protected static void Press(Component root, string path) => Find<Button>(root, path).onClick.Invoke();
+    /// <summary>A tap on that button: it reacts only while it is on screen and interactable.</summary>
+    protected static void Press(Component root, string path)
+    {
+        var button = Find<Button>(root, path);
+        Assert.True(button.gameObject.activeInHierarchy && button.interactable, path + " cannot be tapped");
+        button.onClick.Invoke();
+    }
 }

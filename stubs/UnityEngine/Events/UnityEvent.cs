@@ -1,17 +1,51 @@
-// Stand-in for Unity's UnityEngine.Events.UnityEventBase and UnityEvent family (Unity is not on these machines):
-// runtime listeners only, called in the order they were added.
+// Stand-in for Unity's UnityEngine.Events.UnityEventBase and UnityEvent family (Unity is not on these machines): the
+// persistent listeners a scene or prefab file sets (m_PersistentCalls, see PrefabFile), then the runtime listeners in the
+// order they were added.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine.Events
 {
+    // A listener set in the editor: a public method of the target, called with no argument, the fixed m_Argument
+    // (converted to the method's parameter type), or, when m_Argument is empty, the event's own values.
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object m_Target;
+        public string m_MethodName;
+        public string m_Argument;
+
+        internal void Invoke(object[] eventArgs)
+        {
+            if (m_Target == null) return;
+            var fixedArgument = !string.IsNullOrEmpty(m_Argument);
+            var methods = m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == m_MethodName).ToArray();
+            var method = methods.FirstOrDefault(m => m.GetParameters().Length == (fixedArgument ? 1 : eventArgs.Length))
+                ?? methods.FirstOrDefault(m => m.GetParameters().Length == 0);
+            if (method == null) throw new MissingMethodException(m_Target.GetType().Name, m_MethodName);
+            var parameters = method.GetParameters();
+            object[] args = parameters.Length == 0 ? new object[0] : !fixedArgument ? eventArgs
+                : new[] { parameters[0].ParameterType.IsEnum ? Enum.Parse(parameters[0].ParameterType, m_Argument)
+                    : Convert.ChangeType(m_Argument, parameters[0].ParameterType, CultureInfo.InvariantCulture) };
+            method.Invoke(m_Target, args);
+        }
+    }
+
     [Serializable]
     public abstract class UnityEventBase
     {
         internal readonly List<Delegate> listeners = new List<Delegate>();
+        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         public void RemoveAllListeners() { listeners.Clear(); }
+
+        internal void InvokePersistent(params object[] eventArgs)
+        {
+            foreach (var call in m_PersistentCalls.ToArray()) call.Invoke(eventArgs);
+        }
 
         public static MethodInfo GetValidMethodInfo(object obj, string functionName, Type[] argumentTypes)
         {
@@ -29,7 +63,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void Invoke() { foreach (var l in listeners.ToArray()) ((UnityAction)l)(); }
+        public void Invoke() { InvokePersistent(); foreach (var l in listeners.ToArray()) ((UnityAction)l)(); }
     }
 
     [Serializable]
@@ -37,7 +71,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) ((UnityAction<T0>)l)(arg0); }
+        public void Invoke(T0 arg0) { InvokePersistent(arg0); foreach (var l in listeners.ToArray()) ((UnityAction<T0>)l)(arg0); }
     }
 
     [Serializable]
@@ -45,7 +79,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0, T1> call) { listeners.Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (var l in listeners.ToArray()) ((UnityAction<T0, T1>)l)(arg0, arg1); }
     }
 
     [Serializable]
@@ -53,7 +86,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1, T2> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0, T1, T2> call) { listeners.Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var l in listeners.ToArray()) ((UnityAction<T0, T1, T2>)l)(arg0, arg1, arg2); }
     }
 
     [Serializable]
@@ -61,6 +93,5 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1, T2, T3> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { listeners.Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { foreach (var l in listeners.ToArray()) ((UnityAction<T0, T1, T2, T3>)l)(arg0, arg1, arg2, arg3); }
     }
 }
