@@ -43,9 +43,10 @@ namespace Host
                         {
                           "type": "HeroSelectController",
                           "fields": {
-                            "_grid": { "ref": "HeroSelectMenu/Grid" }, "_heroName": { "ref": "HeroSelectMenu/Name" }, "_levelText": { "ref": "HeroSelectMenu/Level" },
-                            "_xpText": { "ref": "HeroSelectMenu/Xp" }, "_xpBar": { "ref": "HeroSelectMenu/XpBar" }, "_heroCutout": { "ref": "HeroSelectMenu/Cutout" },
-                            "_heroCutoutShade": { "ref": "HeroSelectMenu/Cutout" }, "_CloseButton": { "ref": "HeroSelectMenu/Close" },
+                            "_grid": { "ref": "HeroSelectMenu/Grid" }, "_heroSelectPanel": { "ref": "HeroSelectMenu/Grid" }, "_heroInfoPanel": { "ref": "HeroSelectMenu/Info" },
+                            "_displayStatsPanel": { "ref": "HeroSelectMenu/Info/Stats" }, "_heroName": { "ref": "HeroSelectMenu/Name" }, "_levelText": { "ref": "HeroSelectMenu/Level" },
+                            "_xpText": { "ref": "HeroSelectMenu/Xp" }, "_xpBar": { "ref": "HeroSelectMenu/XpBar" }, "_flavorText": { "ref": "HeroSelectMenu/Info/Flavor" }, "_heroCutout": { "ref": "HeroSelectMenu/Cutout" },
+                            "_heroCutoutShade": { "ref": "HeroSelectMenu/Cutout" }, "_CloseButton": { "ref": "HeroSelectMenu/Close" }, "_heroButtonDeselectedScale": 0.9,
                             "_wldInfoBackdrop": { "ref": "HeroSelectMenu/WldBackdrop" }, "_spdInfoBackdrop": { "ref": "HeroSelectMenu/SpdBackdrop" },
                             "_dedInfoBackdrop": { "ref": "HeroSelectMenu/DedBackdrop" }
                           }
@@ -56,17 +57,53 @@ namespace Host
                           "name": "Grid", "components": [ { "type": "UnityEngine.RectTransform" } ],
                           "children": [
                             {
-                              "name": "card_ded_damien", "components": [ { "type": "HeroCardController", "fields": { "_heroId": "card_ded_damien", "_contents": { "ref": "HeroSelectMenu/Grid/card_ded_damien/Use" } } } ],
-                              "children": [ { "name": "Use", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "use_card" } } ] } ]
+                              "name": "card_ded_damien",
+                              "components": [
+                                { "type": "UnityEngine.UI.Image" }, { "type": "HeroCardController", "fields": { "_heroId": "card_ded_damien", "_contents": { "ref": "HeroSelectMenu/Grid/card_ded_damien/Use" } } },
+                                { "type": "HeroSelectButton", "fields": { "_heroImage": { "ref": "HeroSelectMenu/Grid/card_ded_damien" }, "_heroShadow": { "ref": "HeroSelectMenu/Grid/card_ded_damien/Shadow" } } },
+                                { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "HeroSelectMenu/Grid/card_ded_damien", "type": "HeroSelectButton" }, "m_MethodName": "onPressed" } ] } } }
+                              ],
+                              "children": [
+                                { "name": "Shadow" },
+                                { "name": "Use", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "use_card" } } ] }
+                              ]
+                            },
+                            {
+                              "name": "card_spd_vianna",
+                              "components": [
+                                { "type": "UnityEngine.UI.Image" }, { "type": "HeroCardController", "fields": { "_heroId": "card_spd_vianna", "_contents": { "ref": "HeroSelectMenu/Grid/card_spd_vianna/Use" } } },
+                                { "type": "HeroSelectButton", "fields": { "_heroImage": { "ref": "HeroSelectMenu/Grid/card_spd_vianna" }, "_heroShadow": { "ref": "HeroSelectMenu/Grid/card_spd_vianna/Shadow" } } },
+                                { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "HeroSelectMenu/Grid/card_spd_vianna", "type": "HeroSelectButton" }, "m_MethodName": "onPressed" } ] } } }
+                              ],
+                              "children": [
+                                { "name": "Shadow" },
+                                { "name": "Use", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "use_card" } } ] }
+                              ]
                             }
+                          ]
+                        },
+                        {
+                          "name": "Info", "components": [ { "type": "UnityEngine.RectTransform" } ],
+                          "children": [
+                            {
+                              "name": "Stats", "components": [ { "type": "DisplayStatsPanel_PreTut", "fields": { "_statPanels": [ { "ref": "HeroSelectMenu/Info/Stats/Stat0" } ] } } ],
+                              "children": [
+                                {
+                                  "name": "Stat0", "components": [ { "type": "StatPanel", "fields": { "_label": { "ref": "HeroSelectMenu/Info/Stats/Stat0/Label" }, "_text": { "ref": "HeroSelectMenu/Info/Stats/Stat0/Text" } } } ],
+                                  "children": [ { "name": "Label", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] }, { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ]
+                                }
+                              ]
+                            },
+                            { "name": "Flavor", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] }
                           ]
                         },
                         { "name": "Name", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                         { "name": "Level", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                         { "name": "Xp", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                         { "name": "XpBar", "components": [ { "type": "UnityEngine.UI.Image" } ] },
-                        { "name": "Cutout", "components": [ { "type": "UnityEngine.UI.Image" } ], "children": [ { "name": "card_ded_damien_cutout", "active": false } ] },
-                        { "name": "Close" }, { "name": "WldBackdrop" }, { "name": "SpdBackdrop" }, { "name": "DedBackdrop" }
+                        { "name": "Cutout", "components": [ { "type": "UnityEngine.UI.Image" } ], "children": [ { "name": "card_ded_damien_cutout", "active": false }, { "name": "card_spd_vianna_cutout", "active": false } ] },
+                        { "name": "WldBackdrop" }, { "name": "SpdBackdrop" }, { "name": "DedBackdrop" },
+                        { "name": "Close", "components": [ { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "hero_select_close" } } ] }
                       ]
                     },
                     {
@@ -244,11 +281,39 @@ namespace Host
                                 "_availableCardsContentParent": { "ref": "Pages/Decks/Available" }, "_notFoundCardsHeader": { "ref": "Pages/Decks/NotFound" },
                                 "_notFoundCardsContentParent": { "ref": "Pages/Decks/NotFound" }, "_notFoundCardsBottom": { "ref": "Pages/Decks/NotFound" },
                                 "_comingSoonCardsHeader": { "ref": "Pages/Decks/ComingSoon" }, "_comingSoonCardsContentParent": { "ref": "Pages/Decks/ComingSoon" },
-                                "_comingSoonCardsBottom": { "ref": "Pages/Decks/ComingSoon" }
+                                "_comingSoonCardsBottom": { "ref": "Pages/Decks/ComingSoon" }, "_heroNameText": { "ref": "Pages/Decks/Hero/Name" }
                               }
                             }
                           ],
                           "children": [
+                            {
+                              "name": "Hero", "components": [ { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "select_hero" } } ],
+                              "children": [ { "name": "Name", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ]
+                            },
+                            {
+                              "name": "EquippedCards",
+                              "components": [
+                                {
+                                  "type": "EquippedCardsPanel",
+                                  "fields": {
+                                    "_deckCards": [
+                                      { "ref": "Pages/Decks/EquippedCards/Slot0" }, { "ref": "Pages/Decks/EquippedCards/Slot1" }, { "ref": "Pages/Decks/EquippedCards/Slot2" }, { "ref": "Pages/Decks/EquippedCards/Slot3" },
+                                      { "ref": "Pages/Decks/EquippedCards/Slot4" }, { "ref": "Pages/Decks/EquippedCards/Slot5" }, { "ref": "Pages/Decks/EquippedCards/Slot6" }, { "ref": "Pages/Decks/EquippedCards/Slot7" }
+                                    ]
+                                  }
+                                }
+                              ],
+                              "children": [
+                                { "name": "Slot0", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/DeckCardPanel" } } } ] },
+                                { "name": "Slot1", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/DeckCardPanel" } } } ] },
+                                { "name": "Slot2", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/DeckCardPanel" } } } ] },
+                                { "name": "Slot3", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/DeckCardPanel" } } } ] },
+                                { "name": "Slot4", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/DeckCardPanel" } } } ] },
+                                { "name": "Slot5", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/DeckCardPanel" } } } ] },
+                                { "name": "Slot6", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/DeckCardPanel" } } } ] },
+                                { "name": "Slot7", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/DeckCardPanel" } } } ] }
+                              ]
+                            },
                             { "name": "Available", "components": [ { "type": "UnityEngine.RectTransform" } ] },
                             { "name": "NotFound", "components": [ { "type": "UnityEngine.RectTransform" } ] },
                             { "name": "ComingSoon", "components": [ { "type": "UnityEngine.RectTransform" } ] },

@@ -25,7 +25,7 @@ public class DeckTests : FrontEndTest
 
         Press(Object.FindObjectOfType<DeckPanel>(), "SelectWeapon");
         var weapons = Shown<WeaponSelectController>(Menus);
-        Press(weapons.GetComponentsInChildren<CardController>().Single(c => c.CardId == "card_ded_axe"), "Use");
+        Press(Weapon(weapons, "card_ded_axe"), "Use");
         Assert.True(RunUntil(() => Idle(Menus), 5), "the weapon menu did not close");
         Assert.Equal("card_ded_axe", Resolve<IDecksManager>().GetWeaponCardId());
         Assert.Equal("card_ded_axe", Sent("DecksManager_SetWeaponCardId")["weaponCardId"]);
@@ -51,14 +51,123 @@ public class DeckTests : FrontEndTest
         Press(Card("card_ded_deck9"), "Info");
         var info = Shown<CardInfoController>(Menus);
         Assert.Equal("20 <sprite name=Coin>", Find<TextMeshProUGUI>(info, "Upgrade/Cost").text);
+        var stat = Find<TextMeshProUGUI>(info.GetComponentInChildren<StatPanel>(), "Text");
+        var compared = stat.text;
         Press(info, "Upgrade");
         Assert.Equal(2, decks.GetOwnedCardLevel("card_ded_deck9"));
         Assert.Equal(5, currency.SoftCurrency.Value);
         Assert.Equal("card_ded_deck9", Sent("DecksManager_UpgradeCard")["cardId"]);
         Assert.False(Find<Transform>(info, "Upgrade").gameObject.activeSelf);
+        Assert.NotEqual(compared, stat.text); // the next level's comparison gives way to the new level's stats
     }
+
+    [Fact]
+    public void TheHeroButtonPicksAnotherHeroWhoseDeckShows()
+    {
+        BootNamed();
+        using var log = new LogCapture();
+        Hub.GoToScreen3(true);
+        var deck = Object.FindObjectOfType<DeckPanel>();
+        Press(deck, "Hero");
+        var pick = Shown<HeroSelectController>(Menus);
+        Assert.Equal(Localize("card_ded_damien_title"), Find<TextMeshProUGUI>(pick, "Name").text);
+        Press(pick, "Grid/card_spd_vianna");
+        Assert.Equal(Localize("card_spd_vianna_title"), Find<TextMeshProUGUI>(pick, "Name").text);
+        Press(pick, "Grid/card_spd_vianna/Use");
+
+        Assert.True(RunUntil(() => Idle(Menus), 5), "the hero select did not close");
+        var sent = Sent("DecksManager_SetSelectedHero");
+        Assert.Equal("card_spd_vianna", sent["heroId"]);
+        Assert.Equal("False", sent["isTutorialSelect"]);
+        Assert.Equal(Localize("card_spd_vianna_title"), Find<TextMeshProUGUI>(deck, "Hero/Name").text);
+        Assert.Equal("card_ded_deck9", Equipped(0).CardId);
+        Assert.NotNull(Card("card_ded_deck1"));
+        Assert.Null(Card("card_ded_deck9"));
+        Assert.False(log.Has("Exception:") || log.Has("RESTART"));
+    }
+
+    [Fact]
+    public void ClosingTheHeroSelectLeavesTheHeroAndClosesItsInfoFirst()
+    {
+        BootNamed();
+        Hub.GoToScreen3(true);
+        Press(Object.FindObjectOfType<DeckPanel>(), "Hero");
+        var pick = Shown<HeroSelectController>(Menus);
+        Press(pick, "Grid/card_spd_vianna");
+        Wait(1);
+        Press(pick, "Grid/card_spd_vianna");
+        Assert.True(Find<Transform>(pick, "Info/Stats/Stat0").gameObject.activeSelf, "the hero's stats are not shown");
+        Assert.NotEmpty(Find<TextMeshProUGUI>(pick, "Info/Stats/Stat0/Text").text);
+
+        Press(pick, "Close");
+        Wait(1);
+        Assert.Same(pick.gameObject, Menus.CurrentMenu);
+        Press(pick, "Close");
+        Assert.True(RunUntil(() => Idle(Menus), 5), "the hero select did not close");
+        Assert.Equal("card_ded_damien", Resolve<IDecksManager>().GetSelectedHero());
+        Assert.Null(Sent("DecksManager_SetSelectedHero"));
+    }
+
+    [Fact]
+    public void AnEquippedCardsInfoShowsItsStatsAndAStatsPopup()
+    {
+        BootNamed();
+        using var log = new LogCapture();
+        Hub.GoToScreen3(true);
+        Press(Equipped(1), "Info");
+        var info = Shown<CardInfoController>(Menus);
+        Assert.Equal(Localize("cardpanel_level", "2"), Find<TextMeshProUGUI>(info, "Level").text);
+        Assert.Equal("1/2", Find<TextMeshProUGUI>(info, "Count").text);
+        Assert.Equal("3", Find<TextMeshProUGUI>(info, "Energy/Cost").text);
+        Assert.Equal(Localize("cardPanel_equipped"), Find<TextMeshProUGUI>(info, "Substitute").text);
+        Assert.False(Find<Transform>(info, "Use").gameObject.activeSelf);
+        Assert.False(Find<Transform>(info, "Upgrade").gameObject.activeSelf);
+        var stat = info.GetComponentInChildren<StatPanel>();
+        Assert.NotEmpty(Find<TextMeshProUGUI>(stat, "Text").text);
+
+        Press(stat, "Info");
+        var popup = Shown<CardInfoPopupController>(Popups);
+        Assert.Equal(Find<TextMeshProUGUI>(stat, "Label").text, Find<TextMeshProUGUI>(popup, "Title").text);
+        Assert.NotEmpty(Find<TextMeshProUGUI>(popup.GetComponentInChildren<StatPanel>(), "Text").text);
+        Player.Tap(Vector2.zero);
+        Assert.True(RunUntil(() => Idle(Popups), 5), "the stat popup did not close");
+        Press(info, "Cancel");
+        Assert.True(RunUntil(() => Idle(Menus), 5), "the card info did not close");
+        Assert.False(log.Has("Exception:") || log.Has("RESTART"));
+    }
+
+    [Fact]
+    public void AWeaponsInfoEquipsItAndTheEquippedOneSaysSo()
+    {
+        BootNamed();
+        Hub.GoToScreen3(true);
+        Press(Object.FindObjectOfType<DeckPanel>(), "SelectWeapon");
+        var weapons = Shown<WeaponSelectController>(Menus);
+        Press(Weapon(weapons, "card_ded_sword"), "Info");
+        var info = Shown<WeaponInfoController>(Menus);
+        Assert.Equal(Localize("cardPanel_equipped"), Find<TextMeshProUGUI>(info, "Substitute").text);
+        Assert.False(Find<Transform>(info, "Use").gameObject.activeSelf);
+        Press(info, "Cancel");
+        Assert.True(RunUntil(() => Menus.CurrentMenu == weapons.gameObject && !Menus.Popping, 5), "the weapon info did not close");
+
+        Press(Weapon(weapons, "card_ded_axe"), "Info");
+        info = Shown<WeaponInfoController>(Menus);
+        Assert.True(info.GetComponentInChildren<StatPanel>() != null, "no stats shown");
+        Press(info, "Use");
+        Assert.True(RunUntil(() => Menus.CurrentMenu == weapons.gameObject && !Menus.Popping, 5), "the weapon info did not close");
+        Assert.Equal("card_ded_axe", Sent("DecksManager_SetWeaponCardId")["weaponCardId"]);
+    }
+
+    static string Localize(string key, params object[] parameters) => Resolve<ILocalizationManager>().Localize(key, parameters);
 
     /// <summary>The card the deck page lists as owned and not equipped, or null.</summary>
     static CardController Card(string cardId) =>
-        Object.FindObjectOfType<DeckPanel>().GetComponentsInChildren<CardController>().SingleOrDefault(c => c.CardId == cardId);
+        Object.FindObjectOfType<DeckPanel>().transform.Find("Available").GetComponentsInChildren<CardController>().SingleOrDefault(c => c.CardId == cardId);
+
+    /// <summary>The card in that slot of the deck page's equipped cards.</summary>
+    static CardController Equipped(int slot) =>
+        Object.FindObjectOfType<DeckPanel>().transform.Find("EquippedCards/Slot" + slot).GetComponentInChildren<CardController>();
+
+    static CardController Weapon(WeaponSelectController weapons, string cardId) =>
+        weapons.GetComponentsInChildren<CardController>().Single(c => c.CardId == cardId);
 }
