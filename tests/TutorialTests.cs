@@ -16,15 +16,26 @@ public class TutorialTests : FrontEndTest
     public void NewAccountPicksItsFirstHeroAndTheTutorialMatchStarts()
     {
         RestartTutorial();
+        using var log = new LogCapture();
         var pick = Shown<HeroSelectController>(Menus);
         Assert.True(RunUntil(() => pick.transform.Find("Cutout/card_ded_damien_cutout").gameObject.activeSelf, 5), "damien is not preselected");
         Assert.Equal("step_guardianSelect", Tutorial.CurrentStep);
 
-        Press(pick, "Grid/card_ded_damien/Use");
+        foreach (var heroId in Resolve<IFortressDataCache>().GetTable<HeroDataTable>().Keys)
+            Assert.True(Find<Transform>(pick, "Grid/" + heroId).gameObject.activeInHierarchy, heroId + " is not offered");
+        Assert.False(pick.transform.Find("Close").gameObject.activeSelf);
+
+        Press(pick, "Grid/card_spd_vianna");
+        Assert.True(RunUntil(() => pick.transform.Find("Cutout/card_spd_vianna_cutout").gameObject.activeSelf, 5), "vianna is not shown");
+        Press(pick, "Grid/card_spd_vianna/Use");
+        var sent = Sent("DecksManager_SetSelectedHero");
+        Assert.Equal("card_spd_vianna", sent["heroId"]);
+        Assert.Equal("True", sent["isTutorialSelect"]);
         Shown<BattleIntroController>(Menus);
         var match = Resolve<CurrentMatchParameters>();
         Assert.True(match.SinglePlayer && match.IsTutorial);
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "BattleGameStateScene", 10), "the battle scene did not load");
+        Assert.False(log.Has("Exception:") || log.Has("RESTART"));
     }
 
     [Fact]
