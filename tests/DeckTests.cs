@@ -90,11 +90,11 @@ public class DeckTests : FrontEndTest
     public void ClosingTheHeroSelectLeavesTheHeroAndClosesItsInfoFirst()
     {
         BootNamed();
+        using var log = new LogCapture();
         Hub.GoToScreen3(true);
         Press(Object.FindObjectOfType<DeckPanel>(), "Hero");
         var pick = Shown<HeroSelectController>(Menus);
         Press(pick, "Grid/card_spd_vianna");
-        Wait(1);
         Press(pick, "Grid/card_spd_vianna");
         Assert.True(Find<Transform>(pick, "Info/Stats/Stat0").gameObject.activeSelf, "the hero's stats are not shown");
         Assert.NotEmpty(Find<TextMeshProUGUI>(pick, "Info/Stats/Stat0/Text").text);
@@ -106,6 +106,7 @@ public class DeckTests : FrontEndTest
         Assert.True(RunUntil(() => Idle(Menus), 5), "the hero select did not close");
         Assert.Equal("card_ded_damien", Resolve<IDecksManager>().GetSelectedHero());
         Assert.Null(Sent("DecksManager_SetSelectedHero"));
+        Assert.False(log.Has("Exception:") || log.Has("RESTART"));
     }
 
     [Fact]
@@ -140,6 +141,7 @@ public class DeckTests : FrontEndTest
     public void AWeaponsInfoEquipsItAndTheEquippedOneSaysSo()
     {
         BootNamed();
+        using var log = new LogCapture();
         Hub.GoToScreen3(true);
         Press(Object.FindObjectOfType<DeckPanel>(), "SelectWeapon");
         var weapons = Shown<WeaponSelectController>(Menus);
@@ -156,6 +158,7 @@ public class DeckTests : FrontEndTest
         Press(info, "Use");
         Assert.True(RunUntil(() => Menus.CurrentMenu == weapons.gameObject && !Menus.Popping, 5), "the weapon info did not close");
         Assert.Equal("card_ded_axe", Sent("DecksManager_SetWeaponCardId")["weaponCardId"]);
+        Assert.False(log.Has("Exception:") || log.Has("RESTART"));
     }
 
     static string Localize(string key, params object[] parameters) => Resolve<ILocalizationManager>().Localize(key, parameters);
