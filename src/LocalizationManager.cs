@@ -268,6 +268,12 @@ public class LocalizationManager : ILocalizationManager, IDisposable
 	{
 		_dataReady = false;
 
+		// Read before the paths below are built, so the loads use the saved Spanish name.
+		if (!string.IsNullOrEmpty(PlayerPrefs.GetString("spanish")))
+		{
+				_spanishString = PlayerPrefs.GetString("spanish");
+		}
+
 		if (!string.IsNullOrEmpty(InitialStringsPath))
 		{
 			var initialData = Resources.Load(InitialStringsPath, typeof(TextAsset)) as TextAsset;
@@ -296,12 +302,6 @@ public class LocalizationManager : ILocalizationManager, IDisposable
 			debug = !debug;
 			ExceptionHandler.RestartClient("LocalizationManager.cs: Loc Mark Toggle", false);
 		}).AddTo(_disposables);
-
-		// Read after the paths above are built, so the initial load uses the default Spanish name.
-		if (!string.IsNullOrEmpty(PlayerPrefs.GetString("spanish")))
-		{
-				_spanishString = PlayerPrefs.GetString("spanish");
-		}
 	}
 
 	private static void Concat<T1, T2>(Dictionary<T1, T2> @this, Dictionary<T1, T2> other)
