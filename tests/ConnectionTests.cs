@@ -18,7 +18,7 @@ public class ConnectionTests : PlayerLoopTest
 
         Player.InternetReachability = NetworkReachability.NotReachable;
         SmartConsole.ExecuteLine("disconnect");
-        Assert.True(RunUntil(() => Shows("title_no_internet_connection"), 6));
+        Assert.True(RunUntil(() => Shows("No Internet Connection"), 6));
         Assert.False(GS.Authenticated);
     }
 

@@ -20,6 +20,6 @@ public class CrashTests : PlayerLoopTest
             Assert.True(log.Has("127.0.0.1:9"));
         }
         Assert.NotSame(before, ProjectContext.Instance);
-        Assert.True(RunUntil(() => Shows("error_restart_title"), 5));
+        Assert.True(RunUntil(() => Shows("Something Went Wrong"), 5));
     }
 }

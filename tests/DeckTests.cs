@@ -41,7 +41,7 @@ public class DeckTests : FrontEndTest
 
         Press(Card("card_ded_deck9"), "Info");
         Press(Shown<CardInfoController>(Menus), "Upgrade");
-        Assert.Equal("info_not_enough_gold_message", Message(Shown<InfoController>(Popups)));
+        Assert.Equal("You don't have enough gold.", Message(Shown<InfoController>(Popups)));
         Assert.Equal(1, decks.GetOwnedCardLevel("card_ded_deck9"));
         Assert.Null(Sent("DecksManager_UpgradeCard"));
         Player.Tap(Vector2.zero);

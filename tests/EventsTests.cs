@@ -20,7 +20,7 @@ public class EventsTests : FrontEndTest
 
         Hub.GoToScreen4(true);
         var news = Page("News/Content").GetComponentInChildren<EventPanelController>();
-        Assert.Equal("news_decks_title", Find<TextMeshProUGUI>(news, "Top/Title").text);
+        Assert.Equal("Build Your Deck", Find<TextMeshProUGUI>(news, "Top/Title").text);
         Press(news, "Button");
         Assert.Equal(3, Hub.CurrentPage);
         Assert.True(RunUntil(() => Sent("AnalyticsManager_NewsClickedLog") != null, 1));
@@ -33,7 +33,7 @@ public class EventsTests : FrontEndTest
         BootNamed();
         Assert.NotNull(Sent("ContestManager_FindAvailableEvent"));
         Assert.True(Page("Contest/Cover").gameObject.activeSelf);
-        Assert.Equal("event_not_ready", Text("Contest/Cover/Title"));
+        Assert.Equal("Coming Soon", Text("Contest/Cover/Title"));
         Assert.False(Page("Contest/Info").gameObject.activeSelf);
         Assert.False(Page("News/Header").gameObject.activeSelf);
         Assert.Null(Sent("ContestManager_GetContestLeaderboard"));
@@ -47,7 +47,7 @@ public class EventsTests : FrontEndTest
         Assert.Null(Resolve<ILeagueManager>().CurrentLeague.Value);
         Assert.False(Resolve<ILeagueManager>().IsParticipating.Value);
         Assert.True(Page("League/Cover").gameObject.activeSelf);
-        Assert.Equal("league_not_ready", Text("League/Cover/Title"));
+        Assert.Equal("Coming Soon", Text("League/Cover/Title"));
         Assert.False(Page("League/Join").gameObject.activeSelf);
     }
 

@@ -39,7 +39,7 @@ public class HubTests : FrontEndTest
             Observable.Return(new OpenChest { softCurrency = 15, cards = new Dictionary<string, int> { { "card_ded_deck1", 2 } } }));
 
         var quest = Shown<QuestCompletionPopupController>(Popups);
-        Assert.Equal("quest_level2_title", Find<TextMeshProUGUI>(quest, "SubTitle").text);
+        Assert.Equal("Player Level Up", Find<TextMeshProUGUI>(quest, "SubTitle").text);
         Assert.Equal("50", Find<TextMeshProUGUI>(quest, "Gold").text);
         Assert.True(Idle(Menus));
         Assert.True(TapUntil(() => Idle(Popups), 5), "the quest completion did not close");

@@ -11,12 +11,12 @@ public class MatchmakingTests : FrontEndTest
     public void PvpSearchFindsNoOpponentAndShowsNotFound()
     {
         var intro = SearchPvp("medals 1000");
-        Assert.Equal("battleintro_searching", Find<TMPro.TextMeshProUGUI>(intro, "Searching").text);
+        Assert.Equal("Searching for an opponent...", Find<TMPro.TextMeshProUGUI>(intro, "Searching").text);
         Assert.False(Resolve<CurrentMatchParameters>().SinglePlayer);
 
         Assert.True(RunUntil(() => Popups.CurrentMenu != null, 15), "no popup");
         var notFound = Shown<InfoController>(Popups);
-        Assert.Contains("info_match_not_found_title", Texts(notFound));
+        Assert.Contains("No Match Found", Texts(notFound));
         Assert.True(RunUntil(() => Idle(Menus), 5), "the intro did not close");
         Assert.Equal("FrontendGameStateScene", SceneManager.GetActiveScene().name);
     }
@@ -33,7 +33,7 @@ public class MatchmakingTests : FrontEndTest
     public void CancelWaitsForTheSearchToEndAndReturnsToTheFrontEnd()
     {
         Press(SearchPvp("medals 1000"), "Cancel");
-        Assert.Contains("cancel_match_title", Texts(Shown<InfoController>(Popups)));
+        Assert.Contains("Cancel Search", Texts(Shown<InfoController>(Popups)));
         Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 15), "the search did not end");
         Wait(4);
         Assert.True(Idle(Popups));
@@ -47,12 +47,12 @@ public class MatchmakingTests : FrontEndTest
         SmartConsole.ExecuteLine("startSpectator");
         BattleIntroController intro = null;
         Assert.True(RunUntil(() => Menus.CurrentMenu != null && (intro = Menus.CurrentMenu.GetComponent<BattleIntroController>()) != null, 5), "no spectator intro");
-        Assert.Equal("spectator_battleintro_joining", Find<TMPro.TextMeshProUGUI>(intro, "Searching").text);
+        Assert.Equal("Joining as a spectator...", Find<TMPro.TextMeshProUGUI>(intro, "Searching").text);
         Assert.Null(Resolve<IPendingMatchManager>().CurrentPendingMatch.Value);
 
         // The search reads the missing match's id; the exception handler restarts the game and says so.
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Boot", 10), "the game did not restart");
-        Assert.Contains("error_restart_title", Texts(Shown<InfoController>(Popups)));
+        Assert.Contains("Something Went Wrong", Texts(Shown<InfoController>(Popups)));
     }
 
     /// <summary>A named player past the AI matches, at the medal count given to the console, presses the battle button.</summary>

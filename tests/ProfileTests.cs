@@ -15,7 +15,7 @@ public class ProfileTests : FrontEndTest
         var prompt = Shown<PromptNameMenuController>(Menus);
 
         EnterName(prompt, "ab");
-        Assert.Equal("display_name_too_short", Message(Shown<InfoController>(Popups)));
+        Assert.Equal("That name is too short.", Message(Shown<InfoController>(Popups)));
         Player.Tap(Vector2.zero);
         Assert.True(RunUntil(() => Idle(Popups), 5));
 
@@ -43,7 +43,7 @@ public class ProfileTests : FrontEndTest
         Assert.Equal(1, medals.MedalsLevel);
         Assert.Equal(180, medals.MedalCountToNextLevel);
         Assert.Equal("120", Hud("Trophies"));
-        Assert.Equal("medal_level_1", Hud("MedalLevel"));
+        Assert.Equal("Silver", Hud("MedalLevel"));
 
         currency.CreditSoftCurrency(50, CreditReason.BattleResult);
         Assert.True(RunUntil(() => Hud("Gold") == "50", 3), "the gold counter did not count up");

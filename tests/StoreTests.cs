@@ -24,7 +24,7 @@ public class StoreTests : FrontEndTest
         var info = TapChest(0);
         Assert.Equal("6 <sprite name=Gem>", Find<TextMeshProUGUI>(info, "Buttons/UnlockNow/Cost").text);
         Press(info, "Buttons/UnlockNow");
-        Assert.Equal("info_not_enough_gems_message", Message(Shown<InfoController>(Popups)));
+        Assert.Equal("You don't have enough gems.", Message(Shown<InfoController>(Popups)));
         Assert.Equal("chest_wood", chests.GetChestIdForSlot(0));
         Assert.Null(Sent("LockedChestManager_OpenNow"));
         Player.Tap(Vector2.zero);
@@ -47,7 +47,7 @@ public class StoreTests : FrontEndTest
 
         Press(StoreItem("Gold"), "Buy");
         Press(Shown<GoldInfoController>(Menus), "Buy");
-        Assert.Equal("store_collect_more_gems", Message(Shown<InfoController>(Popups)));
+        Assert.Equal("Collect more gems and come back.", Message(Shown<InfoController>(Popups)));
         Assert.Equal(0, currency.SoftCurrency.Value);
         Assert.Null(Sent("StoreManager_BuySC"));
         Player.Tap(Vector2.zero);
@@ -63,7 +63,7 @@ public class StoreTests : FrontEndTest
         Assert.True(RunUntil(() => Idle(Menus), 5));
 
         Press(StoreItem("Gems"), "Buy");
-        Assert.Equal("info_purchase_failure_message", Message(Shown<InfoController>(Popups)));
+        Assert.Equal("The purchase could not be completed: PaymentDeclined", Message(Shown<InfoController>(Popups)));
         Assert.Equal(0, currency.HardCurrency.Value);
     }
 
