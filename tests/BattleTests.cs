@@ -78,7 +78,7 @@ public class BattleTests : FrontEndTest
         var results = ShownResults(5);
         var proceed = Find<UnityEngine.UI.Button>(results, "Proceed");
         Assert.True(RunRealtimeUntil(() => proceed.gameObject.activeSelf, 10), "the rewards were not shown");
-        Assert.Equal("ResultsVictory", Find<TMPro.TextMeshProUGUI>(results, "WinLose/Text").text);
+        Assert.Equal("Victory", Find<TMPro.TextMeshProUGUI>(results, "WinLose/Text").text);
         Assert.Equal("+5", Find<TMPro.TextMeshProUGUI>(results, "Hero/Change").text);
         proceed.onClick.Invoke();
 
@@ -143,7 +143,7 @@ public class BattleTests : FrontEndTest
         } while (meter.EnergyAvailable < before);
         Assert.True(before < played.energyCost, "a card was refused with the energy for it");
         // The wait for the missing energy counts as cooldown, so that is the refusal shown.
-        Assert.Contains(UnityEngine.Object.FindObjectsOfType<PinataText>(), p => p.Text == "hero_card_notCooledDown");
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<PinataText>(), p => p.Text == "Not ready yet");
     }
 
     static AbilityData AbilityInSlot(Hero hero)

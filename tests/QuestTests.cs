@@ -13,7 +13,7 @@ public class QuestTests : FrontEndTest
         var quests = Resolve<IQuestManager>();
         Object.FindObjectOfType<FrontendMainPanel>().ShowQuestBox();
         var boxes = Shown<QuestBoxMenuController>(Menus).GetComponentsInChildren<QuestBoxController>();
-        Assert.Equal("quest_level2_title", Find<TextMeshProUGUI>(boxes[0], "Quest/Title").text);
+        Assert.Equal("Player Level Up", Find<TextMeshProUGUI>(boxes[0], "Quest/Title").text);
         Assert.Equal("0/1", Find<TextMeshProUGUI>(boxes[0], "Quest/Progress").text);
         Assert.Equal("5", Find<TextMeshProUGUI>(boxes[1], "Quest/Amount").text);
         Assert.True(Find<Transform>(boxes[2], "NoQuest").gameObject.activeSelf);

@@ -38,7 +38,7 @@ public class TutorialTests : FrontEndTest
         var hub = Resolve<IInstanceProvider>().Get<IFrontEndGameState>();
 
         var message = Shown<TutorialMessagePopupController>(Popups);
-        Assert.Equal("TUTORIAL_DECKS", Find<TMPro.TextMeshProUGUI>(message, "Panel/Message").text);
+        Assert.Equal("THIS IS YOUR DECK. ITS CARDS GO WITH YOU INTO BATTLE.", Find<TMPro.TextMeshProUGUI>(message, "Panel/Message").text);
         Assert.Equal(3, hub.CurrentPage);
         Tap(message);
 
