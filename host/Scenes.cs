@@ -14,9 +14,11 @@ namespace Host
                   "name": "BootGameState",
                   "components": [
                     { "type": "Zenject.SceneContext" },
+                    { "type": "PermissionController" },
                     {
                       "type": "BootGameState",
                       "fields": {
+                        "_permissionController": { "ref": "" },
                         "_logos": [ { "ref": "Logo" } ], "_sublogos": [ { "ref": "Sublogo" } ], "_logoAudio": [ { "_Path": "" } ],
                         "_nextGameState": { "_Path": "FrontendGameStateScene" }, "_preTutorialGameState": { "_Path": "PreTutorialGameStateScene" }
                       }
@@ -97,7 +99,8 @@ namespace Host
                         "_chestAreaFull": { "ref": "ChestAreaFull" }, "_panelBlocker": { "ref": "PanelBlocker" }, "NetCont": { "ref": "NetworkController" },
                         "_cashShopPanelScrollRectEx": { "ref": "Pages/CashShop" }, "_cashShopContentPanel": { "ref": "Pages/CashShop/Content" },
                         "_hardCurrencyHeader": { "ref": "Pages/CashShop/Content/GemsHeader" }, "_softCurrencyHeader": { "ref": "Pages/CashShop/Content/GoldHeader" },
-                        "_panelBlockerForChestOpen": { "ref": "ChestOpenBlocker" }
+                        "_panelBlockerForChestOpen": { "ref": "ChestOpenBlocker" },
+                        "_unreadMessagesContainer": { "ref": "Settings/Unread" }, "_unreadMessagesCount": { "ref": "Settings/Unread" }
                       }
                     }
                   ],
@@ -107,7 +110,7 @@ namespace Host
                       "components": [
                         {
                           "type": "HorizontalScrollSnap_Enhanced",
-                          "fields": { "StartingScreen": 2, "ChildObjects": [ { "ref": "Pages/CashShop" }, { "ref": "Pages/Fortress" }, { "ref": "Pages/Fight" }, { "ref": "Pages/Decks" }, { "ref": "Pages/Leaderboard" } ] }
+                          "fields": { "StartingScreen": 2, "Pagination": { "ref": "Tabs" }, "ChildObjects": [ { "ref": "Pages/CashShop" }, { "ref": "Pages/Fortress" }, { "ref": "Pages/Fight" }, { "ref": "Pages/Decks" }, { "ref": "Pages/Leaderboard" } ] }
                         },
                         { "type": "UnityEngine.CanvasGroup" }
                       ],
@@ -155,6 +158,10 @@ namespace Host
                                           "children": [
                                             {
                                               "name": "ach_collect",
+                                              "components": [
+                                                { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "Pages/Fortress/Achievements", "type": "AchievementsSubPanel" }, "m_MethodName": "OnClick", "m_Argument": "ach_collect" } ] } } },
+                                                { "type": "ButtonClickAudio", "fields": { "_audioBlock": { "_Path": "Audio/AudioBlocks/ui/ui_clickConfirm" } } }
+                                              ],
                                               "children": [
                                                 { "name": "Title", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                                                 { "name": "Description", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
@@ -195,6 +202,13 @@ namespace Host
                           ],
                           "children": [
                             { "name": "BattleButton", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                            {
+                              "name": "Quests",
+                              "components": [
+                                { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "Pages/Fight", "type": "FrontendMainPanel" }, "m_MethodName": "ShowQuestBox" } ] } } },
+                                { "type": "ButtonClickAudio_Confirm" }
+                              ]
+                            },
                             {
                               "name": "Chest0",
                               "components": [
@@ -334,6 +348,7 @@ namespace Host
                                   "fields": {
                                     "_eventPanelHeader": { "ref": "Pages/Leaderboard/News/Header" },
                                     "_eventPanelBody": { "ref": "Pages/Leaderboard/News/Body" },
+                                    "_contestEntryPanel": { "ref": "Pages/Leaderboard/News/Body/Contest" },
                                     "_newsEntryLink": { "_Path": "Panels/NewsEntry" },
                                     "_newsSeparatorTopLink": { "_Path": "" },
                                     "_newsSeparatorLink": { "_Path": "" },
@@ -342,7 +357,35 @@ namespace Host
                                   }
                                 }
                               ],
-                              "children": [ { "name": "Header" }, { "name": "Body" }, { "name": "Content" } ]
+                              "children": [
+                                { "name": "Header" },
+                                {
+                                  "name": "Body",
+                                  "children": [
+                                    {
+                                      "name": "Contest",
+                                      "components": [
+                                        {
+                                          "type": "ContestEntryPanel",
+                                          "fields": {
+                                            "_titleTopTitleText": { "ref": "Pages/Leaderboard/News/Body/Contest/Title" }, "_titleTopDescText": { "ref": "Pages/Leaderboard/News/Body/Contest/Description" },
+                                            "_timerText": { "ref": "Pages/Leaderboard/News/Body/Contest/Timer" }, "_joinButton": { "ref": "Pages/Leaderboard/News/Body/Contest/Join" },
+                                            "_detailsButton": { "ref": "Pages/Leaderboard/News/Body/Contest/Details" }
+                                          }
+                                        }
+                                      ],
+                                      "children": [
+                                        { "name": "Title", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                        { "name": "Description", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                        { "name": "Timer", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                        { "name": "Join", "components": [ { "type": "UnityEngine.UI.Button" }, { "type": "ButtonClickAudio_Confirm" } ] },
+                                        { "name": "Details", "components": [ { "type": "UnityEngine.UI.Button" }, { "type": "ButtonClickAudio_Confirm" } ] }
+                                      ]
+                                    }
+                                  ]
+                                },
+                                { "name": "Content" }
+                              ]
                             },
                             {
                               "name": "League",
@@ -433,6 +476,41 @@ namespace Host
                         { "name": "Trophies", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerTrophies" } ] },
                         { "name": "MedalLevel", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerMedalLevel" } ] },
                         { "name": "Gold", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerSoftCurrency", "fields": { "_coinBurstPrefab": { "resource": "Content/UI/CoinBurst" } } } ] }
+                      ]
+                    },
+                    {
+                      "name": "Settings",
+                      "components": [
+                        { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "", "type": "FrontEndGameState" }, "m_MethodName": "ShowSettings" } ] } } },
+                        { "type": "ButtonClickAudio_Confirm" }
+                      ],
+                      "children": [ { "name": "Unread", "active": false, "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ]
+                    },
+                    {
+                      "name": "Tabs", "components": [ { "type": "UnityEngine.UI.ToggleGroup" } ],
+                      "children": [
+                        { "name": "CashShop", "components": [ { "type": "UnityEngine.UI.Toggle", "fields": { "m_Group": { "ref": "Tabs" }, "onValueChanged": { "m_PersistentCalls": [ { "m_Target": { "ref": "", "type": "FrontEndGameState" }, "m_MethodName": "GoToScreen0" } ] } } }, { "type": "ToggleClickAudio", "fields": { "_audioBlock": { "_Path": "Audio/AudioBlocks/ui/ui_clickToggle" } } } ] },
+                        {
+                          "name": "Fortress",
+                          "components": [
+                            {
+                              "type": "UnityEngine.UI.Toggle",
+                              "fields": {
+                                "m_Group": { "ref": "Tabs" },
+                                "onValueChanged": {
+                                  "m_PersistentCalls": [
+                                    { "m_Target": { "ref": "", "type": "FrontEndGameState" }, "m_MethodName": "GoToScreen1" },
+                                    { "m_Target": { "ref": "Pages/Fortress/Achievements", "type": "UnityEngine.GameObject" }, "m_MethodName": "SetActive" }
+                                  ]
+                                }
+                              }
+                            },
+                            { "type": "ToggleClickAudio", "fields": { "_audioBlock": { "_Path": "Audio/AudioBlocks/ui/ui_clickToggle" } } }
+                          ]
+                        },
+                        { "name": "Fight", "components": [ { "type": "UnityEngine.UI.Toggle", "fields": { "m_IsOn": true, "m_Group": { "ref": "Tabs" }, "onValueChanged": { "m_PersistentCalls": [ { "m_Target": { "ref": "", "type": "FrontEndGameState" }, "m_MethodName": "GoToScreen2" } ] } } }, { "type": "ToggleClickAudio", "fields": { "_audioBlock": { "_Path": "Audio/AudioBlocks/ui/ui_clickToggle" } } } ] },
+                        { "name": "Decks", "components": [ { "type": "UnityEngine.UI.Toggle", "fields": { "m_Group": { "ref": "Tabs" }, "onValueChanged": { "m_PersistentCalls": [ { "m_Target": { "ref": "", "type": "FrontEndGameState" }, "m_MethodName": "GoToScreen3" } ] } } }, { "type": "ToggleClickAudio", "fields": { "_audioBlock": { "_Path": "Audio/AudioBlocks/ui/ui_clickToggle" } } } ] },
+                        { "name": "Leaderboard", "components": [ { "type": "UnityEngine.UI.Toggle", "fields": { "m_Group": { "ref": "Tabs" }, "onValueChanged": { "m_PersistentCalls": [ { "m_Target": { "ref": "", "type": "FrontEndGameState" }, "m_MethodName": "GoToScreen4" } ] } } }, { "type": "ToggleClickAudio", "fields": { "_audioBlock": { "_Path": "Audio/AudioBlocks/ui/ui_clickToggle" } } } ] }
                       ]
                     },
                     { "name": "ChestAreaFull", "components": [ { "type": "UnityEngine.UI.Image" } ] },

@@ -671,6 +671,7 @@ public class FrontEndGameState : MonoBehaviour, IFrontEndGameState
 		// The listener is added on every enable and never removed here, so each re-enable adds
 		// another listener.
 		_horizontalScrollSnap.OnSelectionChangeEndEvent.AddListener(OnPageChanged);
+		TouchInput.OnSwipe += OnSwipe;
 	}
 
 	void OnPageChanged(int page) {

@@ -1,8 +1,11 @@
 // Stand-in for Unity UI Extensions' ScrollSnapBase and HorizontalScrollSnap (UnityEngine.UI.Extensions), with this
 // project's additions (Enabled, Settled, the target page on the start event, SelectionChangeAsObservable). The pages
 // are ChildObjects, or else the children of the ScrollRect's content. Nothing animates, so a page change is immediate
-// and the snap is always settled: GoToScreen raises the start and go-to events, sets CurrentPage, then raises the end
-// event. A drag raises the start event with no target page and ends on the current page. Enabled holds what is set.
+// and the snap is settled except during GoToScreen, which raises the start and go-to events, sets CurrentPage, turns on
+// the Pagination child toggle of that page (and off the others), then raises the end event. A drag raises the start
+// event with no target page; one that ends FastSwipeThreshold pixels or more across from where it began goes to the
+// next (leftwards) or previous page, as the fast swipe does, and a shorter one ends on the current page. Enabled holds
+// what is set.
 using System;
 using UniRx;
 using UnityEngine.Events;
@@ -21,17 +24,22 @@ namespace UnityEngine.UI.Extensions
 
         public int StartingScreen;
         public GameObject[] ChildObjects;
+        public GameObject Pagination;
+        public int FastSwipeThreshold = 100;
         public SelectionChangeStartEvent OnSelectionChangeStartEvent = new SelectionChangeStartEvent();
         public SelectionPageEvent OnGoToScreenEvent = new SelectionPageEvent();
         public SelectionPageEvent OnSelectionChangeEndEvent = new SelectionPageEvent();
 
         public int CurrentPage { get; private set; }
 
+        Vector2 _dragStart;
+        bool _changing;
+
         public bool Enabled { get; set; }
 
         public bool Settled
         {
-            get { return true; }
+            get { return !_changing; }
         }
 
         protected virtual void Start()
@@ -46,6 +54,7 @@ namespace UnityEngine.UI.Extensions
                 }
             }
             CurrentPage = StartingScreen;
+            ChangeBulletsInfo(CurrentPage);
         }
 
         public void GoToScreen(int screenIndex)
@@ -54,9 +63,12 @@ namespace UnityEngine.UI.Extensions
             {
                 return;
             }
+            _changing = true;
             OnSelectionChangeStartEvent.Invoke(screenIndex);
             OnGoToScreenEvent.Invoke(screenIndex);
             CurrentPage = screenIndex;
+            ChangeBulletsInfo(screenIndex);
+            _changing = false;
             OnSelectionChangeEndEvent.Invoke(screenIndex);
         }
 
@@ -70,6 +82,18 @@ namespace UnityEngine.UI.Extensions
             GoToScreen(CurrentPage - 1);
         }
 
+        void ChangeBulletsInfo(int targetScreen)
+        {
+            if (Pagination == null)
+            {
+                return;
+            }
+            for (var i = 0; i < Pagination.transform.childCount; i++)
+            {
+                Pagination.transform.GetChild(i).GetComponent<Toggle>().isOn = i == targetScreen;
+            }
+        }
+
         public IObservable<int> SelectionChangeAsObservable()
         {
             return OnSelectionChangeEndEvent.AsObservable();
@@ -77,6 +101,7 @@ namespace UnityEngine.UI.Extensions
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
+            _dragStart = eventData.position;
             OnSelectionChangeStartEvent.Invoke(null);
         }
 
@@ -86,7 +111,19 @@ namespace UnityEngine.UI.Extensions
 
         public virtual void OnEndDrag(PointerEventData eventData)
         {
-            OnSelectionChangeEndEvent.Invoke(CurrentPage);
+            var distance = eventData.position.x - _dragStart.x;
+            if (distance <= -FastSwipeThreshold && CurrentPage < ChildObjects.Length - 1)
+            {
+                NextScreen();
+            }
+            else if (distance >= FastSwipeThreshold && CurrentPage > 0)
+            {
+                PreviousScreen();
+            }
+            else
+            {
+                OnSelectionChangeEndEvent.Invoke(CurrentPage);
+            }
         }
     }
 

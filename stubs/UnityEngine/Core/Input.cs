@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Input, KeyCode and Touch (Unity is not on these machines): the player has no keyboard,
 // mouse or touch screen, so no key is down and there are no touches, except a key press or a tap that a test makes with
 // StandIn.Player.Press or Tap: down for one frame (a tap is one touch and a left click; the mouse then stays there).
+// Taps on frames in a row are one finger held down: each later frame's touch has moved from the last one.
 namespace UnityEngine
 {
     public enum KeyCode
@@ -26,6 +27,7 @@ namespace UnityEngine
         internal static bool _tap;
         internal static int _downFrame;
         internal static Vector3 _mouse;
+        internal static Vector2? _from;
 
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyDown(KeyCode key) { return _key == key && Time.frameCount == _downFrame; }
@@ -37,7 +39,15 @@ namespace UnityEngine
         public static bool mousePresent { get { return false; } }
         public static bool multiTouchEnabled { get; set; }
         public static int touchCount { get { return Tapped ? 1 : 0; } }
-        public static Touch[] touches { get { return Tapped ? new[] { new Touch { position = _mouse } } : new Touch[0]; } }
+        public static Touch[] touches
+        {
+            get
+            {
+                if (!Tapped) return new Touch[0];
+                if (_from == null) return new[] { new Touch { position = _mouse } };
+                return new[] { new Touch { position = _mouse, deltaPosition = (Vector2)_mouse - _from.Value, deltaTime = Time.deltaTime, phase = TouchPhase.Moved } };
+            }
+        }
         static bool Tapped { get { return _tap && Time.frameCount == _downFrame; } }
         public static Touch GetTouch(int index) { return touches[index]; }
     }

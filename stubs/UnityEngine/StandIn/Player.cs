@@ -131,8 +131,13 @@ namespace UnityEngine.StandIn
 
         /// <summary>For tests: the key is down during the next frame.</summary>
         public static void Press(KeyCode key) { Input._key = key; Input._tap = false; Input._downFrame = Time.frameCount + 1; }
-        /// <summary>For tests: a finger touches this screen point (and the left mouse button goes down there) during the next frame.</summary>
-        public static void Tap(Vector2 position) { Input._key = null; Input._tap = true; Input._mouse = position; Input._downFrame = Time.frameCount + 1; }
+        /// <summary>For tests: a finger touches this screen point (and the left mouse button goes down there) during the next frame;
+        /// when it touched during this frame too, it stays down and moves there (a drag or swipe is a tap on each frame).</summary>
+        public static void Tap(Vector2 position)
+        {
+            Input._from = Input._tap && Input._downFrame == Time.frameCount ? (Vector2?)Input._mouse : null;
+            Input._key = null; Input._tap = true; Input._mouse = position; Input._downFrame = Time.frameCount + 1;
+        }
 
         /// <summary>Sends OnApplicationPause(paused) to every active behaviour, as the player does when the app goes to the background and back.</summary>
         public static void Pause(bool paused) { Send("OnApplicationPause", paused); }
