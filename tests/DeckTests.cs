@@ -11,7 +11,7 @@ public class DeckTests : FrontEndTest
     public void ACardGoesIntoTheTappedSlotAndAWeaponIsPicked()
     {
         BootNamed();
-        Hub.GoToScreen3(true);
+        Tab("Decks");
         Press(Card("card_ded_deck9"), "Use");
         var useCard = Shown<UseCardController>(Menus);
         Player.Tap(useCard.transform.Find("Slot0").position);
@@ -35,7 +35,7 @@ public class DeckTests : FrontEndTest
     public void AnUpgradeIsRefusedShortOfGoldAndSpendsItOtherwise()
     {
         BootNamed();
-        Hub.GoToScreen3(true);
+        Tab("Decks");
         var decks = Resolve<IDecksManager>();
         var currency = Resolve<ICurrencyManager>();
 

@@ -18,7 +18,7 @@ public class EventsTests : FrontEndTest
         Assert.Equal(0, Page("Inbox/Table").childCount);
         Assert.Equal(0, Page("Rewards/Table").childCount);
 
-        Hub.GoToScreen4(true);
+        Tab("Leaderboard");
         var news = Page("News/Content").GetComponentInChildren<EventPanelController>();
         Assert.Equal("news_decks_title", Find<TextMeshProUGUI>(news, "Top/Title").text);
         Press(news, "Button");
@@ -56,7 +56,7 @@ public class EventsTests : FrontEndTest
     {
         BootNamed();
         Assert.Contains("Trophies_AllTimeRegion.region.US", Boards());
-        Hub.GoToScreen4(true);
+        Tab("Leaderboard");
         Page("Board/World").GetComponent<Toggle>().isOn = true;
         Assert.True(RunUntil(() => Boards().Contains("Trophies_AllTime"), 1));
         Assert.Equal(0, Page("Board/Table").childCount);

@@ -78,4 +78,15 @@ public abstract class FrontEndTest : PlayerLoopTest
         Assert.True(button.gameObject.activeInHierarchy && button.interactable, path + " cannot be tapped");
         button.onClick.Invoke();
     }
+
+    /// <summary>A tap that turns that toggle on or off: it reacts only while it is on screen and interactable.</summary>
+    protected static void Switch(Component root, string path, bool on)
+    {
+        var toggle = Find<Toggle>(root, path);
+        Assert.True(toggle.gameObject.activeInHierarchy && toggle.interactable, path + " cannot be tapped");
+        toggle.isOn = on;
+    }
+
+    /// <summary>A tap on the hub's tab of that page (CashShop, Fortress, Fight, Decks, Leaderboard).</summary>
+    protected static void Tab(string page) => Switch(GameObject.Find("Tabs").transform, page, true);
 }

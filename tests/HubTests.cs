@@ -14,8 +14,16 @@ public class HubTests : FrontEndTest
     {
         BootNamed();
         Assert.Equal(2, Hub.CurrentPage);
-        Hub.GoToScreen3(true);
+        Tab("Decks");
         Assert.Equal(3, Hub.CurrentPage);
+        Swipe(900, 100);
+        Assert.Equal(4, Hub.CurrentPage);
+        Assert.True(GameObject.Find("Tabs/Leaderboard").GetComponent<Toggle>().isOn);
+        Swipe(900, 100); // there is no page after the last
+        Assert.Equal(4, Hub.CurrentPage);
+        for (var i = 0; i < 3; i++) Swipe(100, 900);
+        Assert.Equal(1, Hub.CurrentPage);
+        Assert.NotNull(GameObject.Find("Pages/Fortress/Achievements"));
         Assert.Equal("hud_damien", GameObject.Find("Hud/Hero").GetComponent<Image>().sprite.name);
 
         Wait(4); // the back key counts from the hub's fourth second
@@ -27,6 +35,33 @@ public class HubTests : FrontEndTest
         Player.Press(KeyCode.Escape);
         Press(Shown<ConfirmController>(Popups), "Yes");
         Assert.True(RunUntil(() => Player.HasQuit, 5));
+    }
+
+    [Fact]
+    public void TheSupportBadgeShowsUnreadReplies()
+    {
+        BootNamed();
+        var badge = GameObject.Find("Settings").transform.Find("Unread");
+        Assert.False(badge.gameObject.activeSelf);
+        Object.FindObjectOfType<HelpshiftManager>().didReceiveUnreadMessagesCount("2"); // the support SDK's answer
+        Assert.True(badge.gameObject.activeSelf);
+        Assert.Equal("2", badge.GetComponent<TextMeshProUGUI>().text);
+
+        Press((Component)Hub, "Settings");
+        Assert.Equal("2", Find<TextMeshProUGUI>(Shown<SettingsMenuController>(Menus), "Faq/Unread").text);
+        Object.FindObjectOfType<HelpshiftManager>().didReceiveUnreadMessagesCount("0");
+        Assert.False(badge.gameObject.activeSelf);
+    }
+
+    /// <summary>A finger drawn across the middle of the screen from x0 to x1 over four frames.</summary>
+    static void Swipe(float x0, float x1)
+    {
+        for (var i = 0; i <= 4; i++)
+        {
+            Player.Tap(new Vector2(Mathf.Lerp(x0, x1, i / 4f), 960));
+            Player.RunFrame();
+        }
+        Player.RunFrame();
     }
 
     [Fact]

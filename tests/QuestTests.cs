@@ -11,7 +11,7 @@ public class QuestTests : FrontEndTest
     {
         BootNamed();
         var quests = Resolve<IQuestManager>();
-        Object.FindObjectOfType<FrontendMainPanel>().ShowQuestBox();
+        Press(Object.FindObjectOfType<FrontendMainPanel>(), "Quests");
         var boxes = Shown<QuestBoxMenuController>(Menus).GetComponentsInChildren<QuestBoxController>();
         Assert.Equal("quest_level2_title", Find<TextMeshProUGUI>(boxes[0], "Quest/Title").text);
         Assert.Equal("0/1", Find<TextMeshProUGUI>(boxes[0], "Quest/Progress").text);
@@ -19,15 +19,16 @@ public class QuestTests : FrontEndTest
         Assert.True(Find<Transform>(boxes[2], "NoQuest").gameObject.activeSelf);
         Assert.True(Find<Transform>(boxes[0], "Quest/Cancel").gameObject.activeSelf);
 
-        boxes[0].CancelQuest();
+        Press(boxes[0], "Quest/Cancel");
         Assert.Equal("quest_level2", Sent("QuestManager_CancelQuest")["questId"]);
         Assert.True(RunUntil(() => Find<Transform>(boxes[0], "NoQuest").gameObject.activeSelf, 1));
         Assert.Null(quests.QuestInSlot(0).Value);
         Assert.True(RunUntil(() => !Find<Transform>(boxes[1], "Quest/Cancel").gameObject.activeSelf, 1), "the cooldown did not hide the cancel buttons");
-
-        boxes[1].CancelQuest();
         Assert.Equal("quest_hero2", quests.QuestInSlot(1).Value);
         Assert.Single(SentAll("QuestManager_CancelQuest"));
+
+        Press(Menus.CurrentMenu.transform, "Cancel");
+        Assert.True(RunUntil(() => Idle(Menus), 5), "the quest box did not close");
     }
 
     [Fact]
@@ -36,21 +37,22 @@ public class QuestTests : FrontEndTest
         BootNamed();
         var achievements = Resolve<IAchievementManager>();
         var currency = Resolve<ICurrencyManager>();
-        Hub.GoToScreen1(true);
         var panel = Resources.FindObjectsOfTypeAll<AchievementsSubPanel>().Single();
-        var row = panel.transform.Find("AchievementsboardScrollView/Viewport/Content/ach_collect");
-        Assert.Equal("5/5", Find<TextMeshProUGUI>(row, "CounterText/CounterText").text);
-        Assert.True(Find<Transform>(row, "Level/Filled0").gameObject.activeSelf);
+        Assert.False(panel.gameObject.activeInHierarchy);
+        Tab("Fortress");
+        const string row = "AchievementsboardScrollView/Viewport/Content/ach_collect";
+        Assert.Equal("5/5", Find<TextMeshProUGUI>(panel, row + "/CounterText/CounterText").text);
+        Assert.True(Find<Transform>(panel, row + "/Level/Filled0").gameObject.activeSelf);
 
-        panel.OnClick("ach_collect");
+        Press(panel, row);
         Assert.Equal("ach_collect", Sent("AchievementManager_UpgradeAchievement")["achievementId"]);
         Assert.Equal(1, achievements.GetAchievementLevel("ach_collect"));
         Assert.Equal(3, currency.HardCurrency.Value);
         Assert.Equal(10, Resolve<IPlayerLevelManager>().XP.Value);
-        Assert.Equal("5/20", Find<TextMeshProUGUI>(row, "CounterText/CounterText").text);
-        Assert.True(Find<Transform>(row, "Level/Empty0").gameObject.activeSelf);
+        Assert.Equal("5/20", Find<TextMeshProUGUI>(panel, row + "/CounterText/CounterText").text);
+        Assert.True(Find<Transform>(panel, row + "/Level/Empty0").gameObject.activeSelf);
 
-        panel.OnClick("ach_collect");
+        Press(panel, row);
         Assert.Equal(1, achievements.GetAchievementLevel("ach_collect"));
         Assert.Equal(3, currency.HardCurrency.Value);
     }

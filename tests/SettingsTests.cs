@@ -1,6 +1,7 @@
 // Settings (job 38), social account linking (job 39), support and FAQ (job 40), audio (job 43).
 using TMPro;
 using UnityEngine;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
@@ -12,8 +13,8 @@ public class SettingsTests : FrontEndTest
         BootNamed();
         var settings = OpenSettings();
         Assert.False(Find<Toggle>(settings, "Music").isOn);
-        settings.ToggleMusicMute(true);
-        settings.ToggleSoundEffectMute(true);
+        Switch(settings, "Music", true);
+        Switch(settings, "Sound", true);
         Assert.Equal("", PlayerPrefs.GetString("AudioManager"));
 
         Press(settings, "Credits");
@@ -22,6 +23,37 @@ public class SettingsTests : FrontEndTest
         Press(settings, "Cancel");
         Assert.True(RunUntil(() => PlayerPrefs.GetString("AudioManager") != "", 5), "the mute was not saved");
         Assert.Equal("{\"MusicMute\":true,\"SfxMute\":true}", PlayerPrefs.GetString("AudioManager"));
+    }
+
+    [Fact]
+    public void ARenameClosesTheSettingsAndTheLegalButtonsAnswer()
+    {
+        BootNamed();
+        using (var log = new LogCapture())
+        {
+            var settings = OpenSettings();
+            Find<TextMeshProUGUI>(settings, "Name/Text").text = "ab";
+            Press(settings, "Confirm");
+            Assert.Equal("display_name_too_short", Message(Shown<InfoController>(Popups)));
+            Player.Tap(Vector2.zero);
+            Assert.True(RunUntil(() => Idle(Popups), 5));
+
+            Press(settings, "TermsOfService");
+            var terms = Shown<TermsOfServicePopupController>(Popups);
+            Assert.False(Find<Transform>(terms, "Deny").gameObject.activeSelf);
+            Wait(1.5f); // its buttons answer from its second second
+            Press(terms, "Close");
+            Assert.True(RunUntil(() => Idle(Popups), 5), "the terms did not close");
+            Press(settings, "PrivacyPolicy");
+            Press(settings, "Licenses");
+            Assert.False(Find<Transform>(settings, "Currency").gameObject.activeSelf); // shown in Japan only
+
+            Find<TextMeshProUGUI>(settings, "Name/Text").text = "Renamed";
+            Press(settings, "Confirm");
+            Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 5), "the settings or the spinner stayed up");
+            Assert.Equal("Renamed", Resolve<IGameSparksManager>().DisplayName);
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
     }
 
     [Fact]
@@ -74,7 +106,7 @@ public class SettingsTests : FrontEndTest
 
     static SettingsMenuController OpenSettings()
     {
-        Hub.ShowSettings();
+        Press((Component)Hub, "Settings");
         return Shown<SettingsMenuController>(Menus);
     }
 }

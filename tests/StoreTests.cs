@@ -43,7 +43,7 @@ public class StoreTests : FrontEndTest
     {
         BootNamed();
         var currency = Resolve<ICurrencyManager>();
-        Hub.GoToScreen0(true);
+        Tab("CashShop");
 
         Press(StoreItem("Gold"), "Buy");
         Press(Shown<GoldInfoController>(Menus), "Buy");
