@@ -65,6 +65,24 @@ public class EventsTests : FrontEndTest
         Assert.Equal("{\"list\":[]}", Sent("OnlineStatusManager_GetUsersOnlineStatus")["usersIds"]);
     }
 
+    [Fact]
+    public void TheStaticEventsRestartOnceIntoTheShowcaseContest()
+    {
+        BootNamed();
+        using (var log = new LogCapture())
+        {
+            SmartConsole.ExecuteLine("events_static");
+            Assert.True(RunUntil(() => log.Has("LoadScene: FrontendGameStateScene"), 60), "the front end did not come back");
+        }
+        using (var log = new LogCapture())
+        {
+            Wait(3);
+            Assert.False(log.Has("RESTART") || log.Has("Exception"));
+        }
+        Assert.Equal("Helvia Is Calling!", Text("News/Body/Contest/Title"));
+        Assert.True(Page("News/Body/Contest/Details").gameObject.activeSelf);
+    }
+
     static string[] Boards() => StandInServerLog.Requests.Where(r => (string)r["@class"] == ".LeaderboardDataRequest").Select(r => (string)r["leaderboardShortCode"]).ToArray();
 
     static Transform Page(string path) => GameObject.Find("Pages/Leaderboard").transform.Find(path);
