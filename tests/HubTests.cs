@@ -1,4 +1,4 @@
-// The front-end hub (job 9) and the post-battle notices it shows on return (job 10).
+// The front-end hub (job 9) with its support badge (job 40), and the post-battle notices it shows on return (job 10).
 using System.Collections.Generic;
 using TMPro;
 using UniRx;
@@ -53,17 +53,6 @@ public class HubTests : FrontEndTest
         Assert.False(badge.gameObject.activeSelf);
     }
 
-    /// <summary>A finger drawn across the middle of the screen from x0 to x1 over four frames.</summary>
-    static void Swipe(float x0, float x1)
-    {
-        for (var i = 0; i <= 4; i++)
-        {
-            Player.Tap(new Vector2(Mathf.Lerp(x0, x1, i / 4f), 960));
-            Player.RunFrame();
-        }
-        Player.RunFrame();
-    }
-
     [Fact]
     public void AQuestCompletionAndARewardChestAreShownOneAfterTheOther()
     {
@@ -84,5 +73,16 @@ public class HubTests : FrontEndTest
         Assert.True(TapUntil(() => { if (chest != null) Press(chest, "Screen"); return Idle(Menus); }, 5), "the chest did not close");
         Assert.Equal(15, Resolve<ICurrencyManager>().SoftCurrency.Value);
         Assert.Equal(3, decks.GetOwnedCardCount("card_ded_deck1"));
+    }
+
+    /// <summary>A finger drawn across the middle of the screen from x0 to x1 over four frames.</summary>
+    static void Swipe(float x0, float x1)
+    {
+        for (var i = 0; i <= 4; i++)
+        {
+            Player.Tap(new Vector2(Mathf.Lerp(x0, x1, i / 4f), 960));
+            Player.RunFrame();
+        }
+        Player.RunFrame();
     }
 }
