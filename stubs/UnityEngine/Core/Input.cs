@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.Input, KeyCode and Touch (Unity is not on these machines): the player has no keyboard,
 // mouse or touch screen, so no key is down and there are no touches, except a key press or a tap that a test makes with
 // StandIn.Player.Press or Tap: down for one frame (a tap is one touch and a left click; the mouse then stays there).
-// Taps on frames in a row are one finger held down: each later frame's touch has moved from the last one.
+// Taps on frames in a row are one finger held down (the button goes down on the first): each later frame's touch has
+// moved from the last one.
 namespace UnityEngine
 {
     public enum KeyCode
@@ -33,7 +34,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return _key == key && Time.frameCount == _downFrame; }
         public static bool GetKeyDown(string name) { return false; }
         public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && Tapped; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Tapped && _from == null; }
         public static bool GetMouseButtonUp(int button) { return false; }
         public static Vector3 mousePosition { get { return _mouse; } }
         public static bool mousePresent { get { return false; } }
