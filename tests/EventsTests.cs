@@ -18,7 +18,7 @@ public class EventsTests : FrontEndTest
         Assert.Equal(0, Page("Inbox/Table").childCount);
         Assert.Equal(0, Page("Rewards/Table").childCount);
 
-        Hub.GoToScreen4(true);
+        Tab("Leaderboard");
         var news = Page("News/Content").GetComponentInChildren<EventPanelController>();
         Assert.Equal("Build Your Deck", Find<TextMeshProUGUI>(news, "Top/Title").text);
         Press(news, "Button");
@@ -56,13 +56,31 @@ public class EventsTests : FrontEndTest
     {
         BootNamed();
         Assert.Contains("Trophies_AllTimeRegion.region.US", Boards());
-        Hub.GoToScreen4(true);
+        Tab("Leaderboard");
         Page("Board/World").GetComponent<Toggle>().isOn = true;
         Assert.True(RunUntil(() => Boards().Contains("Trophies_AllTime"), 1));
         Assert.Equal(0, Page("Board/Table").childCount);
 
         Assert.True(RunUntil(() => Sent("OnlineStatusManager_GetUsersOnlineStatus") != null, 5), "online status was not asked");
         Assert.Equal("{\"list\":[]}", Sent("OnlineStatusManager_GetUsersOnlineStatus")["usersIds"]);
+    }
+
+    [Fact]
+    public void TheStaticEventsRestartOnceIntoTheShowcaseContest()
+    {
+        BootNamed();
+        using (var log = new LogCapture())
+        {
+            SmartConsole.ExecuteLine("events_static");
+            Assert.True(RunUntil(() => log.Has("LoadScene: FrontendGameStateScene"), 60), "the front end did not come back");
+        }
+        using (var log = new LogCapture())
+        {
+            Wait(3);
+            Assert.False(log.Has("RESTART") || log.Has("Exception"));
+        }
+        Assert.Equal("Helvia Is Calling!", Text("News/Body/Contest/Title"));
+        Assert.True(Page("News/Body/Contest/Details").gameObject.activeSelf);
     }
 
     static string[] Boards() => StandInServerLog.Requests.Where(r => (string)r["@class"] == ".LeaderboardDataRequest").Select(r => (string)r["leaderboardShortCode"]).ToArray();
