@@ -257,6 +257,12 @@ namespace Host
                         },
                         {
                           "name": "Leaderboard",
+                          "components": [
+                            {
+                              "type": "LeaderboardPanelList",
+                              "fields": { "_leadeboardList": [ { "ref": "Pages/Leaderboard/Board" }, { "ref": "Pages/Leaderboard/Contest" }, { "ref": "Pages/Leaderboard/League" } ] }
+                            }
+                          ],
                           "children": [
                             {
                               "name": "Board",
@@ -311,7 +317,7 @@ namespace Host
                               ],
                               "children": [
                                 {
-                                  "name": "Cover",
+                                  "name": "Cover", "active": false,
                                   "children": [
                                     { "name": "Title", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                                     { "name": "ClockFrame", "children": [ { "name": "Clock", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
@@ -338,11 +344,34 @@ namespace Host
                                     "_newsSeparatorTopLink": { "_Path": "" },
                                     "_newsSeparatorLink": { "_Path": "" },
                                     "_newsBottomLink": { "_Path": "" },
-                                    "_newsContent": { "ref": "Pages/Leaderboard/News/Content" }
+                                    "_contestEntryPanel": { "ref": "Pages/Leaderboard/News/Body" }, "_newsContent": { "ref": "Pages/Leaderboard/News/Content" }
                                   }
                                 }
                               ],
-                              "children": [ { "name": "Header" }, { "name": "Body" }, { "name": "Content" } ]
+                              "children": [
+                                { "name": "Header" },
+                                {
+                                  "name": "Body",
+                                  "components": [
+                                    {
+                                      "type": "ContestEntryPanel",
+                                      "fields": {
+                                        "_titleTopTitleText": { "ref": "Pages/Leaderboard/News/Body/Title" }, "_titleTopDescText": { "ref": "Pages/Leaderboard/News/Body/Desc" },
+                                        "_timerText": { "ref": "Pages/Leaderboard/News/Body/Timer" }, "_joinButton": { "ref": "Pages/Leaderboard/News/Body/Join" },
+                                        "_detailsButton": { "ref": "Pages/Leaderboard/News/Body/Details" }
+                                      }
+                                    }
+                                  ],
+                                  "children": [
+                                    { "name": "Title", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                    { "name": "Desc", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                    { "name": "Timer", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                    { "name": "Join", "components": [ { "type": "UnityEngine.UI.Button" } ] },
+                                    { "name": "Details", "components": [ { "type": "UnityEngine.UI.Button" } ] }
+                                  ]
+                                },
+                                { "name": "Content" }
+                              ]
                             },
                             {
                               "name": "League",
@@ -372,7 +401,7 @@ namespace Host
                               ],
                               "children": [
                                 {
-                                  "name": "Cover",
+                                  "name": "Cover", "active": false,
                                   "children": [
                                     { "name": "Title", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                                     { "name": "ClockFrame", "children": [ { "name": "Clock", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },

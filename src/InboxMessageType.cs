@@ -4,5 +4,5 @@
 public enum InboxMessageType
 {
 	RewardMessage,
-	InfoMessage
+	InfoMessage = 2
 }

@@ -1,23 +1,50 @@
 // The leaderboard page: inbox and news (job 34), contests (job 35), leagues (job 36), leaderboards and online status (job 37).
+// The stand-in server's data gives one info and one reward message, a running contest, a league costing 50 gems and
+// three ranked players (Assets/Resources/StandInServer).
 using System.Linq;
 using GameSparks.Core;
 using TMPro;
 using UnityEngine;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using Zenject.Identifier;
 
 public class EventsTests : FrontEndTest
 {
     [Fact]
-    public void TheInboxHasNoMessagesAndANewsEntryJumpsToItsPage()
+    public void AnInfoMessageIsReadAndARewardIsClaimedOnce()
     {
         BootNamed();
-        Assert.NotNull(Sent("InboxManager_UpdateInbox"));
-        Assert.Equal(0, Resolve<IInboxManager>().NewMessagesCount);
-        Assert.Equal(new[] { 0L, 2L }, SentAll("InboxManager_GetMessages").Select(r => (long)r["messageType"]).OrderBy(t => t));
-        Assert.Equal(0, Page("Inbox/Table").childCount);
-        Assert.Equal(0, Page("Rewards/Table").childCount);
+        using (var log = new LogCapture())
+        {
+            Hub.GoToScreen4(true);
+            var inbox = Resolve<IInboxManager>();
+            var info = Row<InfoMessageEntry>("Inbox/Table");
+            Assert.Equal("inbox_welcome_title", Find<TextMeshProUGUI>(info, "Title").text);
+            Assert.Equal("inbox_welcome_summary", Find<TextMeshProUGUI>(info, "Description").text);
+            Assert.Equal(1, inbox.NewInfoMessagesCount);
+            Press(info, "Mark");
+            Assert.True(RunUntil(() => inbox.NewInfoMessagesCount == 0, 2), "the info message was not marked read");
+            Assert.Equal(2L, Sent("InboxManager_MarkViewedMessages")["messageType"]);
 
+            var gems = Resolve<ICurrencyManager>().HardCurrency.Value;
+            var reward = Row<EventMessageEntry>("Rewards/Table");
+            Assert.Equal("100", Find<TextMeshProUGUI>(reward, "Gems").text);
+            Press(reward, "Claim");
+            Press(reward, "Claim");
+            Assert.Equal(gems + 100, Resolve<ICurrencyManager>().HardCurrency.Value);
+            Assert.True(RunUntil(() => !reward.gameObject.activeInHierarchy, 2), "the claimed message stayed");
+            Assert.All(SentAll("InboxManager_ObtainReward"), r => Assert.Equal("message_gift", r["messageId"]));
+            Assert.True(RunUntil(() => inbox.NewMessagesCount == 0, 2), "the inbox still counts a new message");
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
+    }
+
+    [Fact]
+    public void ANewsEntryJumpsToItsPage()
+    {
+        BootNamed();
         Hub.GoToScreen4(true);
         var news = Page("News/Content").GetComponentInChildren<EventPanelController>();
         Assert.Equal("news_decks_title", Find<TextMeshProUGUI>(news, "Top/Title").text);
@@ -28,46 +55,96 @@ public class EventsTests : FrontEndTest
     }
 
     [Fact]
-    public void WithNoEventFromTheServerTheContestPanelShowsNone()
+    public void TheRunningContestIsJoinedAndItsDetailsShown()
     {
         BootNamed();
-        Assert.NotNull(Sent("ContestManager_FindAvailableEvent"));
-        Assert.True(Page("Contest/Cover").gameObject.activeSelf);
-        Assert.Equal("event_not_ready", Text("Contest/Cover/Title"));
-        Assert.False(Page("Contest/Info").gameObject.activeSelf);
-        Assert.False(Page("News/Header").gameObject.activeSelf);
-        Assert.Null(Sent("ContestManager_GetContestLeaderboard"));
+        using (var log = new LogCapture())
+        {
+            Hub.GoToScreen4(true);
+            Assert.Equal("contest_weekend_name", Text("News/Body/Title"));
+            Assert.Equal("contest_weekend_name", Text("Contest/Name"));
+            Assert.False(Page("Contest/Cover").gameObject.activeSelf);
+            Press(Page("News"), "Body/Join");
+            Assert.True(RunUntil(() => !Page("News/Body/Join").gameObject.activeSelf, 2), "the join button stayed");
+            Assert.Equal("contest_weekend", Sent("ContestManager_StartParticipatingInEvent")["eventId"]);
+            Assert.True(RunUntil(() => Rows<LeaderboardEntryPanel>("Contest/Table").Length == 3, 2), "no contest rankings");
+
+            Press(Page("Contest"), "Info");
+            var details = Shown<ContestClaimRewardsPopupController>(Menus);
+            Assert.Equal(new[] { "1", "2 ~ 10" }, details.GetComponentsInChildren<ContestRewardEntry>().Select(e => Find<TextMeshProUGUI>(e, "Range").text));
+            Press(details, "Contents/Close");
+            Assert.True(RunUntil(() => Idle(Menus), 2), "the details did not close");
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
     }
 
     [Fact]
-    public void WithNoLeagueThePlayerIsNotInOne()
+    public void TheLeagueIsJoinedWithItsPriceAndItsBattleSearched()
     {
         BootNamed();
-        Assert.NotNull(Sent("LeaguesManager_GetLeagueData"));
-        Assert.Null(Resolve<ILeagueManager>().CurrentLeague.Value);
-        Assert.False(Resolve<ILeagueManager>().IsParticipating.Value);
-        Assert.True(Page("League/Cover").gameObject.activeSelf);
-        Assert.Equal("league_not_ready", Text("League/Cover/Title"));
-        Assert.False(Page("League/Join").gameObject.activeSelf);
+        using (var log = new LogCapture())
+        {
+            Hub.GoToScreen4(true);
+            Assert.Equal("league_bronze_name", Text("League/Name"));
+            Assert.True(RunUntil(() => Page("League/Join").GetComponent<Button>().interactable, 2), "the league button stayed off");
+            Assert.True(Resolve<ICurrencyManager>().HardCurrency.Value < 50);
+            Press(Page("League"), "Join");
+            Assert.Equal("info_not_enough_gems_message", Message(Shown<InfoController>(Popups)));
+            Assert.Null(Sent("LeaguesManager_StartParticipatingInLeague"));
+            Assert.Equal(0, Hub.CurrentPage);
+            Player.Tap(Vector2.zero);
+            Assert.True(RunUntil(() => Idle(Popups), 5));
+
+            Press(Row<EventMessageEntry>("Rewards/Table"), "Claim");
+            var gems = Resolve<ICurrencyManager>().HardCurrency.Value;
+            Hub.GoToScreen4(true);
+            Press(Page("League"), "Join");
+            Assert.True(RunUntil(() => Resolve<ILeagueManager>().IsParticipating.Value, 2), "the league was not joined");
+            Assert.Equal(gems - 50, Resolve<ICurrencyManager>().HardCurrency.Value);
+            Assert.Equal("battlebutton_battle_capital", Text("League/Price"));
+
+            Press(Page("League"), "Join");
+            Shown<BattleIntroController>(Menus);
+            Assert.True(Resolve<CurrentMatchParameters>().IsPlayerInLeague);
+            Assert.Equal(DecksManagersType.Leagues, Resolve<IDecksManagerExchanger>().CurrentManagerType);
+            Assert.True(RunUntil(() => Matchmaking() == "spectator_league_battle", 5), "no league match was searched");
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
     }
 
     [Fact]
-    public void LeaderboardsAreEmptyAndOnlineStatusIsAskedOnTheirPage()
+    public void TheRankingsShowEachPlayersOnlineStatus()
     {
         BootNamed();
-        Assert.Contains("Trophies_AllTimeRegion.region.US", Boards());
-        Hub.GoToScreen4(true);
-        Page("Board/World").GetComponent<Toggle>().isOn = true;
-        Assert.True(RunUntil(() => Boards().Contains("Trophies_AllTime"), 1));
-        Assert.Equal(0, Page("Board/Table").childCount);
-
-        Assert.True(RunUntil(() => Sent("OnlineStatusManager_GetUsersOnlineStatus") != null, 5), "online status was not asked");
-        Assert.Equal("{\"list\":[]}", Sent("OnlineStatusManager_GetUsersOnlineStatus")["usersIds"]);
+        using (var log = new LogCapture())
+        {
+            Hub.GoToScreen4(true);
+            Page("Board/World").GetComponent<Toggle>().isOn = true;
+            Assert.True(RunUntil(() => Boards().Contains("Trophies_AllTime"), 1));
+            Assert.True(RunUntil(() => Rows<LeaderboardEntryPanel>("Board/Table").Length == 3, 5), "no rankings");
+            var rows = Rows<LeaderboardEntryPanel>("Board/Table");
+            Assert.True(RunUntil(() => Find<Button>(rows[1], "Spectate").interactable, 5), "no status shown");
+            Assert.Contains(SentAll("OnlineStatusManager_GetUsersOnlineStatus"), r => ((string)r["usersIds"]).Contains("5a1f2c000000000000000002"));
+            Assert.Equal(new[] { "1. Kestrel", "2. Moss", "3. Juniper" }, rows.Select(r => Find<TextMeshProUGUI>(r, "Entry").text));
+            Assert.Equal("1520", Find<TextMeshProUGUI>(rows[0], "Score").text);
+            Assert.Equal(new[] { "Online", "InBattle", "Offline" }, rows.Select(r => Find<Transform>(r, "Status").Cast<Transform>().Single(s => s.gameObject.activeSelf).name));
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
     }
 
     static string[] Boards() => StandInServerLog.Requests.Where(r => (string)r["@class"] == ".LeaderboardDataRequest").Select(r => (string)r["leaderboardShortCode"]).ToArray();
 
+    static string Matchmaking() => StandInServerLog.Requests.Where(r => (string)r["@class"] == ".MatchmakingRequest").Select(r => (string)r["matchShortCode"]).LastOrDefault();
+
     static Transform Page(string path) => GameObject.Find("Pages/Leaderboard").transform.Find(path);
 
     static string Text(string path) => Page(path).GetComponent<TextMeshProUGUI>().text;
+
+    static T[] Rows<T>(string table) where T : Component => Page(table).GetComponentsInChildren<T>().Where(r => r.gameObject.activeInHierarchy).ToArray();
+
+    static T Row<T>(string table) where T : Component
+    {
+        Assert.True(RunUntil(() => Rows<T>(table).Length > 0, 2), "no row in " + table);
+        return Rows<T>(table)[0];
+    }
 }

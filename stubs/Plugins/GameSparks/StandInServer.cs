@@ -11,8 +11,7 @@
 // - AccountDetailsRequest: the player's id and name, country US. ChangeUserDetailsRequest stores the display name.
 // - GetDownloadableRequest: a file:// url to Assets/Resources/DataFiles/<short code>.
 // - MatchmakingRequest is accepted but no opponent is ever found: MatchNotFoundMessage comes 10 s later, unless another
-//   matchmaking request (such as a cancel) comes first. There is no pending match to find or join; leaderboards are
-//   empty.
+//   matchmaking request (such as a cancel) comes first. There is no pending match to find or join.
 // - LogEventRequest, event key controller_method: scriptData.Response is the JSON object in
 //   Assets/Resources/StandInServer/<event key>.json if there is one, else the reply below, else {}.
 //   SaveData_GetSaveData gives the player's saved data and SaveData_CheatDeleteProfile forgets the player;
@@ -20,10 +19,19 @@
 //   TutorialStepManager_SetCurrentStep stores the step in the saved TutorialStepManagerData, which
 //   TutorialStepManager_CheatRestartTutorial removes;
 //   ServerTimeManager_GetServerTime gives this machine's UTC time in milliseconds since 1970.
+// - The inbox, the contest and the league are the player's own copies of Inbox.json ({"<message type>": [message...]}),
+//   Contest.json and League.json in Assets/Resources/StandInServer/, made on first ask and kept with the player:
+//   InboxManager_GetMessages gives the asked type's messages from startIndex to endIndex, MarkViewedMessages marks
+//   that type's messages read, UpdateInbox counts the unread ones of each type, ObtainReward removes the message;
+//   ContestManager_FindAvailableEvent and LeaguesManager_GetLeagueData give the copy, which
+//   ContestManager_StartParticipatingInEvent and LeaguesManager_StartParticipatingInLeague mark IsParticipating.
+//   ContestManager_GetContestLeaderboard and LeaguesManager_GetLeagueLeaderboard give the rows of Rankings.json from
+//   startIndex to endIndex; LeaderboardDataRequest and AroundMeLeaderboardRequest give Leaderboard.json's rows.
 // - StandInServerLog.Requests keeps the requests of the session since its device authentication, for tests to read.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using GameSparks.Api.Messages;
@@ -46,21 +54,10 @@ namespace GameSparks.Core
             { "StoreManager_BuyChest", kEmptyChest },
             { "LockedChestManager_OpenNow", kEmptyChest },
             { "LockedChestManager_StartUnlocking", "{'ChestUnlockTime':0}" },
-            { "InboxManager_UpdateInbox", "{'result':{'RewardMessagesCount':0,'ClanMessagesCount':0,'InfoMessagesCount':0}}" },
-            { "InboxManager_GetMessages", "{'result':[]}" },
-            { "InboxManager_MarkViewedMessages", "{'result':true}" },
-            { "InboxManager_ObtainReward", "{'result':[]}" },
-            { "LeaguesManager_GetLeagueData", "{'result':null}" },
             { "LeaguesManager_IsPlayerInLeague", "{'isInLeague':false}" },
-            { "LeaguesManager_StartParticipatingInLeague", "{'result':false}" },
-            { "LeaguesManager_GetLeagueLeaderboard", "{'leaderboard':[]}" },
             { "LeaguesManager_GetDetailsData", "{'result':[]}" },
             { "LeaguesDecksManager_GetBattleDeckForPlayer", "{'result':null}" },
-            { "ContestManager_FindAvailableEvent", "{'result':null}" },
             { "ContestManager_IsParticipating", "{'result':false}" },
-            { "ContestManager_StartParticipatingInEvent", "{'result':false}" },
-            { "ContestManager_GetContestLeaderboard", "{'result':[]}" },
-            { "OnlineStatusManager_GetUsersOnlineStatus", "{'result':[]}" },
             { "PendingMatchManager_GetPendingMatch", "{'result':null}" },
         };
 
@@ -121,7 +118,7 @@ namespace GameSparks.Core
                     return Error("pendingMatchId", "NOT_FOUND");
                 case ".LeaderboardDataRequest":
                 case ".AroundMeLeaderboardRequest":
-                    return Reply(new JObject { { "data", new JArray() } });
+                    return Reply(new JObject { { "data", Data("Leaderboard") } });
                 case ".GetLeaderboardEntriesRequest":
                     var entries = new JObject();
                     foreach (var leaderboard in (IEnumerable<string>)request["leaderboards"])
@@ -207,9 +204,69 @@ namespace GameSparks.Core
                     return new JObject { { "PendingPackId", (string)_player["pendingPackId"] ?? string.Empty } };
                 case "ServerTimeManager_GetServerTime":
                     return new JObject { { "ServerTime", (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds } };
+                case "InboxManager_GetMessages":
+                    return new JObject { { "result", Range(Held("Inbox")[Convert.ToString(request["messageType"])], request) } };
+                case "InboxManager_MarkViewedMessages":
+                    foreach (var message in Held("Inbox")[Convert.ToString(request["messageType"])] ?? new JArray())
+                    {
+                        message["IsRead"] = true;
+                    }
+                    SavePlayer();
+                    return new JObject { { "result", true } };
+                case "InboxManager_UpdateInbox":
+                    var inbox = Held("Inbox");
+                    Func<string, int> unread = type => (inbox[type] ?? new JArray()).Count(message => !(bool)message["IsRead"]);
+                    return new JObject { { "result", new JObject { { "RewardMessagesCount", unread("0") }, { "ClanMessagesCount", unread("1") }, { "InfoMessagesCount", unread("2") } } } };
+                case "InboxManager_ObtainReward":
+                    foreach (var messages in Held("Inbox").Values())
+                    {
+                        messages.Where(message => (string)message["Id"] == (string)request["messageId"]).ToList().ForEach(message => message.Remove());
+                    }
+                    SavePlayer();
+                    return new JObject { { "result", new JArray() } };
+                case "ContestManager_FindAvailableEvent":
+                    return new JObject { { "result", Held("Contest") } };
+                case "LeaguesManager_GetLeagueData":
+                    return new JObject { { "result", Held("League") } };
+                case "ContestManager_StartParticipatingInEvent":
+                    return Participate("Contest");
+                case "LeaguesManager_StartParticipatingInLeague":
+                    return Participate("League");
+                case "ContestManager_GetContestLeaderboard":
+                    return new JObject { { "result", Range(Data("Rankings"), request) } };
+                case "LeaguesManager_GetLeagueLeaderboard":
+                    return new JObject { { "leaderboard", Range(Data("Rankings"), request) } };
             }
             string reply;
             return kEventReplies.TryGetValue(eventKey, out reply) ? JObject.Parse(reply) : new JObject();
+        }
+
+        static JToken Data(string name)
+        {
+            return JToken.Parse(File.ReadAllText(Path.Combine(Path.Combine(UnityEngine.StandIn.Player.ResourcesRoot, "StandInServer"), name + ".json")));
+        }
+
+        static JToken Held(string name)
+        {
+            if (_player[name] == null)
+            {
+                _player[name] = Data(name);
+                SavePlayer();
+            }
+            return _player[name];
+        }
+
+        static JObject Participate(string name)
+        {
+            Held(name)["IsParticipating"] = true;
+            SavePlayer();
+            return new JObject { { "result", true } };
+        }
+
+        static JArray Range(JToken rows, IDictionary<string, object> request)
+        {
+            var start = Convert.ToInt32(request["startIndex"]);
+            return new JArray((rows ?? new JArray()).Skip(start).Take(Convert.ToInt32(request["endIndex"]) - start));
         }
 
         static void Matchmake(IDictionary<string, object> request)
