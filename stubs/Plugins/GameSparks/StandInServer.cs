@@ -26,7 +26,8 @@
 //   ContestManager_FindAvailableEvent and LeaguesManager_GetLeagueData give the copy, which
 //   ContestManager_StartParticipatingInEvent and LeaguesManager_StartParticipatingInLeague mark IsParticipating.
 //   ContestManager_GetContestLeaderboard and LeaguesManager_GetLeagueLeaderboard give the rows of Rankings.json from
-//   startIndex to endIndex; LeaderboardDataRequest and AroundMeLeaderboardRequest give Leaderboard.json's rows.
+//   startIndex to endIndex; a page from past the end is null, which the game's lists take as the end.
+//   LeaderboardDataRequest and AroundMeLeaderboardRequest give Leaderboard.json's rows.
 // - StandInServerLog.Requests keeps the requests of the session since its device authentication, for tests to read.
 using System;
 using System.Collections.Generic;
@@ -266,7 +267,11 @@ namespace GameSparks.Core
         static JArray Range(JToken rows, IDictionary<string, object> request)
         {
             var start = Convert.ToInt32(request["startIndex"]);
-            return new JArray((rows ?? new JArray()).Skip(start).Take(Convert.ToInt32(request["endIndex"]) - start));
+            if (rows == null || start >= rows.Count())
+            {
+                return null;
+            }
+            return new JArray(rows.Skip(start).Take(Convert.ToInt32(request["endIndex"]) - start));
         }
 
         static void Matchmake(IDictionary<string, object> request)
