@@ -22,6 +22,20 @@ public abstract class FrontEndTest : PlayerLoopTest
         BootToFrontEnd();
         EnterName(Shown<PromptNameMenuController>(Menus), name);
         Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 10), "the name prompt did not close");
+        Settle();
+    }
+
+    /// <summary>Runs until a quarter second passes without a new request: the game sends its requests one at a time, each
+    /// after the last one's reply, so a tap's request goes out at once only when the front end's first ones are answered.</summary>
+    protected static void Settle()
+    {
+        int count = -1, quiet = 0;
+        RunUntil(() =>
+        {
+            quiet = StandInServerLog.Requests.Count == count ? quiet + 1 : 0;
+            count = StandInServerLog.Requests.Count;
+            return quiet >= kSecond / 4;
+        }, 5);
     }
 
     protected static void EnterName(PromptNameMenuController prompt, string name)

@@ -217,7 +217,7 @@ namespace GameSparks.Core
                 case "InboxManager_UpdateInbox":
                     var inbox = Held("Inbox");
                     Func<string, int> unread = type => (inbox[type] ?? new JArray()).Count(message => !(bool)message["IsRead"]);
-                    return new JObject { { "result", new JObject { { "RewardMessagesCount", unread("0") }, { "ClanMessagesCount", unread("1") }, { "InfoMessagesCount", unread("2") } } } };
+                    return new JObject { { "result", new JObject { { "RewardMessagesCount", unread("0") }, { "InfoMessagesCount", unread("2") } } } };
                 case "InboxManager_ObtainReward":
                     foreach (var messages in Held("Inbox").Values())
                     {
