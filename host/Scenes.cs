@@ -336,6 +336,12 @@ namespace Host
                         },
                         {
                           "name": "Leaderboard",
+                          "components": [
+                            {
+                              "type": "LeaderboardPanelList",
+                              "fields": { "_leadeboardList": [ { "ref": "Pages/Leaderboard/Board" }, { "ref": "Pages/Leaderboard/Contest" }, { "ref": "Pages/Leaderboard/League" } ] }
+                            }
+                          ],
                           "children": [
                             {
                               "name": "Board",
@@ -390,7 +396,7 @@ namespace Host
                               ],
                               "children": [
                                 {
-                                  "name": "Cover",
+                                  "name": "Cover", "active": false,
                                   "children": [
                                     { "name": "Title", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                                     { "name": "ClockFrame", "children": [ { "name": "Clock", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
@@ -480,7 +486,7 @@ namespace Host
                               ],
                               "children": [
                                 {
-                                  "name": "Cover",
+                                  "name": "Cover", "active": false,
                                   "children": [
                                     { "name": "Title", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                                     { "name": "ClockFrame", "children": [ { "name": "Clock", "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
