@@ -66,7 +66,7 @@ public class DeckTests : FrontEndTest
     {
         BootNamed();
         using var log = new LogCapture();
-        Hub.GoToScreen3(true);
+        Tab("Decks");
         var deck = Object.FindObjectOfType<DeckPanel>();
         Press(deck, "Hero");
         var pick = Shown<HeroSelectController>(Menus);
@@ -91,7 +91,7 @@ public class DeckTests : FrontEndTest
     {
         BootNamed();
         using var log = new LogCapture();
-        Hub.GoToScreen3(true);
+        Tab("Decks");
         Press(Object.FindObjectOfType<DeckPanel>(), "Hero");
         var pick = Shown<HeroSelectController>(Menus);
         Press(pick, "Grid/card_spd_vianna");
@@ -114,10 +114,10 @@ public class DeckTests : FrontEndTest
     {
         BootNamed();
         using var log = new LogCapture();
-        Hub.GoToScreen3(true);
+        Tab("Decks");
         Press(Equipped(1), "Info");
         var info = Shown<CardInfoController>(Menus);
-        Assert.Equal(Localize("cardpanel_level", "2"), Find<TextMeshProUGUI>(info, "Level").text);
+        Assert.Equal("Level <color=yellow>2</color>", Find<TextMeshProUGUI>(info, "Level").text);
         Assert.Equal("1/2", Find<TextMeshProUGUI>(info, "Count").text);
         Assert.Equal("3", Find<TextMeshProUGUI>(info, "Energy/Cost").text);
         Assert.Equal(Localize("cardPanel_equipped"), Find<TextMeshProUGUI>(info, "Substitute").text);
@@ -142,7 +142,7 @@ public class DeckTests : FrontEndTest
     {
         BootNamed();
         using var log = new LogCapture();
-        Hub.GoToScreen3(true);
+        Tab("Decks");
         Press(Object.FindObjectOfType<DeckPanel>(), "SelectWeapon");
         var weapons = Shown<WeaponSelectController>(Menus);
         Press(Weapon(weapons, "card_ded_sword"), "Info");

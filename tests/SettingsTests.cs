@@ -34,7 +34,7 @@ public class SettingsTests : FrontEndTest
             var settings = OpenSettings();
             Find<TextMeshProUGUI>(settings, "Name/Text").text = "ab";
             Press(settings, "Confirm");
-            Assert.Equal("display_name_too_short", Message(Shown<InfoController>(Popups)));
+            Assert.Equal("That name is too short.", Message(Shown<InfoController>(Popups)));
             Player.Tap(Vector2.zero);
             Assert.True(RunUntil(() => Idle(Popups), 5));
 
@@ -95,7 +95,11 @@ public class SettingsTests : FrontEndTest
         var music = GameObject.Find("AudioManager/MusicAudioSource").GetComponent<AudioSource>();
         Assert.True(RunUntil(() => music.clip != null && music.clip.name == "frontEnd", 2), "no front-end music");
 
-        Resolve<IDecksManager>().SetSelectedHero("card_spd_vianna");
+        Tab("Decks");
+        Press(Object.FindObjectOfType<DeckPanel>(), "Hero");
+        var pick = Shown<HeroSelectController>(Menus);
+        Press(pick, "Grid/card_spd_vianna");
+        Press(pick, "Grid/card_spd_vianna/Use");
         Assert.True(RunUntil(() => music.clip.name == "frontEndSpeed" && music.volume == 0.1f, 3), "the music did not follow the hero");
 
         audio.MusicMute = true;
