@@ -1,4 +1,3 @@
-// Stand-in for the game's ContestData time helpers, which the first commit lacks: written from their callers (EventPanel, EventsPanel, ContestEntryPanel, JoinContestPopupController) after LeaguesDataExtentions.
 using System;
 
 /// <summary>

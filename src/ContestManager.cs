@@ -1,4 +1,3 @@
-// Stand-in for the game's ContestManager, which the first commit lacks: written from IContsetManager and its callers.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;

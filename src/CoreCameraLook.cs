@@ -1,4 +1,3 @@
-// Stand-in for the game's CoreCameraLook, which the first commit lacks: written from its callers (BattleGameState.CameraToggle users: TutorialStepManager, TutorialConditions, AbilityButton, Hero, OffScreenIndicatorOverlay).
 using System;
 using UniRx;
 using UnityEngine;

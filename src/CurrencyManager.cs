@@ -1,4 +1,3 @@
-// Stand-in for the game's CurrencyManager, which the first commit lacks: written from ICurrencyManager and its callers.
 using System;
 using Newtonsoft.Json;
 using UniRx;

@@ -1,4 +1,3 @@
-// Stand-in for the game's DetatchableEffect, which the first commit lacks: SpawnDetatchableEffect instantiates it and calls Outro().
 using UnityEngine;
 
 /// <summary>

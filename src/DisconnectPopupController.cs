@@ -1,4 +1,3 @@
-// Stand-in for the game's DisconnectPopupController, which the first commit lacks: written from its callers (BattleIntroController, LeaguesDeckPanel, FrontEndGameState).
 using System;
 using UniRx;
 using UnityEngine;

@@ -1,4 +1,3 @@
-// Stand-in for the game's InboxPopupController, which the first commit lacks: InboxManager only looks for it on the current menu.
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-// Stand-in for the game's QuestManager, which the first commit lacks: written from IQuestManager and its callers.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;

@@ -1,4 +1,3 @@
-// Stand-in for the game's SaveDataManager, which the first commit lacks: written from ISaveDataManager and its callers.
 using System;
 using System.Collections.Generic;
 using GameSparks.Core;

@@ -1,4 +1,3 @@
-// Stand-in for the game's ServerTimeManager, which the first commit lacks: written from IServerTime and its callers.
 using System;
 using Newtonsoft.Json.Linq;
 using UniRx;
