@@ -1,4 +1,3 @@
-// Stand-in for the game's PermissionController, which the first commit lacks: BootGameState serializes it and calls Initialize().
 using UnityEngine;
 
 /// <summary>
@@ -6,10 +5,12 @@ using UnityEngine;
 /// </summary>
 public class PermissionController : MonoBehaviour
 {
-	/// <summary>
-	/// No platform symbol is defined in this build, so there is no runtime permission to ask for.
-	/// </summary>
 	public void Initialize()
 	{
+		#if UNITY_ANDROID && !UNITY_EDITOR
+		AndroidJavaClass jClassPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject jActivity = jClassPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		jActivity.Call("requestPermissions");
+		#endif
 	}
 }

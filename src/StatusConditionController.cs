@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Definitions;
 using UniRx;
 using UnityEngine;
 using Zenject;

@@ -116,8 +116,7 @@ public class ThreadManager : IThreadManager, IDisposable
     {
         UpdateManager.Unsubscribe(Update);
         // The worker is a background thread, so it also ends with the process if Interrupt is never
-        // reached. Interrupt, not Abort: .NET Core and later refuse to abort a thread, and the
-        // interrupt ends the worker's wait the same way.
+        // reached.
         _bgThread.Interrupt();
     }
 
