@@ -1,8 +1,4 @@
-using UnityEngine;
-
 /// <summary>
-/// Forwards to MonoBehaviour.print, which logs like Debug.Log.
+/// Forwards to the engine's MonoBehaviour.
 /// </summary>
-public class DiMonoBehaviour : IMonoBehaviour {
-    public void print(object message) { MonoBehaviour.print(message); }
-}
+public class DiMonoBehaviour : IMonoBehaviour { }

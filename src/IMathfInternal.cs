@@ -1,8 +1,4 @@
 /// <summary>
 /// Mirrors UnityEngineInternal.MathfInternal, the smallest floats the engine works with.
 /// </summary>
-public interface IMathfInternal {
-    float FloatMinNormal { get; }
-    float FloatMinDenormal { get; }
-    bool IsFlushToZeroEnabled { get; }
-}
+public interface IMathfInternal { }

@@ -1,6 +1,4 @@
 /// <summary>
 /// Mirrors the static member of UnityEngine.MonoBehaviour.
 /// </summary>
-public interface IMonoBehaviour {
-    void print(object message);
-}
+public interface IMonoBehaviour { }

@@ -1,8 +1,4 @@
 /// <summary>
 /// Mirrors the engine's legacy UnityEngine.Network peer state.
 /// </summary>
-public interface INetwork {
-    void Disconnect();
-    bool isClient { get; }
-    bool isServer { get; }
-}
+public interface INetwork { }

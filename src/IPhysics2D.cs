@@ -1,9 +1,4 @@
-using UnityEngine;
-
 /// <summary>
 /// Mirrors UnityEngine.Physics2D's global settings.
 /// </summary>
-public interface IPhysics2D {
-    Vector2 gravity { get; set; }
-    bool queriesHitTriggers { get; set; }
-}
+public interface IPhysics2D { }

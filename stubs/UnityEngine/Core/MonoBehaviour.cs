@@ -26,7 +26,6 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine) { var co = coroutines.Find(c => c.routine == routine); if (co != null) co.Stop(); }
-        public static void print(object message) { Debug.Log(message); }
 
         public void StopAllCoroutines() { foreach (var co in coroutines.ToArray()) co.Stop(); }
     }

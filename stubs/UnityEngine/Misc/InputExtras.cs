@@ -1,14 +1,7 @@
-// Stand-in for Unity's UnityEngine.AndroidInput and TouchScreenKeyboard (Unity is not on these machines): the player has no
-// secondary touch pad and no on-screen keyboard (isSupported is false, nothing is shown).
+// Stand-in for Unity's UnityEngine.TouchScreenKeyboard (Unity is not on these machines): the player has no on-screen
+// keyboard (isSupported is false, nothing is shown).
 namespace UnityEngine
 {
-    public sealed class AndroidInput
-    {
-        public static int touchCountSecondary { get { return 0; } }
-        public static bool secondaryTouchEnabled { get { return false; } }
-        public static Touch GetSecondaryTouch(int index) { return (new Touch[0])[index]; }
-    }
-
     public enum TouchScreenKeyboardType { Default }
 
     public sealed class TouchScreenKeyboard

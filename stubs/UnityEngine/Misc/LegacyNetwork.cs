@@ -1,14 +1,7 @@
-// Stand-in for Unity's legacy networking UnityEngine.Network, MasterServer and HostData (Unity is not on these machines):
-// no connection is made; this player is neither client nor server and the master server lists no hosts.
+// Stand-in for Unity's legacy networking UnityEngine.MasterServer and HostData (Unity is not on these machines): the master
+// server lists no hosts.
 namespace UnityEngine
 {
-    public sealed class Network
-    {
-        public static bool isClient { get { return false; } }
-        public static bool isServer { get { return false; } }
-        public static void Disconnect() { }
-    }
-
     public sealed class HostData { }
 
     public sealed class MasterServer

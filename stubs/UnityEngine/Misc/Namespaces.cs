@@ -1,6 +1,6 @@
 // Stand-in for Unity's marker namespaces (Unity is not on these machines): the game's files name UnityEngine.Scripting,
-// .Scripting.APIUpdating, .Bindings, .Internal, .Collections and UnityEngineInternal in using directives and read
-// MathfInternal; each namespace holds one of Unity's types so that it exists.
+// .Scripting.APIUpdating, .Bindings, .Internal and .Collections in using directives; each namespace holds one of
+// Unity's types so that it exists.
 using System;
 
 namespace UnityEngine.Scripting
@@ -29,14 +29,4 @@ namespace UnityEngine.Internal
 namespace UnityEngine.Collections
 {
     public sealed class ReadOnlyAttribute : Attribute { }
-}
-
-namespace UnityEngineInternal
-{
-    public struct MathfInternal
-    {
-        public static float FloatMinNormal = 1.17549435E-38f;
-        public static float FloatMinDenormal = float.Epsilon;
-        public static bool IsFlushToZeroEnabled = FloatMinDenormal == 0f;
-    }
 }

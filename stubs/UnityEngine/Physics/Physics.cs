@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics (Unity is not on these machines): Physics, Physics2D, colliders, RaycastHit,
+// Stand-in for Unity's physics (Unity is not on these machines): Physics, colliders, RaycastHit,
 // QueryTriggerInteraction, Cloth and Joint2D. Nothing is simulated and there is no physics world: raycasts and overlap
 // queries find nothing and a collider's bounds have no size. BoxCollider2D.OverlapPoint is real (its offset and size
 // through the transform), as the game's input code reads it.
@@ -58,11 +58,5 @@ namespace UnityEngine
         }
 
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return false; }
-    }
-
-    public class Physics2D
-    {
-        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
-        public static bool queriesHitTriggers { get; set; } = true;
     }
 }
