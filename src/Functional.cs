@@ -61,7 +61,7 @@ public static class Functional {
     /// <param name="this">The object to store a weak reference to</param>
     /// <param name="action">The method to wrap, e.g. "SomeMethod". This can be made object agnostic, so can also use "SomeOtherObjectsMethod"</param>
     /// <returns>An Action that executes the specified method on the weakly referenced object, if it still exists</returns>
-    public static Action<T1> WeakLambda<T, T1>(this T @this,
+    public static Action<T1> WeakLambda<T, T1>(T @this,
         Action<T, T1> action) where T : class {
         var weakSelf = new WeakObject(@this);
         return t1 => {
@@ -110,27 +110,27 @@ public static class Functional {
     /// <summary>
     /// The same for Func, where the result type comes from the lambda body.
     /// </summary>
-    public static Func<TResult> Lambda<TResult>(this Func<TResult> func) {
+    public static Func<TResult> Lambda<TResult>(Func<TResult> func) {
         return func;
     }
 
-    public static Func<T, TResult> Lambda<T, TResult>(this Func<T, TResult> func) {
+    public static Func<T, TResult> Lambda<T, TResult>(Func<T, TResult> func) {
         return func;
     }
 
     public static Func<T1, T2, TResult> Lambda<T1, T2, TResult>(
-        this Func<T1, T2, TResult> func) {
+        Func<T1, T2, TResult> func) {
         return func;
     }
 
     public static Func<T1, T2, T3, TResult> Lambda<T1, T2, T3, TResult>(
-        this Func<T1, T2, T3, TResult> func) {
+        Func<T1, T2, T3, TResult> func) {
         return func;
     }
 
     public static
         Func<T1, T2, T3, T4, TResult> Lambda<T1, T2, T3, T4, TResult>(
-        this Func<T1, T2, T3, T4, TResult> func) {
+        Func<T1, T2, T3, T4, TResult> func) {
         return func;
     }
 
