@@ -211,7 +211,6 @@ public class MenuStack : IMenuStack, IDisposable
   /// <param name="menuParams">The parameters to be passed to the menu controller.</param>
   public void PushMenu(string menuPrefab, object menuParams = null, bool ignoreStateChange = false, bool animate = false)
   {
-    ignoreStateChange |= animate;
     if(ignoreStateChange || !(Pushing || Popping))
     {
       if(string.IsNullOrEmpty(menuPrefab))
@@ -301,7 +300,6 @@ public class MenuStack : IMenuStack, IDisposable
   /// </summary>
   public void PopMenu(bool ignoreStateChange = false, bool animate = false, bool waitForInit = false, bool containerCloseRequest = false)
   {
-    ignoreStateChange |= animate || waitForInit || containerCloseRequest;
     if(ignoreStateChange || !(Pushing || Popping))
     {
       // An empty stack logs an error and returns before the margin starts.
