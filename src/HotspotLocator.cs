@@ -38,7 +38,7 @@ public class HotspotLocator : IHotspotLocator
 		return defaultOrigin.ShiftY(_defaultYOffsets.GetValue(hotspot));
 	}
 
-	public Quaternion GetHotspotRotation(IHotspotSource hotspotSource, Hotspot hotspot, Quaternion? defaultRotation)
+	public Quaternion GetHotspotRotation(IHotspotSource hotspotSource, Hotspot hotspot, Quaternion defaultRotation)
 	{
 		if (hotspot == Hotspot.Core)
 		{
@@ -53,7 +53,7 @@ public class HotspotLocator : IHotspotLocator
 		{
 			return hotspotSource.GetHotspotRotation(hotspot) ?? hotspotSource.GetRotation();
 		}
-		return defaultRotation ?? Quaternion.identity;
+		return defaultRotation;
 	}
 
 	public IEnumerable<Vector3> GetAllRandomHotspotLocations(IHotspotSource hotspotSource, string parentName)

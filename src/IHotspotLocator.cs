@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public interface IHotspotLocator {
 	Vector3 GetHotspotLocation(IHotspotSource hotspotSource, Hotspot hotspot, Vector3 defaultOrigin);
-	Quaternion GetHotspotRotation(IHotspotSource hotspotSource, Hotspot hotspot, Quaternion? defaultRotation = null);
+	Quaternion GetHotspotRotation(IHotspotSource hotspotSource, Hotspot hotspot, Quaternion defaultRotation = default(Quaternion));
 	IEnumerable<Vector3> GetAllRandomHotspotLocations(IHotspotSource hotspotSource, string parentName);
 	IEnumerable<Quaternion> GetAllRandomHotspotRotations(IHotspotSource hotspotSource, string parentName);
 	/// <summary>
