@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using GameSparks.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -12,17 +11,6 @@ using Zenject;
 /// </summary>
 public class SaveDataManager : ISaveDataManager, IDisposable
 {
-	/// <summary>
-	/// What a new account gets for a key its save data lacks, where the reader needs more than "{}".
-	/// </summary>
-	static readonly Dictionary<string, string> kNewAccountJSON = new Dictionary<string, string>
-	{
-		{ "PlayerLevelManagerData", "{\"xp\":0,\"level\":0}" },
-		{ "LockedChestManagerData", "{\"ChestIdForSlot\":[null,null,null,null],\"MedalLevelForSlot\":[0,0,0,0],\"CurrentUnlockingChestIndex\":-1,\"ChestUnlockTime\":0}" },
-		{ "AchievementManagerData", "{\"AchievementPotentials\":{},\"AchievementLevels\":{},\"CollectedCardIds\":[],\"LevelFiveHeroCardIds\":[]}" },
-		{ "DecksManagerData", "{\"Decks\":{},\"OwnedCards\":{}}" },
-	};
-
 	// Injected first: WhenReady needs only this, and it can be called while the other fields are
 	// still being resolved (the startup graph is circular).
 	[Inject]
@@ -49,7 +37,7 @@ public class SaveDataManager : ISaveDataManager, IDisposable
 		}
 
 		// TutorialStepManager reads "{}" as a new account.
-		return kNewAccountJSON.ContainsKey(key) ? kNewAccountJSON[key] : "{}";
+		return "{}";
 	}
 
 	public string TryGetJSON(string key)
