@@ -276,11 +276,11 @@ public class QuestManager : IQuestManager, IDisposable
 	}
 
 	/// <summary>
-	/// Design value "QuestManager.CancelCooldown"; one day when it is missing.
+	/// Design value "QuestManager.CancelCooldown".
 	/// </summary>
 	TimeSpan CancelCooldown
 	{
-		get { return DesignDataManager.GetCachedValue<TimeSpan>("QuestManager.CancelCooldown", TimeSpan.FromDays(1)); }
+		get { return DesignDataManager.GetCachedValue<TimeSpan>("QuestManager.CancelCooldown"); }
 	}
 
 	QuestDataTable QuestDataTable

@@ -71,7 +71,7 @@ public class ServerTimeManager : IServerTime, IDisposable
 			return 0;
 		}
 
-		var hardCurrencyPerHour = DesignDataManager.GetCachedValue<int>("ServerTimeManager.HardCurrencyPerHour", 6);
+		var hardCurrencyPerHour = DesignDataManager.GetCachedValue<int>("ServerTimeManager.HardCurrencyPerHour");
 		return (int)Math.Ceiling(remainingTime.TotalHours) * hardCurrencyPerHour;
 	}
 
