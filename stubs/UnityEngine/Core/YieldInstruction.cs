@@ -1,7 +1,5 @@
 // Stand-in for Unity's UnityEngine.YieldInstruction and the waits coroutines yield (Unity is not on these machines):
 // the stand-in player loop resumes a coroutine according to what it yielded.
-using System;
-
 namespace UnityEngine
 {
     public class YieldInstruction { }
@@ -21,19 +19,5 @@ namespace UnityEngine
         readonly float _until;
         public WaitForSecondsRealtime(float time) { _until = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < _until; } }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting { get { return !_predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting { get { return _predicate(); } }
     }
 }

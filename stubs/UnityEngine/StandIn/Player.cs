@@ -134,24 +134,6 @@ namespace UnityEngine.StandIn
         /// <summary>For tests: a finger touches this screen point (and the left mouse button goes down there) during the next frame.</summary>
         public static void Tap(Vector2 position) { Input._key = null; Input._tap = true; Input._mouse = position; Input._downFrame = Time.frameCount + 1; }
 
-        /// <summary>Sends OnApplicationPause(paused) to every active behaviour, as the player does when the app goes to the background and back.</summary>
-        public static void Pause(bool paused) { Send("OnApplicationPause", paused); }
-        /// <summary>Sends OnApplicationFocus(focused) to every active behaviour.</summary>
-        public static void Focus(bool focused) { Send("OnApplicationFocus", focused); }
-
-        static void Send(string message, bool value)
-        {
-            foreach (var mb in Sorted())
-            {
-                if (!Runs(mb)) continue;
-                for (var t = mb.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-                {
-                    var m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, new[] { typeof(bool) }, null);
-                    if (m != null) { Call(mb, m, new object[] { value }); break; }
-                }
-            }
-        }
-
         internal static float RealtimeSinceStartup() { return FixedStep > 0 ? Time._unscaledTime : (float)_clock.Elapsed.TotalSeconds; }
         internal static bool IsMainThread { get { return Thread.CurrentThread == _mainThread; } }
         internal static void CheckMainThread()
