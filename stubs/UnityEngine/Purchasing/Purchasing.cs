@@ -1,11 +1,10 @@
 // Stand-in for Unity IAP, UnityEngine.Purchasing (Unity is not on these machines): the store initializes with the products
 // asked for (each available, on the GooglePlay ids) and answers every purchase unpaid through OnPurchaseFailed
-// (PaymentDeclined). Only a test may make purchases go through, with UnityEngine.StandIn.Billing.Pays.
+// (PaymentDeclined).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine.Purchasing.Extension;
 
 namespace UnityEngine.Purchasing.Extension
@@ -70,7 +69,6 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        internal PurchaseEventArgs(Product purchasedProduct) { this.purchasedProduct = purchasedProduct; }
         public Product purchasedProduct { get; private set; }
     }
 
@@ -144,21 +142,7 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(Product product)
         {
             if (product == null || !products.all.Contains(product)) { _listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable); return; }
-            if (!StandIn.Billing.Pays) { _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
-            product.transactionID = "GPA.StandIn." + Guid.NewGuid().ToString("N");
-            var data = new JObject
-            {
-                { "orderId", product.transactionID }, { "packageName", Application.identifier }, { "productId", product.definition.storeSpecificId },
-                { "purchaseTime", (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds }, { "purchaseState", 0 },
-                { "purchaseToken", Guid.NewGuid().ToString("N") }
-            };
-            var payload = new JObject { { "json", data.ToString(Newtonsoft.Json.Formatting.None) }, { "signature", "" } };
-            product.receipt = new JObject
-            {
-                { "Store", GooglePlay.Name }, { "TransactionID", product.transactionID }, { "Payload", payload.ToString(Newtonsoft.Json.Formatting.None) }
-            }.ToString(Newtonsoft.Json.Formatting.None);
-            StandIn.Billing.issued.Add(product.receipt);
-            _listener.ProcessPurchase(new PurchaseEventArgs(product));
+            _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
         }
     }
 }
@@ -171,25 +155,14 @@ namespace UnityEngine.Purchasing.Security
     public class GooglePlayTangle { public static byte[] Data() { return new byte[0]; } }
     public class AppleTangle { public static byte[] Data() { return new byte[0]; } }
 
-    // Accepts only receipts that the stand-in store issued; anything else fails as an unsigned receipt would.
+    // The stand-in store issues no receipt, so every receipt fails as an unsigned receipt would.
     public class CrossPlatformValidator
     {
         public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId) { }
 
         public void Validate(string unityIAPReceipt)
         {
-            if (unityIAPReceipt == null || !StandIn.Billing.issued.Contains(unityIAPReceipt)) throw new IAPSecurityException();
+            throw new IAPSecurityException();
         }
-    }
-}
-
-namespace UnityEngine.StandIn
-{
-    // Not a Unity API: a test's switch for the stand-in store. While Pays is true, purchases go through to ProcessPurchase
-    // with a GooglePlay-shaped receipt that the validator accepts. The game and the start never set it.
-    public static class Billing
-    {
-        public static bool Pays;
-        internal static readonly HashSet<string> issued = new HashSet<string>();
     }
 }
