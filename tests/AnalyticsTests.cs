@@ -1,19 +1,24 @@
-// Job 42, analytics: an event the game sends (IFortressAnalytics) gets the player's context and goes through
-// IAnalytics to its one bound handler, GameSparksAnalyticsHandler, which sends an AnalyticsRequest without a callback:
-// the stand-in server keeps nothing of it, so what can be seen is the event the handlers were given.
+// Analytics: an event the game sends (IFortressAnalytics) gets the player's context and goes through IAnalytics to its
+// one bound handler, GameSparksAnalyticsHandler, which sends it to the server as an AnalyticsRequest.
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using GameSparks.Core;
 using Xunit;
 
 public class AnalyticsTests : PlayerLoopTest
 {
     [Fact]
-    public void AnEventCarriesThePlayersContextToTheHandlers()
+    public void AnEventCarriesThePlayersContextToTheServer()
     {
         BootToFrontEnd();
-        var data = new Dictionary<string, object> { { "heroId", "card_ded_damien" } };
-        Resolve<IFortressAnalytics>().SendEvent("useHero", data); // a handler's failure would throw here
+        Resolve<IFortressAnalytics>().SendEvent("useHero", new Dictionary<string, object> { { "heroId", "card_ded_damien" } });
+        IDictionary<string, object> sent = null;
+        Assert.True(RunUntil(() => (sent = StandInServerLog.Requests.LastOrDefault(r => (string)r["@class"] == ".AnalyticsRequest")) != null, 2));
+        Assert.Equal("useHero", sent["key"]);
+        var data = (IDictionary<string, object>)sent["data"];
         Assert.Equal("US", data["country"]);
-        Assert.Equal(Resolve<IPlayerLevelManager>().Level.Value + 1, data["playerLevel"]);
+        Assert.Equal(Resolve<IPlayerLevelManager>().Level.Value + 1, Convert.ToInt32(data["playerLevel"]));
         Assert.Equal("card_ded_damien", data["heroId"]);
     }
 }
