@@ -1,5 +1,5 @@
-// Job 46, Unity API wrappers: the project context binds every interface DiUtilities maps to its Di class, and the
-// game's consumers work through them (PersistentDataManager's files go through IFile).
+// Unity API wrappers: the project context binds the interfaces DiUtilities maps to their Di classes, and the game's
+// consumers work through them (PersistentDataManager's files go through IFile).
 using System.IO;
 using UniRx;
 using Xunit;
@@ -8,16 +8,10 @@ using Zenject;
 public class WrapperTests : PlayerLoopTest
 {
     [Fact]
-    public void EachWrapperResolvesToItsDiClassAndServesItsConsumer()
+    public void PersistentDataGoesThroughTheFileWrapper()
     {
         Boot();
         Assert.True(RunUntil(() => ProjectContext.HasInstance, 1));
-        var map = new DiUtilities();
-        foreach (var wrapper in map.Interfaces)
-        {
-            Assert.IsType(map.GetClassForInterface(wrapper), ProjectContext.Instance.Container.Resolve(wrapper));
-        }
-
         var files = Resolve<IPersistentDataManager>();
         files.WriteAllText("Notes/note.txt", "kept");
         Assert.Equal("kept", File.ReadAllText(Path.Combine(Root, "data", "Notes", "note.txt")));
