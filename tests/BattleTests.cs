@@ -1,4 +1,4 @@
-// The battle jobs (13-24) from the program's start: a named player presses the front end's battle button, which starts an
+// The battle, from the program's start: a named player presses the front end's battle button, which starts an
 // AI match (the first three matches are against the AI), and the match is then played, ended and left as the player or
 // the game does it.
 using System;

@@ -1,4 +1,4 @@
-// Job 3, connection loss: the front end's pings (NetworkController) count a lost connection and tell the player;
+// Connection loss: the front end's pings (NetworkController) count a lost connection and tell the player;
 // its watchdog tells the player when the session ends with no network instead of signing in again.
 using GameSparks.Core;
 using UnityEngine;

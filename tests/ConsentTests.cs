@@ -1,4 +1,4 @@
-// Job 41, consent and account status. The stand-in server places every player in the US and bans no one, so the
+// Consent and account status. The stand-in server places every player in the US and bans no one, so the
 // boot's EU terms popup and banned popup are not reached by a boot (the pending-terms pref alone does not lead there);
 // the terms popup is then pushed as the boot pushes it for an EU player: accepting records consent, denying quits.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 44, the debug console: typed lines run the commands and variables the game registers, and the answers go to
+// The debug console: typed lines run the commands and variables the game registers, and the answers go to
 // the log.
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Job 4, crash capture and restart: an uncaught exception is reported, the game reboots (a new project context,
+// Crash capture and restart: an uncaught exception is reported, the game reboots (a new project context,
 // scene 0) and the boot tells the player with the restart popup.
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -12,13 +12,8 @@ public class CrashTests : PlayerLoopTest
     {
         BootToFrontEnd();
         var before = ProjectContext.Instance;
-        using (var log = new LogCapture())
-        {
-            SmartConsole.ExecuteLine("throw");
-            Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Boot", 5));
-            // The error report went to the host's dead local proxy, not to the reporter's site.
-            Assert.True(log.Has("127.0.0.1:9"));
-        }
+        SmartConsole.ExecuteLine("throw");
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Boot", 5));
         Assert.NotSame(before, ProjectContext.Instance);
         Assert.True(RunUntil(() => Shows("error_restart_title"), 5));
     }

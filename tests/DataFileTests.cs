@@ -1,4 +1,4 @@
-// Job 5, game data download and cache: the manifest and the files it lists land under persistentDataPath/DataFiles,
+// Game data download and cache: the manifest and the files it lists land under persistentDataPath/DataFiles,
 // and a later boot reads those copies instead of downloading them again.
 using System.IO;
 using System.Linq;

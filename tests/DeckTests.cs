@@ -1,4 +1,4 @@
-// Decks and cards on the deck page: build and edit a deck (job 26), inspect and upgrade a card (job 27).
+// Decks and cards on the deck page: build and edit a deck, inspect and upgrade a card.
 using System.Linq;
 using TMPro;
 using UnityEngine;

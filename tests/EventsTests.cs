@@ -1,4 +1,4 @@
-// The leaderboard page: inbox and news (job 34), contests (job 35), leagues (job 36), leaderboards and online status (job 37).
+// The leaderboard page: inbox and news, contests, leagues, leaderboards and online status.
 using System.Linq;
 using GameSparks.Core;
 using TMPro;

@@ -1,4 +1,4 @@
-// The front-end hub (job 9) and the post-battle notices it shows on return (job 10).
+// The front-end hub and the post-battle notices it shows on return.
 using System.Collections.Generic;
 using TMPro;
 using UniRx;

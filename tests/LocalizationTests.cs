@@ -1,4 +1,4 @@
-// Job 6, localization: the strings of the device's language; Spanish is the Latin American file outside the EU (the
+// Localization: the strings of the device's language; Spanish is the Latin American file outside the EU (the
 // stand-in server's country is US) unless the console picks Spain's; cheat.toggleLocMarks restarts with marks.
 using UnityEngine;
 using UnityEngine.SceneManagement;

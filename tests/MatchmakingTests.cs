@@ -1,4 +1,4 @@
-// Matchmaking (job 12) and spectating (job 25). The stand-in server never finds an opponent (MatchNotFoundMessage 10 s
+// Matchmaking and spectating. The stand-in server never finds an opponent (MatchNotFoundMessage 10 s
 // after a MatchmakingRequest) and keeps no pending match, so these are the searches' ends the game can reach here.
 using System.Linq;
 using UnityEngine;

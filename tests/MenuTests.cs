@@ -1,4 +1,4 @@
-// Job 45, menus, scenes and runtime plumbing: the popup stack shows the top popup with its parameters and brings the
+// Menus, scenes and runtime plumbing: the popup stack shows the top popup with its parameters and brings the
 // one below back when it is popped; GameSceneManager loads a scene (as the return from a battle reloads the front end).
 using UniRx;
 using Xunit;

@@ -1,4 +1,4 @@
-// The player's profile: the display name (job 11) and progression and currencies (job 33).
+// The player's profile: the display name, progression and currencies.
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;

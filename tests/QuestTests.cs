@@ -1,4 +1,4 @@
-// Quests (job 31) and achievements (job 32).
+// Quests and achievements.
 using System.Linq;
 using TMPro;
 using UnityEngine;

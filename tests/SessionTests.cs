@@ -1,4 +1,4 @@
-// Job 2, backend sign-in and session: the device sign-in makes a new player once and the same player on later runs;
+// Backend sign-in and session: the device sign-in makes a new player once and the same player on later runs;
 // the console's login (refused, so the device signs in again) and disconnect (the front end signs in again). The client
 // version check is not reached: the stand-in server always requires 0.0.0 and reads nothing that could ask for more.
 using GameSparks.Core;

@@ -1,4 +1,4 @@
-// Settings (job 38), social account linking (job 39), support and FAQ (job 40), audio (job 43).
+// Settings, social account linking, support and FAQ, audio.
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// The start (issue 9): the boot job through the host's own setup, from an empty data folder to the ready front end, and
+// The start: the boot job through the host's own setup, from an empty data folder to the ready front end, and
 // the maintenance path that stops it.
 using System;
 using System.IO;

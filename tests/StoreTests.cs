@@ -1,4 +1,4 @@
-// Chests and the store: chest slots (job 28), store purchases (job 29), rewarded video ads (job 30).
+// Chests and the store: chest slots, store purchases, rewarded video ads.
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;

@@ -1,4 +1,4 @@
-// The tutorial (jobs 7 and 8): a new account's first hero pick in the pre-tutorial scene, which starts the prepared
+// The tutorial: a new account's first hero pick in the pre-tutorial scene, which starts the prepared
 // tutorial match, and the step machine's front-end steps (tutorialStepData.json), saved on the server, and its skip cheat.
 using System.IO;
 using System.Linq;
