@@ -1,39 +1,47 @@
-// Consent and account status. The stand-in server places every player in the US and bans no one, so the
-// boot's EU terms popup and banned popup are not reached by a boot (the pending-terms pref alone does not lead there);
-// the terms popup is then pushed as the boot pushes it for an EU player: accepting records consent, denying quits.
+// Consent and account status. A US player is not asked; the stand-in server gives a player the country in its stored
+// data, and the boot asks an EU player for consent with the terms popup: denying quits, accepting records consent and
+// the boot goes on to the front end.
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
-using Zenject;
 
 public class ConsentTests : PlayerLoopTest
 {
     [Fact]
-    public void AUsPlayerIsNotAskedAndTheTermsPopupRecordsTheAnswer()
+    public void AnEuPlayerIsAskedAtBootAndTheTermsPopupRecordsTheAnswer()
     {
         BootToFrontEnd();
-        Assert.Equal(0, PlayerPrefs.GetInt("termsOfServicePending"));
         Assert.Null(Object.FindObjectOfType<TermsOfServicePopupController>());
         Assert.Null(Object.FindObjectOfType<BannedPopupController>());
 
-        var popups = ProjectContext.Instance.Container.ResolveId<IMenuStack>("PopupStack");
-        var initial = new TermsOfServicePopupController.TermsOfServiceParams { IsInitial = true };
-        popups.PushMenu("Popups/TermsOfServicePopup", initial);
-        Press("Accept");
-        Assert.Equal(1, PlayerPrefs.GetInt("termsOfServicePending"));
-        Assert.True(RunUntil(() => popups.Count == 0 && !popups.Popping, 1));
+        var file = Directory.GetFiles(Path.Combine(Root, "data", "StandInServer")).Single();
+        var player = JObject.Parse(File.ReadAllText(file));
+        player["country"] = "DE";
+        File.WriteAllText(file, player.ToString());
 
-        popups.PushMenu("Popups/TermsOfServicePopup", initial);
+        Player.Reset();
+        Boot();
         Press("Deny");
         Press("Ok");
         Assert.True(Player.HasQuit);
+        Assert.Equal(0, PlayerPrefs.GetInt("termsOfServicePending"));
+
+        Player.Reset();
+        Boot();
+        Press("Accept");
+        Assert.Equal(1, PlayerPrefs.GetInt("termsOfServicePending"));
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "FrontendGameStateScene", 30), "the boot did not go on");
     }
 
-    /// <summary>Presses the open popup's button once its handlers are attached (a second after it opens).</summary>
+    /// <summary>Presses the terms popup's button once the popup is up and its handlers are attached (a second after it opens).</summary>
     static void Press(string button)
     {
+        Assert.True(RunUntil(() => Object.FindObjectOfType<TermsOfServicePopupController>() != null, 30), "no terms popup");
         RunUntil(() => false, 1.5f);
         var popup = Object.FindObjectOfType<TermsOfServicePopupController>();
         popup.GetComponentsInChildren<Button>().Single(b => b.name == button).onClick.Invoke();

@@ -8,7 +8,8 @@
 //   This starts the session; GS.Disconnect and GS.Reset end it. Every request but an authentication needs a session.
 // - AuthenticationRequest (user name and password) and the Facebook and Google Play connects fail: no account has a
 //   password, no one is signed in to those services. A Google Play purchase is never verified.
-// - AccountDetailsRequest: the player's id and name, country US. ChangeUserDetailsRequest stores the display name.
+// - AccountDetailsRequest: the player's id and name, and the country in the player's stored "country" (US without it).
+//   ChangeUserDetailsRequest stores the display name.
 // - GetDownloadableRequest: a file:// url to Assets/Resources/DataFiles/<short code>.
 // - MatchmakingRequest is accepted but no opponent is ever found: MatchNotFoundMessage comes 10 s later, unless another
 //   matchmaking request (such as a cancel) comes first. There is no pending match to find or join; leaderboards are
@@ -99,7 +100,7 @@ namespace GameSparks.Core
                     {
                         { "userId", _userId },
                         { "displayName", _player["displayName"] },
-                        { "location", new JObject { { "country", "US" } } }
+                        { "location", new JObject { { "country", (string)_player["country"] ?? "US" } } }
                     });
                 case ".ChangeUserDetailsRequest":
                     if (request.ContainsKey("displayName"))
