@@ -1,4 +1,5 @@
 // Settings, social account linking, support and FAQ, audio.
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -49,7 +50,9 @@ public class SettingsTests : FrontEndTest
         var settings = OpenSettings();
         Assert.True(Find<Button>(settings, "Faq").interactable);
         Assert.False(Find<Transform>(settings, "Faq/Unread").gameObject.activeSelf);
+        var sounds = Sounds();
         Press(settings, "Faq");
+        Assert.Equal(sounds + 1, Sounds()); // OnFaq's confirm sound; the Helpshift stand-in records nothing
         Wait(3);
         Assert.Equal(0, Hub.UnreadMessagesCount);
         Assert.True(Idle(Popups));
@@ -71,6 +74,9 @@ public class SettingsTests : FrontEndTest
         audio.MusicMute = false;
         Assert.Equal(0.1f, music.volume);
     }
+
+    /// <summary>The sound effects playing: AudioManager's pooled sources rented out.</summary>
+    static int Sounds() => GameObject.Find("AudioManager").GetComponentsInChildren<AudioSource>().Count(a => a.name == "AudioSource");
 
     static SettingsMenuController OpenSettings()
     {
