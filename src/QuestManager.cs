@@ -1,4 +1,3 @@
-// Stand-in for the game's QuestManager, which the first commit lacks: written from IQuestManager and its callers.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -277,11 +276,11 @@ public class QuestManager : IQuestManager, IDisposable
 	}
 
 	/// <summary>
-	/// Design value "QuestManager.CancelCooldown"; one day when it is missing.
+	/// Design value "QuestManager.CancelCooldown".
 	/// </summary>
 	TimeSpan CancelCooldown
 	{
-		get { return DesignDataManager.GetCachedValue<TimeSpan>("QuestManager.CancelCooldown", TimeSpan.FromDays(1)); }
+		get { return DesignDataManager.GetCachedValue<TimeSpan>("QuestManager.CancelCooldown"); }
 	}
 
 	QuestDataTable QuestDataTable

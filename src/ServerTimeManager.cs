@@ -1,4 +1,3 @@
-// Stand-in for the game's ServerTimeManager, which the first commit lacks: written from IServerTime and its callers.
 using System;
 using Newtonsoft.Json.Linq;
 using UniRx;
@@ -72,7 +71,7 @@ public class ServerTimeManager : IServerTime, IDisposable
 			return 0;
 		}
 
-		var hardCurrencyPerHour = DesignDataManager.GetCachedValue<int>("ServerTimeManager.HardCurrencyPerHour", 6);
+		var hardCurrencyPerHour = DesignDataManager.GetCachedValue<int>("ServerTimeManager.HardCurrencyPerHour");
 		return (int)Math.Ceiling(remainingTime.TotalHours) * hardCurrencyPerHour;
 	}
 

@@ -1,4 +1,4 @@
-// The leaderboard page: inbox and news (job 34), contests (job 35), leagues (job 36), leaderboards and online status (job 37).
+// The leaderboard page: inbox and news, contests, leagues, leaderboards and online status.
 // The stand-in server's data gives one info and one reward message, a running contest, a league costing 50 gems and
 // three ranked players (Assets/Resources/StandInServer).
 using System.Linq;

@@ -1,4 +1,4 @@
-// The front-end hub (job 9) with its support badge (job 40), and the post-battle notices it shows on return (job 10).
+// The front-end hub with its support badge, and the post-battle notices it shows on return.
 using System.Collections.Generic;
 using TMPro;
 using UniRx;
