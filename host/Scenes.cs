@@ -460,7 +460,13 @@ namespace Host
                   "components": [
                     { "type": "Zenject.SceneContext", "fields": { "_monoInstallers": [ { "ref": "", "type": "BattleGameStateInstaller" } ] } },
                     { "type": "BattleGameStateInstaller", "fields": { "_battleGameState": { "ref": "", "type": "BattleGameState" } } },
-                    { "type": "BattleGameState", "fields": { "MainFollowCameraController": { "ref": "Camera" }, "CameraToggle": { "ref": "Hud/CameraToggle" } } }
+                    {
+                      "type": "BattleGameState",
+                      "fields": {
+                        "MainFollowCameraController": { "ref": "Camera" }, "CameraToggle": { "ref": "HUDCanvas/CameraToggle" }, "EmoteToggle": { "ref": "HUDCanvas/EmoteToggle" },
+                        "LocalHudHeroPanel": { "ref": "HUDCanvas/LocalPanel" }, "OpponentHudHeroPanel": { "ref": "HUDCanvas/OpponentPanel" }
+                      }
+                    }
                   ],
                   "children": [
                     {
@@ -507,7 +513,8 @@ namespace Host
                     {
                       "name": "Notifications",
                       "components": [
-                        { "type": "TMPro.TextMeshProUGUI" }, { "type": "BattleNotificationController", "fields": { "CountdownTimer": { "ref": "Notifications" } } },
+                        { "type": "TMPro.TextMeshProUGUI" }, { "type": "UnityEngine.Animation" },
+                        { "type": "BattleNotificationController", "fields": { "CountdownTimer": { "ref": "Notifications" }, "CountdownAnim": { "resource": "Animations/CountdownAnim" } } },
                         { "type": "Zenject.ZenjectBinding", "fields": { "_components": [ { "ref": "Notifications", "type": "BattleNotificationController" } ] } }
                       ]
                     },
@@ -519,17 +526,149 @@ namespace Host
                       ]
                     },
                     {
-                      "name": "Hud",
-                      "components": [ { "type": "UnityEngine.Canvas" } ],
+                      "name": "HUDCanvas",
+                      "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.Canvas" } ],
                       "children": [
-                        { "name": "CameraToggle", "components": [ { "type": "UnityEngine.UI.Button" }, { "type": "CoreCameraLook", "fields": { "_button": { "ref": "Hud/CameraToggle" } } } ] },
                         {
-                          "name": "Card0",
+                          "name": "CameraToggle",
                           "components": [
-                            { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" }, { "type": "Draggable" },
-                            { "type": "AbilityButton", "fields": { "_cardType": "Deck", "_cardIndex": 0, "_draggable": { "ref": "Hud/Card0" }, "_icon": { "ref": "Hud/Card0" } } }
+                            { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "HUDCanvas/CameraToggle", "type": "CoreCameraLook" }, "m_MethodName": "HandleToggle" } ] } } },
+                            { "type": "CoreCameraLook", "fields": { "_button": { "ref": "HUDCanvas/CameraToggle" } } }
                           ]
+                        },
+                        {
+                          "name": "Abilities",
+                          "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.CanvasGroup" } ],
+                          "children": [
+                            {
+                              "name": "Card0",
+                              "components": [
+                                { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" }, { "type": "Draggable" },
+                                { "type": "AbilityButton", "fields": { "_cardType": "Deck", "_cardIndex": 0, "_draggable": { "ref": "HUDCanvas/Abilities/Card0" }, "_icon": { "ref": "HUDCanvas/Abilities/Card0" }, "_nextCard": { "ref": "HUDCanvas/Abilities/Next" } } }
+                              ]
+                            },
+                            {
+                              "name": "Card1",
+                              "components": [
+                                { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" }, { "type": "Draggable" },
+                                { "type": "AbilityButton", "fields": { "_cardType": "Deck", "_cardIndex": 1, "_draggable": { "ref": "HUDCanvas/Abilities/Card1" }, "_icon": { "ref": "HUDCanvas/Abilities/Card1" }, "_nextCard": { "ref": "HUDCanvas/Abilities/Next" } } }
+                              ]
+                            },
+                            {
+                              "name": "Card2",
+                              "components": [
+                                { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" }, { "type": "Draggable" },
+                                { "type": "AbilityButton", "fields": { "_cardType": "Deck", "_cardIndex": 2, "_draggable": { "ref": "HUDCanvas/Abilities/Card2" }, "_icon": { "ref": "HUDCanvas/Abilities/Card2" }, "_nextCard": { "ref": "HUDCanvas/Abilities/Next" } } }
+                              ]
+                            },
+                            {
+                              "name": "Card3",
+                              "components": [
+                                { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" }, { "type": "Draggable" },
+                                { "type": "AbilityButton", "fields": { "_cardType": "Deck", "_cardIndex": 3, "_draggable": { "ref": "HUDCanvas/Abilities/Card3" }, "_icon": { "ref": "HUDCanvas/Abilities/Card3" }, "_nextCard": { "ref": "HUDCanvas/Abilities/Next" } } }
+                              ]
+                            },
+                            {
+                              "name": "Next",
+                              "components": [
+                                { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" },
+                                { "type": "AbilityButton", "fields": { "_cardType": "Deck", "_cardIndex": 4, "_icon": { "ref": "HUDCanvas/Abilities/Next" }, "_showCooldown": false } }
+                              ]
+                            },
+                            {
+                              "name": "Weapon",
+                              "components": [
+                                { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" }, { "type": "Draggable" },
+                                { "type": "AbilityButton", "fields": { "_cardType": "Weapon", "_cardIndex": 0, "_draggable": { "ref": "HUDCanvas/Abilities/Weapon" }, "_icon": { "ref": "HUDCanvas/Abilities/Weapon" } } }
+                              ]
+                            }
+                          ]
+                        },
+                        {
+                          "name": "Emotes",
+                          "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.CanvasGroup" } ]
+                        },
+                        {
+                          "name": "EmoteToggle",
+                          "components": [
+                            { "type": "UnityEngine.UI.Image" },
+                            { "type": "EmoteToggleUI", "fields": { "_abilityPanel": { "ref": "HUDCanvas/Abilities" }, "_emotePanel": { "ref": "HUDCanvas/Emotes" }, "_imageComponent": { "ref": "HUDCanvas/EmoteToggle" } } },
+                            { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "HUDCanvas/EmoteToggle", "type": "EmoteToggleUI" }, "m_MethodName": "HandleToggle" } ] } } }
+                          ]
+                        },
+                        { "name": "Clock", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "MatchTimerUI" } ] },
+                        {
+                          "name": "LocalPanel",
+                          "components": [
+                            {
+                              "type": "HudHeroPanel",
+                              "fields": {
+                                "_localHeroPanel": true, "_heroPortait": { "ref": "HUDCanvas/LocalPanel/Portrait" }, "_displayNameText": { "ref": "HUDCanvas/LocalPanel/Name" }, "_emoteBalloon": { "ref": "HUDCanvas/LocalPanel/Balloon" },
+                                "_emoteTextParent": { "ref": "HUDCanvas/LocalPanel/EmoteText" }, "_emoteIcon": { "ref": "HUDCanvas/LocalPanel/EmoteIcon" }, "_emoteToggleButton": { "ref": "HUDCanvas/EmoteToggle" }, "_wholeFlash": { "ref": "HUDCanvas/LocalPanel/Flash" },
+                                "_coreHealth": { "ref": "HUDCanvas/LocalPanel/Core" }, "_coreFlash": { "ref": "HUDCanvas/LocalPanel/Core/Flash" }, "_coreIcon": { "ref": "HUDCanvas/LocalPanel/Core/Destroyed" },
+                                "_leftGateHealth": { "ref": "HUDCanvas/LocalPanel/LeftGate" }, "_leftGateFlash": { "ref": "HUDCanvas/LocalPanel/LeftGate/Flash" }, "_leftGateIcon": { "ref": "HUDCanvas/LocalPanel/LeftGate/Destroyed" },
+                                "_rightGateHealth": { "ref": "HUDCanvas/LocalPanel/RightGate" }, "_rightGateFlash": { "ref": "HUDCanvas/LocalPanel/RightGate/Flash" }, "_rightGateIcon": { "ref": "HUDCanvas/LocalPanel/RightGate/Destroyed" }
+                              }
+                            }
+                          ],
+                          "children": [
+                            { "name": "Portrait", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                            { "name": "Name", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                            { "name": "Balloon", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                            { "name": "EmoteText", "active": false, "components": [ { "type": "UnityEngine.RectTransform" } ], "children": [ { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ] },
+                            { "name": "EmoteIcon", "active": false, "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" } ] },
+                            { "name": "Flash", "active": false },
+                            { "name": "Core", "components": [ { "type": "UnityEngine.UI.Image" } ], "children": [ { "name": "Flash", "active": false }, { "name": "Destroyed", "active": false, "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
+                            { "name": "LeftGate", "components": [ { "type": "UnityEngine.UI.Image" } ], "children": [ { "name": "Flash", "active": false }, { "name": "Destroyed", "active": false, "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
+                            { "name": "RightGate", "components": [ { "type": "UnityEngine.UI.Image" } ], "children": [ { "name": "Flash", "active": false }, { "name": "Destroyed", "active": false, "components": [ { "type": "UnityEngine.UI.Image" } ] } ] }
+                          ]
+                        },
+                        {
+                          "name": "OpponentPanel",
+                          "components": [
+                            {
+                              "type": "HudHeroPanel",
+                              "fields": {
+                                "_localHeroPanel": false, "_heroPortait": { "ref": "HUDCanvas/OpponentPanel/Portrait" }, "_displayNameText": { "ref": "HUDCanvas/OpponentPanel/Name" }, "_emoteBalloon": { "ref": "HUDCanvas/OpponentPanel/Balloon" },
+                                "_emoteTextParent": { "ref": "HUDCanvas/OpponentPanel/EmoteText" }, "_emoteIcon": { "ref": "HUDCanvas/OpponentPanel/EmoteIcon" }, "_wholeFlash": { "ref": "HUDCanvas/OpponentPanel/Flash" },
+                                "_coreHealth": { "ref": "HUDCanvas/OpponentPanel/Core" }, "_coreFlash": { "ref": "HUDCanvas/OpponentPanel/Core/Flash" }, "_coreIcon": { "ref": "HUDCanvas/OpponentPanel/Core/Destroyed" },
+                                "_leftGateHealth": { "ref": "HUDCanvas/OpponentPanel/LeftGate" }, "_leftGateFlash": { "ref": "HUDCanvas/OpponentPanel/LeftGate/Flash" }, "_leftGateIcon": { "ref": "HUDCanvas/OpponentPanel/LeftGate/Destroyed" },
+                                "_rightGateHealth": { "ref": "HUDCanvas/OpponentPanel/RightGate" }, "_rightGateFlash": { "ref": "HUDCanvas/OpponentPanel/RightGate/Flash" }, "_rightGateIcon": { "ref": "HUDCanvas/OpponentPanel/RightGate/Destroyed" }
+                              }
+                            }
+                          ],
+                          "children": [
+                            { "name": "Portrait", "components": [ { "type": "UnityEngine.UI.Image" } ] },
+                            { "name": "Name", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                            { "name": "Balloon", "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                            { "name": "EmoteText", "active": false, "components": [ { "type": "UnityEngine.RectTransform" } ], "children": [ { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ] },
+                            { "name": "EmoteIcon", "active": false, "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" } ] },
+                            { "name": "Flash", "active": false },
+                            { "name": "Core", "components": [ { "type": "UnityEngine.UI.Image" } ], "children": [ { "name": "Flash", "active": false }, { "name": "Destroyed", "active": false, "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
+                            { "name": "LeftGate", "components": [ { "type": "UnityEngine.UI.Image" } ], "children": [ { "name": "Flash", "active": false }, { "name": "Destroyed", "active": false, "components": [ { "type": "UnityEngine.UI.Image" } ] } ] },
+                            { "name": "RightGate", "components": [ { "type": "UnityEngine.UI.Image" } ], "children": [ { "name": "Flash", "active": false }, { "name": "Destroyed", "active": false, "components": [ { "type": "UnityEngine.UI.Image" } ] } ] }
+                          ]
+                        },
+                        { "name": "TutorialArrow", "active": false, "components": [ { "type": "UnityEngine.RectTransform" } ] },
+                        {
+                          "name": "StaticMessage",
+                          "components": [
+                            { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.CanvasGroup" }, { "type": "UnityEngine.UI.Button" },
+                            { "type": "StaticMessageController", "fields": { "_staticMessageContainer": { "ref": "HUDCanvas/StaticMessage" }, "_tmp": { "ref": "HUDCanvas/StaticMessage/Text" }, "_canvasGroup": { "ref": "HUDCanvas/StaticMessage" }, "_button": { "ref": "HUDCanvas/StaticMessage" } } }
+                          ],
+                          "children": [ { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ]
                         }
+                      ]
+                    },
+                    {
+                      "name": "TooltipMessage",
+                      "components": [
+                        { "type": "UnityEngine.RectTransform" },
+                        { "type": "IntroTipMessageController", "fields": { "_panel": { "ref": "TooltipMessage/Panel" }, "_glowTooltip": { "ref": "TooltipMessage/Panel" }, "_tmp": { "ref": "TooltipMessage/Text" } } }
+                      ],
+                      "children": [
+                        { "name": "Panel", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Image" } ] },
+                        { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] }
                       ]
                     },
                     {

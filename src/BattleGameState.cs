@@ -158,6 +158,10 @@ public class BattleGameState : MonoBehaviour, IBattleGameState
 			return;
 		}
 
+		// The first three matches after the tutorial are against the AI (FrontendMainPanel.FindBattle).
+		if (CurrentMatchParameters.SinglePlayer && !CurrentMatchParameters.IsTutorial) {
+			PlayerPrefs.SetInt("AiMatchCount", PlayerPrefs.GetInt("AiMatchCount") + 1);
+		}
 		BattleEventsManager.ReportAnyMatchEnded();
 		if (won) {
 			BattleEventsManager.ReportAnyMatchWon();

@@ -101,6 +101,8 @@ public partial class BattleIntroController : MonoBehaviour, IMenuControllerParam
     [Inject]
     private IBattleMatchCoordinator BattleMatchCoordinator;
     [Inject]
+    private IBattleMatchFinder BattleMatchFinder;
+    [Inject]
     private IBattleMatchParticipants BattleMatchParticipants;
     [Inject]
     private CurrentMatchParameters CurrentMatchParameters;
@@ -353,6 +355,7 @@ public partial class BattleIntroController : MonoBehaviour, IMenuControllerParam
             // Set before re-running Initialize so that it takes the FindBattleMatch branch
             // directly instead of replaying the intro UI and audio.
             _failedMatchAI = true;
+            BattleMatchFinder.NullMatchAction();
             (MenuParams as Parameters).BattleMatchParameters = new BattleMatchParameters()
             {
                 SinglePlayer            = true,

@@ -3,15 +3,21 @@ using System;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
+using Zenject;
 
 /// <summary>
-/// Battle HUD toggle for the camera view of the cores. While it is active, heroes cannot be moved
-/// and weapon and raycast cards are hidden.
+/// Battle HUD toggle for the camera view of the local core (its button's onClick calls HandleToggle). While it is
+/// active the camera follows the core focus, heroes cannot be moved and weapon and raycast cards are hidden;
+/// deactivated, the camera follows the local hero again.
 /// </summary>
 public class CoreCameraLook : MonoBehaviour
 {
 	[SerializeField]
 	Button _button;
+
+	[Inject] IFollowCameraController FollowCameraController;
+	[Inject] IBattleState BattleState;
+	[Inject] IBattleGameState BattleGameState;
 
 	event Action _onActivated;
 	event Action _onDeactivated;
@@ -41,6 +47,7 @@ public class CoreCameraLook : MonoBehaviour
 		}
 
 		Activated = true;
+		FollowCameraController.FollowTarget = BattleState.CoreFocusForTeam(BattleGameState.LocalTeam);
 		Functional.SafeEvaluate(_onActivated);
 	}
 
@@ -53,6 +60,7 @@ public class CoreCameraLook : MonoBehaviour
 
 		Activated = false;
 		LastDeactivateTime = Time.time;
+		FollowCameraController.FollowTarget = BattleState.HeroForTeam(BattleGameState.LocalTeam);
 		Functional.SafeEvaluate(_onDeactivated);
 	}
 

@@ -46,22 +46,27 @@ public class BattleTests : FrontEndTest
     }
 
     [Fact]
-    public void MatchClockGoesIntoOvertimeOnADrawThenEndsTheMatchOnce()
+    public void MatchRunsOutOnTheHudClockIntoOvertimeOnADrawThenEndsOnceAndCountsAsAnAiMatch()
     {
         StartAiMatch();
+        using var log = new LogCapture();
         var regularTime = Timer.MatchTime;
+        var clock = Find<TMPro.TextMeshProUGUI>(Game, "HUDCanvas/Clock");
+        Assert.True(RunUntil(() => clock.text == "3:00", 10), "the clock shows " + clock.text);
 
-        // The clock as a spectator's log sets it: 2.5 s before the end, with every gate and core standing.
-        Timer.AddDeltaTime((long)(regularTime * 60000) - 2500);
-        Assert.True(RunUntil(() => Timer.MatchTime > regularTime, 5), "a draw got no overtime");
-        Timer.AddDeltaTime((long)(Timer.MatchTime * 60000) - 500);
+        // The clock runs out with every gate and core standing: the final countdown, then overtime, told on screen.
+        Assert.True(RunUntil(() => Timer.MatchTime > regularTime, 200), "a draw got no overtime");
+        Assert.True(RunUntil(() => OnScreen.Shows("match_extended"), 1), "overtime was not told");
+        Assert.Equal("0:", clock.text.Substring(0, 2));
 
-        var results = ShownResults(5);
+        var results = ShownResults(40);
         Assert.Equal(BattleResultsMenuParams.MatchResult.Draw, ((BattleResultsMenuParams)results.MenuParams).Result);
         SmartConsole.ExecuteLine("win");
         RunUntil(() => false, 1);
         Assert.Same(results, Menus.CurrentMenu.GetComponent<BattleResultsController>());
         Assert.Equal(BattleResultsMenuParams.MatchResult.Draw, ((BattleResultsMenuParams)results.MenuParams).Result);
+        Assert.Equal(1, PlayerPrefs.GetInt("AiMatchCount"));
+        Assert.False(log.Has("Exception") || log.Has("RESTART") || log.Has("Failed to load"), "the log has an error");
     }
 
     [Fact]
@@ -123,7 +128,7 @@ public class BattleTests : FrontEndTest
         StartAiMatch();
         Assert.True(RunUntil(() => !Timer.BlockCardUse, 6), "the countdown did not end");
         var hero = LocalHero;
-        var card = Game.transform.Find("Hud/Card0").GetComponent<Draggable>();
+        var card = Game.transform.Find("HUDCanvas/Abilities/Card0").GetComponent<Draggable>();
 
         var energy = hero.EnergyAvailable;
         var played = AbilityInSlot(hero);

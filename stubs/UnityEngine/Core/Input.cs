@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        Escape = 27, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        Escape = 27, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Q = 113, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
         RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308
     }
 
@@ -29,7 +29,8 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyDown(KeyCode key) { return _key == key && Time.frameCount == _downFrame; }
-        public static bool GetKeyDown(string name) { return false; }
+        // A one-character key name ("1", "q") is the key whose code is that character, as Unity's KeyCode values are.
+        public static bool GetKeyDown(string name) { return name.Length == 1 && GetKeyDown((KeyCode)name[0]); }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && Tapped; }
         public static bool GetMouseButtonUp(int button) { return false; }
