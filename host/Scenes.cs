@@ -480,7 +480,7 @@ namespace Host
                             { "name": "LeftGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": 10, "z": -25 } } } ] },
                             { "name": "RightGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": -10, "z": -25 } } } ] },
                             { "name": "Core", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": -35 } } } ] },
-                            { "name": "CoreFocus", "components": [ { "type": "CircleMeshGenerator" } ] }
+                            { "name": "CoreFocus", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": -30 } } }, { "type": "CircleMeshGenerator" } ] }
                           ]
                         },
                         {
@@ -490,7 +490,7 @@ namespace Host
                             { "name": "LeftGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": -10, "z": 25 } } } ] },
                             { "name": "RightGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": 10, "z": 25 } } } ] },
                             { "name": "Core", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": 35 } } } ] },
-                            { "name": "CoreFocus", "components": [ { "type": "CircleMeshGenerator" } ] }
+                            { "name": "CoreFocus", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": 30 } } }, { "type": "CircleMeshGenerator" } ] }
                           ]
                         }
                       ]

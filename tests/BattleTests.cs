@@ -70,6 +70,56 @@ public class BattleTests : FrontEndTest
     }
 
     [Fact]
+    public void HudPanelsCardSlotsHotkeysAndTogglesAnswerThePlayer()
+    {
+        StartAiMatch();
+        using var log = new LogCapture();
+        var hud = Game.transform.Find("HUDCanvas");
+        var hero = LocalHero;
+        Assert.True(RunUntil(() => !Timer.BlockCardUse, 6), "the countdown did not end");
+        Assert.Equal("Tester", Find<TMPro.TextMeshProUGUI>(hud, "LocalPanel/Name").text);
+        Assert.Equal(1f, Find<UnityEngine.UI.Image>(hud, "OpponentPanel/LeftGate").fillAmount);
+        Assert.False(Find<UnityEngine.UI.Image>(hud, "OpponentPanel/Core/Destroyed").gameObject.activeSelf);
+
+        // A card dragged onto the ground shows its range while it follows the finger, and is played where it is dropped.
+        var card = Find<Draggable>(hud, "Abilities/Card1");
+        var energy = hero.EnergyAvailable;
+        card.OnBeginDrag(new PointerEventData(EventSystem.current));
+        Player.Tap(Camera.main.WorldToScreenPoint(hero.transform.position + new Vector3(0, 0, 4)));
+        RunUntil(() => false, 0.2f);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<EffectRangeIndicator>());
+        card.OnEndDrag(new PointerEventData(EventSystem.current));
+        Assert.True(hero.EnergyAvailable < energy, "the dropped card was not played");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<EffectRangeIndicator>());
+        Assert.Same(hud.Find("Abilities"), card.transform.parent);
+
+        // The key of the first slot plays its card.
+        Assert.True(RunUntil(() => hero.EnergyAvailable >= AbilityInSlot(hero).energyCost, 20), "no energy came back");
+        energy = hero.EnergyAvailable;
+        Player.Press(KeyCode.Alpha1);
+        Assert.True(RunUntil(() => hero.EnergyAvailable < energy, 0.2f), "the hotkey played no card");
+
+        // The camera toggle looks at the core, where a touch moves no one, and back at the hero.
+        var camera = Game.MainFollowCameraController;
+        Press(hud, "CameraToggle");
+        Assert.Same(State.CoreFocusForTeam(Game.LocalTeam), camera.FollowTarget);
+        Assert.True(RunUntil(() => (camera.transform.position - hero.transform.position).magnitude > 20, 3), "the camera did not go to the core");
+        Player.Tap(new Vector2(540, 960));
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<PinataText>().Any(p => p.Text == "hero_card_blocked"), 0.2f), "the touch was not refused");
+        Wait(0.1f);
+        Press(hud, "CameraToggle");
+        Assert.Same(hero, camera.FollowTarget);
+
+        // The emote toggle swaps the cards for the emotes; a touch on the ground swaps them back.
+        Press(hud, "EmoteToggle");
+        Assert.Equal(1f, Find<CanvasGroup>(hud, "Emotes").alpha);
+        Assert.Equal(0f, Find<CanvasGroup>(hud, "Abilities").alpha);
+        Player.Tap(new Vector2(540, 960));
+        Assert.True(RunUntil(() => Find<CanvasGroup>(hud, "Abilities").alpha == 1f, 0.2f), "the cards did not come back");
+        Assert.False(log.Has("Exception") || log.Has("RESTART"), "the log has an error");
+    }
+
+    [Fact]
     public void WinShowsTheResultsCreditsTheServersRewardsAndGoesBackToTheFrontEnd()
     {
         StartAiMatch();
