@@ -120,6 +120,33 @@ public class BattleTests : FrontEndTest
     }
 
     [Fact]
+    public void ThirdAiMatchEndsTheAiMatchesAndANotFoundSearchsAiMatchLeavesTheNextSearchFree()
+    {
+        BootNamed();
+        PlayerPrefs.SetInt("AiMatchCount", 2); // as two AI matches leave it
+        PressBattle();
+        SmartConsole.ExecuteLine("lose");
+        LeaveResults();
+        Assert.Equal(3, PlayerPrefs.GetInt("AiMatchCount"));
+
+        // Past the AI matches the button searches for a player; none is found, so a new player gets the AI.
+        using var log = new LogCapture();
+        Hub.BattleButton.onClick.Invoke();
+        Assert.Equal("battleintro_searching", Find<TMPro.TextMeshProUGUI>(ShownIntro(), "Searching").text);
+        Assert.False(Resolve<CurrentMatchParameters>().SinglePlayer);
+        Assert.True(RunUntil(() => Instances.Get<IMatchTimer>() != null && Timer.TimeElapsed > 0 && Idle(Menus), 30), "no AI match after the search");
+        SmartConsole.ExecuteLine("lose");
+        LeaveResults();
+
+        Hub.BattleButton.onClick.Invoke();
+        ShownIntro();
+        Wait(1);
+        Assert.False(Resolve<CurrentMatchParameters>().SinglePlayer);
+        Assert.False(log.Has("Cannot find a match") || log.Has("RESTART"), "the second search failed");
+        Assert.Equal("FrontendGameStateScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void WinShowsTheResultsCreditsTheServersRewardsAndGoesBackToTheFrontEnd()
     {
         StartAiMatch();
@@ -313,11 +340,40 @@ public class BattleTests : FrontEndTest
     void StartAiMatch()
     {
         BootNamed();
+        PressBattle();
+    }
+
+    static void PressBattle()
+    {
         var frontEnd = UnityEngine.Object.FindObjectOfType<FrontEndGameState>();
         Assert.True(RunUntil(() => frontEnd.BattleButton != null, 10), "the front end has no battle button");
 
         frontEnd.BattleButton.onClick.Invoke();
         Assert.True(RunUntil(() => Instances.Get<IMatchTimer>() != null && Timer.TimeElapsed > 0 && Idle(Menus), 30), "the match did not start");
+    }
+
+    /// <summary>The battle intro, once the battle button's maintenance check (a web request) has let it open.</summary>
+    static BattleIntroController ShownIntro()
+    {
+        BattleIntroController intro = null;
+        Assert.True(RunUntil(() => (intro = Menus.CurrentMenu?.GetComponent<BattleIntroController>()) != null, 30), "no battle intro");
+        return intro;
+    }
+
+    /// <summary>Taps through the results to their end and back to the front end, and closes what it tells there.</summary>
+    static void LeaveResults()
+    {
+        var results = ShownResults(5);
+        var proceed = Find<UnityEngine.UI.Button>(results, "Proceed");
+        Assert.True(RunRealtimeUntil(() => proceed.gameObject.activeSelf, 10), "the rewards were not shown");
+        proceed.onClick.Invoke();
+        var continueButton = Find<UnityEngine.UI.Button>(results, "Continue");
+        Assert.True(RunRealtimeUntil(() => continueButton.gameObject.activeSelf, 10), "the results did not get to their end");
+        continueButton.onClick.Invoke();
+        Assert.True(RunUntil(() => Idle(Menus), 10), "the results menu stayed");
+        // A quest the match completed is told in a popup, which a tap closes.
+        Wait(1);
+        Assert.True(TapUntil(() => Idle(Popups), 5), "a popup stayed");
     }
 
     static BattleResultsController ShownResults(float seconds)
