@@ -242,8 +242,9 @@ public class BattleTests : FrontEndTest
         var hero = LocalHero;
         var start = hero.transform.position;
 
+        Assert.True(RunUntil(() => !Timer.BlockHeroMotion, 6), "the countdown did not end");
         hero.StatusConditionContainer.AddStatusCondition(new StatusConditionParameters("status_stun", start));
-        hero.GetMover().SetMoveGoal((Vector3?)(start + new Vector3(0, 0, 6)));
+        Player.Tap(Camera.main.WorldToScreenPoint(start + new Vector3(0, 0, 6)));
         RunUntil(() => false, 1);
         Assert.True((hero.transform.position - start).magnitude < 0.1f, "a stunned hero moved");
         Assert.True(RunUntil(() => (hero.transform.position - start).magnitude > 1, 3), "the hero stayed stunned");
@@ -294,7 +295,8 @@ public class BattleTests : FrontEndTest
         var hero = LocalHero;
         var point = UnityEngine.Object.FindObjectOfType<CapturePointController>();
 
-        hero.GetMover().SetMoveGoal((Vector3?)point.transform.position.WithY(0));
+        Assert.True(RunUntil(() => !Timer.BlockHeroMotion, 6), "the countdown did not end");
+        Player.Tap(Camera.main.WorldToScreenPoint(point.transform.position.WithY(0)));
         Assert.True(RunUntil(() => point.CanCapture(), 20), "the point did not open");
         Assert.True(RunUntil(() => CapturePointController.SpeedBuffOn_TeamA.Value, 10), "the point was not captured");
         Assert.Equal(12, point.Progress);
