@@ -464,7 +464,7 @@ namespace Host
                       "type": "BattleGameState",
                       "fields": {
                         "MainFollowCameraController": { "ref": "Camera" }, "CameraToggle": { "ref": "HUDCanvas/CameraToggle" }, "EmoteToggle": { "ref": "HUDCanvas/EmoteToggle" },
-                        "LocalHudHeroPanel": { "ref": "HUDCanvas/LocalPanel" }, "OpponentHudHeroPanel": { "ref": "HUDCanvas/OpponentPanel" }
+                        "LocalHudHeroPanel": { "ref": "HUDCanvas/LocalPanel" }, "OpponentHudHeroPanel": { "ref": "HUDCanvas/OpponentPanel" }, "_heroEnergyMeter": { "ref": "HUDCanvas/Energy" }
                       }
                     }
                   ],
@@ -597,6 +597,7 @@ namespace Host
                           ]
                         },
                         { "name": "Clock", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "MatchTimerUI" } ] },
+                        { "name": "Energy", "components": [ { "type": "UnityEngine.UI.Image" }, { "type": "HeroEnergyMeter" } ] },
                         {
                           "name": "LocalPanel",
                           "components": [

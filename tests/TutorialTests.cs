@@ -1,5 +1,6 @@
 // The tutorial (jobs 7 and 8): a new account's first hero pick in the pre-tutorial scene, which starts the prepared
-// tutorial match, and the step machine's front-end steps (tutorialStepData.json), saved on the server, and its skip cheat.
+// tutorial match, the step machine's steps in that match and in the front end (tutorialStepData.json), saved on the
+// server, and its skip cheat.
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -25,6 +26,43 @@ public class TutorialTests : FrontEndTest
         var match = Resolve<CurrentMatchParameters>();
         Assert.True(match.SinglePlayer && match.IsTutorial);
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "BattleGameStateScene", 10), "the battle scene did not load");
+    }
+
+    [Fact]
+    public void TutorialMatchRunsItsStepsFromTheFirstMessageToTheWin()
+    {
+        RestartTutorial();
+        Press(Shown<HeroSelectController>(Menus), "Grid/card_ded_damien/Use");
+        using var log = new LogCapture();
+        var message = Shown<TutorialMessagePopupController>(Popups);
+        Assert.Equal("TUTORIAL_BATTLE_MOVE", Find<TMPro.TextMeshProUGUI>(message, "Panel/Message").text);
+        Assert.Equal("BattleGameStateScene", SceneManager.GetActiveScene().name);
+        Tap(message);
+
+        // The clock waits for the hero's first steps.
+        var timer = Resolve<IInstanceProvider>().Get<IMatchTimer>();
+        var game = (BattleGameState)Resolve<IInstanceProvider>().Get<IBattleGameState>();
+        var elapsed = timer.TimeElapsed;
+        Wait(2);
+        Assert.Equal(elapsed, timer.TimeElapsed);
+        var hero = (Component)Resolve<IInstanceProvider>().Get<IBattleState>().HeroForTeam(game.LocalTeam);
+        Player.Tap(Camera.main.WorldToScreenPoint(hero.transform.position + new Vector3(0, 0, 5)));
+        Assert.True(RunUntil(() => timer.TimeElapsed > elapsed + 1, 3), "the clock stayed frozen");
+
+        // Then an arrow and a tip point at the cards, and a card played points at the gates.
+        Assert.True(RunUntil(() => Tutorial.CurrentStep == "step_battleCards", 5), "no card step");
+        var hud = game.transform.Find("HUDCanvas");
+        Assert.True(hud.Find("TutorialArrow").gameObject.activeSelf);
+        Assert.True(RunUntil(() => OnScreen.Shows("tutorial_battle_cards"), 1), "no tip");
+        hud.Find("Abilities/Card0").GetComponent<Draggable>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+        Assert.True(RunUntil(() => Tutorial.CurrentStep == "step_battleGates", 1), "the card did not move the tutorial on");
+        Assert.False(hud.Find("TutorialArrow").gameObject.activeSelf);
+        Assert.Equal(2, Object.FindObjectsOfType<OverlayElement>().Length);
+
+        SmartConsole.ExecuteLine("win");
+        Assert.True(RunUntil(() => Tutorial.CurrentStep == "step_frontEnd", 5), "the win did not end the tutorial match");
+        Assert.Equal("INTRO_MATCH_WON", Find<TMPro.TextMeshProUGUI>(Shown<TutorialMessagePopupController>(Popups), "Panel/Message").text);
+        Assert.False(log.Has("Exception") || log.Has("RESTART"), "the log has an error");
     }
 
     [Fact]
