@@ -46,22 +46,104 @@ public class BattleTests : FrontEndTest
     }
 
     [Fact]
-    public void MatchClockGoesIntoOvertimeOnADrawThenEndsTheMatchOnce()
+    public void MatchRunsOutOnTheHudClockIntoOvertimeOnADrawThenEndsOnceAndCountsAsAnAiMatch()
     {
         StartAiMatch();
+        using var log = new LogCapture();
         var regularTime = Timer.MatchTime;
+        var clock = Find<TMPro.TextMeshProUGUI>(Game, "HUDCanvas/Clock");
+        Assert.True(RunUntil(() => clock.text == "3:00", 10), "the clock shows " + clock.text);
 
-        // The clock as a spectator's log sets it: 2.5 s before the end, with every gate and core standing.
-        Timer.AddDeltaTime((long)(regularTime * 60000) - 2500);
-        Assert.True(RunUntil(() => Timer.MatchTime > regularTime, 5), "a draw got no overtime");
-        Timer.AddDeltaTime((long)(Timer.MatchTime * 60000) - 500);
+        // The clock runs out with every gate and core standing: the final countdown, then overtime, told on screen.
+        Assert.True(RunUntil(() => Timer.MatchTime > regularTime, 200), "a draw got no overtime");
+        Assert.True(RunUntil(() => OnScreen.Shows("match_extended"), 1), "overtime was not told");
+        Assert.Equal("0:", clock.text.Substring(0, 2));
 
-        var results = ShownResults(5);
+        var results = ShownResults(40);
         Assert.Equal(BattleResultsMenuParams.MatchResult.Draw, ((BattleResultsMenuParams)results.MenuParams).Result);
         SmartConsole.ExecuteLine("win");
         RunUntil(() => false, 1);
         Assert.Same(results, Menus.CurrentMenu.GetComponent<BattleResultsController>());
         Assert.Equal(BattleResultsMenuParams.MatchResult.Draw, ((BattleResultsMenuParams)results.MenuParams).Result);
+        Assert.Equal(1, PlayerPrefs.GetInt("AiMatchCount"));
+        Assert.False(log.Has("Exception") || log.Has("RESTART") || log.Has("Failed to load"), "the log has an error");
+    }
+
+    [Fact]
+    public void HudPanelsCardSlotsHotkeysAndTogglesAnswerThePlayer()
+    {
+        StartAiMatch();
+        using var log = new LogCapture();
+        var hud = Game.transform.Find("HUDCanvas");
+        var hero = LocalHero;
+        Assert.True(RunUntil(() => !Timer.BlockCardUse, 6), "the countdown did not end");
+        Assert.Equal("Tester", Find<TMPro.TextMeshProUGUI>(hud, "LocalPanel/Name").text);
+        Assert.Equal(1f, Find<UnityEngine.UI.Image>(hud, "OpponentPanel/LeftGate").fillAmount);
+        Assert.False(Find<UnityEngine.UI.Image>(hud, "OpponentPanel/Core/Destroyed").gameObject.activeSelf);
+
+        // A card dragged onto the ground shows its range while it follows the finger, and is played where it is dropped.
+        var card = Find<Draggable>(hud, "Abilities/Card1");
+        var energy = hero.EnergyAvailable;
+        card.OnBeginDrag(new PointerEventData(EventSystem.current));
+        Player.Tap(Camera.main.WorldToScreenPoint(hero.transform.position + new Vector3(0, 0, 4)));
+        RunUntil(() => false, 0.2f);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<EffectRangeIndicator>());
+        card.OnEndDrag(new PointerEventData(EventSystem.current));
+        Assert.True(hero.EnergyAvailable < energy, "the dropped card was not played");
+        Assert.Null(UnityEngine.Object.FindObjectOfType<EffectRangeIndicator>());
+        Assert.Same(hud.Find("Abilities"), card.transform.parent);
+
+        // The key of the first slot plays its card.
+        Assert.True(RunUntil(() => hero.EnergyAvailable >= AbilityInSlot(hero).energyCost, 20), "no energy came back");
+        energy = hero.EnergyAvailable;
+        Player.Press(KeyCode.Alpha1);
+        Assert.True(RunUntil(() => hero.EnergyAvailable < energy, 0.2f), "the hotkey played no card");
+
+        // The camera toggle looks at the core, where a touch moves no one, and back at the hero.
+        var camera = Game.MainFollowCameraController;
+        Press(hud, "CameraToggle");
+        Assert.Same(State.CoreFocusForTeam(Game.LocalTeam), camera.FollowTarget);
+        Assert.True(RunUntil(() => (camera.transform.position - hero.transform.position).magnitude > 20, 3), "the camera did not go to the core");
+        Player.Tap(new Vector2(540, 960));
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<PinataText>().Any(p => p.Text == "hero_card_blocked"), 0.2f), "the touch was not refused");
+        Wait(0.1f);
+        Press(hud, "CameraToggle");
+        Assert.Same(hero, camera.FollowTarget);
+
+        // The emote toggle swaps the cards for the emotes; a touch on the ground swaps them back.
+        Press(hud, "EmoteToggle");
+        Assert.Equal(1f, Find<CanvasGroup>(hud, "Emotes").alpha);
+        Assert.Equal(0f, Find<CanvasGroup>(hud, "Abilities").alpha);
+        Player.Tap(new Vector2(540, 960));
+        Assert.True(RunUntil(() => Find<CanvasGroup>(hud, "Abilities").alpha == 1f, 0.2f), "the cards did not come back");
+        Assert.False(log.Has("Exception") || log.Has("RESTART"), "the log has an error");
+    }
+
+    [Fact]
+    public void ThirdAiMatchEndsTheAiMatchesAndANotFoundSearchsAiMatchLeavesTheNextSearchFree()
+    {
+        BootNamed();
+        PlayerPrefs.SetInt("AiMatchCount", 2); // as two AI matches leave it
+        PressBattle();
+        SmartConsole.ExecuteLine("lose");
+        LeaveResults();
+        Assert.Equal(3, PlayerPrefs.GetInt("AiMatchCount"));
+
+        // Past the AI matches the button searches for a player; none is found, so a new player gets the AI.
+        using var log = new LogCapture();
+        Hub.BattleButton.onClick.Invoke();
+        Assert.Equal("battleintro_searching", Find<TMPro.TextMeshProUGUI>(ShownIntro(), "Searching").text);
+        Assert.False(Resolve<CurrentMatchParameters>().SinglePlayer);
+        Assert.True(RunUntil(() => Instances.Get<IMatchTimer>() != null && Timer.TimeElapsed > 0 && Idle(Menus), 30), "no AI match after the search");
+        SmartConsole.ExecuteLine("lose");
+        LeaveResults();
+
+        Hub.BattleButton.onClick.Invoke();
+        ShownIntro();
+        Wait(1);
+        Assert.False(Resolve<CurrentMatchParameters>().SinglePlayer);
+        Assert.False(log.Has("Cannot find a match") || log.Has("RESTART"), "the second search failed");
+        Assert.Equal("FrontendGameStateScene", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
@@ -123,7 +205,7 @@ public class BattleTests : FrontEndTest
         StartAiMatch();
         Assert.True(RunUntil(() => !Timer.BlockCardUse, 6), "the countdown did not end");
         var hero = LocalHero;
-        var card = Game.transform.Find("Hud/Card0").GetComponent<Draggable>();
+        var card = Game.transform.Find("HUDCanvas/Abilities/Card0").GetComponent<Draggable>();
 
         var energy = hero.EnergyAvailable;
         var played = AbilityInSlot(hero);
@@ -160,8 +242,9 @@ public class BattleTests : FrontEndTest
         var hero = LocalHero;
         var start = hero.transform.position;
 
+        Assert.True(RunUntil(() => !Timer.BlockHeroMotion, 6), "the countdown did not end");
         hero.StatusConditionContainer.AddStatusCondition(new StatusConditionParameters("status_stun", start));
-        hero.GetMover().SetMoveGoal((Vector3?)(start + new Vector3(0, 0, 6)));
+        Player.Tap(Camera.main.WorldToScreenPoint(start + new Vector3(0, 0, 6)));
         RunUntil(() => false, 1);
         Assert.True((hero.transform.position - start).magnitude < 0.1f, "a stunned hero moved");
         Assert.True(RunUntil(() => (hero.transform.position - start).magnitude > 1, 3), "the hero stayed stunned");
@@ -212,7 +295,8 @@ public class BattleTests : FrontEndTest
         var hero = LocalHero;
         var point = UnityEngine.Object.FindObjectOfType<CapturePointController>();
 
-        hero.GetMover().SetMoveGoal((Vector3?)point.transform.position.WithY(0));
+        Assert.True(RunUntil(() => !Timer.BlockHeroMotion, 6), "the countdown did not end");
+        Player.Tap(Camera.main.WorldToScreenPoint(point.transform.position.WithY(0)));
         Assert.True(RunUntil(() => point.CanCapture(), 20), "the point did not open");
         Assert.True(RunUntil(() => CapturePointController.SpeedBuffOn_TeamA.Value, 10), "the point was not captured");
         Assert.Equal(12, point.Progress);
@@ -258,11 +342,40 @@ public class BattleTests : FrontEndTest
     void StartAiMatch()
     {
         BootNamed();
+        PressBattle();
+    }
+
+    static void PressBattle()
+    {
         var frontEnd = UnityEngine.Object.FindObjectOfType<FrontEndGameState>();
         Assert.True(RunUntil(() => frontEnd.BattleButton != null, 10), "the front end has no battle button");
 
         frontEnd.BattleButton.onClick.Invoke();
         Assert.True(RunUntil(() => Instances.Get<IMatchTimer>() != null && Timer.TimeElapsed > 0 && Idle(Menus), 30), "the match did not start");
+    }
+
+    /// <summary>The battle intro, once the battle button's maintenance check (a web request) has let it open.</summary>
+    static BattleIntroController ShownIntro()
+    {
+        BattleIntroController intro = null;
+        Assert.True(RunUntil(() => (intro = Menus.CurrentMenu?.GetComponent<BattleIntroController>()) != null, 30), "no battle intro");
+        return intro;
+    }
+
+    /// <summary>Taps through the results to their end and back to the front end, and closes what it tells there.</summary>
+    static void LeaveResults()
+    {
+        var results = ShownResults(5);
+        var proceed = Find<UnityEngine.UI.Button>(results, "Proceed");
+        Assert.True(RunRealtimeUntil(() => proceed.gameObject.activeSelf, 10), "the rewards were not shown");
+        proceed.onClick.Invoke();
+        var continueButton = Find<UnityEngine.UI.Button>(results, "Continue");
+        Assert.True(RunRealtimeUntil(() => continueButton.gameObject.activeSelf, 10), "the results did not get to their end");
+        continueButton.onClick.Invoke();
+        Assert.True(RunUntil(() => Idle(Menus), 10), "the results menu stayed");
+        // A quest the match completed is told in a popup, which a tap closes.
+        Wait(1);
+        Assert.True(TapUntil(() => Idle(Popups), 5), "a popup stayed");
     }
 
     static BattleResultsController ShownResults(float seconds)
