@@ -13,7 +13,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 
-public class BattleTests : FrontEndTest
+public partial class BattleTests : FrontEndTest
 {
     static IInstanceProvider Instances => Resolve<IInstanceProvider>();
     static BattleGameState Game => (BattleGameState)Instances.Get<IBattleGameState>();
@@ -289,4 +289,46 @@ public class BattleTests : FrontEndTest
     }
 
     static void Tap(Draggable card) => card.OnPointerClick(new PointerEventData(EventSystem.current));
+
+    // The battle's own data (issue 13): cards that act, attacks that hurt, turrets, waves, the emotes.
+
+    [Fact]
+    public void CardsFromTheSlotSpendEnergyDamageApplyConditionsAndSpawnCreepsThatFight()
+    {
+        StartAiMatch();
+        using (var log = new LogCapture())
+        {
+            Assert.True(RunUntil(() => !Timer.BlockCardUse, 6), "the countdown did not end");
+            var hero = LocalHero;
+            var card = Game.transform.Find("Hud/Card0").GetComponent<Draggable>();
+            var enemies = new[] { ((Component)State.HeroForTeam(Game.OpponentTeam)).GetComponent<Actor>(), EnemyGate };
+            bool damaged = false, conditioned = false, fought = false;
+            Creep creep = null;
+            var creepStart = Vector3.zero;
+
+            // The hero heads for the enemy gate and plays the card in the slot whenever its energy allows.
+            for (var frame = 0; frame < 90 * kSecond && !(damaged && conditioned && fought); frame++)
+            {
+                var ability = AbilityInSlot(hero);
+                if (frame % (5 * kSecond) == 0) Player.Tap(Camera.main.WorldToScreenPoint(enemies[1].transform.position));
+                else if (hero.GetAbilityController().CanUseAbility(ability.abilityId) == CanUseCondition.CanUse)
+                {
+                    var energy = hero.EnergyAvailable;
+                    Tap(card);
+                    Assert.Equal(energy - ability.energyCost, hero.EnergyAvailable);
+                }
+                Player.RunFrame();
+                // The area cards hit for 200 or more, a number no attack reaches.
+                damaged |= UnityEngine.Object.FindObjectsOfType<PinataText>().Any(p => int.TryParse(p.Text, out var n) && n >= 200);
+                conditioned |= enemies.Any(e => e != null && e.StatusConditionContainer.HasStatusCondition("status_stun")) ||
+                    hero.StatusConditionContainer.HasStatusCondition("status_shield") || hero.StatusConditionContainer.HasStatusCondition("status_ded_damage_buff");
+                if (creep == null && (creep = UnityEngine.Object.FindObjectsOfType<Creep>().FirstOrDefault(c => c.GetComponent<Actor>().Team == Game.LocalTeam)) != null)
+                    creepStart = creep.transform.position;
+                fought |= creep != null && (creep.transform.position - creepStart).magnitude > 1 &&
+                    creep.GetComponent<AbilityController>().CanUseAbility("ability_ded_infantry_basic") == CanUseCondition.NotCooledDown;
+            }
+            Assert.True(damaged && conditioned && fought, $"damage {damaged}, condition {conditioned}, creeps {fought}");
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
+    }
 }
