@@ -13,7 +13,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 
-public partial class BattleTests : FrontEndTest
+public class BattleTests : FrontEndTest
 {
     static IInstanceProvider Instances => Resolve<IInstanceProvider>();
     static BattleGameState Game => (BattleGameState)Instances.Get<IBattleGameState>();
