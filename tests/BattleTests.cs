@@ -331,4 +331,29 @@ public class BattleTests : FrontEndTest
             Assert.False(log.Has("Exception") || log.Has("RESTART"));
         }
     }
+
+    [Fact]
+    public void TheHeroAndItsCardsTakeBothEnemyGatesAndTheCoreAndWin()
+    {
+        StartAiMatch();
+        using (var log = new LogCapture())
+        {
+            var hero = LocalHero;
+            var card = Game.transform.Find("Hud/Card0").GetComponent<Draggable>();
+            var targets = new[] { EnemyGate, (Actor)State.GateForTeam(Game.OpponentTeam, MapSide.ServerSide.Right), (Actor)State.CoreForTeam(Game.OpponentTeam) };
+
+            // A touch on the nearest standing target every few seconds, and the card in the slot whenever it can be played.
+            for (var frame = 0; frame < 300 * kSecond && targets.Any(t => t != null && !t.IsDead); frame++)
+            {
+                var target = targets.FirstOrDefault(t => t != null);
+                if (target != null && frame % (3 * kSecond) == 0) Player.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
+                else if (hero.GetAbilityController().CanUseAbility(AbilityInSlot(hero).abilityId) == CanUseCondition.CanUse) Tap(card);
+                Player.RunFrame();
+            }
+            var results = (BattleResultsMenuParams)ShownResults(3).MenuParams;
+            Assert.Equal(BattleResultsMenuParams.MatchResult.Win, results.Result);
+            Assert.True(results.opponentLeftGateDestroyed && results.opponentRightGateDestroyed && results.opponentCoreDestroyed && !results.myCoreDestroyed);
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
+    }
 }
