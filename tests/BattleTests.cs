@@ -342,6 +342,11 @@ public class BattleTests : FrontEndTest
             var card = Game.transform.Find("Hud/Card0").GetComponent<Draggable>();
             var targets = new[] { EnemyGate, (Actor)State.GateForTeam(Game.OpponentTeam, MapSide.ServerSide.Right), (Actor)State.CoreForTeam(Game.OpponentTeam) };
 
+            // Each gate and core stands with a turret, which fires the structure's attacks.
+            var turrets = UnityEngine.Object.FindObjectsOfType<Turret>().Where(t => t.GetComponent<EntityTeam>().Team == Game.OpponentTeam).ToList();
+            Assert.Equal(3, turrets.Count);
+            var defended = false;
+
             // A touch on the nearest standing target every few seconds, and the card in the slot whenever it can be played.
             for (var frame = 0; frame < 300 * kSecond && targets.Any(t => t != null && !t.IsDead); frame++)
             {
@@ -349,7 +354,9 @@ public class BattleTests : FrontEndTest
                 if (target != null && frame % (3 * kSecond) == 0) Player.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
                 else if (hero.GetAbilityController().CanUseAbility(AbilityInSlot(hero).abilityId) == CanUseCondition.CanUse) Tap(card);
                 Player.RunFrame();
+                defended |= turrets.Any(t => t != null && t.GetComponent<AbilityController>().CanUseAbility("ability_ded_structure_basic") == CanUseCondition.NotCooledDown);
             }
+            Assert.True(defended, "no turret fired");
             var results = (BattleResultsMenuParams)ShownResults(3).MenuParams;
             Assert.Equal(BattleResultsMenuParams.MatchResult.Win, results.Result);
             Assert.True(results.opponentLeftGateDestroyed && results.opponentRightGateDestroyed && results.opponentCoreDestroyed && !results.myCoreDestroyed);
