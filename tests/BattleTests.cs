@@ -363,4 +363,26 @@ public class BattleTests : FrontEndTest
             Assert.False(log.Has("Exception") || log.Has("RESTART"));
         }
     }
+
+    [Fact]
+    public void TheFullAisOpeningAndClosingEmotesShowWithoutAFault()
+    {
+        BootNamed();
+        // After three matches a player meets the full AI, which opens with an emote two times in five (AIHero).
+        PlayerPrefs.SetInt("AiMatchCount", 3);
+        SmartConsole.ExecuteLine("cheat.singlePlayer true");
+        var frontEnd = UnityEngine.Object.FindObjectOfType<FrontEndGameState>();
+        Assert.True(RunUntil(() => frontEnd.BattleButton != null, 10), "the front end has no battle button");
+        frontEnd.BattleButton.onClick.Invoke();
+        Assert.True(RunUntil(() => Instances.Get<IMatchTimer>() != null && Timer.TimeElapsed > 0 && Idle(Menus), 30), "the match did not start");
+        using (var log = new LogCapture())
+        {
+            // Its emote comes a second (of the wall clock) after the match's fifth second; a won match brings another.
+            Assert.True(RunUntil(() => Timer.TimeElapsed > 5.5f, 10));
+            RunRealtimeUntil(() => false, 1.5f);
+            SmartConsole.ExecuteLine("win");
+            RunRealtimeUntil(() => false, 1.5f);
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
+    }
 }
