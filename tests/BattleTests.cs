@@ -290,7 +290,7 @@ public class BattleTests : FrontEndTest
 
     static void Tap(Draggable card) => card.OnPointerClick(new PointerEventData(EventSystem.current));
 
-    // The battle's own data (issue 13): cards that act, attacks that hurt, turrets, waves, the emotes.
+    // The battle's own data (issue 13): cards that act, attacks and turrets that hurt, the emotes.
 
     [Fact]
     public void CardsFromTheSlotSpendEnergyDamageApplyConditionsAndSpawnCreepsThatFight()
