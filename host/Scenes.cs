@@ -735,7 +735,18 @@ namespace Host
                         },
                         {
                           "name": "Emotes",
-                          "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.CanvasGroup" } ]
+                          "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.CanvasGroup" } ],
+                          "children": [
+                            {
+                              "name": "Emote",
+                              "components": [
+                                { "type": "UnityEngine.UI.Image" },
+                                { "type": "EmoteButton", "fields": { "_emoteIndex": 0, "_icon": { "ref": "HUDCanvas/Emotes/Emote" }, "_text": { "ref": "HUDCanvas/Emotes/Emote/Text" } } },
+                                { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "HUDCanvas/Emotes/Emote", "type": "EmoteButton" }, "m_MethodName": "OnClick" } ] } } }
+                              ],
+                              "children": [ { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ]
+                            }
+                          ]
                         },
                         {
                           "name": "EmoteToggle",

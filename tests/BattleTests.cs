@@ -110,12 +110,17 @@ public class BattleTests : FrontEndTest
         Press(hud, "CameraToggle");
         Assert.Same(hero, camera.FollowTarget);
 
-        // The emote toggle swaps the cards for the emotes; a touch on the ground swaps them back.
+        // The emote toggle swaps the cards for the emotes; a touch on the ground swaps them back, and an emote shows
+        // in the hero's balloon and brings back the cards.
         Press(hud, "EmoteToggle");
         Assert.Equal(1f, Find<CanvasGroup>(hud, "Emotes").alpha);
         Assert.Equal(0f, Find<CanvasGroup>(hud, "Abilities").alpha);
         Player.Tap(new Vector2(540, 960));
         Assert.True(RunUntil(() => Find<CanvasGroup>(hud, "Abilities").alpha == 1f, 0.2f), "the cards did not come back");
+        Press(hud, "EmoteToggle");
+        Press(hud, "Emotes/Emote");
+        Assert.True(RunUntil(() => Find<Transform>(hud, "LocalPanel/Balloon").gameObject.activeSelf, 1), "the emote did not show");
+        Assert.Equal(1f, Find<CanvasGroup>(hud, "Abilities").alpha);
         Assert.False(log.Has("Exception") || log.Has("RESTART"), "the log has an error");
     }
 
@@ -402,4 +407,100 @@ public class BattleTests : FrontEndTest
     }
 
     static void Tap(Draggable card) => card.OnPointerClick(new PointerEventData(EventSystem.current));
+
+    // The battle's own data (issue 13): cards that act, attacks and turrets that hurt, the emotes.
+
+    [Fact]
+    public void CardsFromTheSlotSpendEnergyDamageApplyConditionsAndSpawnCreepsThatFight()
+    {
+        StartAiMatch();
+        using (var log = new LogCapture())
+        {
+            Assert.True(RunUntil(() => !Timer.BlockCardUse, 6), "the countdown did not end");
+            var hero = LocalHero;
+            var card = Game.transform.Find("HUDCanvas/Abilities/Card0").GetComponent<Draggable>();
+            var enemies = new[] { ((Component)State.HeroForTeam(Game.OpponentTeam)).GetComponent<Actor>(), EnemyGate };
+            bool damaged = false, conditioned = false, fought = false;
+            Creep creep = null;
+            var creepStart = Vector3.zero;
+
+            // The hero heads for the enemy gate and plays the card in the slot whenever its energy allows.
+            for (var frame = 0; frame < 90 * kSecond && !(damaged && conditioned && fought); frame++)
+            {
+                var ability = AbilityInSlot(hero);
+                if (frame % (5 * kSecond) == 0) Player.Tap(Camera.main.WorldToScreenPoint(enemies[1].transform.position));
+                else if (hero.GetAbilityController().CanUseAbility(ability.abilityId) == CanUseCondition.CanUse)
+                {
+                    var energy = hero.EnergyAvailable;
+                    Tap(card);
+                    Assert.Equal(energy - ability.energyCost, hero.EnergyAvailable);
+                }
+                Player.RunFrame();
+                // The area cards hit for 200 or more, a number no attack reaches.
+                damaged |= UnityEngine.Object.FindObjectsOfType<PinataText>().Any(p => int.TryParse(p.Text, out var n) && n >= 200);
+                conditioned |= enemies.Any(e => e != null && e.StatusConditionContainer.HasStatusCondition("status_stun")) ||
+                    hero.StatusConditionContainer.HasStatusCondition("status_shield") || hero.StatusConditionContainer.HasStatusCondition("status_ded_damage_buff");
+                if (creep == null && (creep = UnityEngine.Object.FindObjectsOfType<Creep>().FirstOrDefault(c => c.GetComponent<Actor>().Team == Game.LocalTeam)) != null)
+                    creepStart = creep.transform.position;
+                fought |= creep != null && (creep.transform.position - creepStart).magnitude > 1 &&
+                    creep.GetComponent<AbilityController>().CanUseAbility("ability_ded_infantry_basic") == CanUseCondition.NotCooledDown;
+            }
+            Assert.True(damaged && conditioned && fought, $"damage {damaged}, condition {conditioned}, creeps {fought}");
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
+    }
+
+    [Fact]
+    public void TheHeroAndItsCardsTakeBothEnemyGatesAndTheCoreAndWin()
+    {
+        StartAiMatch();
+        using (var log = new LogCapture())
+        {
+            var hero = LocalHero;
+            var card = Game.transform.Find("HUDCanvas/Abilities/Card0").GetComponent<Draggable>();
+            var targets = new[] { EnemyGate, (Actor)State.GateForTeam(Game.OpponentTeam, MapSide.ServerSide.Right), (Actor)State.CoreForTeam(Game.OpponentTeam) };
+
+            // Each gate and core stands with a turret, which fires the structure's attacks.
+            var turrets = UnityEngine.Object.FindObjectsOfType<Turret>().Where(t => t.GetComponent<EntityTeam>().Team == Game.OpponentTeam).ToList();
+            Assert.Equal(3, turrets.Count);
+            var defended = false;
+
+            // A touch on the nearest standing target every few seconds, and the card in the slot whenever it can be played.
+            for (var frame = 0; frame < 300 * kSecond && targets.Any(t => t != null && !t.IsDead); frame++)
+            {
+                var target = targets.FirstOrDefault(t => t != null);
+                if (target != null && frame % (3 * kSecond) == 0) Player.Tap(Camera.main.WorldToScreenPoint(target.transform.position));
+                else if (hero.GetAbilityController().CanUseAbility(AbilityInSlot(hero).abilityId) == CanUseCondition.CanUse) Tap(card);
+                Player.RunFrame();
+                defended |= turrets.Any(t => t != null && t.GetComponent<AbilityController>().CanUseAbility("ability_ded_structure_basic") == CanUseCondition.NotCooledDown);
+            }
+            Assert.True(defended, "no turret fired");
+            var results = (BattleResultsMenuParams)ShownResults(3).MenuParams;
+            Assert.Equal(BattleResultsMenuParams.MatchResult.Win, results.Result);
+            Assert.True(results.opponentLeftGateDestroyed && results.opponentRightGateDestroyed && results.opponentCoreDestroyed && !results.myCoreDestroyed);
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
+    }
+
+    [Fact]
+    public void TheFullAisOpeningAndClosingEmotesShowWithoutAFault()
+    {
+        BootNamed();
+        // After three matches a player meets the full AI, which opens with an emote two times in five (AIHero).
+        PlayerPrefs.SetInt("AiMatchCount", 3);
+        SmartConsole.ExecuteLine("cheat.singlePlayer true");
+        var frontEnd = UnityEngine.Object.FindObjectOfType<FrontEndGameState>();
+        Assert.True(RunUntil(() => frontEnd.BattleButton != null, 10), "the front end has no battle button");
+        frontEnd.BattleButton.onClick.Invoke();
+        Assert.True(RunUntil(() => Instances.Get<IMatchTimer>() != null && Timer.TimeElapsed > 0 && Idle(Menus), 30), "the match did not start");
+        using (var log = new LogCapture())
+        {
+            // Its emote comes a second (of the wall clock) after the match's fifth second; a won match brings another.
+            Assert.True(RunUntil(() => Timer.TimeElapsed > 5.5f, 10));
+            RunRealtimeUntil(() => false, 1.5f);
+            SmartConsole.ExecuteLine("win");
+            RunRealtimeUntil(() => false, 1.5f);
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
+    }
 }
