@@ -56,7 +56,7 @@ public class BattleTests : FrontEndTest
 
         // The clock runs out with every gate and core standing: the final countdown, then overtime, told on screen.
         Assert.True(RunUntil(() => Timer.MatchTime > regularTime, 200), "a draw got no overtime");
-        Assert.True(RunUntil(() => OnScreen.Shows("match_extended"), 1), "overtime was not told");
+        Assert.True(RunUntil(() => OnScreen.Shows("Overtime!"), 1), "overtime was not told");
         Assert.Equal("0:", clock.text.Substring(0, 2));
 
         var results = ShownResults(40);
@@ -105,7 +105,7 @@ public class BattleTests : FrontEndTest
         Assert.Same(State.CoreFocusForTeam(Game.LocalTeam), camera.FollowTarget);
         Assert.True(RunUntil(() => (camera.transform.position - hero.transform.position).magnitude > 20, 3), "the camera did not go to the core");
         Player.Tap(new Vector2(540, 960));
-        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<PinataText>().Any(p => p.Text == "hero_card_blocked"), 0.2f), "the touch was not refused");
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<PinataText>().Any(p => p.Text == "Blocked"), 0.2f), "the touch was not refused");
         Wait(0.1f);
         Press(hud, "CameraToggle");
         Assert.Same(hero, camera.FollowTarget);
@@ -137,7 +137,7 @@ public class BattleTests : FrontEndTest
         // Past the AI matches the button searches for a player; none is found, so a new player gets the AI.
         using var log = new LogCapture();
         Hub.BattleButton.onClick.Invoke();
-        Assert.Equal("battleintro_searching", Find<TMPro.TextMeshProUGUI>(ShownIntro(), "Searching").text);
+        Assert.Equal("Searching for an opponent...", Find<TMPro.TextMeshProUGUI>(ShownIntro(), "Searching").text);
         Assert.False(Resolve<CurrentMatchParameters>().SinglePlayer);
         Assert.True(RunUntil(() => Instances.Get<IMatchTimer>() != null && Timer.TimeElapsed > 0 && Idle(Menus), 30), "no AI match after the search");
         SmartConsole.ExecuteLine("lose");

@@ -72,7 +72,7 @@ public class TutorialTests : FrontEndTest
 
         SmartConsole.ExecuteLine("win");
         Assert.True(RunUntil(() => Tutorial.CurrentStep == "step_frontEnd", 5), "the win did not end the tutorial match");
-        Assert.Equal("INTRO_MATCH_WON", Find<TMPro.TextMeshProUGUI>(Shown<TutorialMessagePopupController>(Popups), "Panel/Message").text);
+        Assert.Equal("VICTORY! WELL FOUGHT.", Find<TMPro.TextMeshProUGUI>(Shown<TutorialMessagePopupController>(Popups), "Panel/Message").text);
         Assert.False(log.Has("Exception") || log.Has("RESTART"), "the log has an error");
     }
 
