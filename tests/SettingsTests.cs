@@ -82,9 +82,9 @@ public class SettingsTests : FrontEndTest
         var settings = OpenSettings();
         Assert.True(Find<Button>(settings, "Faq").interactable);
         Assert.False(Find<Transform>(settings, "Faq/Unread").gameObject.activeSelf);
-        var sounds = Sounds();
+        using var log = new LogCapture();
         Press(settings, "Faq");
-        Assert.Equal(sounds + 1, Sounds()); // OnFaq's confirm sound; the Helpshift stand-in records nothing
+        Assert.True(RunUntil(() => log.Has("Helpshift: FAQs shown"), 3), "the FAQ did not open");
         Wait(3);
         Assert.Equal(0, Hub.UnreadMessagesCount);
         Assert.True(Idle(Popups));
@@ -94,7 +94,6 @@ public class SettingsTests : FrontEndTest
     public void MusicFollowsTheHerosFactionAndMuteSilencesIt()
     {
         BootNamed();
-        var audio = Resolve<IAudioManager>();
         var music = GameObject.Find("AudioManager/MusicAudioSource").GetComponent<AudioSource>();
         Assert.True(RunUntil(() => music.clip != null && music.clip.name == "frontEnd", 2), "no front-end music");
 
@@ -105,14 +104,12 @@ public class SettingsTests : FrontEndTest
         Press(pick, "Grid/card_spd_vianna/Use");
         Assert.True(RunUntil(() => music.clip.name == "frontEndSpeed" && music.volume == 0.1f, 3), "the music did not follow the hero");
 
-        audio.MusicMute = true;
+        var settings = OpenSettings();
+        Switch(settings, "Music", true);
         Assert.Equal(0f, music.volume);
-        audio.MusicMute = false;
+        Switch(settings, "Music", false);
         Assert.Equal(0.1f, music.volume);
     }
-
-    /// <summary>The sound effects playing: AudioManager's pooled sources rented out.</summary>
-    static int Sounds() => GameObject.Find("AudioManager").GetComponentsInChildren<AudioSource>().Count(a => a.name == "AudioSource");
 
     static SettingsMenuController OpenSettings()
     {

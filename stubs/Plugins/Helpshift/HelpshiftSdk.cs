@@ -1,5 +1,5 @@
-// Stand-in for the Helpshift support SDK (Helpshift.HelpshiftSdk): it accepts the calls and sends nothing, so no
-// FAQ opens and no unread-message count ever comes back.
+// Stand-in for the Helpshift support SDK (Helpshift.HelpshiftSdk): it accepts the calls and sends nothing; the FAQ
+// screen it would open is only logged, and no unread-message count ever comes back.
 using System.Collections.Generic;
 
 namespace Helpshift
@@ -27,6 +27,7 @@ namespace Helpshift
 
         public void showFAQs(Dictionary<string, object> config)
         {
+            UnityEngine.Debug.Log("Helpshift: FAQs shown");
         }
 
         public void requestUnreadMessagesCount(bool isAsync)
