@@ -476,11 +476,13 @@ public class FrontEndGameState : MonoBehaviour, IFrontEndGameState
 					{
 						_networkLost = true;
 						var infoParams = new InfoController.InfoParams {
+							TitleKey = "title_no_internet_connection",
 							Title = LocalizationManager.Localize("title_no_internet_connection"),
 							Message = LocalizationManager.Localize("msg_no_internet_connection"),
 							CloseByTap = false // Prevent players from just dismissing this message
 						};
 						PopupStack.PushMenu("Popups/InfoPopup", infoParams, animate: true);
+						RemovePopupOnReconnect();
 					}
 					else 
 					{

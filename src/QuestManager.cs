@@ -218,6 +218,10 @@ public class QuestManager : IQuestManager, IDisposable
 				}
 				QuestsUpdated = true;
 
+				PlayerLevelManager.ObserveLevelUpPlayer()
+					.Subscribe(__ => PlayerLevelUp())
+					.AddTo(_disposables);
+
 				UpdateManager.UpdateAsObservable()
 					.Subscribe(__ => _canCancelQuest.Value = ServerTime.Time >= ServerTime.FromTimeStamp(Data.CancelQuestTime) + CancelCooldown)
 					.AddTo(_disposables);

@@ -3,9 +3,12 @@
 // component's end); Reconnect and Reset make it available again. It is authenticated only from the moment a device
 // authentication succeeds in this run, and not after Disconnect or Reset. Replies come on a later frame of the main
 // loop, as network replies do; a reply still on its way when the connection ends (Disconnect, Reset) never comes.
+// With no network (Application.internetReachability) it is not available: a request waits, and goes to the server if
+// the network is back within the request timeout (5 s), else fails with the SDK's timeout error.
 using System;
 using System.Collections.Generic;
 using UniRx;
+using UnityEngine;
 
 namespace GameSparks.Core
 {
@@ -25,13 +28,24 @@ namespace GameSparks.Core
     {
         static readonly GSInstance _instance = new GSInstance();
         static int _connection;
+        static bool _available;
+        const float kRequestTimeoutSeconds = 5;
+
+        static bool Offline
+        {
+            get { return Application.internetReachability == NetworkReachability.NotReachable; }
+        }
 
         public static GSInstance Instance
         {
             get { return _instance; }
         }
 
-        public static bool Available { get; private set; }
+        public static bool Available
+        {
+            get { return _available && !Offline; }
+            private set { _available = value; }
+        }
 
         public static bool Authenticated { get; private set; }
 
@@ -62,6 +76,25 @@ namespace GameSparks.Core
 
         internal static void Send(IDictionary<string, object> request, Action<GSData> onResponse)
         {
+            if (Offline)
+            {
+                var sent = Time.realtimeSinceStartup;
+                var held = _connection;
+                Observable.EveryUpdate().First(_ => !Offline || Time.realtimeSinceStartup > sent + kRequestTimeoutSeconds).Subscribe(_ =>
+                {
+                    if (held != _connection)
+                    {
+                        return;
+                    }
+                    if (Offline)
+                    {
+                        onResponse(new GSData(new Dictionary<string, object> { { "error", new Dictionary<string, object> { { "error", "timeout" } } } }));
+                        return;
+                    }
+                    Send(request, onResponse);
+                });
+                return;
+            }
             var reply = StandInServer.Answer(request);
             var connection = _connection;
             MainThreadDispatcher.Post(_ =>
