@@ -116,12 +116,13 @@ namespace Host
                           "name": "CashShop",
                           "components": [
                             { "type": "UnityEngine.UI.Extensions.ScrollRectEx", "fields": { "content": { "ref": "Pages/CashShop/Content" } } },
-                            { "type": "CashShopPanel", "fields": { "_chestPanels": [], "_hardCurrencyPanels": [ { "ref": "Pages/CashShop/Content/Gems" } ], "_softCurrencyPanels": [ { "ref": "Pages/CashShop/Content/Gold" } ] } }
+                            { "type": "CashShopPanel", "fields": { "_chestPanels": [ { "ref": "Pages/CashShop/Content/Chest" } ], "_hardCurrencyPanels": [ { "ref": "Pages/CashShop/Content/Gems" } ], "_softCurrencyPanels": [ { "ref": "Pages/CashShop/Content/Gold" } ] } }
                           ],
                           "children": [
                             {
                               "name": "Content", "components": [ { "type": "UnityEngine.RectTransform" } ],
                               "children": [
+                                { "name": "Chest", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/StoreItemPanel" } } } ] },
                                 { "name": "GemsHeader", "components": [ { "type": "UnityEngine.RectTransform" } ] },
                                 { "name": "Gems", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/StoreItemPanel" } } } ] },
                                 { "name": "GoldHeader", "components": [ { "type": "UnityEngine.RectTransform" } ] },

@@ -36,6 +36,10 @@ public class QuestManager : IQuestManager, IDisposable
 
 	public QuestManager()
 	{
+		// The results screen looks these ids up once a hero level-up has waited for them, so they are
+		// never null.
+		PendingChestRewardId = string.Empty;
+		PendingWeaponRewardId = string.Empty;
 		for (int i = 0; i < kSlotCount; i++)
 		{
 			_questInSlot[i] = new ReactiveProperty<string>();
@@ -136,8 +140,8 @@ public class QuestManager : IQuestManager, IDisposable
 
 				if (updatePendingRewards)
 				{
-					PendingChestRewardId = questRewards.chest;
-					PendingWeaponRewardId = questRewards.weapon;
+					PendingChestRewardId = questRewards.chest ?? string.Empty;
+					PendingWeaponRewardId = questRewards.weapon ?? string.Empty;
 				}
 			}
 		}

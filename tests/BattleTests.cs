@@ -2,9 +2,7 @@
 // AI match (the first three matches are against the AI), and the match is then played, ended and left as the player or
 // the game does it.
 using System;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using UniRx;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -270,22 +268,6 @@ public class BattleTests : FrontEndTest
         BattleResultsController results = null;
         Assert.True(RunUntil(() => (results = Menus.CurrentMenu?.GetComponent<BattleResultsController>()) != null, seconds), "no results");
         return results;
-    }
-
-    /// <summary>Runs frames at the wall clock's pace: the results sequence waits on UniRx delays, which count it.</summary>
-    static bool RunRealtimeUntil(Func<bool> done, float seconds)
-    {
-        Player.FixedStep = 0;
-        try
-        {
-            for (var clock = Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < seconds; Thread.Sleep(10))
-            {
-                Player.RunFrame();
-                if (done()) return true;
-            }
-            return false;
-        }
-        finally { Player.FixedStep = 1f / kSecond; }
     }
 
     static void Tap(Draggable card) => card.OnPointerClick(new PointerEventData(EventSystem.current));

@@ -71,6 +71,38 @@ public abstract class FrontEndTest : PlayerLoopTest
 
     protected static string Message(InfoController info) => Find<TMPro.TextMeshProUGUI>(info, "Message").text;
 
+    /// <summary>Presses the battle button, wins the AI match by the console's win and goes through the results up to
+    /// their continue button, which is left to the caller.</summary>
+    protected static BattleResultsController WinBattle()
+    {
+        var frontEnd = UnityEngine.Object.FindObjectOfType<FrontEndGameState>();
+        Assert.True(RunUntil(() => frontEnd.BattleButton != null, 10), "the front end has no battle button");
+        frontEnd.BattleButton.onClick.Invoke();
+        Assert.True(RunUntil(() => Hub == null && Resolve<IInstanceProvider>().Get<IMatchTimer>()?.TimeElapsed > 0 && Idle(Menus), 30), "the match did not start");
+        SmartConsole.ExecuteLine("win");
+        var results = Shown<BattleResultsController>(Menus);
+        Assert.True(RunRealtimeUntil(() => Find<Button>(results, "Proceed").gameObject.activeSelf, 10), "the rewards were not shown");
+        Press(results, "Proceed");
+        Assert.True(RunRealtimeUntil(() => Find<Button>(results, "Continue").gameObject.activeSelf, 10), "the results did not get to their end");
+        return results;
+    }
+
+    /// <summary>Runs frames at the wall clock's pace: the results sequence waits on UniRx delays, which count it.</summary>
+    protected static bool RunRealtimeUntil(Func<bool> done, float seconds)
+    {
+        UnityEngine.StandIn.Player.FixedStep = 0;
+        try
+        {
+            for (var clock = System.Diagnostics.Stopwatch.StartNew(); clock.Elapsed.TotalSeconds < seconds; System.Threading.Thread.Sleep(10))
+            {
+                UnityEngine.StandIn.Player.RunFrame();
+                if (done()) return true;
+            }
+            return false;
+        }
+        finally { UnityEngine.StandIn.Player.FixedStep = 1f / kSecond; }
+    }
+
     /// <summary>A tap on that button: it reacts only while it is on screen and interactable.</summary>
     protected static void Press(Component root, string path)
     {

@@ -30,24 +30,31 @@ public class HubTests : FrontEndTest
     }
 
     [Fact]
-    public void AQuestCompletionAndARewardChestAreShownOneAfterTheOther()
+    public void AQuestCompletionAndARewardChestAreShownOneAfterTheOtherOnReturnFromABattle()
     {
         BootNamed();
+        using var log = new LogCapture();
         var decks = Resolve<IDecksManager>();
-        Resolve<IFrontEndMessageManager>().AddQuestCompletion("quest_level2");
-        decks.OpenChest("chest_wood", CreditReason.BattleResult,
-            Observable.Return(new OpenChest { softCurrency = 15, cards = new Dictionary<string, int> { { "card_ded_deck1", 2 } } }));
+        var currency = Resolve<ICurrencyManager>();
+        Press(WinBattle(), "Continue");
+        Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 5), "the first win left a notice");
 
+        // The second win's hero cards level the hero up, which completes the hero quest: its reward chest is shown on the
+        // results, then the quest and the chest on the front end.
+        var results = WinBattle();
+        Assert.Equal(1, Find<Transform>(results, "LevelUpChest").childCount);
+        Press(results, "Continue");
         var quest = Shown<QuestCompletionPopupController>(Popups);
-        Assert.Equal("quest_level2_title", Find<TextMeshProUGUI>(quest, "SubTitle").text);
-        Assert.Equal("50", Find<TextMeshProUGUI>(quest, "Gold").text);
-        Assert.True(Idle(Menus));
+        Assert.Equal("quest_hero2_title", Find<TextMeshProUGUI>(quest, "SubTitle").text);
+        Assert.Equal("quest_hero2", Sent("QuestManager_CompleteQuest")["questId"]);
         Assert.True(TapUntil(() => Idle(Popups), 5), "the quest completion did not close");
 
         var chest = Shown<ChestOpenController>(Menus);
         Assert.True(TapUntil(() => Find<Transform>(chest, "Summary").childCount == 2, 20), "the chest did not show its summary");
         Assert.True(TapUntil(() => { if (chest != null) Press(chest, "Screen"); return Idle(Menus); }, 5), "the chest did not close");
-        Assert.Equal(15, Resolve<ICurrencyManager>().SoftCurrency.Value);
+        Assert.Equal(2 * 40 + 15 - 20, currency.SoftCurrency.Value); // less the hero's upgrade
+        Assert.Equal(2 * 2 + 5, currency.HardCurrency.Value);
         Assert.Equal(3, decks.GetOwnedCardCount("card_ded_deck1"));
+        Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
 }

@@ -8,18 +8,13 @@ using Xunit;
 public class StoreTests : FrontEndTest
 {
     [Fact]
-    public void AChestUnlocksOnATimerAndOpensNowOnlyForTheGemsItCosts()
+    public void AWonChestGoesToASlotAndOpensWhenUnlockedOrNowForTheGemsItCosts()
     {
         BootNamed();
+        using var log = new LogCapture();
         var chests = Resolve<ILockedChestManager>();
         var currency = Resolve<ICurrencyManager>();
-        chests.AddLockedChest(new LockedChest { chestId = "chest_wood", medalLevel = 0 });
-        chests.AddLockedChest(new LockedChest { chestId = "chest_wood", medalLevel = 0 });
-
-        Press(TapChest(1), "Buttons/Unlock");
-        Assert.True(RunUntil(() => Idle(Menus), 5));
-        Assert.Equal(1, chests.GetCurrentUnlockingChestIndex());
-        Assert.Equal(1L, Sent("LockedChestManager_StartUnlocking")["index"]);
+        WinAChest();
 
         var info = TapChest(0);
         Assert.Equal("6 <sprite name=Gem>", Find<TextMeshProUGUI>(info, "Buttons/UnlockNow/Cost").text);
@@ -30,12 +25,25 @@ public class StoreTests : FrontEndTest
         Player.Tap(Vector2.zero);
         Assert.True(RunUntil(() => Idle(Popups) && Idle(Menus), 5));
 
-        currency.CreditHardCurrency(6, CreditReason.StorePurchase);
-        Press(TapChest(0), "Buttons/UnlockNow");
-        Assert.NotNull(Shown<ChestOpenController>(Menus));
+        Press(TapChest(0), "Buttons/Unlock");
+        Assert.True(RunUntil(() => Idle(Menus), 5));
+        Assert.Equal(0L, Sent("LockedChestManager_StartUnlocking")["index"]);
+        Assert.True(RunUntil(() => GameObject.Find("Pages/Fight/Chest0/Open").activeSelf, 5), "the unlocked chest is not ready"); // the server's unlock time is past
+        Press(GameObject.Find("Pages/Fight").transform, "Chest0");
+        CloseChest(Shown<ChestOpenController>(Menus));
         Assert.Equal(0L, Sent("LockedChestManager_OpenNow")["index"]);
         Assert.Null(chests.GetChestIdForSlot(0));
-        Assert.Equal(0, currency.HardCurrency.Value);
+        Assert.Equal(2, currency.HardCurrency.Value);
+
+        // The next win levels the hero up, and the hero quest's gems pay for the next chest at once.
+        WinAChest();
+        Assert.True(TapUntil(() => Idle(Popups), 5));
+        CloseChest(Shown<ChestOpenController>(Menus));
+        Press(TapChest(0), "Buttons/UnlockNow");
+        Assert.NotNull(Shown<ChestOpenController>(Menus));
+        Assert.Null(chests.GetChestIdForSlot(0));
+        Assert.Equal(2 + 2 + 5 - 6, currency.HardCurrency.Value);
+        Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
 
     [Fact]
@@ -81,6 +89,34 @@ public class StoreTests : FrontEndTest
         Assert.Null(Sent("CurrencyManager_RewardHardCurrency"));
         Assert.Equal(0, Resolve<ICurrencyManager>().HardCurrency.Value);
         Assert.True(Idle(Popups));
+    }
+
+    /// <summary>Wins a battle, whose chest the results show and the first slot then holds.</summary>
+    static void WinAChest()
+    {
+        var results = WinBattle();
+        Assert.True(Find<Transform>(results, "LockedChest").gameObject.activeSelf && Find<Transform>(results, "LockedChest").childCount == 1, "the won chest was not shown");
+        Press(results, "Continue");
+        Assert.True(RunUntil(() => Idle(Menus), 5), "the results menu stayed");
+        Assert.Equal("chest_wood", Resolve<ILockedChestManager>().GetChestIdForSlot(0));
+        Assert.True(GameObject.Find("Pages/Fight/Chest0/Locked").activeSelf);
+    }
+
+    static void CloseChest(ChestOpenController chest) =>
+        Assert.True(TapUntil(() => { if (chest != null) Press(chest, "Screen"); return Idle(Menus); }, 20), "the chest did not close");
+
+    /// <summary>Buys the gem pack in the store, the stand-in store paying for once.</summary>
+    static void BuyGems()
+    {
+        var gems = Resolve<ICurrencyManager>().HardCurrency.Value;
+        Billing.Pays = true;
+        try
+        {
+            Hub.GoToScreen0(true);
+            Press(StoreItem("Gems"), "Buy");
+            Assert.True(RunUntil(() => Resolve<ICurrencyManager>().HardCurrency.Value == gems + 80, 5), "the gems were not credited");
+        }
+        finally { Billing.Pays = false; }
     }
 
     static StoreItemPanel StoreItem(string name) => GameObject.Find("Pages/CashShop/Content/" + name).GetComponentInChildren<StoreItemPanel>();
