@@ -47,11 +47,18 @@ public class StoreTests : FrontEndTest
     }
 
     [Fact]
-    public void GoldIsBoughtForGemsAndAGemPackIsNeverPaidFor()
+    public void GoldAndAChestAreBoughtForGemsOnlyWithEnoughAndAGemPackIsNeverPaidFor()
     {
         BootNamed();
+        using var log = new LogCapture();
         var currency = Resolve<ICurrencyManager>();
         Hub.GoToScreen0(true);
+
+        Press(StoreItem("Gems"), "Buy");
+        Assert.Equal("info_purchase_failure_message", Message(Shown<InfoController>(Popups)));
+        Assert.Equal(0, currency.HardCurrency.Value);
+        Player.Tap(Vector2.zero);
+        Assert.True(RunUntil(() => Idle(Popups), 5));
 
         Press(StoreItem("Gold"), "Buy");
         Press(Shown<GoldInfoController>(Menus), "Buy");
@@ -61,18 +68,29 @@ public class StoreTests : FrontEndTest
         Player.Tap(Vector2.zero);
         Assert.True(RunUntil(() => Idle(Popups) && Idle(Menus), 5));
 
-        currency.CreditHardCurrency(10, CreditReason.AdReward);
+        Assert.Equal("10 <sprite name=Gem>", Find<TextMeshProUGUI>(StoreItem("Chest"), "Buy/Cost").text);
+        Press(StoreItem("Chest"), "Buy");
+        Press(Shown<ChestInfoController>(Menus), "Buttons/Buy");
+        Assert.Equal("info_not_enough_gems_message", Message(Shown<InfoController>(Popups)));
+        Assert.Null(Sent("StoreManager_BuyChest"));
+        Player.Tap(Vector2.zero);
+        Assert.True(RunUntil(() => Idle(Popups) && Idle(Menus), 5));
+
+        currency.CreditHardCurrency(20, CreditReason.AdReward);
         Press(StoreItem("Gold"), "Buy");
         Press(Shown<GoldInfoController>(Menus), "Buy");
         Assert.True(RunUntil(() => Sent("StoreManager_BuySC") != null, 5));
         Assert.Equal("sc_pack_small", Sent("StoreManager_BuySC")["packId"]);
         Assert.Equal(100, currency.SoftCurrency.Value);
-        Assert.Equal(0, currency.HardCurrency.Value);
         Assert.True(RunUntil(() => Idle(Menus), 5));
 
-        Press(StoreItem("Gems"), "Buy");
-        Assert.Equal("info_purchase_failure_message", Message(Shown<InfoController>(Popups)));
+        Press(StoreItem("Chest"), "Buy");
+        Press(Shown<ChestInfoController>(Menus), "Buttons/Buy");
+        CloseChest(Shown<ChestOpenController>(Menus));
+        Assert.Equal("chest_wood", Sent("StoreManager_BuyChest")["chestId"]);
+        Assert.Equal(100 + 15, currency.SoftCurrency.Value);
         Assert.Equal(0, currency.HardCurrency.Value);
+        Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
 
     [Fact]
@@ -104,20 +122,6 @@ public class StoreTests : FrontEndTest
 
     static void CloseChest(ChestOpenController chest) =>
         Assert.True(TapUntil(() => { if (chest != null) Press(chest, "Screen"); return Idle(Menus); }, 20), "the chest did not close");
-
-    /// <summary>Buys the gem pack in the store, the stand-in store paying for once.</summary>
-    static void BuyGems()
-    {
-        var gems = Resolve<ICurrencyManager>().HardCurrency.Value;
-        Billing.Pays = true;
-        try
-        {
-            Hub.GoToScreen0(true);
-            Press(StoreItem("Gems"), "Buy");
-            Assert.True(RunUntil(() => Resolve<ICurrencyManager>().HardCurrency.Value == gems + 80, 5), "the gems were not credited");
-        }
-        finally { Billing.Pays = false; }
-    }
 
     static StoreItemPanel StoreItem(string name) => GameObject.Find("Pages/CashShop/Content/" + name).GetComponentInChildren<StoreItemPanel>();
 
