@@ -14,7 +14,8 @@
 //   matchmaking request (such as a cancel) comes first. There is no pending match to find or join; leaderboards are
 //   empty.
 // - LogEventRequest, event key controller_method: scriptData.Response is the JSON object in
-//   Assets/Resources/StandInServer/<event key>.json if there is one, else the reply below, else {}.
+//   Assets/Resources/StandInServer/<event key>.json if there is one (of QuestManager_CompleteQuest's rewards, only the
+//   completed quest's), else the reply below, else {}.
 //   SaveData_GetSaveData gives the player's saved data and SaveData_CheatDeleteProfile forgets the player;
 //   StoreManager_SetPendingPackId stores packId, which StoreManager_GetPendingPackId gives back;
 //   TutorialStepManager_SetCurrentStep stores the step in the saved TutorialStepManagerData, which
@@ -179,7 +180,13 @@ namespace GameSparks.Core
             var file = Path.Combine(Path.Combine(UnityEngine.StandIn.Player.ResourcesRoot, "StandInServer"), eventKey + ".json");
             if (File.Exists(file))
             {
-                return JObject.Parse(File.ReadAllText(file));
+                var fixedReply = JObject.Parse(File.ReadAllText(file));
+                if (eventKey == "QuestManager_CompleteQuest")
+                {
+                    var questId = (string)request["questId"];
+                    fixedReply["rewards"] = new JObject { { questId, fixedReply["rewards"][questId] } };
+                }
+                return fixedReply;
             }
             switch (eventKey)
             {
