@@ -197,6 +197,20 @@ namespace Host
                           "children": [
                             { "name": "BattleButton", "components": [ { "type": "UnityEngine.UI.Image" } ] },
                             {
+                              "name": "TokenChest",
+                              "components": [
+                                { "type": "UnityEngine.UI.Button" }, { "type": "UnityEngine.UI.Image" },
+                                {
+                                  "type": "PlayerChestTokens",
+                                  "fields": {
+                                    "_buttonImage": { "ref": "Pages/Fight/TokenChest" }, "_image": { "ref": "Pages/Fight/TokenChest/Fill" }, "_text": { "ref": "Pages/Fight/TokenChest/Text" },
+                                    "_button": { "ref": "Pages/Fight/TokenChest" }, "_onImageSource": { "resource": "Content/UI/chest_token_on" }, "_offImageSource": { "resource": "Content/UI/chest_token_off" }
+                                  }
+                                }
+                              ],
+                              "children": [ { "name": "Fill", "components": [ { "type": "UnityEngine.UI.Image" } ] }, { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ]
+                            },
+                            {
                               "name": "Chest0",
                               "components": [
                                 { "type": "UnityEngine.UI.Button" }, { "type": "UnityEngine.UI.Image" }, { "type": "AnimationPeriodicPlayback" },

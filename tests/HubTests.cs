@@ -1,7 +1,5 @@
 // The front-end hub (job 9) and the post-battle notices it shows on return (job 10).
-using System.Collections.Generic;
 using TMPro;
-using UniRx;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;

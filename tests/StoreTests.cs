@@ -15,6 +15,10 @@ public class StoreTests : FrontEndTest
         var chests = Resolve<ILockedChestManager>();
         var currency = Resolve<ICurrencyManager>();
         WinAChest();
+        Assert.True(RunUntil(() => Find<TextMeshProUGUI>(Fight, "TokenChest/Text").text == "1/2", 1), "the won token was not counted");
+        Press(Fight, "TokenChest");
+        RunUntil(() => false, 0.5f);
+        Assert.Null(Sent("ChestTokensManager_OpenChest"));
 
         var info = TapChest(0);
         Assert.Equal("6 <sprite name=Gem>", Find<TextMeshProUGUI>(info, "Buttons/UnlockNow/Cost").text);
@@ -29,7 +33,7 @@ public class StoreTests : FrontEndTest
         Assert.True(RunUntil(() => Idle(Menus), 5));
         Assert.Equal(0L, Sent("LockedChestManager_StartUnlocking")["index"]);
         Assert.True(RunUntil(() => GameObject.Find("Pages/Fight/Chest0/Open").activeSelf, 5), "the unlocked chest is not ready"); // the server's unlock time is past
-        Press(GameObject.Find("Pages/Fight").transform, "Chest0");
+        Press(Fight, "Chest0");
         CloseChest(Shown<ChestOpenController>(Menus));
         Assert.Equal(0L, Sent("LockedChestManager_OpenNow")["index"]);
         Assert.Null(chests.GetChestIdForSlot(0));
@@ -40,9 +44,16 @@ public class StoreTests : FrontEndTest
         Assert.True(TapUntil(() => Idle(Popups), 5));
         CloseChest(Shown<ChestOpenController>(Menus));
         Press(TapChest(0), "Buttons/UnlockNow");
-        Assert.NotNull(Shown<ChestOpenController>(Menus));
+        CloseChest(Shown<ChestOpenController>(Menus));
         Assert.Null(chests.GetChestIdForSlot(0));
         Assert.Equal(2 + 2 + 5 - 6, currency.HardCurrency.Value);
+
+        // Two wins' tokens fill the token chest, which opens on a tap.
+        Assert.Equal("2/2", Find<TextMeshProUGUI>(Fight, "TokenChest/Text").text);
+        Press(Fight, "TokenChest");
+        CloseChest(Shown<ChestOpenController>(Menus));
+        Assert.NotNull(Sent("ChestTokensManager_OpenChest"));
+        Assert.Equal("0/2", Find<TextMeshProUGUI>(Fight, "TokenChest/Text").text);
         Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
 
@@ -122,6 +133,8 @@ public class StoreTests : FrontEndTest
 
     static void CloseChest(ChestOpenController chest) =>
         Assert.True(TapUntil(() => { if (chest != null) Press(chest, "Screen"); return Idle(Menus); }, 20), "the chest did not close");
+
+    static Transform Fight => GameObject.Find("Pages/Fight").transform;
 
     static StoreItemPanel StoreItem(string name) => GameObject.Find("Pages/CashShop/Content/" + name).GetComponentInChildren<StoreItemPanel>();
 
