@@ -38,6 +38,8 @@ public class ProfileTests : FrontEndTest
         Assert.Equal(1, levels.Level.Value);
         Assert.Equal(30, levels.XP.Value);
         Assert.Equal("2", Hud("Level/Text"));
+        Shown<QuestCompletionPopupController>(Popups); // the level quest is done
+        Assert.True(TapUntil(() => Idle(Popups), 5));
 
         medals.MedalsCount = 120;
         Assert.Equal(1, medals.MedalsLevel);
@@ -46,9 +48,9 @@ public class ProfileTests : FrontEndTest
         Assert.Equal("medal_level_1", Hud("MedalLevel"));
 
         currency.CreditSoftCurrency(50, CreditReason.BattleResult);
-        Assert.True(RunUntil(() => Hud("Gold") == "50", 3), "the gold counter did not count up");
-        Assert.False(currency.DebitSoftCurrency(60));
-        Assert.True(currency.DebitSoftCurrency(20));
+        Assert.True(RunUntil(() => Hud("Gold") == "100", 3), "the gold counter did not count up"); // and the level quest's 50
+        Assert.False(currency.DebitSoftCurrency(110));
+        Assert.True(currency.DebitSoftCurrency(70));
         Assert.True(RunUntil(() => Hud("Gold") == "30", 3), "the gold counter did not count down");
     }
 
