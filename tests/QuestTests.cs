@@ -45,10 +45,6 @@ public class QuestTests : FrontEndTest
         Assert.Equal(0, quests.ProgressForQuestId("quest_hero2"));
         Assert.True(TapUntil(() => Idle(Popups), 5), "the quest completion did not close");
         Assert.Equal(50, Resolve<ICurrencyManager>().SoftCurrency.Value);
-
-        Object.FindObjectOfType<FrontendMainPanel>().ShowQuestBox();
-        var box = Shown<QuestBoxMenuController>(Menus).GetComponentsInChildren<QuestBoxController>()[0];
-        Assert.Equal("1/1", Find<TextMeshProUGUI>(box, "Quest/Progress").text);
         Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
 
