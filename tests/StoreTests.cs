@@ -32,7 +32,7 @@ public class StoreTests : FrontEndTest
         Press(TapChest(0), "Buttons/Unlock");
         Assert.True(RunUntil(() => Idle(Menus), 5));
         Assert.Equal(0L, Sent("LockedChestManager_StartUnlocking")["index"]);
-        Assert.True(RunUntil(() => GameObject.Find("Pages/Fight/Chest0/Open").activeSelf, 5), "the unlocked chest is not ready"); // the server's unlock time is past
+        Assert.True(RunUntil(() => Find<Transform>(Fight, "Chest0/Open").gameObject.activeSelf, 5), "the unlocked chest is not ready"); // the server's unlock time is past
         Press(Fight, "Chest0");
         CloseChest(Shown<ChestOpenController>(Menus));
         Assert.Equal(0L, Sent("LockedChestManager_OpenNow")["index"]);
@@ -128,7 +128,7 @@ public class StoreTests : FrontEndTest
         Press(results, "Continue");
         Assert.True(RunUntil(() => Idle(Menus), 5), "the results menu stayed");
         Assert.Equal("chest_wood", Resolve<ILockedChestManager>().GetChestIdForSlot(0));
-        Assert.True(GameObject.Find("Pages/Fight/Chest0/Locked").activeSelf);
+        Assert.True(Find<Transform>(Fight, "Chest0/Locked").gameObject.activeSelf);
     }
 
     static void CloseChest(ChestOpenController chest) =>
@@ -140,7 +140,7 @@ public class StoreTests : FrontEndTest
 
     static ChestInfoController TapChest(int slot)
     {
-        GameObject.Find("Pages/Fight/Chest" + slot).GetComponent<Button>().onClick.Invoke();
+        Press(Fight, "Chest" + slot);
         return Shown<ChestInfoController>(Menus);
     }
 }
