@@ -156,12 +156,13 @@ namespace Host
                           "name": "CashShop",
                           "components": [
                             { "type": "UnityEngine.UI.Extensions.ScrollRectEx", "fields": { "content": { "ref": "Pages/CashShop/Content" } } },
-                            { "type": "CashShopPanel", "fields": { "_chestPanels": [], "_hardCurrencyPanels": [ { "ref": "Pages/CashShop/Content/Gems" } ], "_softCurrencyPanels": [ { "ref": "Pages/CashShop/Content/Gold" } ] } }
+                            { "type": "CashShopPanel", "fields": { "_chestPanels": [ { "ref": "Pages/CashShop/Content/Chest" } ], "_hardCurrencyPanels": [ { "ref": "Pages/CashShop/Content/Gems" } ], "_softCurrencyPanels": [ { "ref": "Pages/CashShop/Content/Gold" } ] } }
                           ],
                           "children": [
                             {
                               "name": "Content", "components": [ { "type": "UnityEngine.RectTransform" } ],
                               "children": [
+                                { "name": "Chest", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/StoreItemPanel" } } } ] },
                                 { "name": "GemsHeader", "components": [ { "type": "UnityEngine.RectTransform" } ] },
                                 { "name": "Gems", "components": [ { "type": "PrefabReference", "fields": { "_prefab": { "resource": "Panels/StoreItemPanel" } } } ] },
                                 { "name": "GoldHeader", "components": [ { "type": "UnityEngine.RectTransform" } ] },
@@ -245,6 +246,20 @@ namespace Host
                                 { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "Pages/Fight", "type": "FrontendMainPanel" }, "m_MethodName": "ShowQuestBox" } ] } } },
                                 { "type": "ButtonClickAudio_Confirm" }
                               ]
+                            },
+                            {
+                              "name": "TokenChest",
+                              "components": [
+                                { "type": "UnityEngine.UI.Button" }, { "type": "UnityEngine.UI.Image" },
+                                {
+                                  "type": "PlayerChestTokens",
+                                  "fields": {
+                                    "_buttonImage": { "ref": "Pages/Fight/TokenChest" }, "_image": { "ref": "Pages/Fight/TokenChest/Fill" }, "_text": { "ref": "Pages/Fight/TokenChest/Text" },
+                                    "_button": { "ref": "Pages/Fight/TokenChest" }, "_onImageSource": { "resource": "Content/UI/chest_token_on" }, "_offImageSource": { "resource": "Content/UI/chest_token_off" }
+                                  }
+                                }
+                              ],
+                              "children": [ { "name": "Fill", "components": [ { "type": "UnityEngine.UI.Image" } ] }, { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ]
                             },
                             {
                               "name": "Chest0",

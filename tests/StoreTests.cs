@@ -8,18 +8,17 @@ using Xunit;
 public class StoreTests : FrontEndTest
 {
     [Fact]
-    public void AChestUnlocksOnATimerAndOpensNowOnlyForTheGemsItCosts()
+    public void AWonChestGoesToASlotAndOpensWhenUnlockedOrNowForTheGemsItCosts()
     {
         BootNamed();
+        using var log = new LogCapture();
         var chests = Resolve<ILockedChestManager>();
         var currency = Resolve<ICurrencyManager>();
-        chests.AddLockedChest(new LockedChest { chestId = "chest_wood", medalLevel = 0 });
-        chests.AddLockedChest(new LockedChest { chestId = "chest_wood", medalLevel = 0 });
-
-        Press(TapChest(1), "Buttons/Unlock");
-        Assert.True(RunUntil(() => Idle(Menus), 5));
-        Assert.Equal(1, chests.GetCurrentUnlockingChestIndex());
-        Assert.Equal(1L, Sent("LockedChestManager_StartUnlocking")["index"]);
+        WinAChest();
+        Assert.True(RunUntil(() => Find<TextMeshProUGUI>(Fight, "TokenChest/Text").text == "1/2", 1), "the won token was not counted");
+        Press(Fight, "TokenChest");
+        RunUntil(() => false, 0.5f);
+        Assert.Null(Sent("ChestTokensManager_OpenChest"));
 
         var info = TapChest(0);
         Assert.Equal("6 <sprite name=Gem>", Find<TextMeshProUGUI>(info, "Buttons/UnlockNow/Cost").text);
@@ -30,20 +29,47 @@ public class StoreTests : FrontEndTest
         Player.Tap(Vector2.zero);
         Assert.True(RunUntil(() => Idle(Popups) && Idle(Menus), 5));
 
-        currency.CreditHardCurrency(6, CreditReason.StorePurchase);
-        Press(TapChest(0), "Buttons/UnlockNow");
-        Assert.NotNull(Shown<ChestOpenController>(Menus));
+        Press(TapChest(0), "Buttons/Unlock");
+        Assert.True(RunUntil(() => Idle(Menus), 5));
+        Assert.Equal(0L, Sent("LockedChestManager_StartUnlocking")["index"]);
+        Assert.True(RunUntil(() => Find<Transform>(Fight, "Chest0/Open").gameObject.activeSelf, 5), "the unlocked chest is not ready"); // the server's unlock time is past
+        Press(Fight, "Chest0");
+        CloseChest(Shown<ChestOpenController>(Menus));
         Assert.Equal(0L, Sent("LockedChestManager_OpenNow")["index"]);
         Assert.Null(chests.GetChestIdForSlot(0));
-        Assert.Equal(0, currency.HardCurrency.Value);
+        Assert.Equal(2, currency.HardCurrency.Value);
+
+        // The next win levels the hero up, and the hero quest's gems pay for the next chest at once.
+        WinAChest();
+        Assert.True(TapUntil(() => Idle(Popups), 5));
+        CloseChest(Shown<ChestOpenController>(Menus));
+        Press(TapChest(0), "Buttons/UnlockNow");
+        CloseChest(Shown<ChestOpenController>(Menus));
+        Assert.Null(chests.GetChestIdForSlot(0));
+        Assert.Equal(2 + 2 + 5 - 6, currency.HardCurrency.Value);
+
+        // Two wins' tokens fill the token chest, which opens on a tap.
+        Assert.Equal("2/2", Find<TextMeshProUGUI>(Fight, "TokenChest/Text").text);
+        Press(Fight, "TokenChest");
+        CloseChest(Shown<ChestOpenController>(Menus));
+        Assert.NotNull(Sent("ChestTokensManager_OpenChest"));
+        Assert.Equal("0/2", Find<TextMeshProUGUI>(Fight, "TokenChest/Text").text);
+        Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
 
     [Fact]
-    public void GoldIsBoughtForGemsAndAGemPackIsNeverPaidFor()
+    public void GoldAndAChestAreBoughtForGemsOnlyWithEnoughAndAGemPackIsNeverPaidFor()
     {
         BootNamed();
+        using var log = new LogCapture();
         var currency = Resolve<ICurrencyManager>();
         Tab("CashShop");
+
+        Press(StoreItem("Gems"), "Buy");
+        Assert.Equal("The purchase could not be completed: PaymentDeclined", Message(Shown<InfoController>(Popups)));
+        Assert.Equal(0, currency.HardCurrency.Value);
+        Player.Tap(Vector2.zero);
+        Assert.True(RunUntil(() => Idle(Popups), 5));
 
         Press(StoreItem("Gold"), "Buy");
         Press(Shown<GoldInfoController>(Menus), "Buy");
@@ -53,18 +79,29 @@ public class StoreTests : FrontEndTest
         Player.Tap(Vector2.zero);
         Assert.True(RunUntil(() => Idle(Popups) && Idle(Menus), 5));
 
-        currency.CreditHardCurrency(10, CreditReason.AdReward);
+        Assert.Equal("10 <sprite name=Gem>", Find<TextMeshProUGUI>(StoreItem("Chest"), "Buy/Cost").text);
+        Press(StoreItem("Chest"), "Buy");
+        Press(Shown<ChestInfoController>(Menus), "Buttons/Buy");
+        Assert.Equal("You don't have enough gems.", Message(Shown<InfoController>(Popups)));
+        Assert.Null(Sent("StoreManager_BuyChest"));
+        Player.Tap(Vector2.zero);
+        Assert.True(RunUntil(() => Idle(Popups) && Idle(Menus), 5));
+
+        currency.CreditHardCurrency(20, CreditReason.AdReward);
         Press(StoreItem("Gold"), "Buy");
         Press(Shown<GoldInfoController>(Menus), "Buy");
         Assert.True(RunUntil(() => Sent("StoreManager_BuySC") != null, 5));
         Assert.Equal("sc_pack_small", Sent("StoreManager_BuySC")["packId"]);
         Assert.Equal(100, currency.SoftCurrency.Value);
-        Assert.Equal(0, currency.HardCurrency.Value);
         Assert.True(RunUntil(() => Idle(Menus), 5));
 
-        Press(StoreItem("Gems"), "Buy");
-        Assert.Equal("The purchase could not be completed: PaymentDeclined", Message(Shown<InfoController>(Popups)));
+        Press(StoreItem("Chest"), "Buy");
+        Press(Shown<ChestInfoController>(Menus), "Buttons/Buy");
+        CloseChest(Shown<ChestOpenController>(Menus));
+        Assert.Equal("chest_wood", Sent("StoreManager_BuyChest")["chestId"]);
+        Assert.Equal(100 + 15, currency.SoftCurrency.Value);
         Assert.Equal(0, currency.HardCurrency.Value);
+        Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
 
     [Fact]
@@ -83,11 +120,27 @@ public class StoreTests : FrontEndTest
         Assert.True(Idle(Popups));
     }
 
+    /// <summary>Wins a battle, whose chest the results show and the first slot then holds.</summary>
+    static void WinAChest()
+    {
+        var results = WinBattle();
+        Assert.True(Find<Transform>(results, "LockedChest").gameObject.activeSelf && Find<Transform>(results, "LockedChest").childCount == 1, "the won chest was not shown");
+        Press(results, "Continue");
+        Assert.True(RunUntil(() => Idle(Menus), 5), "the results menu stayed");
+        Assert.Equal("chest_wood", Resolve<ILockedChestManager>().GetChestIdForSlot(0));
+        Assert.True(Find<Transform>(Fight, "Chest0/Locked").gameObject.activeSelf);
+    }
+
+    static void CloseChest(ChestOpenController chest) =>
+        Assert.True(TapUntil(() => { if (chest != null) Press(chest, "Screen"); return Idle(Menus); }, 20), "the chest did not close");
+
+    static Transform Fight => GameObject.Find("Pages/Fight").transform;
+
     static StoreItemPanel StoreItem(string name) => GameObject.Find("Pages/CashShop/Content/" + name).GetComponentInChildren<StoreItemPanel>();
 
     static ChestInfoController TapChest(int slot)
     {
-        GameObject.Find("Pages/Fight/Chest" + slot).GetComponent<Button>().onClick.Invoke();
+        Press(Fight, "Chest" + slot);
         return Shown<ChestInfoController>(Menus);
     }
 }
