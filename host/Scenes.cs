@@ -644,7 +644,14 @@ namespace Host
                             { "name": "LeftGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": 10, "z": -25 } } } ] },
                             { "name": "RightGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": -10, "z": -25 } } } ] },
                             { "name": "Core", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": -35 } } } ] },
-                            { "name": "CoreFocus", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": -30 } } }, { "type": "CircleMeshGenerator" } ] }
+                            { "name": "CoreFocus", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": -30 } } }, { "type": "CircleMeshGenerator" } ] },
+                            {
+                              "name": "Waves",
+                              "children": [
+                                { "name": "Left", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": 10, "z": -20 } } } ] },
+                                { "name": "Right", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": -10, "z": -20 } } } ] }
+                              ]
+                            }
                           ]
                         },
                         {
@@ -654,7 +661,14 @@ namespace Host
                             { "name": "LeftGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": -10, "z": 25 } } } ] },
                             { "name": "RightGate", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": 10, "z": 25 } } } ] },
                             { "name": "Core", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": 35 } } } ] },
-                            { "name": "CoreFocus", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": 30 } } }, { "type": "CircleMeshGenerator" } ] }
+                            { "name": "CoreFocus", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "z": 30 } } }, { "type": "CircleMeshGenerator" } ] },
+                            {
+                              "name": "Waves",
+                              "children": [
+                                { "name": "Left", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": -10, "z": 20 }, "localEulerAngles": { "y": 180 } } } ] },
+                                { "name": "Right", "components": [ { "type": "UnityEngine.Transform", "fields": { "localPosition": { "x": 10, "z": 20 }, "localEulerAngles": { "y": 180 } } } ] }
+                              ]
+                            }
                           ]
                         }
                       ]
