@@ -21,8 +21,8 @@ public class EventsTests : FrontEndTest
             Tab("Leaderboard");
             var inbox = Resolve<IInboxManager>();
             var info = Row<InfoMessageEntry>("Inbox/Table");
-            Assert.Equal("inbox_welcome_title", Find<TextMeshProUGUI>(info, "Title").text);
-            Assert.Equal("inbox_welcome_summary", Find<TextMeshProUGUI>(info, "Description").text);
+            Assert.Equal("Welcome to the Arena!", Find<TextMeshProUGUI>(info, "Title").text);
+            Assert.Equal("Thanks for playing. News and gifts will arrive here.", Find<TextMeshProUGUI>(info, "Description").text);
             Assert.Equal(1, inbox.NewInfoMessagesCount);
             Press(info, "Mark");
             Assert.True(RunUntil(() => inbox.NewInfoMessagesCount == 0, 2), "the info message was not marked read");
@@ -61,8 +61,8 @@ public class EventsTests : FrontEndTest
         using (var log = new LogCapture())
         {
             Tab("Leaderboard");
-            Assert.Equal("contest_weekend_name", Text("News/Body/Contest/Title"));
-            Assert.Equal("contest_weekend_name", Text("Contest/Name"));
+            Assert.Equal("Weekend Contest", Text("News/Body/Contest/Title"));
+            Assert.Equal("Weekend Contest", Text("Contest/Name"));
             Assert.False(Page("Contest/Cover").gameObject.activeSelf);
             Press(Page("News"), "Body/Contest/Join");
             Assert.True(RunUntil(() => !Page("News/Body/Contest/Join").gameObject.activeSelf, 2), "the join button stayed");
@@ -85,7 +85,7 @@ public class EventsTests : FrontEndTest
         using (var log = new LogCapture())
         {
             Tab("Leaderboard");
-            Assert.Equal("league_bronze_name", Text("League/Name"));
+            Assert.Equal("Bronze League", Text("League/Name"));
             Assert.True(RunUntil(() => Page("League/Join").GetComponent<Button>().interactable, 2), "the league button stayed off");
             Assert.True(Resolve<ICurrencyManager>().HardCurrency.Value < 50);
             Press(Page("League"), "Join");

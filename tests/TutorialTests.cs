@@ -46,7 +46,7 @@ public class TutorialTests : FrontEndTest
         Press(Shown<HeroSelectController>(Menus), "Grid/card_ded_damien/Use");
         using var log = new LogCapture();
         var message = Shown<TutorialMessagePopupController>(Popups);
-        Assert.Equal("TUTORIAL_BATTLE_MOVE", Find<TMPro.TextMeshProUGUI>(message, "Panel/Message").text);
+        Assert.Equal("TAP THE GROUND TO MOVE YOUR HERO.", Find<TMPro.TextMeshProUGUI>(message, "Panel/Message").text);
         Assert.Equal("BattleGameStateScene", SceneManager.GetActiveScene().name);
         Tap(message);
 
@@ -64,7 +64,7 @@ public class TutorialTests : FrontEndTest
         Assert.True(RunUntil(() => Tutorial.CurrentStep == "step_battleCards", 5), "no card step");
         var hud = game.transform.Find("HUDCanvas");
         Assert.True(hud.Find("TutorialArrow").gameObject.activeSelf);
-        Assert.True(RunUntil(() => OnScreen.Shows("tutorial_battle_cards"), 1), "no tip");
+        Assert.True(RunUntil(() => OnScreen.Shows("Play a card to send troops into battle!"), 1), "no tip");
         hud.Find("Abilities/Card0").GetComponent<Draggable>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
         Assert.True(RunUntil(() => Tutorial.CurrentStep == "step_battleGates", 1), "the card did not move the tutorial on");
         Assert.False(hud.Find("TutorialArrow").gameObject.activeSelf);
