@@ -111,7 +111,7 @@ public class BattleTests : FrontEndTest
         Assert.Same(hero, camera.FollowTarget);
 
         // The emote toggle swaps the cards for the emotes; a touch on the ground swaps them back, and an emote shows
-        // in the hero's balloon and brings back the cards.
+        // its text by the hero's panel and brings back the cards.
         Press(hud, "EmoteToggle");
         Assert.Equal(1f, Find<CanvasGroup>(hud, "Emotes").alpha);
         Assert.Equal(0f, Find<CanvasGroup>(hud, "Abilities").alpha);
@@ -119,7 +119,7 @@ public class BattleTests : FrontEndTest
         Assert.True(RunUntil(() => Find<CanvasGroup>(hud, "Abilities").alpha == 1f, 0.2f), "the cards did not come back");
         Press(hud, "EmoteToggle");
         Press(hud, "Emotes/Emote");
-        Assert.True(RunUntil(() => Find<Transform>(hud, "LocalPanel/Balloon").gameObject.activeSelf, 1), "the emote did not show");
+        Assert.True(RunUntil(() => Find<Transform>(hud, "LocalPanel/EmoteText").gameObject.activeSelf, 1), "the emote did not show");
         Assert.Equal(1f, Find<CanvasGroup>(hud, "Abilities").alpha);
         Assert.False(log.Has("Exception") || log.Has("RESTART"), "the log has an error");
     }
