@@ -51,15 +51,19 @@ public class BattleTests : FrontEndTest
         StartAiMatch();
         using var log = new LogCapture();
         var regularTime = Timer.MatchTime;
+        var home = LocalHero.transform.position;
         var clock = Find<TMPro.TextMeshProUGUI>(Game, "HUDCanvas/Clock");
         Assert.True(RunUntil(() => clock.text == "3:00", 10), "the clock shows " + clock.text);
 
-        // The clock runs out with every gate and core standing: the final countdown, then overtime, told on screen.
-        Assert.True(RunUntil(() => Timer.MatchTime > regularTime, 200), "a draw got no overtime");
+        // The player holds its side: the hero is sent at the AI's hero whenever that comes over, and back home when it
+        // has gone or fallen. The clock runs out with every gate and core standing: the final countdown, then
+        // overtime, told on screen.
+        Assert.True(DefendUntil(home, () => Timer.MatchTime > regularTime, 200), "a draw got no overtime");
         Assert.True(RunUntil(() => OnScreen.Shows("Overtime!"), 1), "overtime was not told");
         Assert.Equal("0:", clock.text.Substring(0, 2));
 
-        var results = ShownResults(40);
+        BattleResultsController results = null;
+        Assert.True(DefendUntil(home, () => (results = Menus.CurrentMenu?.GetComponent<BattleResultsController>()) != null, 40), "no results");
         Assert.Equal(BattleResultsMenuParams.MatchResult.Draw, ((BattleResultsMenuParams)results.MenuParams).Result);
         SmartConsole.ExecuteLine("win");
         RunUntil(() => false, 1);
@@ -67,6 +71,20 @@ public class BattleTests : FrontEndTest
         Assert.Equal(BattleResultsMenuParams.MatchResult.Draw, ((BattleResultsMenuParams)results.MenuParams).Result);
         Assert.Equal(1, PlayerPrefs.GetInt("AiMatchCount"));
         Assert.False(log.Has("Exception") || log.Has("RESTART") || log.Has("Failed to load"), "the log has an error");
+    }
+
+    /// <summary>Runs the match with a touch on the ground each second: at the AI's hero while it stands alive on the local
+    /// half, else at home.</summary>
+    static bool DefendUntil(Vector3 home, Func<bool> done, float seconds)
+    {
+        var enemy = ((Component)State.HeroForTeam(Game.OpponentTeam)).GetComponent<Actor>();
+        for (var second = 0; second < seconds; second++)
+        {
+            var onOurHalf = !enemy.IsDead && (enemy.transform.position - home).magnitude < 20;
+            Player.Tap(Camera.main.WorldToScreenPoint(onOurHalf ? enemy.transform.position : home));
+            if (RunUntil(done, 1)) return true;
+        }
+        return false;
     }
 
     [Fact]
