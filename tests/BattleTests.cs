@@ -52,18 +52,20 @@ public class BattleTests : FrontEndTest
         using var log = new LogCapture();
         var regularTime = Timer.MatchTime;
         var home = LocalHero.transform.position;
+        var enemy = ((Component)State.HeroForTeam(Game.OpponentTeam)).GetComponent<Actor>();
+        Func<Vector3> defend = () => !enemy.IsDead && (enemy.transform.position - home).magnitude < 20 ? enemy.transform.position : home;
         var clock = Find<TMPro.TextMeshProUGUI>(Game, "HUDCanvas/Clock");
         Assert.True(RunUntil(() => clock.text == "3:00", 10), "the clock shows " + clock.text);
 
         // The player holds its side: the hero is sent at the AI's hero whenever that comes over, and back home when it
         // has gone or fallen. The clock runs out with every gate and core standing: the final countdown, then
         // overtime, told on screen.
-        Assert.True(DefendUntil(home, () => Timer.MatchTime > regularTime, 200), "a draw got no overtime");
+        Assert.True(TouchEachSecondUntil(defend, () => Timer.MatchTime > regularTime, 200), "a draw got no overtime");
         Assert.True(RunUntil(() => OnScreen.Shows("Overtime!"), 1), "overtime was not told");
         Assert.Equal("0:", clock.text.Substring(0, 2));
 
         BattleResultsController results = null;
-        Assert.True(DefendUntil(home, () => (results = Menus.CurrentMenu?.GetComponent<BattleResultsController>()) != null, 40), "no results");
+        Assert.True(TouchEachSecondUntil(defend, () => (results = Menus.CurrentMenu?.GetComponent<BattleResultsController>()) != null, 40), "no results");
         Assert.Equal(BattleResultsMenuParams.MatchResult.Draw, ((BattleResultsMenuParams)results.MenuParams).Result);
         SmartConsole.ExecuteLine("win");
         RunUntil(() => false, 1);
@@ -73,15 +75,12 @@ public class BattleTests : FrontEndTest
         Assert.False(log.Has("Exception") || log.Has("RESTART") || log.Has("Failed to load"), "the log has an error");
     }
 
-    /// <summary>Runs the match with a touch on the ground each second: at the AI's hero while it stands alive on the local
-    /// half, else at home.</summary>
-    static bool DefendUntil(Vector3 home, Func<bool> done, float seconds)
+    /// <summary>Runs the match with a touch on the ground each second, where the player wants its hero.</summary>
+    static bool TouchEachSecondUntil(Func<Vector3> where, Func<bool> done, float seconds)
     {
-        var enemy = ((Component)State.HeroForTeam(Game.OpponentTeam)).GetComponent<Actor>();
         for (var second = 0; second < seconds; second++)
         {
-            var onOurHalf = !enemy.IsDead && (enemy.transform.position - home).magnitude < 20;
-            Player.Tap(Camera.main.WorldToScreenPoint(onOurHalf ? enemy.transform.position : home));
+            Player.Tap(Camera.main.WorldToScreenPoint(where()));
             if (RunUntil(done, 1)) return true;
         }
         return false;
@@ -139,6 +138,9 @@ public class BattleTests : FrontEndTest
         Press(hud, "Emotes/Emote");
         Assert.True(RunUntil(() => Find<Transform>(hud, "LocalPanel/EmoteText").gameObject.activeSelf, 1), "the emote did not show");
         Assert.Equal(1f, Find<CanvasGroup>(hud, "Abilities").alpha);
+        // No second emote can be asked for while it shows: the toggle is away until it hides.
+        Assert.False(hud.Find("EmoteToggle").gameObject.activeSelf);
+        Assert.True(RunUntil(() => hud.Find("EmoteToggle").gameObject.activeSelf, 4), "the emote toggle did not come back");
         Assert.False(log.Has("Exception") || log.Has("RESTART"), "the log has an error");
     }
 
@@ -501,7 +503,7 @@ public class BattleTests : FrontEndTest
     }
 
     [Fact]
-    public void TheFullAisOpeningAndClosingEmotesShowWithoutAFault()
+    public void TheFullAiOpensWithAnEmoteTakesTheCoreOfAPlayerWhoKeepsAsideAndGloatsWithoutAFault()
     {
         BootNamed();
         // After three matches a player meets the full AI, which opens with an emote two times in five (AIHero).
@@ -513,10 +515,15 @@ public class BattleTests : FrontEndTest
         Assert.True(RunUntil(() => Instances.Get<IMatchTimer>() != null && Timer.TimeElapsed > 0 && Idle(Menus), 30), "the match did not start");
         using (var log = new LogCapture())
         {
-            // Its emote comes a second (of the wall clock) after the match's fifth second; a won match brings another.
+            // Its emote comes a second (of the wall clock) after the match's fifth second; the match it wins brings another.
             Assert.True(RunUntil(() => Timer.TimeElapsed > 5.5f, 10));
             RunRealtimeUntil(() => false, 1.5f);
-            SmartConsole.ExecuteLine("win");
+            // The player keeps its hero aside, off the lanes, and the AI's hero and creeps break a gate and the core.
+            var aside = LocalHero.transform.position + new Vector3(-15, 0, 15);
+            Assert.True(TouchEachSecondUntil(() => aside, () => Menus.CurrentMenu?.GetComponent<BattleResultsController>() != null, 180), "no results");
+            var results = (BattleResultsMenuParams)ShownResults(1).MenuParams;
+            Assert.Equal(BattleResultsMenuParams.MatchResult.Lose, results.Result);
+            Assert.True(results.myCoreDestroyed && !results.opponentCoreDestroyed);
             RunRealtimeUntil(() => false, 1.5f);
             Assert.False(log.Has("Exception") || log.Has("RESTART"));
         }
