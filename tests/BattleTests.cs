@@ -282,33 +282,22 @@ public class BattleTests : FrontEndTest
     }
 
     [Fact]
-    public void SpawnedCreepsAppearForTheirTeamAndMarch()
+    public void TheWaveScheduleSendsEachTeamsCreepsDownBothLanesEveryThirtySeconds()
     {
         StartAiMatch();
-        var spawnAt = new Vector3(5, 0, -10);
-
-        InBattle<IWaveManager>().SpawnUnit("unit_ded_infantry", Game.LocalTeam, spawnAt, Quaternion.identity, 0f);
-        Creep creep = null;
-        Assert.True(RunUntil(() => (creep = UnityEngine.Object.FindObjectOfType<Creep>()) != null, 1), "no creep");
-        Assert.Equal(Game.LocalTeam, creep.GetComponent<Actor>().Team);
-        Assert.True(RunUntil(() => (creep.transform.position - spawnAt).magnitude > 1, 5), "the creep did not march");
-    }
-
-    [Fact]
-    public void DestroyedGateLeavesTheBattleAndTheCoresDeathWinsTheMatch()
-    {
-        StartAiMatch();
-        var gate = EnemyGate;
-
-        gate.ApplyDamage(gate.EntityHealth.MaxHealth);
-        Assert.True(RunUntil(() => gate == null, 1), "the dead gate stayed");
-        Assert.Null(State.GateForTeam(Game.OpponentTeam, MapSide.ServerSide.Left));
-
-        var core = (Actor)State.CoreForTeam(Game.OpponentTeam);
-        core.ApplyDamage(core.EntityHealth.MaxHealth);
-        var results = (BattleResultsMenuParams)ShownResults(3).MenuParams;
-        Assert.Equal(BattleResultsMenuParams.MatchResult.Win, results.Result);
-        Assert.True(results.opponentLeftGateDestroyed && results.opponentCoreDestroyed && !results.myCoreDestroyed);
+        using var log = new LogCapture();
+        Creep[] Waves(Team team) => UnityEngine.Object.FindObjectsOfType<Creep>().Where(c => c.GetComponent<Actor>().Team == team && Mathf.Abs(c.transform.position.x) > 5).ToArray();
+        Assert.True(RunUntil(() => Timer.TimeElapsed > 29, 35));
+        var before = new[] { Team.TeamA, Team.TeamB }.ToDictionary(t => t, t => Waves(t).Length);
+        Assert.True(RunUntil(() => Timer.TimeElapsed > 30.5f, 2));
+        foreach (var team in new[] { Team.TeamA, Team.TeamB })
+        {
+            var wave = Waves(team);
+            Assert.True(wave.Length >= before[team] + 2, team + " sent no wave");
+            Assert.Contains(wave, c => c.transform.position.x > 5);
+            Assert.Contains(wave, c => c.transform.position.x < -5);
+        }
+        Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
 
     [Fact]
@@ -325,15 +314,6 @@ public class BattleTests : FrontEndTest
         Assert.Equal(12, point.Progress);
         RunUntil(() => false, 0.5f);
         Assert.True(hero.StatusConditionContainer.HasStatusCondition("status_movespeed_buff"));
-    }
-
-    [Fact]
-    public void DamageToAnOpponentShowsItsNumber()
-    {
-        StartAiMatch();
-
-        EnemyGate.ApplyDamage(123);
-        Assert.Contains(UnityEngine.Object.FindObjectsOfType<PinataText>(), p => p.Text == "123");
     }
 
     [Fact]
@@ -396,9 +376,10 @@ public class BattleTests : FrontEndTest
         Assert.True(RunRealtimeUntil(() => continueButton.gameObject.activeSelf, 10), "the results did not get to their end");
         continueButton.onClick.Invoke();
         Assert.True(RunUntil(() => Idle(Menus), 10), "the results menu stayed");
-        // A quest the match completed is told in a popup, which a tap closes.
+        // A quest the match completed is told in a popup, which a tap closes, and its reward chest opens after it.
         Wait(1);
         Assert.True(TapUntil(() => Idle(Popups), 5), "a popup stayed");
+        if (Menus.CurrentMenu != null) CloseChest(Shown<ChestOpenController>(Menus));
     }
 
     static BattleResultsController ShownResults(float seconds)

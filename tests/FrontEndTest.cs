@@ -68,6 +68,10 @@ public abstract class FrontEndTest : PlayerLoopTest
         return false;
     }
 
+    /// <summary>Taps through a chest's opening to its summary and away.</summary>
+    protected static void CloseChest(ChestOpenController chest) =>
+        Assert.True(TapUntil(() => { if (chest != null) Press(chest, "Screen"); return Idle(Menus); }, 20), "the chest did not close");
+
     protected static bool Idle(IMenuStack stack) => stack.Count == 0 && stack.CurrentMenu == null && !stack.Pushing && !stack.Popping;
 
     protected static T Find<T>(Component root, string path) where T : Component

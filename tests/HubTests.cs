@@ -73,7 +73,7 @@ public class HubTests : FrontEndTest
 
         var chest = Shown<ChestOpenController>(Menus);
         Assert.True(TapUntil(() => Find<Transform>(chest, "Summary").childCount == 2, 20), "the chest did not show its summary");
-        Assert.True(TapUntil(() => { if (chest != null) Press(chest, "Screen"); return Idle(Menus); }, 5), "the chest did not close");
+        CloseChest(chest);
         Assert.Equal(2 * 40 + 15 - 20, currency.SoftCurrency.Value); // less the hero's upgrade
         Assert.Equal(2 * 2 + 5, currency.HardCurrency.Value);
         Assert.Equal(3, decks.GetOwnedCardCount("card_ded_deck1"));

@@ -131,9 +131,6 @@ public class StoreTests : FrontEndTest
         Assert.True(Find<Transform>(Fight, "Chest0/Locked").gameObject.activeSelf);
     }
 
-    static void CloseChest(ChestOpenController chest) =>
-        Assert.True(TapUntil(() => { if (chest != null) Press(chest, "Screen"); return Idle(Menus); }, 20), "the chest did not close");
-
     static Transform Fight => GameObject.Find("Pages/Fight").transform;
 
     static StoreItemPanel StoreItem(string name) => GameObject.Find("Pages/CashShop/Content/" + name).GetComponentInChildren<StoreItemPanel>();
