@@ -391,7 +391,7 @@ public class BattleTests : FrontEndTest
 
     static void Tap(Draggable card) => card.OnPointerClick(new PointerEventData(EventSystem.current));
 
-    // The battle's own data (issue 13): cards that act, attacks and turrets that hurt, the emotes.
+    // The battle's own data: cards that act, attacks and turrets that hurt, the emotes.
 
     [Fact]
     public void CardsFromTheSlotSpendEnergyDamageApplyConditionsAndSpawnCreepsThatFight()
