@@ -348,15 +348,6 @@ public class BattleTests : FrontEndTest
         PressBattle();
     }
 
-    static void PressBattle()
-    {
-        var frontEnd = UnityEngine.Object.FindObjectOfType<FrontEndGameState>();
-        Assert.True(RunUntil(() => frontEnd.BattleButton != null, 10), "the front end has no battle button");
-
-        frontEnd.BattleButton.onClick.Invoke();
-        Assert.True(RunUntil(() => Instances.Get<IMatchTimer>() != null && Timer.TimeElapsed > 0 && Idle(Menus), 30), "the match did not start");
-    }
-
     /// <summary>The battle intro, once the battle button's maintenance check (a web request) has let it open.</summary>
     static BattleIntroController ShownIntro()
     {
@@ -472,10 +463,7 @@ public class BattleTests : FrontEndTest
         // After three matches a player meets the full AI, which opens with an emote two times in five (AIHero).
         PlayerPrefs.SetInt("AiMatchCount", 3);
         SmartConsole.ExecuteLine("cheat.singlePlayer true");
-        var frontEnd = UnityEngine.Object.FindObjectOfType<FrontEndGameState>();
-        Assert.True(RunUntil(() => frontEnd.BattleButton != null, 10), "the front end has no battle button");
-        frontEnd.BattleButton.onClick.Invoke();
-        Assert.True(RunUntil(() => Instances.Get<IMatchTimer>() != null && Timer.TimeElapsed > 0 && Idle(Menus), 30), "the match did not start");
+        PressBattle();
         using (var log = new LogCapture())
         {
             // Its emote comes a second (of the wall clock) after the match's fifth second; the match it wins brings another.

@@ -89,14 +89,20 @@ public abstract class FrontEndTest : PlayerLoopTest
 
     protected static string Message(InfoController info) => Find<TMPro.TextMeshProUGUI>(info, "Message").text;
 
-    /// <summary>Presses the battle button, wins the AI match by the console's win and goes through the results up to
-    /// their continue button, which is left to the caller.</summary>
-    protected static BattleResultsController WinBattle()
+    /// <summary>Presses the battle button and waits for the match's clock.</summary>
+    protected static void PressBattle()
     {
         var frontEnd = UnityEngine.Object.FindObjectOfType<FrontEndGameState>();
         Assert.True(RunUntil(() => frontEnd.BattleButton != null, 10), "the front end has no battle button");
         frontEnd.BattleButton.onClick.Invoke();
         Assert.True(RunUntil(() => Hub == null && Resolve<IInstanceProvider>().Get<IMatchTimer>()?.TimeElapsed > 0 && Idle(Menus), 30), "the match did not start");
+    }
+
+    /// <summary>Presses the battle button, wins the AI match by the console's win and goes through the results up to
+    /// their continue button, which is left to the caller.</summary>
+    protected static BattleResultsController WinBattle()
+    {
+        PressBattle();
         SmartConsole.ExecuteLine("win");
         var results = Shown<BattleResultsController>(Menus);
         Assert.True(RunRealtimeUntil(() => Find<Button>(results, "Proceed").gameObject.activeSelf, 10), "the rewards were not shown");
