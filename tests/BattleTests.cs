@@ -64,11 +64,16 @@ public class BattleTests : FrontEndTest
 
         BattleResultsController results = null;
         Assert.True(TouchEachSecondUntil(defend, () => (results = Menus.CurrentMenu?.GetComponent<BattleResultsController>()) != null, 40), "no results");
-        Assert.Equal(BattleResultsMenuParams.MatchResult.Draw, ((BattleResultsMenuParams)results.MenuParams).Result);
+        // Overtime is sudden death: the turrets are off, and a gate that falls ends the match for the other side. With
+        // every gate standing, as the HUD shows them, the clock ends it drawn.
+        var hud = Game.transform.Find("HUDCanvas");
+        Func<string, bool> fell = panel => hud.Find(panel + "/LeftGate/Destroyed").gameObject.activeSelf || hud.Find(panel + "/RightGate/Destroyed").gameObject.activeSelf;
+        var result = fell("LocalPanel") ? BattleResultsMenuParams.MatchResult.Lose : fell("OpponentPanel") ? BattleResultsMenuParams.MatchResult.Win : BattleResultsMenuParams.MatchResult.Draw;
+        Assert.Equal(result, ((BattleResultsMenuParams)results.MenuParams).Result);
         SmartConsole.ExecuteLine("win");
         RunUntil(() => false, 1);
         Assert.Same(results, Menus.CurrentMenu.GetComponent<BattleResultsController>());
-        Assert.Equal(BattleResultsMenuParams.MatchResult.Draw, ((BattleResultsMenuParams)results.MenuParams).Result);
+        Assert.Equal(result, ((BattleResultsMenuParams)results.MenuParams).Result);
         Assert.Equal(1, PlayerPrefs.GetInt("AiMatchCount"));
         Assert.False(log.Has("Exception") || log.Has("RESTART") || log.Has("Failed to load"), "the log has an error");
     }

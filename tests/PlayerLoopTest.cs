@@ -1,5 +1,5 @@
 // The base of every test that runs the game: the host's own setup (Host.Program.Prepare: data folder, hosts, scenes) in
-// a temp folder of the test's, a fixed time step, and frames stepped until a condition holds. The engine is static, so
+// a temp folder of the test's, a fixed time step and random seed, and frames stepped until a condition holds. The engine is static, so
 // these tests share one collection that runs alone, and each starts from Player.Reset.
 using System;
 using System.IO;
@@ -26,6 +26,7 @@ public abstract class PlayerLoopTest : IDisposable
         Player.Reset();
         Player.FixedStep = 1f / kSecond;
         Player.LogToConsole = false;
+        UnityEngine.Random.InitState(1);
     }
 
     public virtual void Dispose()

@@ -4,7 +4,10 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static readonly System.Random s_Random = new System.Random();
+        static System.Random s_Random = new System.Random();
+
+        // The same seed gives the same values in the same order.
+        public static void InitState(int seed) { s_Random = new System.Random(seed); }
 
         // In [0, 1], both ends included.
         public static float value { get { return s_Random.Next(0x1000001) / (float)0x1000000; } }
