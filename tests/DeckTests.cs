@@ -138,27 +138,44 @@ public class DeckTests : FrontEndTest
     }
 
     [Fact]
-    public void AWeaponsInfoEquipsItAndTheEquippedOneSaysSo()
+    public void AWeaponsInfoEquipsItAndTheHubStillAnswersAfter()
     {
         BootNamed();
         using var log = new LogCapture();
         Tab("Decks");
-        Press(Object.FindObjectOfType<DeckPanel>(), "SelectWeapon");
-        var weapons = Shown<WeaponSelectController>(Menus);
+        var weapons = OpenWeapons();
         Press(Weapon(weapons, "card_ded_sword"), "Info");
         var info = Shown<WeaponInfoController>(Menus);
         Assert.Equal(Localize("cardPanel_equipped"), Find<TextMeshProUGUI>(info, "Substitute").text);
         Assert.False(Find<Transform>(info, "Use").gameObject.activeSelf);
         Press(info, "Cancel");
         Assert.True(RunUntil(() => Menus.CurrentMenu == weapons.gameObject && !Menus.Popping, 5), "the weapon info did not close");
+        Press(weapons, "Cancel");
+        Assert.True(RunUntil(() => Idle(Menus), 5), "the weapon select did not close");
 
-        Press(Weapon(weapons, "card_ded_axe"), "Info");
-        info = Shown<WeaponInfoController>(Menus);
-        Assert.True(info.GetComponentInChildren<StatPanel>() != null, "no stats shown");
-        Press(info, "Use");
-        Assert.True(RunUntil(() => Menus.CurrentMenu == weapons.gameObject && !Menus.Popping, 5), "the weapon info did not close");
-        Assert.Equal("card_ded_axe", Sent("DecksManager_SetWeaponCardId")["weaponCardId"]);
+        foreach (var weapon in new[] { "card_ded_axe", "card_ded_sword" })
+        {
+            Press(Weapon(OpenWeapons(), weapon), "Info");
+            info = Shown<WeaponInfoController>(Menus);
+            Assert.True(info.GetComponentInChildren<StatPanel>() != null, "no stats shown");
+            Press(info, "Use");
+            Assert.True(RunUntil(() => Idle(Menus), 5), "a menu stayed on the stack after the " + weapon + " was equipped");
+            Assert.Equal(weapon, Sent("DecksManager_SetWeaponCardId")["weaponCardId"]);
+        }
+        HubTests.Swipe(900, 100);
+        Assert.Equal(4, Hub.CurrentPage);
+        Wait(4); // the back key counts from the hub's fourth second
+        Player.Press(KeyCode.Escape);
+        Press(Shown<ConfirmController>(Popups), "No");
+        Assert.True(RunUntil(() => Idle(Popups), 5));
+        PressBattle();
         Assert.False(log.Has("Exception:") || log.Has("RESTART"));
+    }
+
+    static WeaponSelectController OpenWeapons()
+    {
+        Press(Object.FindObjectOfType<DeckPanel>(), "SelectWeapon");
+        return Shown<WeaponSelectController>(Menus);
     }
 
     static string Localize(string key, params object[] parameters) => Resolve<ILocalizationManager>().Localize(key, parameters);

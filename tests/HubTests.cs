@@ -81,7 +81,7 @@ public class HubTests : FrontEndTest
     }
 
     /// <summary>A finger drawn across the middle of the screen from x0 to x1 over four frames.</summary>
-    static void Swipe(float x0, float x1)
+    internal static void Swipe(float x0, float x1)
     {
         for (var i = 0; i <= 4; i++)
         {
