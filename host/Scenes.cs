@@ -62,24 +62,24 @@ namespace Host
                               "name": "card_ded_damien",
                               "components": [
                                 { "type": "UnityEngine.UI.Image" }, { "type": "HeroCardController", "fields": { "_heroId": "card_ded_damien", "_contents": { "ref": "HeroSelectMenu/Grid/card_ded_damien/Use" } } },
-                                { "type": "HeroSelectButton", "fields": { "_heroImage": { "ref": "HeroSelectMenu/Grid/card_ded_damien" }, "_heroShadow": { "ref": "HeroSelectMenu/Grid/card_ded_damien/Shadow" } } },
+                                { "type": "HeroSelectButton", "fields": { "_heroImage": { "ref": "HeroSelectMenu/Grid/card_ded_damien" }, "_heroShadow": { "ref": "HeroSelectMenu/Grid/card_ded_damien/Shadow" }, "_tooltip": { "ref": "HeroSelectMenu/Grid/card_ded_damien/Use" } } },
                                 { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "HeroSelectMenu/Grid/card_ded_damien", "type": "HeroSelectButton" }, "m_MethodName": "onPressed" } ] } } }
                               ],
                               "children": [
                                 { "name": "Shadow" },
-                                { "name": "Use", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "use_card" } } ] }
+                                { "name": "Use", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "use_card" } }, { "type": "Tooltip", "fields": { "_staySelectedOnRelease": true } } ] }
                               ]
                             },
                             {
                               "name": "card_spd_vianna",
                               "components": [
                                 { "type": "UnityEngine.UI.Image" }, { "type": "HeroCardController", "fields": { "_heroId": "card_spd_vianna", "_contents": { "ref": "HeroSelectMenu/Grid/card_spd_vianna/Use" } } },
-                                { "type": "HeroSelectButton", "fields": { "_heroImage": { "ref": "HeroSelectMenu/Grid/card_spd_vianna" }, "_heroShadow": { "ref": "HeroSelectMenu/Grid/card_spd_vianna/Shadow" } } },
+                                { "type": "HeroSelectButton", "fields": { "_heroImage": { "ref": "HeroSelectMenu/Grid/card_spd_vianna" }, "_heroShadow": { "ref": "HeroSelectMenu/Grid/card_spd_vianna/Shadow" }, "_tooltip": { "ref": "HeroSelectMenu/Grid/card_spd_vianna/Use" } } },
                                 { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "HeroSelectMenu/Grid/card_spd_vianna", "type": "HeroSelectButton" }, "m_MethodName": "onPressed" } ] } } }
                               ],
                               "children": [
                                 { "name": "Shadow" },
-                                { "name": "Use", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "use_card" } } ] }
+                                { "name": "Use", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.UI.Button" }, { "type": "TransformMessaging.ButtonMessageSender", "fields": { "_message": "use_card" } }, { "type": "Tooltip", "fields": { "_staySelectedOnRelease": true } } ] }
                               ]
                             }
                           ]

@@ -71,8 +71,10 @@ public class DeckTests : FrontEndTest
         Press(deck, "Hero");
         var pick = Shown<HeroSelectController>(Menus);
         Assert.Equal(Localize("card_ded_damien_title"), Find<TextMeshProUGUI>(pick, "Name").text);
+        Assert.False(Find<Transform>(pick, "Grid/card_spd_vianna/Use").gameObject.activeSelf); // only the selected cell offers Use
         Press(pick, "Grid/card_spd_vianna");
         Assert.Equal(Localize("card_spd_vianna_title"), Find<TextMeshProUGUI>(pick, "Name").text);
+        Assert.False(Find<Transform>(pick, "Grid/card_ded_damien/Use").gameObject.activeSelf);
         Press(pick, "Grid/card_spd_vianna/Use");
 
         Assert.True(RunUntil(() => Idle(Menus), 5), "the hero select did not close");

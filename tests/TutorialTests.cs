@@ -25,6 +25,7 @@ public class TutorialTests : FrontEndTest
         foreach (var heroId in Resolve<IFortressDataCache>().GetTable<HeroDataTable>().Keys)
             Assert.True(Find<Transform>(pick, "Grid/" + heroId).gameObject.activeInHierarchy, heroId + " is not offered");
         Assert.False(pick.transform.Find("Close").gameObject.activeSelf);
+        Assert.False(Find<Transform>(pick, "Grid/card_ded_damien/Use").gameObject.activeSelf); // no Use before a hero is picked
 
         Press(pick, "Grid/card_spd_vianna");
         Assert.True(RunUntil(() => pick.transform.Find("Cutout/card_spd_vianna_cutout").gameObject.activeSelf, 5), "vianna is not shown");
@@ -43,7 +44,9 @@ public class TutorialTests : FrontEndTest
     public void TutorialMatchRunsItsStepsFromTheFirstMessageToTheWin()
     {
         RestartTutorial();
-        Press(Shown<HeroSelectController>(Menus), "Grid/card_ded_damien/Use");
+        var pick = Shown<HeroSelectController>(Menus);
+        Press(pick, "Grid/card_ded_damien");
+        Press(pick, "Grid/card_ded_damien/Use");
         using var log = new LogCapture();
         var message = Shown<TutorialMessagePopupController>(Popups);
         Assert.Equal("TAP THE GROUND TO MOVE YOUR HERO.", Find<TMPro.TextMeshProUGUI>(message, "Panel/Message").text);
