@@ -40,8 +40,15 @@ public abstract class FrontEndTest : PlayerLoopTest
 
     protected static void EnterName(PromptNameMenuController prompt, string name)
     {
-        Find<TMPro.TextMeshProUGUI>(prompt, "Contents/Input/Text").text = name;
+        Type(Find<TMPro.TMP_InputField>(prompt, "Contents/Input"), name);
         Press(prompt, "Contents/Confirm");
+    }
+
+    /// <summary>Empties that input field, then types the keys into it one by one, as on a device's keyboard.</summary>
+    protected static void Type(TMPro.TMP_InputField field, string keys)
+    {
+        field.textComponent.text = "";
+        foreach (var key in keys) field.ProcessEvent(new Event { character = key });
     }
 
     /// <summary>Waits until the stack shows a menu with that controller.</summary>

@@ -7,17 +7,21 @@ using Xunit;
 public class ProfileTests : FrontEndTest
 {
     [Fact]
-    public void NamePromptRefusesAShortNameAndTakesAValidOne()
+    public void NamePromptRefusesAnEmptyNameAndASymbolAndTakesAValidOne()
     {
         BootToFrontEnd();
         var account = Resolve<IGameSparksManager>();
         Assert.False(account.IsValidDisplayName);
         var prompt = Shown<PromptNameMenuController>(Menus);
 
-        EnterName(prompt, "ab");
-        Assert.Equal("That name is too short.", Message(Shown<InfoController>(Popups)));
-        Player.Tap(Vector2.zero);
-        Assert.True(RunUntil(() => Idle(Popups), 5));
+        foreach (var (name, refusal) in new[] { ("", "That name is too short."), ("Tester!", "Names may only use letters and numbers.") })
+        {
+            EnterName(prompt, name);
+            Assert.Equal(refusal, Message(Shown<InfoController>(Popups)));
+            Player.Tap(Vector2.zero);
+            Assert.True(RunUntil(() => Idle(Popups), 5));
+        }
+        Assert.False(account.IsValidDisplayName);
 
         EnterName(prompt, "Tester");
         Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 5));

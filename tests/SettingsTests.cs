@@ -33,9 +33,13 @@ public class SettingsTests : FrontEndTest
         using (var log = new LogCapture())
         {
             var settings = OpenSettings();
-            Find<TextMeshProUGUI>(settings, "Name/Text").text = "ab";
+            Press(settings, "Confirm"); // nothing typed: the settings close on the name they had
+            Assert.True(RunUntil(() => Idle(Menus), 5), "the settings stayed up");
+            Assert.Equal("Tester", Resolve<IGameSparksManager>().DisplayName);
+            settings = OpenSettings();
+            Type(Find<TMP_InputField>(settings, "Name"), "Tester!");
             Press(settings, "Confirm");
-            Assert.Equal("That name is too short.", Message(Shown<InfoController>(Popups)));
+            Assert.Equal("Names may only use letters and numbers.", Message(Shown<InfoController>(Popups)));
             Player.Tap(Vector2.zero);
             Assert.True(RunUntil(() => Idle(Popups), 5));
 
@@ -49,10 +53,13 @@ public class SettingsTests : FrontEndTest
             Press(settings, "Licenses");
             Assert.False(Find<Transform>(settings, "Currency").gameObject.activeSelf); // shown in Japan only
 
-            Find<TextMeshProUGUI>(settings, "Name/Text").text = "Renamed";
+            Type(Find<TMP_InputField>(settings, "Name"), "Renamed123456");
+            Assert.Equal("That name is too long.", Message(Shown<InfoController>(Popups))); // at the thirteenth key, dropped
+            Player.Tap(Vector2.zero);
+            Assert.True(RunUntil(() => Idle(Popups), 5));
             Press(settings, "Confirm");
             Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 5), "the settings or the spinner stayed up");
-            Assert.Equal("Renamed", Resolve<IGameSparksManager>().DisplayName);
+            Assert.Equal("Renamed12345", Resolve<IGameSparksManager>().DisplayName);
             Assert.False(log.Has("Exception") || log.Has("RESTART"));
         }
     }

@@ -97,8 +97,7 @@ public class TutorialTests : FrontEndTest
         var prompt = Shown<PromptNameMenuController>(Menus);
         Assert.True(RunUntil(() => SavedStep() == "step_name", 5), "the step was not saved");
         Assert.False(hub.BattleButton.gameObject.activeSelf);
-        Find<TMPro.TextMeshProUGUI>(prompt, "Contents/Input/Text").text = "Tester";
-        Press(prompt, "Contents/Confirm");
+        EnterName(prompt, "Tester");
 
         message = Shown<TutorialMessagePopupController>(Popups);
         Assert.Equal(2, hub.CurrentPage);

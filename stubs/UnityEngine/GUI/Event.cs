@@ -5,6 +5,7 @@ namespace UnityEngine
     public sealed class Event
     {
         public static Event current { get; set; }
+        public char character { get; set; }
         public static Event KeyboardEvent(string key) { return new Event(); }
         public static bool PopEvent(Event outEvent) { return false; }
         public static int GetEventCount() { return 0; }
