@@ -27,6 +27,7 @@ public class ConsentTests : PlayerLoopTest
         Player.Reset();
         Boot();
         Press("Deny");
+        Assert.True(OnScreen.Shows("You need to accept the Terms of Service and the Privacy Policy to play."), "the denial says nothing");
         Press("Ok");
         Assert.True(Player.HasQuit);
         Assert.Equal(0, PlayerPrefs.GetInt("termsOfServicePending"));
