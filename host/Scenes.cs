@@ -705,8 +705,25 @@ namespace Host
                     },
                     {
                       "name": "HUDCanvas",
-                      "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.Canvas" } ],
+                      "components": [
+                        { "type": "UnityEngine.RectTransform" }, { "type": "UnityEngine.Canvas" },
+                        {
+                          "type": "BattleUISwitcher",
+                          "fields": {
+                            "_normalBattleUi": [ { "ref": "HUDCanvas/Abilities" }, { "ref": "HUDCanvas/Emotes" }, { "ref": "HUDCanvas/EmoteToggle" }, { "ref": "HUDCanvas/Energy" } ],
+                            "_spectatorUi": [ { "ref": "HUDCanvas/ExitFromSpectator" } ]
+                          }
+                        }
+                      ],
                       "children": [
+                        {
+                          "name": "ExitFromSpectator", "active": false,
+                          "components": [
+                            { "type": "UnityEngine.UI.Image" },
+                            { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "HUDCanvas/ExitFromSpectator", "type": "ButtonExitFromSpectator" }, "m_MethodName": "OnExit" } ] } } },
+                            { "type": "ButtonExitFromSpectator" }
+                          ]
+                        },
                         {
                           "name": "CameraToggle",
                           "components": [

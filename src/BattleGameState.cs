@@ -222,10 +222,12 @@ public class BattleGameState : MonoBehaviour, IBattleGameState
 	}
 
 	/// <summary>
-	/// Completes when the stage comes back from the match, at once in a single-player match.
+	/// Completes when the stage comes back from the match, at once in a single-player match, and on
+	/// the main thread's next pass: a spectator's battle log answers during the ask, and the next
+	/// stage must not be asked before that ask has returned.
 	/// </summary>
 	private IObservable<Unit> MatchSyncStage(string stage) {
-		return AskAndWait(() => BattleMatchNetworking.MatchSync(stage), BattleMatchNetworking.ObserveMatchSync(stage));
+		return AskAndWait(() => BattleMatchNetworking.MatchSync(stage), BattleMatchNetworking.ObserveMatchSync(stage)).ObserveOnMainThread();
 	}
 
 	private bool HeroesPresent() {

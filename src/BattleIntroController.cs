@@ -328,6 +328,8 @@ public partial class BattleIntroController : MonoBehaviour, IMenuControllerParam
     private void OnFound()
     {
         _cancelButton.interactable = false;
+        // The find is over, as on the AI fallback, so the next search may start.
+        BattleMatchFinder.NullMatchAction();
     }
 
     IEnumerator WaitAndRestart()

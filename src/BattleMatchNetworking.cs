@@ -126,6 +126,7 @@ public class BattleMatchNetworking : INetworking, IBattleMatchRewards, IBattleMa
 		}
 
 		if (CurrentMatchParameters.SinglePlayer) {
+			SendLoopbackCopy(OpCode.Batch, null, base64String);
 			OnPacketReceived(OpCode.Batch, (int)OpCode.Batch, base64String);
 			return;
 		}
@@ -143,6 +144,18 @@ public class BattleMatchNetworking : INetworking, IBattleMatchRewards, IBattleMa
 				Debug.LogError("<color='cyan'>opCode == 0</color>: " + rtData);
 			}
 			RTSession.SendData(opCode, deliveryIntent, rtData, players);
+		}
+	}
+	/********************************************************************************************/
+	// The single-player loopback also hands each packet to the real-time session, as a live match's
+	// packets reach its server, which keeps the match's log; with no session it goes nowhere.
+	void SendLoopbackCopy(OpCode opCode, int? code, string data) {
+		using (GameSparks.RT.RTData rtData = GameSparks.RT.RTData.Get()) {
+			if (code != null) {
+				rtData.SetInt((uint)GameSparks.RT.RTData.Key.PayloadExtraData, code.Value);
+			}
+			rtData.SetString((uint)GameSparks.RT.RTData.Key.PayloadData, data);
+			RTSession_SendData((int)opCode, GameSparks.RT.GameSparksRT.DeliveryIntent.RELIABLE, rtData);
 		}
 	}
 	/********************************************************************************************/
@@ -164,6 +177,7 @@ public class BattleMatchNetworking : INetworking, IBattleMatchRewards, IBattleMa
 		}
 
 		if (CurrentMatchParameters.SinglePlayer) {
+			SendLoopbackCopy(OpCode.MatchSync, null, syncParameter);
 			OnPacketReceived(OpCode.MatchSync, null, syncParameter);
 			return;
 		}
@@ -342,6 +356,7 @@ public class BattleMatchNetworking : INetworking, IBattleMatchRewards, IBattleMa
 			}
 			return Observable.Create<Unit>(observer => {
 				IObserver<Unit> localObserver = observer;
+				SendLoopbackCopy(OpCode.Message, opCode, Convert.ToBase64String(data));
 				ThreadManager.ExecuteInBackground(() => {
 					ThreadManager.ExecuteInForeground(() => {
 						Functional.SafeEvaluate(OnReceiveBytes, MakeBytes(opCode, data));

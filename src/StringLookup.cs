@@ -7,8 +7,8 @@ using System.Text;
 
 /// <summary>
 /// Encodes strings as a type byte followed by either nothing, a 4-byte hash of a cached string, or
-/// a length-prefixed ASCII body. Both peers must have cached the same strings, and
-/// string.GetHashCode must agree between them, for the hash form to decode.
+/// a length-prefixed ASCII body. Both peers must have cached the same strings for the hash form to
+/// decode; the hash is computed here, since string.GetHashCode differs between .NET processes.
 /// </summary>
 public class StringLookup : IStringLookup, System.IDisposable
 {
@@ -34,7 +34,7 @@ public class StringLookup : IStringLookup, System.IDisposable
             return;
         }
 
-        int hashCode = str.GetHashCode();
+        int hashCode = str.Aggregate(0, (hash, character) => hash * 31 + character);
         _hashToString.Add(hashCode, str);
         _stringToHash.Add(str, hashCode);
     }

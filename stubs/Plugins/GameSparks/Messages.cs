@@ -1,5 +1,6 @@
 // Stand-in for the GameSparks SDK's messages (GameSparks.Api.Messages) that the game listens to, each with its static
-// Listener. The stand-in server sends only MatchNotFoundMessage; the others never come.
+// Listener. The stand-in server sends MatchNotFoundMessage and, on a join to a pending match, MatchFoundMessage; the
+// real-time stand-in sends the battle log as a ScriptMessage; SessionTerminatedMessage never comes.
 using System;
 using System.Collections.Generic;
 using GameSparks.Core;
@@ -8,6 +9,12 @@ namespace GameSparks.Api.Messages
 {
     public class ScriptMessage
     {
+        internal ScriptMessage(string extCode, GSData data)
+        {
+            ExtCode = extCode;
+            Data = data;
+        }
+
         public static Action<ScriptMessage> Listener { get; set; }
 
         public string ExtCode { get; private set; }
@@ -24,11 +31,24 @@ namespace GameSparks.Api.Messages
     {
         public class _Participant
         {
+            internal _Participant(string displayName, string id, int? peerId)
+            {
+                DisplayName = displayName;
+                Id = id;
+                PeerId = peerId;
+            }
+
             public string DisplayName { get; private set; }
 
             public string Id { get; private set; }
 
             public int? PeerId { get; private set; }
+        }
+
+        internal MatchFoundMessage(IEnumerable<_Participant> participants, GSData scriptData)
+        {
+            Participants = participants;
+            ScriptData = scriptData;
         }
 
         public static Action<MatchFoundMessage> Listener { get; set; }

@@ -12,7 +12,12 @@
 //   ChangeUserDetailsRequest stores the display name.
 // - GetDownloadableRequest: a file:// url to Assets/Resources/DataFiles/<short code>.
 // - MatchmakingRequest is accepted but no opponent is ever found: MatchNotFoundMessage comes 10 s later, unless another
-//   matchmaking request (such as a cancel) comes first. There is no pending match to find or join.
+//   matchmaking request (such as a cancel) or a join comes first. No pending match is open to find.
+// - The live matches are Assets/Resources/StandInServer/PendingMatches.json ({"<player id>": pending match}): the
+//   server holds one for each player named there, PendingMatchManager_GetPendingMatch gives the asked player's (null
+//   without one), and OnlineStatusManager_GetUsersOnlineStatus reports InBattle the players it holds one for.
+//   JoinPendingMatchRequest for such a match's MatchId succeeds and is followed by its MatchFoundMessage: its user's and
+//   opponent's names and decks (MatchPlayers.json) as peers 1 and 2, for the real-time stand-in (RT.cs) to connect.
 // - LogEventRequest, event key controller_method: scriptData.Response is the JSON object in
 //   Assets/Resources/StandInServer/<event key>.json if there is one (of QuestManager_CompleteQuest's rewards, only the
 //   completed quest's), else the reply below, else {}.
@@ -61,7 +66,6 @@ namespace GameSparks.Core
             { "LeaguesManager_GetDetailsData", "{'result':[]}" },
             { "LeaguesDecksManager_GetBattleDeckForPlayer", "{'result':null}" },
             { "ContestManager_IsParticipating", "{'result':false}" },
-            { "PendingMatchManager_GetPendingMatch", "{'result':null}" },
         };
 
         static string _userId;
@@ -118,7 +122,7 @@ namespace GameSparks.Core
                 case ".FindPendingMatchesRequest":
                     return Reply(new JObject { { "pendingMatches", new JArray() } });
                 case ".JoinPendingMatchRequest":
-                    return Error("pendingMatchId", "NOT_FOUND");
+                    return JoinPendingMatch((string)request["pendingMatchId"]);
                 case ".LeaderboardDataRequest":
                 case ".AroundMeLeaderboardRequest":
                     return Reply(new JObject { { "data", Data("Leaderboard") } });
@@ -185,6 +189,13 @@ namespace GameSparks.Core
                     var questId = (string)request["questId"];
                     fixedReply["rewards"] = new JObject { { questId, fixedReply["rewards"][questId] } };
                 }
+                if (eventKey == "OnlineStatusManager_GetUsersOnlineStatus")
+                {
+                    foreach (var status in fixedReply["result"].Where(status => Data("PendingMatches")[(string)status["Id"]] != null))
+                    {
+                        status["OnlineStatus"] = "InBattle";
+                    }
+                }
                 return fixedReply;
             }
             switch (eventKey)
@@ -211,6 +222,8 @@ namespace GameSparks.Core
                     return new JObject();
                 case "StoreManager_GetPendingPackId":
                     return new JObject { { "PendingPackId", (string)_player["pendingPackId"] ?? string.Empty } };
+                case "PendingMatchManager_GetPendingMatch":
+                    return new JObject { { "result", Data("PendingMatches")[(string)request["userId"]] } };
                 case "ServerTimeManager_GetServerTime":
                     return new JObject { { "ServerTime", (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds } };
                 case "InboxManager_GetMessages":
@@ -301,6 +314,34 @@ namespace GameSparks.Core
                     MatchNotFoundMessage.Listener(new MatchNotFoundMessage());
                 }
             });
+        }
+
+        static IDictionary<string, object> JoinPendingMatch(string matchId)
+        {
+            var match = Data("PendingMatches").Values().FirstOrDefault(held => (string)held["MatchId"] == matchId);
+            if (match == null)
+            {
+                return Error("pendingMatchId", "NOT_FOUND");
+            }
+            if (_matchmaking != null)
+            {
+                _matchmaking.Dispose();
+                _matchmaking = null;
+            }
+            var players = Data("MatchPlayers");
+            var ids = new[] { (string)match["UserId"], (string)match["OpponentId"] };
+            var found = new MatchFoundMessage(
+                ids.Select((id, index) => new MatchFoundMessage._Participant((string)players[id]["displayName"], id, index + 1)).ToList(),
+                new GSData((IDictionary<string, object>)GSData.FromToken(new JObject(ids.Select(id => new JProperty(id, players[id]["deck"]))))));
+            // Sent after the join's reply, which GS delivers on the next frame.
+            MainThreadDispatcher.Post(_ => MainThreadDispatcher.Post(__ =>
+            {
+                if (MatchFoundMessage.Listener != null)
+                {
+                    MatchFoundMessage.Listener(found);
+                }
+            }, null), null);
+            return Reply(new JObject { { "pendingMatch", new JObject { { "id", matchId } } } });
         }
 
         static string PlayerFile()
