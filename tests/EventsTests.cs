@@ -124,7 +124,7 @@ public class EventsTests : FrontEndTest
             Assert.True(RunUntil(() => Rows<LeaderboardEntryPanel>("Board/Table").Length == 3, 5), "no rankings");
             var rows = Rows<LeaderboardEntryPanel>("Board/Table");
             Assert.True(RunUntil(() => Find<Button>(rows[1], "Spectate").interactable, 5), "no status shown");
-            Assert.Contains(SentAll("OnlineStatusManager_GetUsersOnlineStatus"), r => ((string)r["usersIds"]).Contains("5a1f2c000000000000000002"));
+            Assert.Contains(SentAll("OnlineStatusManager_GetUsersOnlineStatus"), r => ((string)r["usersIds"]).Contains("3bac4fd161bb59fa942650a2"));
             Assert.Equal(new[] { "1. Kestrel", "2. Moss", "3. Juniper" }, rows.Select(r => Find<TextMeshProUGUI>(r, "Entry").text));
             Assert.Equal("1520", Find<TextMeshProUGUI>(rows[0], "Score").text);
             Assert.Equal(new[] { "Online", "InBattle", "Offline" }, rows.Select(r => Find<Transform>(r, "Status").Cast<Transform>().Single(s => s.gameObject.activeSelf).name));

@@ -1,8 +1,10 @@
 // Matchmaking and spectating. The stand-in server never finds an opponent (MatchNotFoundMessage 10 s
-// after a MatchmakingRequest) and keeps no pending match, so these are the searches' ends the game can reach here.
+// after a MatchmakingRequest), so these are the searches' ends the game can reach here; a spectator joins the live
+// match it holds for Moss, which the real-time stand-in replays from its recorded log.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class MatchmakingTests : FrontEndTest
@@ -41,18 +43,42 @@ public class MatchmakingTests : FrontEndTest
     }
 
     [Fact]
-    public void SpectateWithoutAPendingMatchJoinsNothingAndTheGameRestarts()
+    public void SpectateOnAnInBattleRowReplaysItsMatchAndTheExitReturnsToTheFrontEnd()
     {
         BootNamed();
-        SmartConsole.ExecuteLine("startSpectator");
-        BattleIntroController intro = null;
-        Assert.True(RunUntil(() => Menus.CurrentMenu != null && (intro = Menus.CurrentMenu.GetComponent<BattleIntroController>()) != null, 5), "no spectator intro");
-        Assert.Equal("Joining as a spectator...", Find<TMPro.TextMeshProUGUI>(intro, "Searching").text);
-        Assert.Null(Resolve<IPendingMatchManager>().CurrentPendingMatch.Value);
+        using (var log = new LogCapture())
+        {
+            Tab("Leaderboard");
+            var board = GameObject.Find("Pages/Leaderboard").transform.Find("Board");
+            board.Find("World").GetComponent<Toggle>().isOn = true;
+            LeaderboardEntryPanel[] rows = null;
+            Assert.True(RunUntil(() => (rows = board.GetComponentsInChildren<LeaderboardEntryPanel>()).Length == 3 && Find<Button>(rows[1], "Spectate").interactable, 5), "Moss is not shown in battle");
+            Assert.False(Find<Button>(rows[0], "Spectate").interactable || Find<Button>(rows[2], "Spectate").interactable);
 
-        // The search reads the missing match's id; the exception handler restarts the game and says so.
-        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Boot", 10), "the game did not restart");
-        Assert.Contains("Something Went Wrong", Texts(Shown<InfoController>(Popups)));
+            Press(rows[1], "Spectate");
+            Press(Shown<ConfirmController>(Popups), "Yes");
+            Assert.True(RunUntil(() => Resolve<IInstanceProvider>().Get<IMatchTimer>()?.TimeElapsed > 0 && Idle(Menus), 30), "the match was not joined");
+            var hud = GameObject.Find("HUDCanvas").transform;
+            Assert.False(hud.Find("Abilities").gameObject.activeSelf);
+            Assert.Equal("Moss", Find<TMPro.TextMeshProUGUI>(hud, "LocalPanel/Name").text);
+
+            // The recorded match plays fast up to its end, then the clock runs on.
+            var state = Resolve<IInstanceProvider>().Get<IBattleState>();
+            foreach (var team in new[] { Team.TeamA, Team.TeamB })
+            {
+                Assert.NotNull(state.HeroForTeam(team));
+                Assert.NotNull(state.CoreForTeam(team));
+                Assert.NotNull(state.GateForTeam(team, MapSide.ServerSide.Left));
+            }
+            var timer = Resolve<IInstanceProvider>().Get<IMatchTimer>();
+            var elapsed = timer.TimeElapsed;
+            Assert.True(RunRealtimeUntil(() => Time.timeScale == 1 && timer.TimeElapsed > elapsed + 1, 10), "the clock did not run");
+
+            Press(hud, "ExitFromSpectator");
+            Press(Shown<ConfirmController>(Popups), "Yes");
+            Assert.True(RunUntil(() => Hub != null && Idle(Menus), 20), "the front end did not come back");
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
     }
 
     /// <summary>A named player past the AI matches, at the medal count given to the console, presses the battle button.</summary>
