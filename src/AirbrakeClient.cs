@@ -382,7 +382,7 @@ public class AirbrakeClient : IErrorReporter
 				version = this.GetType().Assembly.GetName().Version.ToString();
 				url = "http://www.studio.example/";
 				rootDirectory = Application.dataPath;
-				user = new User(name, id);
+				user = new User(id, name);
 
 				// Example: first-frame function "Game.Player.Die(Int32 hp)" gives component "Game"
 				// and action "Player.Die(Int32". With no '.' present, component stays "unknown"

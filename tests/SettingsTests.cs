@@ -1,5 +1,7 @@
-// Settings, social account linking, support and FAQ, audio.
+// Settings, social account linking, support and FAQ, audio, the currency breakdown shown in Japan.
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -55,6 +57,24 @@ public class SettingsTests : FrontEndTest
             Assert.Equal("Renamed", Resolve<IGameSparksManager>().DisplayName);
             Assert.False(log.Has("Exception") || log.Has("RESTART"));
         }
+    }
+
+    [Fact]
+    public void APlayerInJapanSeesHisBalancesAsFreeCurrency()
+    {
+        BootToFrontEnd();
+        var file = Directory.GetFiles(Path.Combine(Root, "data", "StandInServer")).Single();
+        var player = JObject.Parse(File.ReadAllText(file));
+        player["country"] = "JP";
+        player["saveData"]["CurrencyManagerData"] = new JObject { { "HardCurrency", 12 }, { "SoftCurrency", 340 } };
+        File.WriteAllText(file, player.ToString());
+        Player.Reset();
+        BootNamed();
+
+        Press(OpenSettings(), "Currency");
+        var message = Message(Shown<InfoController>(Popups));
+        Assert.Contains("<sprite name=Gem> 12   <sprite name=Coin> 340", message);
+        Assert.Contains("<sprite name=Gem> 0   <sprite name=Coin> 0", message);
     }
 
     [Fact]

@@ -20,7 +20,8 @@
 //   StoreManager_SetPendingPackId stores packId, which StoreManager_GetPendingPackId gives back;
 //   TutorialStepManager_SetCurrentStep stores the step in the saved TutorialStepManagerData, which
 //   TutorialStepManager_CheatRestartTutorial removes;
-//   ServerTimeManager_GetServerTime gives this machine's UTC time in milliseconds since 1970.
+//   ServerTimeManager_GetServerTime gives this machine's UTC time in milliseconds since 1970;
+//   CurrencyManager_GetSplitClientData gives the saved CurrencyManagerData's balances as free, and nothing paid.
 // - The inbox, the contest and the league are the player's own copies of Inbox.json ({"<message type>": [message...]}),
 //   Contest.json and League.json in Assets/Resources/StandInServer/, made on first ask and kept with the player:
 //   InboxManager_GetMessages gives the asked type's messages from startIndex to endIndex, MarkViewedMessages marks
@@ -213,6 +214,13 @@ namespace GameSparks.Core
                     return new JObject { { "PendingPackId", (string)_player["pendingPackId"] ?? string.Empty } };
                 case "ServerTimeManager_GetServerTime":
                     return new JObject { { "ServerTime", (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds } };
+                case "CurrencyManager_GetSplitClientData":
+                    var balances = _player["saveData"]["CurrencyManagerData"] ?? new JObject();
+                    return new JObject
+                    {
+                        { "HardCurrencyFree", (int?)balances["HardCurrency"] ?? 0 }, { "SoftCurrencyFree", (int?)balances["SoftCurrency"] ?? 0 },
+                        { "HardCurrencyPaid", 0 }, { "SoftCurrencyPaid", 0 }
+                    };
                 case "InboxManager_GetMessages":
                     return new JObject { { "result", Range(Held("Inbox")[Convert.ToString(request["messageType"])], request) } };
                 case "InboxManager_MarkViewedMessages":
