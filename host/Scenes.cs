@@ -561,6 +561,11 @@ namespace Host
                         { "name": "Level", "components": [ { "type": "PlayerLevel" } ], "children": [ { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ] },
                         { "name": "Trophies", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerTrophies" } ] },
                         { "name": "MedalLevel", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerMedalLevel" } ] },
+                        { "name": "Gems", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerHardCurrency", "fields": { "_burstPrefab": { "resource": "Content/UI/CoinBurst" } } } ] },
+                        {
+                          "name": "XP", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerXP", "fields": { "_xpBurstPrefab": { "resource": "Content/UI/CoinBurst" }, "_fillImage": { "ref": "Hud/XP/Fill" } } } ],
+                          "children": [ { "name": "Fill", "components": [ { "type": "UnityEngine.UI.Image" } ] } ]
+                        },
                         { "name": "Gold", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerSoftCurrency", "fields": { "_coinBurstPrefab": { "resource": "Content/UI/CoinBurst" } } } ] }
                       ]
                     },

@@ -1,4 +1,4 @@
-// The front-end hub with its support badge, and the post-battle notices it shows on return.
+// The front-end hub with its support badge, and the post-battle notices it shows on return, and its HUD's gems and XP.
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -76,9 +76,12 @@ public class HubTests : FrontEndTest
         CloseChest(chest);
         Assert.Equal(2 * 40 + 15 - 20, currency.SoftCurrency.Value); // less the hero's upgrade
         Assert.Equal(2 * 2 + 5, currency.HardCurrency.Value);
+        Assert.True(RunUntil(() => Hud("Gems") == "9" && Hud("XP") == "0/100", 3), "the HUD shows " + Hud("Gems") + " gems, XP " + Hud("XP"));
         Assert.Equal(3, decks.GetOwnedCardCount("card_ded_deck1"));
         Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
+
+    static string Hud(string path) => GameObject.Find("Hud/" + path).GetComponent<TextMeshProUGUI>().text;
 
     /// <summary>A finger drawn across the middle of the screen from x0 to x1 over four frames.</summary>
     static void Swipe(float x0, float x1)

@@ -26,7 +26,7 @@ public class ProfileTests : FrontEndTest
     }
 
     [Fact]
-    public void XpLevelsThePlayerUpAndTheHudShowsLevelTrophiesAndGold()
+    public void XpLevelsThePlayerUpAndTheHudShowsLevelXpTrophiesAndGold()
     {
         BootNamed();
         var levels = Resolve<IPlayerLevelManager>();
@@ -40,6 +40,7 @@ public class ProfileTests : FrontEndTest
         Assert.Equal("2", Hud("Level/Text"));
         Shown<QuestCompletionPopupController>(Popups); // the level quest is done
         Assert.True(TapUntil(() => Idle(Popups), 5));
+        Assert.True(RunUntil(() => Hud("XP") == "30/200", 3), "the XP counter shows " + Hud("XP"));
 
         medals.MedalsCount = 120;
         Assert.Equal(1, medals.MedalsLevel);
