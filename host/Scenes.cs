@@ -421,7 +421,18 @@ namespace Host
                                 },
                                 { "name": "Name", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                                 { "name": "Timer", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
-                                { "name": "Ended", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                {
+                                  "name": "Ended", "active": false, "components": [ { "type": "TMPro.TextMeshProUGUI" } ],
+                                  "children": [
+                                    {
+                                      "name": "Claim",
+                                      "components": [
+                                        { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "Pages/Leaderboard/Contest", "type": "EventsPanel" }, "m_MethodName": "ClaimRewards" } ] } } },
+                                        { "type": "ButtonClickAudio_Confirm" }
+                                      ]
+                                    }
+                                  ]
+                                },
                                 { "name": "Info", "components": [ { "type": "UnityEngine.UI.Button" } ] },
                                 { "name": "Table", "components": [ { "type": "Tacticsoft.TableView" } ] }
                               ]

@@ -67,6 +67,7 @@ public class EventsPanel : MonoBehaviour, ITableViewDataSource, ILeaderboardPane
     [Inject] private IOnlineStatusManager OnlineStatusManager;
     [Inject] private IInstanceProvider InstanceProvider;
     [Inject] private ITimerManager TimerManager;
+    [Inject] private IInboxManager InboxManager;
 
     public Int32 GetNumberOfRowsForTableView(TableView tableView)
     {
@@ -139,6 +140,11 @@ public class EventsPanel : MonoBehaviour, ITableViewDataSource, ILeaderboardPane
 
         GameSparksManager.WhenReady()
             .Subscribe(_ => ContestManager.FindAvailableEvent())
+            .AddTo(_disposables);
+
+        // The claimed reward may be the shown contest's; asked again, the server gives the contest that follows.
+        InboxManager.ObserveMessageDeleted()
+            .Subscribe(_ => Refresh())
             .AddTo(_disposables);
 
         _showInfoButton.onClick.AsObservable()

@@ -1,6 +1,6 @@
 // The leaderboard page: inbox and news, contests, leagues, leaderboards and online status.
-// The stand-in server's data gives one info and one reward message, a running contest, a league costing 50 gems and
-// three ranked players (Assets/Resources/StandInServer).
+// The stand-in server's data gives one info and two reward messages, an ended contest whose reward is one of them, a
+// running contest, a league costing 50 gems and three ranked players (Assets/Resources/StandInServer).
 using System.Linq;
 using GameSparks.Core;
 using TMPro;
@@ -34,7 +34,7 @@ public class EventsTests : FrontEndTest
             Press(reward, "Claim");
             Press(reward, "Claim");
             Assert.Equal(gems + 100, Resolve<ICurrencyManager>().HardCurrency.Value);
-            Assert.True(RunUntil(() => !reward.gameObject.activeInHierarchy, 2), "the claimed message stayed");
+            Assert.True(RunUntil(() => Rows<EventMessageEntry>("Rewards/Table").All(r => r.Message.Id != "message_gift"), 2), "the claimed message stayed");
             Assert.All(SentAll("InboxManager_ObtainReward"), r => Assert.Equal("message_gift", r["messageId"]));
             Assert.True(RunUntil(() => inbox.NewMessagesCount == 0, 2), "the inbox still counts a new message");
             Assert.False(log.Has("Exception") || log.Has("RESTART"));
@@ -55,12 +55,23 @@ public class EventsTests : FrontEndTest
     }
 
     [Fact]
-    public void TheRunningContestIsJoinedAndItsDetailsShown()
+    public void TheEndedContestsRewardIsClaimedOnceAndTheRunningContestJoined()
     {
         BootNamed();
         using (var log = new LogCapture())
         {
             Tab("Leaderboard");
+            var gems = Resolve<ICurrencyManager>().HardCurrency.Value;
+            Assert.True(RunUntil(() => Page("Contest/Ended").gameObject.activeSelf, 2), "the ended contest is not shown");
+            Press(Page("Contest"), "Ended/Claim");
+            var claim = Shown<ContestClaimRewardsPopupController>(Menus);
+            Press(claim, "Contents/Claim");
+            Assert.False(Find<Button>(claim, "Contents/Claim").interactable); // a second tap does not claim again
+            Assert.True(RunUntil(() => Idle(Menus) && !Page("Contest/Ended").gameObject.activeSelf, 2), "the claimed contest stayed");
+            Assert.Equal(gems + 20, Resolve<ICurrencyManager>().HardCurrency.Value);
+            Assert.All(SentAll("InboxManager_ObtainReward"), r => Assert.Equal("contest_last_weekend", r["messageId"]));
+            Assert.DoesNotContain(Rows<EventMessageEntry>("Rewards/Table"), r => r.Message.Id == "contest_last_weekend");
+
             Assert.Equal("Weekend Contest", Text("News/Body/Contest/Title"));
             Assert.Equal("Weekend Contest", Text("Contest/Name"));
             Assert.False(Page("Contest/Cover").gameObject.activeSelf);

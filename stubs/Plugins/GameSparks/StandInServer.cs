@@ -27,7 +27,9 @@
 //   InboxManager_GetMessages gives the asked type's messages from startIndex to endIndex, MarkViewedMessages marks
 //   that type's messages read, UpdateInbox counts the unread ones of each type, ObtainReward removes the message;
 //   ContestManager_FindAvailableEvent and LeaguesManager_GetLeagueData give the copy, which
-//   ContestManager_StartParticipatingInEvent and LeaguesManager_StartParticipatingInLeague mark IsParticipating.
+//   ContestManager_StartParticipatingInEvent and LeaguesManager_StartParticipatingInLeague mark IsParticipating;
+//   while the inbox holds the reward under its id, FindAvailableEvent gives instead EndedContest.json, a contest the
+//   player took part in that has ended.
 //   ContestManager_GetContestLeaderboard and LeaguesManager_GetLeagueLeaderboard give the rows of Rankings.json from
 //   startIndex to endIndex; a page from past the end is null, which the game's lists take as the end.
 //   LeaderboardDataRequest and AroundMeLeaderboardRequest give Leaderboard.json's rows.
@@ -242,7 +244,9 @@ namespace GameSparks.Core
                     SavePlayer();
                     return new JObject { { "result", new JArray() } };
                 case "ContestManager_FindAvailableEvent":
-                    return new JObject { { "result", Held("Contest") } };
+                    var ended = Data("EndedContest");
+                    var unclaimed = (Held("Inbox")["0"] ?? new JArray()).Any(message => (string)message["Id"] == (string)ended["Id"]);
+                    return new JObject { { "result", unclaimed ? ended : Held("Contest") } };
                 case "LeaguesManager_GetLeagueData":
                     return new JObject { { "result", Held("League") } };
                 case "ContestManager_StartParticipatingInEvent":
