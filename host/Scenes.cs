@@ -421,7 +421,18 @@ namespace Host
                                 },
                                 { "name": "Name", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
                                 { "name": "Timer", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
-                                { "name": "Ended", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] },
+                                {
+                                  "name": "Ended", "active": false, "components": [ { "type": "TMPro.TextMeshProUGUI" } ],
+                                  "children": [
+                                    {
+                                      "name": "Claim",
+                                      "components": [
+                                        { "type": "UnityEngine.UI.Button", "fields": { "onClick": { "m_PersistentCalls": [ { "m_Target": { "ref": "Pages/Leaderboard/Contest", "type": "EventsPanel" }, "m_MethodName": "ClaimRewards" } ] } } },
+                                        { "type": "ButtonClickAudio_Confirm" }
+                                      ]
+                                    }
+                                  ]
+                                },
                                 { "name": "Info", "components": [ { "type": "UnityEngine.UI.Button" } ] },
                                 { "name": "Table", "components": [ { "type": "Tacticsoft.TableView" } ] }
                               ]
@@ -561,6 +572,11 @@ namespace Host
                         { "name": "Level", "components": [ { "type": "PlayerLevel" } ], "children": [ { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ] },
                         { "name": "Trophies", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerTrophies" } ] },
                         { "name": "MedalLevel", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerMedalLevel" } ] },
+                        { "name": "Gems", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerHardCurrency", "fields": { "_burstPrefab": { "resource": "Content/UI/CoinBurst" } } } ] },
+                        {
+                          "name": "XP", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerXP", "fields": { "_xpBurstPrefab": { "resource": "Content/UI/CoinBurst" }, "_fillImage": { "ref": "Hud/XP/Fill" } } } ],
+                          "children": [ { "name": "Fill", "components": [ { "type": "UnityEngine.UI.Image" } ] } ]
+                        },
                         { "name": "Gold", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "PlayerSoftCurrency", "fields": { "_coinBurstPrefab": { "resource": "Content/UI/CoinBurst" } } } ] }
                       ]
                     },

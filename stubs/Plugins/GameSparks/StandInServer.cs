@@ -25,13 +25,16 @@
 //   StoreManager_SetPendingPackId stores packId, which StoreManager_GetPendingPackId gives back;
 //   TutorialStepManager_SetCurrentStep stores the step in the saved TutorialStepManagerData, which
 //   TutorialStepManager_CheatRestartTutorial removes;
-//   ServerTimeManager_GetServerTime gives this machine's UTC time in milliseconds since 1970.
+//   ServerTimeManager_GetServerTime gives this machine's UTC time in milliseconds since 1970;
+//   CurrencyManager_GetSplitClientData gives the saved CurrencyManagerData's balances as free, and nothing paid.
 // - The inbox, the contest and the league are the player's own copies of Inbox.json ({"<message type>": [message...]}),
 //   Contest.json and League.json in Assets/Resources/StandInServer/, made on first ask and kept with the player:
 //   InboxManager_GetMessages gives the asked type's messages from startIndex to endIndex, MarkViewedMessages marks
 //   that type's messages read, UpdateInbox counts the unread ones of each type, ObtainReward removes the message;
 //   ContestManager_FindAvailableEvent and LeaguesManager_GetLeagueData give the copy, which
-//   ContestManager_StartParticipatingInEvent and LeaguesManager_StartParticipatingInLeague mark IsParticipating.
+//   ContestManager_StartParticipatingInEvent and LeaguesManager_StartParticipatingInLeague mark IsParticipating;
+//   while the inbox holds the reward under its id, FindAvailableEvent gives instead EndedContest.json, a contest the
+//   player took part in that has ended.
 //   ContestManager_GetContestLeaderboard and LeaguesManager_GetLeagueLeaderboard give the rows of Rankings.json from
 //   startIndex to endIndex; a page from past the end is null, which the game's lists take as the end.
 //   LeaderboardDataRequest and AroundMeLeaderboardRequest give Leaderboard.json's rows.
@@ -226,6 +229,13 @@ namespace GameSparks.Core
                     return new JObject { { "result", Data("PendingMatches")[(string)request["userId"]] } };
                 case "ServerTimeManager_GetServerTime":
                     return new JObject { { "ServerTime", (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds } };
+                case "CurrencyManager_GetSplitClientData":
+                    var balances = _player["saveData"]["CurrencyManagerData"] ?? new JObject();
+                    return new JObject
+                    {
+                        { "HardCurrencyFree", (int?)balances["HardCurrency"] ?? 0 }, { "SoftCurrencyFree", (int?)balances["SoftCurrency"] ?? 0 },
+                        { "HardCurrencyPaid", 0 }, { "SoftCurrencyPaid", 0 }
+                    };
                 case "InboxManager_GetMessages":
                     return new JObject { { "result", Range(Held("Inbox")[Convert.ToString(request["messageType"])], request) } };
                 case "InboxManager_MarkViewedMessages":
@@ -247,7 +257,9 @@ namespace GameSparks.Core
                     SavePlayer();
                     return new JObject { { "result", new JArray() } };
                 case "ContestManager_FindAvailableEvent":
-                    return new JObject { { "result", Held("Contest") } };
+                    var ended = Data("EndedContest");
+                    var unclaimed = (Held("Inbox")["0"] ?? new JArray()).Any(message => (string)message["Id"] == (string)ended["Id"]);
+                    return new JObject { { "result", unclaimed ? ended : Held("Contest") } };
                 case "LeaguesManager_GetLeagueData":
                     return new JObject { { "result", Held("League") } };
                 case "ContestManager_StartParticipatingInEvent":
