@@ -62,6 +62,36 @@ public class DeckTests : FrontEndTest
     }
 
     [Fact]
+    public void ACardUpgradedAfterAWinAndTheAxePlayInTheNextMatch()
+    {
+        BootNamed();
+        using var log = new LogCapture();
+        Press(WinBattle(), "Continue");
+        Assert.True(RunUntil(() => Hub != null && Idle(Menus), 30), "the front end did not come back");
+        Settle();
+        Tab("Decks");
+        Press(Card("card_ded_deck9"), "Info");
+        Press(Shown<CardInfoController>(Menus), "Upgrade");
+        Assert.Equal(2, Resolve<IDecksManager>().GetOwnedCardLevel("card_ded_deck9"));
+        Press(Shown<CardInfoController>(Menus), "Use");
+        Player.Tap(Shown<UseCardController>(Menus).transform.Find("Slot0").position);
+        Assert.True(RunUntil(() => Idle(Menus), 5), "the use-card menu did not close");
+        Press(Object.FindObjectOfType<DeckPanel>(), "SelectWeapon");
+        Press(Weapon(Shown<WeaponSelectController>(Menus), "card_ded_axe"), "Use");
+        Assert.True(RunUntil(() => Idle(Menus), 5), "the weapon menu did not close");
+
+        PressBattle();
+        var game = Resolve<IInstanceProvider>().Get<IBattleGameState>();
+        var hero = (Hero)Resolve<IInstanceProvider>().Get<IBattleState>().HeroForTeam(game.LocalTeam);
+        Assert.True(RunUntil(() => !Resolve<IInstanceProvider>().Get<IMatchTimer>().BlockCardUse, 6), "the countdown did not end");
+        ((Component)game).transform.Find("HUDCanvas/Abilities/Weapon").GetComponent<Draggable>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current));
+        Assert.Equal(CanUseCondition.NotCooledDown, hero.GetAbilityController().CanUseAbility("ability_ded_axe"));
+        SmartConsole.ExecuteLine("win");
+        Shown<BattleResultsController>(Menus);
+        Assert.False(log.Has("Exception") || log.Has("RESTART"), "the log has an error");
+    }
+
+    [Fact]
     public void TheHeroButtonPicksAnotherHeroWhoseDeckShows()
     {
         BootNamed();

@@ -105,6 +105,25 @@ public class StoreTests : FrontEndTest
     }
 
     [Fact]
+    public void AtSilverTheStoreChestCostsItsRankAndIsBoughtAndOpened()
+    {
+        BootNamed();
+        using var log = new LogCapture();
+        SmartConsole.ExecuteLine("cheat.levelupmedal");
+        Assert.Equal(1, Resolve<IMedalsManager>().MedalsLevel);
+        var currency = Resolve<ICurrencyManager>();
+        currency.CreditHardCurrency(20, CreditReason.AdReward);
+        Tab("CashShop");
+        Assert.Equal("20 <sprite name=Gem>", Find<TextMeshProUGUI>(StoreItem("Chest"), "Buy/Cost").text);
+        Press(StoreItem("Chest"), "Buy");
+        Press(Shown<ChestInfoController>(Menus), "Buttons/Buy");
+        CloseChest(Shown<ChestOpenController>(Menus));
+        Assert.Equal("chest_wood", Sent("StoreManager_BuyChest")["chestId"]);
+        Assert.Equal(0, currency.HardCurrency.Value);
+        Assert.False(log.Has("Exception") || log.Has("RESTART"));
+    }
+
+    [Fact]
     public void NoRewardedVideoIsEverReadySoATapGivesNoReward()
     {
         BootNamed();

@@ -14,7 +14,7 @@ public class TutorialTests : FrontEndTest
     static ITutorialStepManager Tutorial => Resolve<ITutorialStepManager>();
 
     [Fact]
-    public void NewAccountPicksItsFirstHeroAndTheTutorialMatchStarts()
+    public void NewAccountPicksItsFirstHeroAndPlaysTheTutorialMatchToItsResult()
     {
         RestartTutorial();
         using var log = new LogCapture();
@@ -36,7 +36,11 @@ public class TutorialTests : FrontEndTest
         var match = Resolve<CurrentMatchParameters>();
         Assert.True(match.SinglePlayer && match.IsTutorial);
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "BattleGameStateScene", 10), "the battle scene did not load");
-        Assert.False(log.Has("Exception:") || log.Has("RESTART"));
+        // Her side of the battle spawns and the match plays to its result.
+        Tap(Shown<TutorialMessagePopupController>(Popups));
+        SmartConsole.ExecuteLine("win");
+        Assert.True(RunUntil(() => Tutorial.CurrentStep == "step_frontEnd", 5), "the win did not end the tutorial match");
+        Assert.False(log.Has("Exception") || log.Has("RESTART"), "the log has an error");
     }
 
     [Fact]
