@@ -41,7 +41,7 @@ public class CashShopPanel : MonoBehaviour
                 // Rebuild the panel as needed
                 MedalsManager.ObserveMedalsCount()
                     .Subscribe(SetupAll)
-                    .AddTo(_setupDisposables);
+                    .AddTo(_disposables);
             }).AddTo(_disposables);
     }
 

@@ -105,7 +105,7 @@ public class StoreTests : FrontEndTest
     }
 
     [Fact]
-    public void AtSilverTheStoreChestCostsItsRankAndIsBoughtAndOpened()
+    public void TheStoreChestIsPricedByEachRankAndBoughtAndOpenedAtSilver()
     {
         BootNamed();
         using var log = new LogCapture();
@@ -120,6 +120,8 @@ public class StoreTests : FrontEndTest
         CloseChest(Shown<ChestOpenController>(Menus));
         Assert.Equal("chest_wood", Sent("StoreManager_BuyChest")["chestId"]);
         Assert.Equal(0, currency.HardCurrency.Value);
+        SmartConsole.ExecuteLine("cheat.levelupmedal");
+        Assert.Equal("30 <sprite name=Gem>", Find<TextMeshProUGUI>(StoreItem("Chest"), "Buy/Cost").text);
         Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
 
