@@ -7,7 +7,7 @@ using UniRx;
 using UnityEngine;
 using Zenject;
 
-public class EntityManager : IEntityManager_Internal
+public class EntityManager : IEntityManager_Internal, IDisposable
 {
     //NOTE: these fields are Zenject dependencies and should not be initialized here (timing does not allow it)
     [Inject] private IInstanceProvider InstanceProvider;
