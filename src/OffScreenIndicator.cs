@@ -107,6 +107,7 @@ public class OffscreenIndicator : MonoBehaviour
         }).AddTo(_disposables);
 
         OverlayPanel.AddOverlay(transform, (RectTransform)_instantiatedPrefab.transform).AddTo(_disposables);
+        EntityHealth.GetHealthChangedObservable().Subscribe(OnHealthChanged).AddTo(_disposables);
         
         // Starts hidden; damage reveals it.
         Hide();
