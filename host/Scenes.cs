@@ -699,7 +699,7 @@ namespace Host
                     {
                       "name": "Overlay",
                       "components": [
-                        { "type": "UnityEngine.RectTransform" }, { "type": "OverlayPanel", "fields": { "_viewableRect": { "ref": "Overlay" } } },
+                        { "type": "UnityEngine.RectTransform", "fields": { "sizeDelta": { "x": 1080, "y": 1920 } } }, { "type": "OverlayPanel", "fields": { "_viewableRect": { "ref": "Overlay" } } },
                         { "type": "Zenject.ZenjectBinding", "fields": { "_components": [ { "ref": "Overlay", "type": "OverlayPanel" } ], "_bindType": "AllInterfaces" } }
                       ]
                     },
@@ -787,6 +787,8 @@ namespace Host
                         },
                         { "name": "Clock", "components": [ { "type": "TMPro.TextMeshProUGUI" }, { "type": "MatchTimerUI" } ] },
                         { "name": "Energy", "components": [ { "type": "UnityEngine.UI.Image" }, { "type": "HeroEnergyMeter" } ] },
+                        { "name": "HeroRespawn", "components": [ { "type": "UnityEngine.RectTransform" }, { "type": "HeroRespawnUI" } ], "children": [ { "name": "Text", "components": [ { "type": "TMPro.TextMeshProUGUI" } ] } ] },
+                        { "name": "FollowHero", "components": [ { "type": "UnityEngine.UI.Image" }, { "type": "UnityEngine.UI.Button" }, { "type": "FollowHeroButton", "fields": { "_isOpponent": false } } ] },
                         {
                           "name": "LocalPanel",
                           "components": [
