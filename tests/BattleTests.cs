@@ -223,8 +223,13 @@ public class BattleTests : FrontEndTest
         RunUntil(() => false, 0.2f);
         var actor = hero.GetComponent<Actor>();
         Assert.True(actor.IsDead);
+        // While it is down, the HUD counts down to its revival (the first death waits 5 s).
+        var countdown = Game.transform.Find("HUDCanvas/HeroRespawn");
+        Assert.True(countdown.gameObject.activeSelf, "no respawn countdown");
+        Assert.Equal("Respawn in 0:04", Find<TMPro.TextMeshProUGUI>(countdown, "Text").text);
         Assert.True(RunUntil(() => !actor.IsDead, 7), "the hero did not revive");
         Assert.True((hero.transform.position - start).magnitude < 0.1f, "the hero revived away from its spawn");
+        Assert.True(RunUntil(() => !countdown.gameObject.activeSelf, 0.1f), "the countdown stayed");
     }
 
     [Fact]
@@ -344,6 +349,52 @@ public class BattleTests : FrontEndTest
         gate.ApplyDamage(100);
         Assert.True(RunUntil(() => received != null, 1), "no batch carried the change");
         Assert.Equal(gate.EntityHealth.CurrentHealth, received.Health);
+    }
+
+    [Fact]
+    public void TheSecondMatchOfASessionHoldsOneOfEachEntityAndSendsEachWaveOnce()
+    {
+        StartAiMatch();
+        SmartConsole.ExecuteLine("lose");
+        LeaveResults();
+        using var log = new LogCapture();
+        PressBattle();
+
+        // A hero, a world actor and two gates and a core, each with its turret, a team; the capture point.
+        int Count<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().Length;
+        Assert.Equal(new[] { 2, 2, 6, 6, 1 }, new[] { Count<Hero>(), Count<WorldActor>(), Count<Structure>(), Count<Turret>(), Count<CapturePointController>() });
+        // The first wave: a creep down each lane of each team.
+        Assert.True(RunUntil(() => Timer.TimeElapsed > 29.5f, 35));
+        var before = UnityEngine.Object.FindObjectsOfType<Creep>();
+        Assert.True(RunUntil(() => Timer.TimeElapsed > 30.5f, 2));
+        Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<Creep>().Except(before).Count());
+        Assert.False(log.Has("Exception") || log.Has("RESTART"), "the log has an error");
+    }
+
+    [Fact]
+    public void AnOwnGateHitWhileTheCameraIsAwayShowsItsMarker()
+    {
+        StartAiMatch();
+        var gates = new[] { MapSide.ServerSide.Left, MapSide.ServerSide.Right }.Select(side => (Actor)State.GateForTeam(Game.LocalTeam, side)).ToArray();
+        var markers = Game.transform.Find("Overlay").GetComponentsInChildren<OffscreenIndicatorOverlay>(true);
+        Func<Actor, Transform> markerOf = gate => markers.Single(m => m.Owner.gameObject == gate.gameObject).transform;
+        Func<Actor> hitOne = () =>
+        {
+            var health = gates.Select(gate => gate.EntityHealth.CurrentHealth).ToArray();
+            Actor hit = null;
+            Assert.True(RunUntil(() => (hit = gates.Where((gate, i) => gate.EntityHealth.CurrentHealth < health[i]).FirstOrDefault()) != null, 60), "no gate was hit");
+            Wait(0.1f);
+            return hit;
+        };
+        Assert.All(gates, gate => Assert.False(markerOf(gate).gameObject.activeSelf));
+
+        // The AI's hero goes at the player's gates. One hit in view has no marker at the screen's edge; once the hero has
+        // walked up to the enemy's side, and the camera with it, the next hit shows one.
+        Assert.False(markerOf(hitOne()).Find("Marker").gameObject.activeInHierarchy, "a gate in view has a marker");
+        Player.Tap(Camera.main.WorldToScreenPoint(LocalHero.transform.position + new Vector3(0, 0, 30)));
+        Assert.True(RunUntil(() => LocalHero.transform.position.z > 9, 10), "the hero did not go");
+        Wait(2);
+        Assert.True(markerOf(hitOne()).Find("Marker").gameObject.activeInHierarchy, "the marker did not show");
     }
 
     /// <summary>Boots to the front end as a named player, presses the battle button and waits for the match clock.</summary>
