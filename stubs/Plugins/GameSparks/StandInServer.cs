@@ -46,16 +46,10 @@ namespace GameSparks.Core
 {
     static class StandInServer
     {
-        const string kEmptyChest = "{'hardCurrency':0,'softCurrency':0,'cards':{}}";
-
         static readonly Dictionary<string, string> kEventReplies = new Dictionary<string, string>
         {
             { "AccountStatusManager_CheckBanned", "{'banned':false}" },
             { "VersionManager_UpdateManifestShortCode", "{'shortCode':'DataFileManagerManifest.json'}" },
-            { "BattleMatchManager_GetBattleRewards", "{'heroXp':0,'medals':0,'chestTokens':0,'softCurrency':0,'hardCurrency':0,'lockedChest':null,'questRewards':{}}" },
-            { "ChestTokensManager_OpenChest", "{'UnlockTime':0,'OpenChest':" + kEmptyChest + "}" },
-            { "StoreManager_BuyChest", kEmptyChest },
-            { "LockedChestManager_OpenNow", kEmptyChest },
             { "LockedChestManager_StartUnlocking", "{'ChestUnlockTime':0}" },
             { "LeaguesManager_IsPlayerInLeague", "{'isInLeague':false}" },
             { "LeaguesManager_GetDetailsData", "{'result':[]}" },
