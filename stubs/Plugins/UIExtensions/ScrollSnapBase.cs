@@ -2,10 +2,8 @@
 // project's additions (Enabled, Settled, the target page on the start event, SelectionChangeAsObservable). The pages
 // are ChildObjects, or else the children of the ScrollRect's content. Nothing animates, so a page change is immediate
 // and the snap is settled except during GoToScreen, which raises the start and go-to events, sets CurrentPage, turns on
-// the Pagination child toggle of that page (and off the others), then raises the end event. A drag raises the start
-// event with no target page; one that ends FastSwipeThreshold pixels or more across from where it began goes to the
-// next (leftwards) or previous page, as the fast swipe does, and a shorter one ends on the current page. Enabled holds
-// what is set.
+// the Pagination child toggle of that page (and off the others), then raises the end event. The drag handlers do
+// nothing: no drag reaches them here. Enabled holds what is set.
 using System;
 using UniRx;
 using UnityEngine.Events;
@@ -25,14 +23,12 @@ namespace UnityEngine.UI.Extensions
         public int StartingScreen;
         public GameObject[] ChildObjects;
         public GameObject Pagination;
-        public int FastSwipeThreshold = 100;
         public SelectionChangeStartEvent OnSelectionChangeStartEvent = new SelectionChangeStartEvent();
         public SelectionPageEvent OnGoToScreenEvent = new SelectionPageEvent();
         public SelectionPageEvent OnSelectionChangeEndEvent = new SelectionPageEvent();
 
         public int CurrentPage { get; private set; }
 
-        Vector2 _dragStart;
         bool _changing;
 
         public bool Enabled { get; set; }
@@ -101,8 +97,6 @@ namespace UnityEngine.UI.Extensions
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
-            _dragStart = eventData.position;
-            OnSelectionChangeStartEvent.Invoke(null);
         }
 
         public virtual void OnDrag(PointerEventData eventData)
@@ -111,19 +105,6 @@ namespace UnityEngine.UI.Extensions
 
         public virtual void OnEndDrag(PointerEventData eventData)
         {
-            var distance = eventData.position.x - _dragStart.x;
-            if (distance <= -FastSwipeThreshold && CurrentPage < ChildObjects.Length - 1)
-            {
-                NextScreen();
-            }
-            else if (distance >= FastSwipeThreshold && CurrentPage > 0)
-            {
-                PreviousScreen();
-            }
-            else
-            {
-                OnSelectionChangeEndEvent.Invoke(CurrentPage);
-            }
         }
     }
 
