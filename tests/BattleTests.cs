@@ -471,9 +471,14 @@ public class BattleTests : FrontEndTest
         PressBattle();
         using (var log = new LogCapture())
         {
-            // Its emote comes a second (of the wall clock) after the match's fifth second; the match it wins brings another.
+            // Its emote comes a second, of the match and of the wall clock, after the match's fifth second, two times in five:
+            // the dice are set for it (this seed's first eleven draws of a tenth are all under 2: "Wow!", its third emote).
             Assert.True(RunUntil(() => Timer.TimeElapsed > 5.5f, 10));
-            RunRealtimeUntil(() => false, 1.5f);
+            System.Threading.Thread.Sleep(1000);
+            UnityEngine.Random.InitState(3588062);
+            var emote = Find<Transform>(Game, "HUDCanvas/OpponentPanel/EmoteText");
+            Assert.True(RunUntil(() => emote.gameObject.activeSelf, 2), "the full AI did not open with an emote");
+            Assert.Equal("Wow!", emote.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
             // The player keeps its hero aside, off the lanes, and the AI's hero and creeps break a gate and the core.
             var aside = LocalHero.transform.position + new Vector3(-15, 0, 15);
             Assert.True(TouchEachSecondUntil(() => aside, () => Menus.CurrentMenu?.GetComponent<BattleResultsController>() != null, 180), "no results");
