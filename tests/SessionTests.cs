@@ -41,7 +41,11 @@ public class SessionTests : PlayerLoopTest
     string SignInWithAiMatchCount2()
     {
         Boot();
+        // What an earlier install left on the device, its saved server among it: with no saved server the first run
+        // restarts for the server change, and when the version file is read before the sign-in's reply comes (as a warm
+        // run can), the restart drops that reply and the sign-in after it no longer finds a new player.
         PlayerPrefs.SetInt("AiMatchCount", 2);
+        PlayerPrefs.SetString("server", "GAMESPARKS_SERVER_DEVELOP");
         Assert.True(RunUntil(() => GS.Authenticated && Resolve<IAuthentication>().UserId != null, 30), "no sign-in");
         return Resolve<IAuthentication>().UserId;
     }
