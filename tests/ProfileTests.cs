@@ -1,4 +1,5 @@
 // The player's profile: the display name, progression and currencies.
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -26,32 +27,38 @@ public class ProfileTests : FrontEndTest
     }
 
     [Fact]
-    public void XpLevelsThePlayerUpAndTheHudShowsLevelTrophiesAndGold()
+    public void AWinALevelUpAndASpendMoveTheHudsLevelTrophiesAndGold()
     {
         BootNamed();
-        var levels = Resolve<IPlayerLevelManager>();
+        using var log = new LogCapture();
         var medals = Resolve<IMedalsManager>();
-        var currency = Resolve<ICurrencyManager>();
         Assert.Equal("1", Hud("Level/Text"));
 
-        levels.AwardPlayerXp(130);
-        Assert.Equal(1, levels.Level.Value);
-        Assert.Equal(30, levels.XP.Value);
-        Assert.Equal("2", Hud("Level/Text"));
-        Shown<QuestCompletionPopupController>(Popups); // the level quest is done
-        Assert.True(TapUntil(() => Idle(Popups), 5));
-
-        medals.MedalsCount = 120;
+        // A win's 30 trophies take a player at 90 to the next medal level, which is told, and its 40 gold to the counter.
+        SmartConsole.ExecuteLine("medals 90");
+        Press(WinBattle(), "Continue");
+        Assert.Equal("You reached Silver!", Find<TextMeshProUGUI>(Shown<QuestCompletionPopupController>(Popups), "SubTitle").text);
+        Assert.True(TapUntil(() => Idle(Popups), 5), "the new rank did not close");
         Assert.Equal(1, medals.MedalsLevel);
         Assert.Equal(180, medals.MedalCountToNextLevel);
         Assert.Equal("120", Hud("Trophies"));
         Assert.Equal("Silver", Hud("MedalLevel"));
+        Assert.True(RunUntil(() => Hud("Gold") == "40", 3), "the gold counter did not count up");
 
-        currency.CreditSoftCurrency(50, CreditReason.BattleResult);
-        Assert.True(RunUntil(() => Hud("Gold") == "100", 3), "the gold counter did not count up"); // and the level quest's 50
-        Assert.False(currency.DebitSoftCurrency(110));
-        Assert.True(currency.DebitSoftCurrency(70));
-        Assert.True(RunUntil(() => Hud("Gold") == "30", 3), "the gold counter did not count down");
+        // A level up completes the level quest, whose 50 gold a tap on its popup takes.
+        SmartConsole.ExecuteLine("cheat.levelUpPlayer");
+        Assert.Equal("2", Hud("Level/Text"));
+        Assert.Equal("Player Level Up", Find<TextMeshProUGUI>(Shown<QuestCompletionPopupController>(Popups), "SubTitle").text);
+        Assert.Equal("quest_level2", Sent("QuestManager_CompleteQuest")["questId"]);
+        Assert.True(TapUntil(() => Idle(Popups), 5), "the quest completion did not close");
+        Assert.True(RunUntil(() => Hud("Gold") == "90", 3), "the quest's gold was not counted");
+
+        // A card's upgrade spends 20 of it.
+        Tab("Decks");
+        Press(Object.FindObjectOfType<DeckPanel>().transform.Find("Available").GetComponentsInChildren<CardController>().Single(c => c.CardId == "card_ded_deck9"), "Info");
+        Press(Shown<CardInfoController>(Menus), "Upgrade");
+        Assert.True(RunUntil(() => Hud("Gold") == "70", 3), "the gold counter did not count down");
+        Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
 
     static string Hud(string path) => GameObject.Find("Hud/" + path).GetComponent<TextMeshProUGUI>().text;

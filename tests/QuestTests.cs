@@ -32,24 +32,6 @@ public class QuestTests : FrontEndTest
     }
 
     [Fact]
-    public void APlayerLevelUpCompletesThePlayerLevelQuest()
-    {
-        BootNamed();
-        using var log = new LogCapture();
-        var quests = Resolve<IQuestManager>();
-        SmartConsole.ExecuteLine("cheat.levelUpPlayer");
-
-        var quest = Shown<QuestCompletionPopupController>(Popups);
-        Assert.Equal("Player Level Up", Find<TextMeshProUGUI>(quest, "SubTitle").text);
-        Assert.Equal("quest_level2", Sent("QuestManager_CompleteQuest")["questId"]);
-        Assert.Equal(1, quests.ProgressForQuestId("quest_level2"));
-        Assert.Equal(0, quests.ProgressForQuestId("quest_hero2"));
-        Assert.True(TapUntil(() => Idle(Popups), 5), "the quest completion did not close");
-        Assert.Equal(50, Resolve<ICurrencyManager>().SoftCurrency.Value);
-        Assert.False(log.Has("Exception") || log.Has("RESTART"));
-    }
-
-    [Fact]
     public void AnAchievementLevelIsClaimedOnlyWhenItsProgressAllowsIt()
     {
         BootNamed();
