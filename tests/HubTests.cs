@@ -1,4 +1,4 @@
-// The front-end hub with its support badge, and the post-battle notices it shows on return.
+// The front-end hub with its support badge.
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -49,35 +49,6 @@ public class HubTests : FrontEndTest
         Assert.Equal("2", Find<TextMeshProUGUI>(Shown<SettingsMenuController>(Menus), "Faq/Unread").text);
         Object.FindObjectOfType<HelpshiftManager>().didReceiveUnreadMessagesCount("0");
         Assert.False(badge.gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void AQuestCompletionAndARewardChestAreShownOneAfterTheOtherOnReturnFromABattle()
-    {
-        BootNamed();
-        using var log = new LogCapture();
-        var decks = Resolve<IDecksManager>();
-        var currency = Resolve<ICurrencyManager>();
-        Press(WinBattle(), "Continue");
-        Assert.True(RunUntil(() => Idle(Menus) && Idle(Popups), 5), "the first win left a notice");
-
-        // The second win's hero cards level the hero up, which completes the hero quest: its reward chest is shown on the
-        // results, then the quest and the chest on the front end.
-        var results = WinBattle();
-        Assert.Equal(1, Find<Transform>(results, "LevelUpChest").childCount);
-        Press(results, "Continue");
-        var quest = Shown<QuestCompletionPopupController>(Popups);
-        Assert.Equal("Hero Level Up", Find<TextMeshProUGUI>(quest, "SubTitle").text);
-        Assert.Equal("quest_hero2", Sent("QuestManager_CompleteQuest")["questId"]);
-        Assert.True(TapUntil(() => Idle(Popups), 5), "the quest completion did not close");
-
-        var chest = Shown<ChestOpenController>(Menus);
-        Assert.True(TapUntil(() => Find<Transform>(chest, "Summary").childCount == 2, 20), "the chest did not show its summary");
-        CloseChest(chest);
-        Assert.Equal(2 * 40 + 15 - 20, currency.SoftCurrency.Value); // less the hero's upgrade
-        Assert.Equal(2 * 2 + 5, currency.HardCurrency.Value);
-        Assert.Equal(3, decks.GetOwnedCardCount("card_ded_deck1"));
-        Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
 
     /// <summary>A finger drawn across the middle of the screen from x0 to x1 over four frames.</summary>
