@@ -47,7 +47,8 @@ public class DeckTests : FrontEndTest
         Player.Tap(Vector2.zero);
         Assert.True(RunUntil(() => Idle(Popups) && Idle(Menus), 5));
 
-        currency.CreditSoftCurrency(25, CreditReason.QuestReward);
+        ClaimGift();
+        Tab("Decks");
         Press(Card("card_ded_deck9"), "Info");
         var info = Shown<CardInfoController>(Menus);
         Assert.Equal("20 <sprite name=Coin>", Find<TextMeshProUGUI>(info, "Upgrade/Cost").text);
@@ -55,7 +56,7 @@ public class DeckTests : FrontEndTest
         var compared = stat.text;
         Press(info, "Upgrade");
         Assert.Equal(2, decks.GetOwnedCardLevel("card_ded_deck9"));
-        Assert.Equal(5, currency.SoftCurrency.Value);
+        Assert.Equal(200 - 20, currency.SoftCurrency.Value);
         Assert.Equal("card_ded_deck9", Sent("DecksManager_UpgradeCard")["cardId"]);
         Assert.False(Find<Transform>(info, "Upgrade").gameObject.activeSelf);
         Assert.NotEqual(compared, stat.text); // the next level's comparison gives way to the new level's stats

@@ -89,6 +89,17 @@ public abstract class FrontEndTest : PlayerLoopTest
 
     protected static string Message(InfoController info) => Find<TMPro.TextMeshProUGUI>(info, "Message").text;
 
+    /// <summary>Claims the inbox's gift, 100 gems and 200 gold, by a tap on its row in the Leaderboard page's rewards, and
+    /// waits for the server's answer.</summary>
+    protected static void ClaimGift()
+    {
+        Tab("Leaderboard");
+        EventMessageEntry gift = null;
+        Assert.True(RunUntil(() => (gift = GameObject.Find("Pages/Leaderboard/Rewards/Table").GetComponentInChildren<EventMessageEntry>()) != null, 2), "no gift");
+        Press(gift, "Claim");
+        Settle();
+    }
+
     /// <summary>Presses the battle button and waits for the match's clock.</summary>
     protected static void PressBattle()
     {

@@ -41,6 +41,7 @@ public class StoreTests : FrontEndTest
 
         // The next win levels the hero up, and the hero quest's gems pay for the next chest at once.
         WinAChest();
+        Assert.Equal("Hero Level Up", Find<TextMeshProUGUI>(Shown<QuestCompletionPopupController>(Popups), "SubTitle").text);
         Assert.True(TapUntil(() => Idle(Popups), 5));
         CloseChest(Shown<ChestOpenController>(Menus));
         Press(TapChest(0), "Buttons/UnlockNow");
@@ -87,20 +88,21 @@ public class StoreTests : FrontEndTest
         Player.Tap(Vector2.zero);
         Assert.True(RunUntil(() => Idle(Popups) && Idle(Menus), 5));
 
-        currency.CreditHardCurrency(20, CreditReason.AdReward);
+        ClaimGift();
+        Tab("CashShop");
         Press(StoreItem("Gold"), "Buy");
         Press(Shown<GoldInfoController>(Menus), "Buy");
         Assert.True(RunUntil(() => Sent("StoreManager_BuySC") != null, 5));
         Assert.Equal("sc_pack_small", Sent("StoreManager_BuySC")["packId"]);
-        Assert.Equal(100, currency.SoftCurrency.Value);
+        Assert.Equal(200 + 100, currency.SoftCurrency.Value);
         Assert.True(RunUntil(() => Idle(Menus), 5));
 
         Press(StoreItem("Chest"), "Buy");
         Press(Shown<ChestInfoController>(Menus), "Buttons/Buy");
         CloseChest(Shown<ChestOpenController>(Menus));
         Assert.Equal("chest_wood", Sent("StoreManager_BuyChest")["chestId"]);
-        Assert.Equal(100 + 15, currency.SoftCurrency.Value);
-        Assert.Equal(0, currency.HardCurrency.Value);
+        Assert.Equal(200 + 100 + 15, currency.SoftCurrency.Value);
+        Assert.Equal(100 - 10 - 10, currency.HardCurrency.Value);
         Assert.False(log.Has("Exception") || log.Has("RESTART"));
     }
 
