@@ -157,7 +157,9 @@ public class BattleTests : FrontEndTest
         LeaveResults();
         Assert.Equal(3, PlayerPrefs.GetInt("AiMatchCount"));
 
-        // Past the AI matches the button searches for a player; none is found, so a new player gets the AI.
+        // Past the AI matches the button searches for a player; none is found, so a player at medal level 3 (600 trophies)
+        // or below gets the AI.
+        SmartConsole.ExecuteLine("medals 600");
         using var log = new LogCapture();
         Hub.BattleButton.onClick.Invoke();
         Assert.Equal("Searching for an opponent...", Find<TMPro.TextMeshProUGUI>(ShownIntro(), "Searching").text);

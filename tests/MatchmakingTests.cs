@@ -22,14 +22,6 @@ public class MatchmakingTests : FrontEndTest
     }
 
     [Fact]
-    public void NotFoundAtALowMedalLevelFallsBackToAnAiMatch()
-    {
-        SearchPvp("medals 600");
-        Assert.True(RunUntil(() => Resolve<CurrentMatchParameters>().SinglePlayer, 15), "no AI match after the search");
-        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "BattleGameStateScene", 10), "the battle scene did not load");
-    }
-
-    [Fact]
     public void CancelWaitsForTheSearchToEndAndReturnsToTheFrontEnd()
     {
         Press(SearchPvp("medals 1000"), "Cancel");
