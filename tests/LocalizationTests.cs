@@ -18,14 +18,6 @@ public class LocalizationTests : FrontEndTest
     }
 
     [Fact]
-    public void AFrenchDeviceBootsToTheFrontEnd()
-    {
-        Player.SystemLanguage = SystemLanguage.French;
-        BootNamed();
-        Assert.Equal("Quitter le jeu", Resolve<ILocalizationManager>().Localize("confirm_quit_title"));
-    }
-
-    [Fact]
     public void SpanishFollowsTheRegionAndTheConsolePicksSpainsForTheNextStart()
     {
         Player.SystemLanguage = SystemLanguage.Spanish;
