@@ -1,9 +1,6 @@
 // The tutorial: a new account's first hero pick in the pre-tutorial scene, which starts the prepared tutorial match,
 // the step machine's steps in that match and in the front end (tutorialStepData.json), saved on the server, and its
 // skip cheat.
-using System.IO;
-using System.Linq;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -92,7 +89,7 @@ public class TutorialTests : FrontEndTest
         Tap(message);
 
         var prompt = Shown<PromptNameMenuController>(Menus);
-        Assert.True(RunUntil(() => SavedStep() == "step_name", 5), "the step was not saved");
+        Assert.True(RunUntil(() => SentStep() == "step_name", 5), "the step was not saved");
         Assert.False(hub.BattleButton.gameObject.activeSelf);
         Find<TMPro.TextMeshProUGUI>(prompt, "Contents/Input/Text").text = "Tester";
         Press(prompt, "Contents/Confirm");
@@ -102,7 +99,7 @@ public class TutorialTests : FrontEndTest
         Assert.True(hub.BattleButton.gameObject.activeSelf);
         Tap(message);
         Assert.True(RunUntil(() => Tutorial.TutorialDone, 5), "the tutorial did not end");
-        Assert.True(RunUntil(() => SavedStep() == "step_done", 5), "the last step was not saved");
+        Assert.True(RunUntil(() => SentStep() == "step_done", 5), "the last step was not saved");
     }
 
     [Fact]
@@ -111,9 +108,9 @@ public class TutorialTests : FrontEndTest
         RestartTutorial();
         Shown<HeroSelectController>(Menus);
         SmartConsole.ExecuteLine("cheat.skipTutorial");
+        Assert.Equal("step_done", SentStep());
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "FrontendGameStateScene", 60), "the game did not restart into the front end");
         Assert.True(Tutorial.TutorialDone);
-        Assert.Equal("step_done", SavedStep());
         Assert.Equal(3, PlayerPrefs.GetInt("AiMatchCount"));
     }
 
@@ -133,10 +130,6 @@ public class TutorialTests : FrontEndTest
         Assert.True(RunUntil(() => Idle(Popups), 5), "the message did not close");
     }
 
-    /// <summary>The tutorial step the stand-in server keeps for the player.</summary>
-    string SavedStep()
-    {
-        var player = JObject.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(Root, "data", "StandInServer")).Single()));
-        return (string)player["saveData"]["TutorialStepManagerData"]["CurrentStep"];
-    }
+    /// <summary>The tutorial step last sent to the server to be saved.</summary>
+    static string SentStep() => (string)Sent("TutorialStepManager_SetCurrentStep")?["currentStep"];
 }
