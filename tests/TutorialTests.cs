@@ -89,7 +89,7 @@ public class TutorialTests : FrontEndTest
         Tap(message);
 
         var prompt = Shown<PromptNameMenuController>(Menus);
-        Assert.True(RunUntil(() => SentStep() == "step_name", 5), "the step was not saved");
+        Assert.True(RunUntil(() => SentStep() == "step_name", 5), "the step was not sent");
         Assert.False(hub.BattleButton.gameObject.activeSelf);
         Find<TMPro.TextMeshProUGUI>(prompt, "Contents/Input/Text").text = "Tester";
         Press(prompt, "Contents/Confirm");
@@ -99,7 +99,7 @@ public class TutorialTests : FrontEndTest
         Assert.True(hub.BattleButton.gameObject.activeSelf);
         Tap(message);
         Assert.True(RunUntil(() => Tutorial.TutorialDone, 5), "the tutorial did not end");
-        Assert.True(RunUntil(() => SentStep() == "step_done", 5), "the last step was not saved");
+        Assert.True(RunUntil(() => SentStep() == "step_done", 5), "the last step was not sent");
     }
 
     [Fact]
