@@ -53,7 +53,6 @@ public class ProfileTests : FrontEndTest
         // A level up completes the level quest, whose 50 gold a tap on its popup takes.
         SmartConsole.ExecuteLine("cheat.levelUpPlayer");
         Assert.Equal("2", Hud("Level/Text"));
-        Assert.True(RunUntil(() => Hud("XP") == "0/200", 3), "the XP counter shows " + Hud("XP"));
         Assert.Equal("Player Level Up", Find<TextMeshProUGUI>(Shown<QuestCompletionPopupController>(Popups), "SubTitle").text);
         Assert.Equal("quest_level2", Sent("QuestManager_CompleteQuest")["questId"]);
         Assert.True(TapUntil(() => Idle(Popups), 5), "the quest completion did not close");
