@@ -188,7 +188,8 @@ namespace GameSparks.Core
                 }
                 if (eventKey == "OnlineStatusManager_GetUsersOnlineStatus")
                 {
-                    foreach (var status in fixedReply["result"].Where(status => Data("PendingMatches")[(string)status["Id"]] != null))
+                    var pendingMatches = Data("PendingMatches");
+                    foreach (var status in fixedReply["result"].Where(status => pendingMatches[(string)status["Id"]] != null))
                     {
                         status["OnlineStatus"] = "InBattle";
                     }
