@@ -499,7 +499,7 @@ public class AIHero : MonoBehaviour
 			// With no target, keeps walking to any pending move goal before stopping.
 			if((Mover.MovePosition != null || Mover.MoveTarget.IsAlive()))
 			{
-				bool closeEnoughToRetreat = Agent.CloseEnoughToPointToStop((Vector3)Mover.MovePosition);
+				bool closeEnoughToRetreat = Mover.MovePosition != null && Agent.CloseEnoughToPointToStop((Vector3)Mover.MovePosition);
 				if(!closeEnoughToRetreat)
 				{
 					SetState(State.Move);
