@@ -97,7 +97,7 @@ public class AbilityButton : MonoBehaviour
                 if(_icon != null)
                 {
                     // _abilityData is null when the slot has no ability.
-                    if (_abilityData.abilityType == AbilityType.Weapon || _abilityData.raycast)
+                    if (_abilityData != null && (_abilityData.abilityType == AbilityType.Weapon || _abilityData.raycast))
                     {
                         _icon.enabled = false;
                         if (_draggable != null)
@@ -111,7 +111,7 @@ public class AbilityButton : MonoBehaviour
             {
                 if(_icon != null)
                 {
-                    if (_abilityData.abilityType == AbilityType.Weapon || _abilityData.raycast)
+                    if (_abilityData != null && (_abilityData.abilityType == AbilityType.Weapon || _abilityData.raycast))
                     {
                         _icon.enabled = true;
                         if (_draggable != null)
@@ -334,7 +334,7 @@ public class AbilityButton : MonoBehaviour
                 return;
             }
             _abilityData = FortressDataCache.GetTable<AbilityDataTable>().GetValue(AbilityId);
-            if (((BattleGameState)BattleGameState).CameraToggle.Activated)
+            if (((BattleGameState)BattleGameState).CameraToggle.IsAlive() && ((BattleGameState)BattleGameState).CameraToggle.Activated)
             {
                 if (_icon != null)
                 {
