@@ -588,12 +588,13 @@ public class AbilityController : MonoBehaviour, IAbilityController
         }
         _activeInstantAbilities.Clear();
 
-        // _instantDisposables is disposed but not recreated, so later subscriptions added to it
-        // are disposed immediately until Initialize runs again.
+        // _instantDisposables is disposed and replaced with a fresh container, so later instant
+        // casts can still register their completion.
         if (_instantDisposables != null)
         {
             _instantDisposables.Dispose();
         }
+        _instantDisposables = new CompositeDisposable();
 
         _queuedAbilities.Clear();
 
