@@ -107,9 +107,8 @@ public class AbilityEffectAtHotspot : MonoBehaviour {
                 }
                 else
                 {
-                    // An all-zero quaternion is not a unit rotation; it is used here only as the
-                    // fallback when the target is not alive.
-                    return new Quaternion(0,0,0,0);
+                    // The identity rotation is used as the fallback when the target is not alive.
+                    return Quaternion.identity;
                 }
             }
         }
