@@ -113,11 +113,11 @@ public class AbilityInstantEffect : MonoBehaviour, IAbilityEffect, IEntityTransf
 
         if (AbilityData.targetingType == TargetingType.RandomHotspot)
         {
-            return HotspotLocator.GetRandomHotspotRotation(CasterUnit, AbilityData.abilityId) ?? new Quaternion(0,0,0,0);
+            return HotspotLocator.GetRandomHotspotRotation(CasterUnit, AbilityData.abilityId) ?? Quaternion.identity;
         }
         else if (AbilityData.casterHotspot == Hotspot.Core)
         {
-            return HotspotLocator.GetHotspotRotation(BattleState.CoreForTeam(Team), Hotspot.Core, new Quaternion(0, 0, 0, 0));
+            return HotspotLocator.GetHotspotRotation(BattleState.CoreForTeam(Team), Hotspot.Core, Quaternion.identity);
         }
         else
         {
@@ -143,7 +143,7 @@ public class AbilityInstantEffect : MonoBehaviour, IAbilityEffect, IEntityTransf
                 }
             }
 
-            return HotspotLocator.GetHotspotRotation(CasterUnit, AbilityData.casterHotspot, new Quaternion(0, 0, 0, 0));
+            return HotspotLocator.GetHotspotRotation(CasterUnit, AbilityData.casterHotspot, Quaternion.identity);
         }
     }
 
@@ -163,10 +163,10 @@ public class AbilityInstantEffect : MonoBehaviour, IAbilityEffect, IEntityTransf
     {
         if (AbilityData.targetingType == TargetingType.RandomHotspot)
         {
-            return HotspotLocator.GetRandomHotspotRotation(TargetUnit, AbilityData.abilityId) ?? new Quaternion(0, 0, 0, 0);
+            return HotspotLocator.GetRandomHotspotRotation(TargetUnit, AbilityData.abilityId) ?? Quaternion.identity;
         }
 
-        return HotspotLocator.GetHotspotRotation(TargetUnit, AbilityData.targetHotspot, new Quaternion(0, 0, 0, 0));
+        return HotspotLocator.GetHotspotRotation(TargetUnit, AbilityData.targetHotspot, Quaternion.identity);
     }
 
     public Team Team { get { return _parameters.Team; } }
@@ -208,13 +208,14 @@ public class AbilityInstantEffect : MonoBehaviour, IAbilityEffect, IEntityTransf
 
             if (CasterUnit != null)
             {
-                // Despawn of the caster disposes everything, which stops following, the timer and
-                // completion, so Complete never runs afterwards.
+                // Despawn of the caster disposes everything, which stops following and the timer,
+                // and then completes the effect.
                 CasterUnit.GetDespawnObservable().Subscribe(_ =>
                 {
                     if (_disposables != null)
                     {
                         _disposables.Dispose();
+                        Complete();
                     }
                 }).AddTo(_disposables);
             }
@@ -231,6 +232,7 @@ public class AbilityInstantEffect : MonoBehaviour, IAbilityEffect, IEntityTransf
                     if (_disposables != null)
                     {
                         _disposables.Dispose();
+                        Complete();
                     }
                 }).AddTo(_disposables);
             }
@@ -261,6 +263,7 @@ public class AbilityInstantEffect : MonoBehaviour, IAbilityEffect, IEntityTransf
                     if (_disposables != null)
                     {
                         _disposables.Dispose();
+                        Complete();
                     }
                 }).AddTo(_disposables);
             }
@@ -275,6 +278,7 @@ public class AbilityInstantEffect : MonoBehaviour, IAbilityEffect, IEntityTransf
                     if (_disposables != null)
                     {
                         _disposables.Dispose();
+                        Complete();
                     }
                 }).AddTo(_disposables);
             }
