@@ -137,15 +137,15 @@ public class AbilityMotionEffect : MonoBehaviour, IAbilityEffect, IEntityTransfo
 			if (TargetUnit != null)
 			{
 				// If the target despawns, every subscription of this effect is dropped, including
-				// the duration timer, so Completed may not fire from the timer.
-				TargetUnit.GetDespawnObservable().Subscribe(_ => { if (_disposables != null) _disposables.Dispose(); })
+				// the duration timer, and the effect completes.
+				TargetUnit.GetDespawnObservable().Subscribe(_ => { if (_disposables != null) { _disposables.Dispose(); Completed(); } })
 					.AddTo(_disposables);
 			}
 
 			CasterUnit = EntityManager.FindEntity<IGameUnit>(_parameters.CasterId);
 			if (CasterUnit != null)
 			{
-				CasterUnit.GetDespawnObservable().Subscribe(_ => { if (_disposables != null) _disposables.Dispose(); })
+				CasterUnit.GetDespawnObservable().Subscribe(_ => { if (_disposables != null) { _disposables.Dispose(); Completed(); } })
 					.AddTo(_disposables);
 			}
 
@@ -159,14 +159,14 @@ public class AbilityMotionEffect : MonoBehaviour, IAbilityEffect, IEntityTransfo
 			TargetUnit = EntityManager.FindEntity<IGameUnit>(_parameters.TargetId);
 			if (TargetUnit != null)
 			{
-				TargetUnit.GetDespawnObservable().Subscribe(_ => { if (_disposables != null) _disposables.Dispose(); })
+				TargetUnit.GetDespawnObservable().Subscribe(_ => { if (_disposables != null) { _disposables.Dispose(); Completed(); } })
 					.AddTo(_disposables);
 			}
 
 			CasterUnit = EntityManager.FindEntity<IGameUnit>(_parameters.CasterId);
 			if (CasterUnit != null)
 			{
-				CasterUnit.GetDespawnObservable().Subscribe(_ => { if (_disposables != null) _disposables.Dispose(); })
+				CasterUnit.GetDespawnObservable().Subscribe(_ => { if (_disposables != null) { _disposables.Dispose(); Completed(); } })
 					.AddTo(_disposables);
 			}
 
@@ -231,8 +231,8 @@ public class AbilityMotionEffect : MonoBehaviour, IAbilityEffect, IEntityTransfo
         // knockback is cancelled instead of removed.
         return Observable.FromEvent(e => OnCompleted += e,
             e => OnCompleted -= e)
-            .DoOnCancel(CancelledByAbilityController)
-            .Take(1);
+            .Take(1)
+            .DoOnCancel(CancelledByAbilityController);
     }
 
     private void OnUpdate()
