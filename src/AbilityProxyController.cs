@@ -206,7 +206,7 @@ public class AbilityProxyController : MonoBehaviour, IAbilityProxyController
 
     public void ActivateEmote(string abilityId, bool opponent = false)
     {
-        _controllers.ForEach(controller => controller.ActivateEmote(abilityId));
+        _controllers.ForEach(controller => controller.ActivateEmote(abilityId, opponent));
     }
 
     public void Interrupt()
