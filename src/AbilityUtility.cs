@@ -839,9 +839,9 @@ public class AbilityUtility : IAbilityUtility
                         var scd = StatusConditionUtils.GetStatusConditionData(DataTableManager, statusConditionId);
                         //Can add other things like Leap
                         var lifesteal = scd.statusConditionTypes.TryGetValue(StatusConditionType.LifestealMultiplier);
-                        if(!lifesteal.IsNull())
+                        if(!lifesteal.IsNull() && unit.UnitType.HasValue)
                         {
-                            var lifestealMultiplier = lifesteal.amount[TargetUnit.UnitType];
+                            var lifestealMultiplier = lifesteal.amount[unit.UnitType.Value];
                             lifestealAmount += damage * lifestealMultiplier;
                         }
                     }
@@ -1321,12 +1321,12 @@ public class AbilityUtility : IAbilityUtility
             for(int step = 0; step < 10; ++step)
             {
                 //Keep the position on the navigable area so spawned units are not bypassed
-                testPosition = GetSpawnMapShift(testPosition, _localTeam);
+                testPosition = GetSpawnMapShift(testPosition, team);
                 var collisions = QuadCollisionManager.OverlapCircle(testPosition, increment);
                 if (!collisions
                 	.Where(collider => !ignoreSpawnBlock || collider.transform.GetComponent<Circle>() == null
                 		|| collider.transform.GetComponent<Circle>().Radius < 5f)
-                    .Any(collider => IsColliderBlocked(collider, _localTeam, spawningUnitType)))
+                    .Any(collider => IsColliderBlocked(collider, team, spawningUnitType)))
                 {
                     return testPosition;
                 }
@@ -1747,7 +1747,7 @@ public class AbilityUtility : IAbilityUtility
         }
 
         //Prioritize by short distance
-        Vector2? point = null;
+        Vector3? point = null;
         // Units are ranked by distance from the first live shape, then the caster, then the
         // target. With none of these, the first units found are taken in list order.
         Component firstValidComponent = null;
@@ -1763,8 +1763,7 @@ public class AbilityUtility : IAbilityUtility
         }
         if(firstValidComponent.IsAlive())
         {
-            // This converts Vector3 to Vector2, which keeps x and y and drops z. Positions get the
-            // same conversion in the ranking below.
+            // The full position is kept, and the ranking below compares full positions.
             point = firstValidComponent.transform.position;
         }
         else if(CasterUnit.IsAlive())
