@@ -43,7 +43,8 @@ public class AdRewardButton : MonoBehaviour
         AdManager.LoadRewardAdVideo(_rewardTag)
             .DoOnSubscribe(MakeButtonUnavailable)
             .Subscribe(
-                _ => MakeButtonAvailable()
+                _ => MakeButtonAvailable(),
+                ex => DebugLog(ex)
             )
             .AddTo(_updateDisposables);
     }
@@ -68,7 +69,7 @@ public class AdRewardButton : MonoBehaviour
                 AdManager.ShowRewardVideo(_rewardTag)
                     .DoOnSubscribe(MakeButtonUnavailable)
                     .DoOnCompleted(UpdateButton)
-                    .Subscribe(RewardValidated)
+                    .Subscribe(RewardValidated, ex => { DebugLog(ex); UpdateButton(); })
                     .AddTo(_availableDisposables);
             }
         ).AddTo(_availableDisposables);
