@@ -101,7 +101,8 @@ public class AnimatedMeshController : MonoBehaviour
             
         if ( gameObject.GetComponent<UnityEngine.UI.Image>() != null)
         {
-            mat = gameObject.GetComponent<UnityEngine.UI.Image>().material;
+            mat = new Material( gameObject.GetComponent<UnityEngine.UI.Image>().material );
+            gameObject.GetComponent<UnityEngine.UI.Image>().material = mat;
             return;
         }
             
