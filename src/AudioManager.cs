@@ -291,7 +291,7 @@ public class AudioManager : IAudioManager, IDisposable
 		{
 			// One-shots return to the pool after the clip length; a pitch change makes actual
 			// playback shorter or longer than this.
-			_rentedAudioSources[guidId].disposable = Observable.Delay(Observable.ReturnUnit(), TimeSpan.FromSeconds(clip.length)).Subscribe(delegate()
+			_rentedAudioSources[guidId].disposable = Observable.Delay(Observable.ReturnUnit(), TimeSpan.FromSeconds((clip != null) ? clip.length : 0f)).Subscribe(delegate()
 			{
 				StopPlaying(audioSource, guidId);
 			});
@@ -324,7 +324,7 @@ public class AudioManager : IAudioManager, IDisposable
 				IBattleGameState state = InstanceProvider.Get<IBattleGameState>();
 				IBattleState battleState = InstanceProvider.Get<IBattleState>();
 				float num = 1f;
-				if (state != null && battleState != null)
+				if (state != null && battleState != null && soundOrigin.IsAlive())
 				{
 					IHero hero = battleState.HeroForTeam(state.LocalTeam);
 					float value = (soundOrigin.transform.position - hero.GetPosition()).WithY(0f).MagApprox_XZ();
@@ -347,7 +347,7 @@ public class AudioManager : IAudioManager, IDisposable
 	private void StopPlaying(AudioSource audioSource, Guid audioSourceGuid)
 	{
 		// Guards against a second stop for the same id and against a destroyed source.
-		if (!(audioSourceGuid == Guid.Empty) && !audioSource.IsNull())
+		if (!(audioSourceGuid == Guid.Empty) && !audioSource.IsNull() && _rentedAudioSources.ContainsKey(audioSourceGuid))
 		{
 			audioSource.loop = false;
 			audioSource.Stop();
@@ -361,7 +361,7 @@ public class AudioManager : IAudioManager, IDisposable
 
 	private AudioClip GetOneClip(AudioBlock audioBlock)
 	{
-		// Blocks with no clips give null, and playback then reads clip.length.
+		// Blocks with no clips give null, and playback then treats the clip length as zero.
 		if (audioBlock.Clips.IsNull() || audioBlock.Clips.Length == 0)
 		{
 			return null;
