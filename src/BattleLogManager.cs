@@ -98,6 +98,10 @@ public class BattleLogManager : IBattleLogManager, IDisposable
         {
             StartApplyingReceivedPackets();
             _isReadingServerLogStarted = true;
+            if (_serversLog.IsEmpty())
+            {
+                return;
+            }
         }
 
 		var isFindSyncParameter = false;
