@@ -65,8 +65,8 @@ public class BattleMatchCoordinator : IBattleMatchCoordinator, IDisposable
 	public IObservable<BattleFindStatus> FindMatch(BattleMatchParameters battleMatchParameters)
 	{
 		// A second search is rejected while one is active, unless the new request is
-		// single-player. Dereferences the parameters, so a null argument throws here.
-		if (_findObserver.IsAlive() && !battleMatchParameters.SinglePlayer)
+		// single-player. Null parameters count as not single-player.
+		if (_findObserver.IsAlive() && (battleMatchParameters == null || !battleMatchParameters.SinglePlayer))
 		{
 			return Observable.Throw<BattleFindStatus>(new Exception("Cannot find a match while a find is in progress."));
 		}
@@ -116,7 +116,7 @@ public class BattleMatchCoordinator : IBattleMatchCoordinator, IDisposable
 			{
 				onFindComplete(new BattleFindData
 				{
-					Status = battleMatchParameters.IsPlayerInLeague ? BattleFindStatus.Started : BattleFindStatus.MatchPlayed
+					Status = (battleMatchParameters != null && battleMatchParameters.IsPlayerInLeague) ? BattleFindStatus.Started : BattleFindStatus.MatchPlayed
 				});
 			}).AddTo(disposables);
 		});
@@ -131,7 +131,7 @@ public class BattleMatchCoordinator : IBattleMatchCoordinator, IDisposable
 			return disposables;
 		}
 
-		BattleMatchFinder.InitBattleType(battleMatchParameters.IsPlayerInLeague ? BattleType.League : BattleType.Regular);
+		BattleMatchFinder.InitBattleType((battleMatchParameters != null && battleMatchParameters.IsPlayerInLeague) ? BattleType.League : BattleType.Regular);
 
 		BattleMatchFinder.FindMatch().DoOnError(onFindError).Subscribe(delegate(BattleFindData battleFindData)
 			{
