@@ -205,11 +205,12 @@ public class BattleMatchNetworking : INetworking, IBattleMatchRewards, IBattleMa
 				return compositeDisposable;
 			}
 
-			IDisposable retryConnectDisposable = Observable.Timer(TimeSpan.FromSeconds(15d), TimeSpan.FromSeconds(15d)).Subscribe(_ => {
+			IDisposable retryConnectDisposable = Observable.Timer(TimeSpan.FromSeconds(15d)).Subscribe(_ => {
 				Debug.LogError("Failed to receive 'OnReady' from the RTSession!");
 				Leave();
 				safeObserver.OnError(new Exception("Failed to receive 'OnReady' from the RTSession!"));
 			});
+			compositeDisposable.Add(retryConnectDisposable);
 
 			UniqueIdentifier.ClearBattleIds();
 			UniqueIdentifier.Mode = IdStorageMode.BeforeBattle;
