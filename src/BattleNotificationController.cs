@@ -97,9 +97,9 @@ public class BattleNotificationController : MonoBehaviour
               .TakeUntil(UpdateManager.WhenAsObservable(() => total < 0))
               .DoOnCompleted(() =>
               {
-                // Once any countdown has completed, PlayAudio stays silent for the rest of this
-                // component's life; no shown code turns audio back on.
-                _audioEnabled = false;
+                // Audio stays enabled once a countdown has completed, so the closing notice and
+                // later notices play with sound.
+                _audioEnabled = true;
                 // Lets intro and final countdowns chain their closing notice without holding the
                 // timer subscription.
                 _onCountComplete.SafeEvaluate();
