@@ -326,8 +326,7 @@ public partial class BattleResultsController : MonoBehaviour, IMenuControllerPar
                 {
                     // Arms a 15 second timer once the rewards are about to be fetched. If it
                     // fires, a reconnect popup is shown and the client restarts one second later.
-                    // Only OnDestroy disposes it; nothing in this chain cancels it after the
-                    // rewards arrive.
+                    // It is disposed once the rewards arrive, or in OnDestroy.
                     if (_timeoutDisposable != null)
                     {
                         _timeoutDisposable.Dispose();
@@ -347,6 +346,14 @@ public partial class BattleResultsController : MonoBehaviour, IMenuControllerPar
                 }),
             ShowEarnedGates(),
             UpdateBattleRewards(),
+            Observable.Just(delegate 
+                {
+                    if (_timeoutDisposable != null)
+                    {
+                        _timeoutDisposable.Dispose();
+                        _timeoutDisposable = null;
+                    }
+                }),
 
 
             // Show the rewards one by one
