@@ -383,6 +383,9 @@ public class BattleState : IBattleState, System.IDisposable
         var enemyTeam = TeamUtility.GetOtherTeam(localTeam);
         var gate = GateForTeam(enemyTeam, targetSide);
 
+        // A despawned gate leaves its slot empty and no longer blocks the view.
+        if (gate == null) return false;
+
         // A target sitting on the gate itself is the gate, so it is not counted as behind it.
         if ((gate.GetPosition() - targetPosition).sqrMagnitude < 0.00001f)
         {
@@ -679,15 +682,15 @@ public class BattleState : IBattleState, System.IDisposable
 
         if (team == Team.TeamA)
         {
-            // The `as` cast gives null when the Transform is not an ITransform, leaving that focus
-            // null.
-            LeftGateFocusA = leftGateSpawnTransform as ITransform;
-            RightGateFocusA = rightGateSpawnTransform as ITransform;
+            // The focus is read from the ITransform component on each gate spawn node, leaving
+            // that focus null when the node has none.
+            LeftGateFocusA = leftGateSpawnTransform.GetComponent<ITransform>();
+            RightGateFocusA = rightGateSpawnTransform.GetComponent<ITransform>();
         }
         else
         {
-            LeftGateFocusB = leftGateSpawnTransform as ITransform;
-            RightGateFocusB = rightGateSpawnTransform as ITransform;
+            LeftGateFocusB = leftGateSpawnTransform.GetComponent<ITransform>();
+            RightGateFocusB = rightGateSpawnTransform.GetComponent<ITransform>();
         }
 
         return UniRx.Observable.Merge(
