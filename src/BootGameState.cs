@@ -117,8 +117,8 @@ public class BootGameState : MonoBehaviour
     /// </summary>
     public IEnumerator Start()
     {
-        // The permission controller is only initialized when no gate server manager was injected.
-        if (GateServerManager.IsNull())
+        // The permission controller is only initialized when a gate server manager was injected.
+        if (!GateServerManager.IsNull())
         {            
             _permissionController.Initialize();
         }
