@@ -31,9 +31,9 @@ public class ButtonClickEffect : MonoBehaviour , IPointerUpHandler , IPointerDow
 	
 	private void Ease(bool down)
 	{
-		// Only an override above 1 is used; the default of -1 or any value up to 1 falls back to
+		// Only a positive override is used; the default of -1 or any value up to 0 falls back to
 		// 0.945.
-		float pressedScale = _overridePressedScale > 1 ? _overridePressedScale : _globalPressedScale;
+		float pressedScale = _overridePressedScale > 0 ? _overridePressedScale : _globalPressedScale;
 		float start = down ? 1 : pressedScale;
 		float end = down ? pressedScale : 1;
 		
