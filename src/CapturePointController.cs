@@ -269,6 +269,7 @@ public class CapturePointController : MonoBehaviour
         	.AddTo(_disposables);
 
 		_progress = 0;
+		_barFill = null;
 
 		// Reading .material makes a per-instance copy of the material, so both copies are
 		// destroyed on despawn.
@@ -493,13 +494,15 @@ public class CapturePointController : MonoBehaviour
 		// Maps -12..12 to a texture offset of -0.5..0.5. For example, 6 gives 0.25.
 		float offsetX = ((float)newValue / 12f) / 2f;
         // The material only swaps when the sign changes. At 0 the previous fill material stays.
-        if (newValue > 0 && barModel.material != blueFill)
+        if (newValue > 0 && _barFill != blueFill)
         {
             barModel.material = blueFill;
+            _barFill = blueFill;
         }
-        else if (newValue < 0 && barModel.material != orangeFill)
+        else if (newValue < 0 && _barFill != orangeFill)
         {
             barModel.material = orangeFill;
+            _barFill = orangeFill;
         }
 
         barModel.material.SetTextureOffset("_MainTex", new Vector2(offsetX, 0f));
@@ -824,9 +827,9 @@ public class CapturePointController : MonoBehaviour
 				ReductionBuffOn_TeamB.Value = true;
 			}
 		}
-		// Entering the capturable state clears every buff flag, which ends whatever buff was still
-		// active.
-		if (newState == CaptureType.NeutralCapturable)
+		// Entering the neutral or capturable state clears every buff flag, which ends whatever buff
+		// was still active.
+		if (newState == CaptureType.Neutral || newState == CaptureType.NeutralCapturable)
 		{
 			SpeedBuffOn_TeamA.Value = false;
 			SpeedBuffOn_TeamB.Value = false;
@@ -1072,4 +1075,6 @@ public class CapturePointController : MonoBehaviour
 	private CompositeDisposable _disposables = null;
 
     private IDisposable _cacheDisposable = null;
+
+	private Material _barFill = null;
 }
