@@ -393,11 +393,10 @@ public class ChestController : MonoBehaviour
                                       }
 
                                       _chestSpawn.SetLocalY(finalYPosition);
-                                      transform.Send("show_summary_instant");
 
 								  }),
 								 
-								  Observable.Just(() => transform.Send("show_summary")));
+								  Observable.ReturnUnit());
 		};
 
 		var delay = Functional.Lambda((float seconds) => Observable.ReturnUnit().Delay(TimeSpan.FromSeconds((double)seconds)));
