@@ -9,6 +9,7 @@ public class Circle : MonoBehaviour, IShape {
     private Vector3 	_scale_cached;
     private Vector2 	_offset_cached;
     private Vector2		_precaculatedOffset_cached;
+    private Vector2		_centerOffset_cached;
     [SerializeField]
     private float		_radius = 5;
 
@@ -50,18 +51,20 @@ public class Circle : MonoBehaviour, IShape {
 
     public Vector3 Center {
         get {
-            if (!ShouldUpdateCache) {
+            var offset = Offset;
+            if (!ShouldUpdateCache && _centerOffset_cached == offset) {
                 return _center_cached;
             }
             var currentPosition = transform.position;
             var currentRotation = transform.rotation;
             _position_cached = currentPosition;
             _rotation_cached = currentRotation;
+            _centerOffset_cached = offset;
             // Only the yaw of the rotation turns the offset, so pitch and roll never move the
             // center off the transform's horizontal plane.
             _center_cached = currentPosition
                 + Quaternion.AngleAxis(currentRotation.eulerAngles.y, Vector3.up)
-                    * Offset.ToVector3XZ();
+                    * offset.ToVector3XZ();
             return _center_cached;
         }
     }
