@@ -46,9 +46,10 @@ int[] tris;
 CircleMeshGenerator.DrawWireCircle(new Vector3(0,0.1f,0),Vector3.up,Radius,Width,PointCount,out verts,out tris);
 MeshFilter.sharedMesh.Clear();
 MeshFilter.sharedMesh.vertices=verts;
-// UVs assume the vertex count divides by four, giving v 0 to the inner half and v 1 to the outer
-// half; an odd point count leaves the UV array shorter than the vertices.
-MeshFilter.sharedMesh.uv=IEnumerableExtensions.Repeat(new[]{new Vector2(0,0),new Vector2(1,0)},verts.Length/4).Concat(IEnumerableExtensions.Repeat(new[]{new Vector2(0,1),new Vector2(1,1)},verts.Length/4)).ToArray();
+// UVs give v 0 to the inner half and v 1 to the outer half, alternating u along each ring, with
+// one UV per vertex.
+int half=verts.Length/2;
+MeshFilter.sharedMesh.uv=verts.Select((v,i)=>new Vector2(i%half%2,i<half?0:1)).ToArray();
 MeshFilter.sharedMesh.triangles=tris;}
 static void DrawWireCircle(Vector3 position,Vector3 normal,float radius,float wireWidth,uint pointCount,out Vector3[] verts,out int[] tris){
 // Builds a tangent perpendicular to the normal; when the normal is parallel to up the first cross
