@@ -46,9 +46,9 @@ public class ClothVisibilityHelper : MonoBehaviour, IValidate
 
     void NearbyPlayerStatusChanged(bool nearby)
     {
-        // Disabling this component also stops Update, so Location is no longer refreshed while no
-        // player is near.
-        enabled = nearby;
+        // This component stays enabled so Update keeps refreshing Location while no player is
+        // near.
+        enabled = true;
 
         if (cloth == null)
             return;
