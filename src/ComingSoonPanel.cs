@@ -74,7 +74,10 @@ public class ComingSoonPanel : MonoBehaviour, ICardController
 			// The grayscale material is applied to the icon only when the text exists, so a panel
 			// with no text keeps the icon in colour.
 			_cardText.text = "?";
-			_cardIcon.material = _grayScale;
+			if (_cardIcon.IsAlive())
+			{
+				_cardIcon.material = _grayScale;
+			}
 		}
 	}
 }
