@@ -45,6 +45,8 @@ public class ConfirmController : MonoBehaviour, IMenuControllerParameters, IMenu
 
   readonly CompositeDisposable _disposables = new CompositeDisposable();
 
+  bool _isClosing;
+
   #region [Menu]
   public object MenuParams { get; set; }
 
@@ -141,6 +143,12 @@ public class ConfirmController : MonoBehaviour, IMenuControllerParameters, IMenu
 
   public void Close()
   {
+    if (_isClosing)
+    {
+      return;
+    }
+    _isClosing = true;
+
     AudioManager.PlaySFX(kAudioBlockPath);
 
     if (_contents.IsAlive())
