@@ -187,12 +187,13 @@ public class ContestEntryPanel : MonoBehaviour, IContestPanelController {
 
     private void AssignText(TextMeshProUGUI text, string locKey) {
         if(text.IsNull()) return;
-        // An empty key hides the whole text object instead of showing an empty string; it is not
-        // re-activated when a key is later assigned.
+        // An empty key hides the whole text object instead of showing an empty string; a later
+        // non-empty key shows it again.
         if (string.IsNullOrEmpty(locKey)) {
             text.gameObject.SetActive(false);
             return;
         }
+        text.gameObject.SetActive(true);
         text.text = Localize(locKey);
     }
 
