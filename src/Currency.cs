@@ -79,10 +79,10 @@ public class Currency : ICloneable
 
     public object Clone()
     {
-        // ToList copies the list, but the CurrencyPair objects are shared with the original, so
-        // changing an amount on the clone also changes the source.
+        // Each CurrencyPair is copied, so changing an amount on the clone leaves the source as it
+        // is.
         return new Currency() {
-            _Currencies = _Currencies.ToList()
+            _Currencies = _Currencies.Select(pair => new CurrencyPair(pair.CurrencyId, pair.Amount)).ToList()
         };
     }
 
