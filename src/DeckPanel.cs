@@ -395,10 +395,13 @@ public class DeckPanel : MonoBehaviour {
         UpdateNotFoundCards();
         UpdateComingSoonCards();
 
-        // Turning the panel off and on again fires OnDisable/OnEnable on this object and its
-        // children after the lists are rebuilt.
-        gameObject.SetActive(false);
-        gameObject.SetActive(true);
+        // When the panel is active, turning it off and on again fires OnDisable/OnEnable on this
+        // object and its children after the lists are rebuilt.
+        if (gameObject.activeSelf)
+        {
+            gameObject.SetActive(false);
+            gameObject.SetActive(true);
+        }
     }
 
     private void UpdateAvailableCards()
