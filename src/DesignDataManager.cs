@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Diagnostics;
+using System.Globalization;
 
 public class DesignDataManager : IDesignDataManager
 {
@@ -99,7 +100,7 @@ public class DesignDataManager : IDesignDataManager
         // An int goes through float first, so "2.0" is accepted. The cast truncates toward zero,
         // so "2.7" gives 2.
         if( t == typeof(int) )
-            return (T)(object)(int)(float)Convert.ChangeType( o, typeof(float) );
+            return (T)(object)(int)(float)Convert.ChangeType( o, typeof(float), CultureInfo.InvariantCulture );
 
         var str = o as string;
         if( str != null )
@@ -108,7 +109,7 @@ public class DesignDataManager : IDesignDataManager
             {
                 // Parses a comma-separated list, so "1.5,2,3" gives [1.5, 2, 3]. Any item that
                 // fails to parse throws FormatException.
-                var floats = str.Split(',').Select(float.Parse).ToArray();
+                var floats = str.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
 
                 return (T)(object)floats;
             }
@@ -167,7 +168,7 @@ public class DesignDataManager : IDesignDataManager
 
         // Any other type, such as float, bool or string, goes through Convert.ChangeType, which
         // throws when conversion fails.
-        return (T) Convert.ChangeType( o, typeof(T) );
+        return (T) Convert.ChangeType( o, typeof(T), CultureInfo.InvariantCulture );
     }
 
     void OnDestroy()
