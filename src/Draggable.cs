@@ -50,7 +50,7 @@ public class Draggable : MonoBehaviour,  IPointerClickHandler, IBeginDragHandler
     /// </summary>
     public void StartFollowing()
     {
-        if (Blocked)
+        if (Blocked || IsFollowing)
         {
             return;
         }
@@ -75,10 +75,14 @@ public class Draggable : MonoBehaviour,  IPointerClickHandler, IBeginDragHandler
     private int PreBeginDragSiblingIndex { get; set; }
 
     /// <summary>
-    /// Stops per-frame following when disabled; the cursor stays hidden and IsFollowing stays set.
+    /// Cancels following when disabled and stops per-frame following.
     /// </summary>
     private void OnDisable()
     {
+        if (IsFollowing)
+        {
+            CancelFollowing();
+        }
         UpdateManager.Unsubscribe(FollowMouse);
     }
 
