@@ -323,7 +323,7 @@ public class EffectRangeIndicator : MonoBehaviour, IEffectRangeIndicator
 
     void OnLateUpdate()
     {
-        if (LocalHero == null)
+        if (!gameObject.activeSelf || LocalHero == null)
         {
             return;
         }
@@ -336,6 +336,11 @@ public class EffectRangeIndicator : MonoBehaviour, IEffectRangeIndicator
         {
             // Cursor-following mode projects the cursor onto the y=0 ground plane and then pulls
             // it out of blocked areas.
+            if (!_cursor.IsAlive())
+            {
+                return;
+            }
+
             var worldPosition = ScreenToWorldPosition(_cursor.transform.position);
 
             if (worldPosition.HasValue)
