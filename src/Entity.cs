@@ -253,8 +253,14 @@ public sealed class Entity : MonoBehaviour, IEntity
 				casterMover.Stop();
 				casterMover.AllowMovement = false;
 
-				// Movement is given back when the caster dies or when the effect duration runs
-				// out, whichever comes first.
+				Disposable.Create(() =>
+				{
+					if (casterMover.IsAlive())
+						casterMover.AllowMovement = true;
+				}).AddTo(_disposables);
+
+				// Movement is given back when the caster dies, when the effect duration runs
+				// out or when this effect is despawned, whichever comes first.
 				casterMover.gameObject.GetComponent<IGameUnit>().GetOnDiedObservable().Subscribe(_ =>
 				{
 					casterMover.AllowMovement = true;
