@@ -20,12 +20,12 @@ public class EquippedCardsPanel : MonoBehaviour {
 		// Each panel makes its own decks manager from the factory rather than sharing an injected
 		// one.
 		DecksManager = decksManagersFactory.Create();
-		// Merge completes only when all three sources complete; the card source stops after the
-		// first instance, not after every card.
+		// Merge completes only when all three sources complete; the card source stops once every
+		// card has an instance.
 		Observable.Merge(new IObservable<Unit>[] {
 			FortressDataCache.WhenReady(),
 			DecksManager.WhenReady(),
-			_deckCards.Select(card => card.Instantiated.AsUnitObservable()).Merge().Take(1)
+			_deckCards.Select(card => card.Instantiated.Where(instance => instance != null).Take(1).AsUnitObservable()).Merge()
 		}).DoOnCompleted(() => {
 			for (int cardIndex = 0; cardIndex < DecksManager.DeckCardCount; ++cardIndex) {
 				// Copy so each subscription keeps its own slot index instead of the shared loop
