@@ -22,6 +22,8 @@ public class EventPanelController : MonoBehaviour, IEventPanelController
 
     private string _eventId;
     private CompositeDisposable _disposables;
+    private Vector2 _eventButtonBasePosition;
+    private bool _eventButtonBasePositionSaved;
 
     [Inject] IFortressDataCache FortressDataCache;
     [Inject] IFrontEndGameState FrontEndGameState;
@@ -141,10 +143,16 @@ public class EventPanelController : MonoBehaviour, IEventPanelController
         }
 
         var buttonRect = _eventButton.GetRectTransform();
+        if (!_eventButtonBasePositionSaved)
+        {
+            _eventButtonBasePosition = buttonRect.anchoredPosition;
+            _eventButtonBasePositionSaved = true;
+        }
+        buttonRect.anchoredPosition = _eventButtonBasePosition;
 
         var eventData = FortressDataCache.GetTable<EventDataTable>().GetValue(EventId);
-        // The offset is added to the current position on every call. Calling this twice on the
-        // same card moves the button twice.
+        // The offset is added to the button's original position, so repeated calls on the
+        // same card place the button in the same spot.
         if (eventData.layoutType == EventLayoutType.HeaderBottom)
         {
             buttonRect.anchoredPosition += _eventButtonOffsetForBottomLayout;
