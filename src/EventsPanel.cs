@@ -208,6 +208,10 @@ public class EventsPanel : MonoBehaviour, ITableViewDataSource, ILeaderboardPane
                         _coverClock.fillAmount = remainProportion;
                     });
         }
+        else
+        {
+            _cover.SetActive(false);
+        }
 
         _showInfoButton.gameObject.SetActive(true);
 
@@ -215,7 +219,8 @@ public class EventsPanel : MonoBehaviour, ITableViewDataSource, ILeaderboardPane
         _currentData = data;
         // Clear only resets when rows exist, so on first load the row count stays 0 and the first
         // page starts at 0.
-        Clear();
+        if (previousData == null || previousData.Id != data.Id || previousData.IsParticipating != data.IsParticipating)
+            Clear();
 
         if (!_background.IsNull() && _currentData != null)
         {
