@@ -79,8 +79,8 @@ public class ExceptionHandler : MonoBehaviour, IDisposable, IExceptionHandler
         if (displayInfoPopup)
         {
             // The popup only appears if the restart has not been handled by Update within 8
-            // seconds. _reportedException may be null at that point, in which case ToString
-            // throws.
+            // seconds. _reportedException may be null at that point, in which case the message
+            // is empty.
             TimerManager.InvokeAfterDelay(8f, () => {
                 if(_restartRequested)
                 {
@@ -88,7 +88,7 @@ public class ExceptionHandler : MonoBehaviour, IDisposable, IExceptionHandler
                     InfoController.InfoParams infoParams = new InfoController.InfoParams
                     {
                         Title = "ERROR - Please send below message to support",
-                        Message = _reportedException.ToString(),
+                        Message = _reportedException != null ? _reportedException.ToString() : string.Empty,
                         CloseByTap = false
                     };
                     PopupStack.PushMenu("Popups/InfoPopup", infoParams, true);
@@ -254,6 +254,7 @@ public class ExceptionHandler : MonoBehaviour, IDisposable, IExceptionHandler
         if(_reportedException != null)
         {
             Debug.Log ("Disconnection :: Update() in ExceptionHandler.cs");
+            _firstException = null;
 
             string errorMessage = string.Empty;
             errorMessage = LocalizationManager.Localize("error_restart_message");
