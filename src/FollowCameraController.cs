@@ -157,9 +157,10 @@ public class FollowCameraController : MonoBehaviour, IFollowCameraController
             _changedTarget = false;
             if (_moveToObserver != null)
             {
-                _moveToObserver.OnNext(Unit.Default);
-                _moveToObserver.OnCompleted();
+                var observer = _moveToObserver;
                 CancelMoveTo();
+                observer.OnNext(Unit.Default);
+                observer.OnCompleted();
             }
         }
     }
