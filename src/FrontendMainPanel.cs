@@ -213,6 +213,10 @@ public class FrontendMainPanel : MonoBehaviour
                 {
                     _battleButtonImage.gameObject.SetActive(true);
                     _battleButtonImage.sprite = sprite;
+
+                    Easing.ObservableEase(Easing.Function.BackEaseOut, _fadeInTime, 1, 0)
+                        .Subscribe(f => { if (_loadingVeil.IsAlive())
+                                              _loadingVeil.SetAlpha(f); }).AddTo(_disposables);
                 });
         }
     }
