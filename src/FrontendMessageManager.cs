@@ -432,16 +432,17 @@ public class FrontEndMessageManager : IFrontEndMessageManager
             else if (_pending.HasPlayerXP)
             {
                 _onPlayerXPChanged.SafeEvaluate(new Change<int>(_pending.previousPlayerXP, _pending.playerXP));
-                // An XP change also reports level values, which may still hold an unflushed or
-                // cleared level pair.
+                // An XP change also reports level values, taken from the unflushed level pair if
+                // there is one, otherwise from the current level.
                 _onPlayerXPOrLevelChanged.SafeEvaluate(new Change_XPOrLevel(_pending.previousPlayerXP, _pending.playerXP,
-                                                                        _pending.previousPlayerLevel, _pending.playerLevel));
+                                                                        _pending.HasPlayerLevel ? _pending.previousPlayerLevel : _previousPlayerLevel,
+                                                                        _pending.HasPlayerLevel ? _pending.playerLevel : _previousPlayerLevel));
                 _pending.ClearPlayerXP();
             }
             else if (_pending.HasPlayerLevel)
             {
                 _onPlayerLevelChanged.SafeEvaluate(new Change<int>(_pending.previousPlayerLevel, _pending.playerLevel));
-                _onPlayerXPOrLevelChanged.SafeEvaluate(new Change_XPOrLevel(_pending.previousPlayerXP, _pending.playerXP,
+                _onPlayerXPOrLevelChanged.SafeEvaluate(new Change_XPOrLevel(_previousPlayerXP, _previousPlayerXP,
                                                                             _pending.previousPlayerLevel, _pending.playerLevel));
                 _pending.ClearPlayerLevel();
             }
