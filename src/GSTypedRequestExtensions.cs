@@ -29,7 +29,8 @@ public static class GSTypedRequestExtensions
                 if (response.HasErrors)
                 {
                     UnityEngine.Debug.LogError(@this.JSONString);
-                    throw new System.Exception(response.Errors.JSON);
+                    localObserver.OnError(new System.Exception(response.Errors.JSON));
+                    return;
                 }
 
                 localObserver.OnNext(response);
