@@ -52,6 +52,10 @@ public class GameSparksLeaderboardManager : ILeaderboardManager {
 					}
 
 					var data = response.BaseData.GetGSData(leaderboardId);
+					if (data == null) {
+						observer.OnCompleted();
+						return;
+					}
 					// A missing rank falls back to 1.
 					int rank = data.GetInt("rank").HasValue ? data.GetInt("rank").Value : 1;
 					
