@@ -234,7 +234,7 @@ public class GameSparksManager : MonoBehaviour, IGameSparksManager, IDisposable,
 				localObserver.OnNext (response);
 				localObserver.OnCompleted ();
 			} else {
-				localObserver.Clear ();
+				localObserver.OnError (new Exception (controller + "_" + message + ": request failed"));
 			}
 		}, dataParams);
 
