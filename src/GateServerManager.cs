@@ -223,7 +223,12 @@ public class GateServerManager : IGateServerManager, IDisposable
                     string playerPrefsServer = PlayerPrefs.GetString( "server" );
                     // Checks against the saved server, not a freshly resolved one. With no saved
                     // server this returns false.
-                    _maintenanceMode = handleMaintenanceStatusResponse(response, playerPrefsServer);
+                    try {
+                        _maintenanceMode = handleMaintenanceStatusResponse(response, playerPrefsServer);
+                    } catch(Exception ex) {
+                        Debug.LogWarningFormat("checkMaintenanceStatusWWW() - exception: {0}", ex.Message);
+                        _maintenanceMode = false;
+                    }
                     _isReady = true;
                 });
         } catch(Exception ex) {
