@@ -105,6 +105,7 @@ public class GreenGearRunner : MonoBehaviour
       
 		// Casting a 0 to 1 channel to int gives 1 only at full red, otherwise 0.
 		int ro = (int)tex.GetPixel(0,0).r;
+		Destroy(tex);
 	    
 		if (ro != prevB)
 		{
