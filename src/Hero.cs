@@ -645,7 +645,7 @@ public class Hero : MonoBehaviour, IHero, ITransform
 		}
 		else if(ability.targetingType == TargetingType.EnemySide)
 		{
-			worldPosition = transform.position + TeamUtility.TeamForward(BattleGameState.LocalTeam);
+			worldPosition = transform.position + TeamUtility.TeamForward(Actor.Team);
 
 			UseAbilityAtTarget(abilityId, worldPosition.Value);
 		}
@@ -1016,8 +1016,8 @@ public class Hero : MonoBehaviour, IHero, ITransform
 			}
 		}
 		
-		// Single-player matches never report deck state.
-		if(CurrentMatchParameters.SinglePlayer)
+		// Single-player matches never report deck state, nor do copies without authority.
+		if(CurrentMatchParameters.SinglePlayer || !Entity.HasAuthority)
 		{ 
 			return;
 		}
