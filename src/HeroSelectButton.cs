@@ -64,6 +64,7 @@ public class HeroSelectButton : MonoBehaviour
 
 		_heroSelectController.SetActiveHero( _heroId );
 		_heroImage.color = Color.white;
+		gameObject.transform.localScale = Vector3.one;
 
 		_heroShadow.SetActive( false );
 		_isSelected = true;
