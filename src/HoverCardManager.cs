@@ -22,6 +22,7 @@ public class HoverCardManager : MonoBehaviour{
 				if(_instance == null){
 					GameObject obj = new GameObject("HoverCardManager");
 					_instance = obj.AddComponent<HoverCardManager>();
+					ProjectContext.Instance.Container.Inject(_instance);
 				}
 				
 				DontDestroyOnLoad(_instance.gameObject);
