@@ -38,8 +38,8 @@ public static class IListExtensionMethods
     {
         for (var i = 0; i < @this.Count; i++)
         {
-            // Integer Random.Range excludes the upper bound, so this runs from 0 to Count - 1.
-            var randomIndex = Random.Range(0, @this.Count);
+            // Integer Random.Range excludes the upper bound, so this runs from i to Count - 1.
+            var randomIndex = Random.Range(i, @this.Count);
             var temp = @this[randomIndex];
             @this[randomIndex] = @this[i];
             @this[i] = temp;
