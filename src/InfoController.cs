@@ -29,6 +29,8 @@ public class InfoController : MonoBehaviour, IMenuControllerParameters, IMenuCon
 
     CompositeDisposable _disposables = new CompositeDisposable();
 
+    bool _closing;
+
     [Inject(Id = "PopupStack")] IMenuStack PopupStack;
 
     const string kAudioBlockPath = "Audio/AudioBlocks/ui/ui_focusLoss";
@@ -59,8 +61,9 @@ public class InfoController : MonoBehaviour, IMenuControllerParameters, IMenuCon
         // parameters, or with another type, never closes by tap.
         TouchInput.ObserveTap().Subscribe(_ =>
         {
-            if (MenuParams is InfoParams && Params.CloseByTap)
+            if (MenuParams is InfoParams && Params.CloseByTap && !_closing)
             {
+                _closing = true;
                 AudioManager.PlaySFX(kAudioBlockPath);
                 if (_contents.IsAlive())
                 {
