@@ -45,6 +45,7 @@ public class InfoMessageEntry : TableViewCell, IInfoMessageEntry {
 
     #region Resources
     private readonly CompositeDisposable _disposables = new CompositeDisposable();
+    private readonly SerialDisposable _coverLoad = new SerialDisposable();
     #endregion // Resources
 
     #region Properties
@@ -104,10 +105,12 @@ public class InfoMessageEntry : TableViewCell, IInfoMessageEntry {
             return;
         }
 
-        // A web image URL takes precedence over a local resource path; with neither, the previous
-        // sprite stays as it was.
+        // A web image URL takes precedence over a local resource path; with neither, the cover
+        // is left empty.
+        _coverLoad.Disposable = null;
+        _eventCoverImage.sprite = null;
         if (!string.IsNullOrEmpty(Message.ImageUrl)) {
-            WebImageManager.GetImage(Message.ImageUrl).Subscribe(
+            _coverLoad.Disposable = WebImageManager.GetImage(Message.ImageUrl).Subscribe(
                 texture => {
                     var targetSize = _eventCoverImage.gameObject.GetRectTransform().rect;
                     // Crops from the bottom-left corner to at most the target rect size, so the
@@ -116,11 +119,11 @@ public class InfoMessageEntry : TableViewCell, IInfoMessageEntry {
                     var sourceRect = new Rect(0f, 0f, Mathf.Min(texture.width, targetSize.size.x), Mathf.Min(texture.height, targetSize.size.y));
                     _eventCoverImage.sprite = Sprite.Create(texture, sourceRect, Vector2.zero);
                 }
-            ).AddTo(_disposables);
+            );
         } else if (!string.IsNullOrEmpty(Message.ImagePath)) {
-            ResourceManager.LoadAssetAsync<Sprite>(Message.ImagePath).Subscribe(sprite => {
+            _coverLoad.Disposable = ResourceManager.LoadAssetAsync<Sprite>(Message.ImagePath).Subscribe(sprite => {
                 _eventCoverImage.sprite = sprite;
-            }).AddTo(_disposables);
+            });
         }
     }
 
@@ -135,6 +138,7 @@ public class InfoMessageEntry : TableViewCell, IInfoMessageEntry {
         if (_disposables != null) {
             _disposables.Dispose();
         }
+        _coverLoad.Dispose();
     }
     #endregion // Unity Methods
 }
