@@ -16,9 +16,15 @@ public class InstanceProvider : IInstanceProvider
 
 		// Held weakly so the returned disposable does not keep the provider alive.
 		var weakThis = new WeakObject(this);
-		// Removes by type, so disposing an older registration also removes a newer instance
-		// registered under the same T.
-		return UniRx.Disposable.Create(() => { if (weakThis.IsAlive()) weakThis.GetTarget<InstanceProvider>()._instances.Remove(type); });
+		// Removes by type only while this instance is still the one registered under T.
+		return UniRx.Disposable.Create(() =>
+		{
+			if (!weakThis.IsAlive()) return;
+			var provider = weakThis.GetTarget<InstanceProvider>();
+			object current;
+			if (provider._instances.TryGetValue(type, out current) && ReferenceEquals(current, instance))
+				provider._instances.Remove(type);
+		});
 	}
 
 	public T Get<T>() where T : class
