@@ -178,7 +178,7 @@ public class LeaderboardEntryPanel : TableViewCell, ILeaderboardEntryPanel {
         // Looks the user up again in the panel data, because the row can be replaced by a reload.
         var selectedEntryData = LeaderboardPanel.GetItemDataByUserId(_selectedUserId);
         
-        if (selectedEntryData.OnlineStatus == OnlineStatus.InBattle) {
+        if (selectedEntryData != null && selectedEntryData.OnlineStatus == OnlineStatus.InBattle) {
             FindBattleAsSpectator(_selectedUserId);
         } else {
             // Closes the confirm popup first and waits for the pop to finish before showing the
@@ -193,7 +193,7 @@ public class LeaderboardEntryPanel : TableViewCell, ILeaderboardEntryPanel {
     private void EntryUpdateBeforePromptJoin() {
         var selectedEntryData = LeaderboardPanel.GetItemDataByUserId(_selectedUserId);
         
-        if (selectedEntryData.OnlineStatus == OnlineStatus.InBattle) {
+        if (selectedEntryData != null && selectedEntryData.OnlineStatus == OnlineStatus.InBattle) {
             var confirmParams = new ConfirmController.ConfirmParams() {
                 Title = LocalizationManager.Localize("spectator_enterbattle_title"),
                 Message = LocalizationManager.Localize("spectator_enterbattle_message"),
