@@ -100,6 +100,7 @@ public class LeaderboardPanel : MonoBehaviour, ITableViewDataSource, ILeaderboar
     private int _rank = 1;
     private int _rowCount;
     private bool _canGrow;
+    private int _listVersion;
     #endregion // Properties
 
     #region Event Handlers
@@ -117,7 +118,7 @@ public class LeaderboardPanel : MonoBehaviour, ITableViewDataSource, ILeaderboar
         GameSparksManager.WhenReady().Subscribe(_ => Init()).AddTo(_disposables);
         _prevDisplayName = GameSparksManager.DisplayName;
         GameSparksManager.ObserveDisplayNameChanged().Subscribe(_ => Refresh()).AddTo(_disposables);
-        var leaderboardId = LeaderboardTypeToId[ELeaderboardType.Player];
+        var leaderboardId = kLeaderboardId_Player;
         LeaderboardManager.ObserveGetPlayerRank(leaderboardId, ((GameSparksManager)GameSparksManager).UserId).Subscribe(
             rank => _rank = rank).AddTo(_disposables);
         // Polling stops quietly when there is no front-end game state, for example when this
@@ -244,6 +245,7 @@ public class LeaderboardPanel : MonoBehaviour, ITableViewDataSource, ILeaderboar
     }
 
     private void Clear() {
+        _listVersion++;
         _rowCount = 0;
         _canGrow = true;
         _leaderboardData.Clear();
@@ -269,8 +271,12 @@ public class LeaderboardPanel : MonoBehaviour, ITableViewDataSource, ILeaderboar
         // Requests rows from _rowCount up to _rowCount + growth; for example, with 40 rows loaded
         // and growth 40, rows 40 to 80.
         var rangeMax = _rowCount + growth;
+        var listVersion = _listVersion;
 
         LeaderboardManager.ObserveGetLeaderboardRange(leaderboardId, kScoreId, rangeMin, rangeMax).DoOnCompleted(() => {
+            if (listVersion != _listVersion) {
+                return;
+            }
             _rowCount = _leaderboardData.Count;
             // A short or empty page means the end of the leaderboard, so growing stays off.
             if (_rowCount != previousRowCount && _rowCount >= rangeMax) {
@@ -280,7 +286,11 @@ public class LeaderboardPanel : MonoBehaviour, ITableViewDataSource, ILeaderboar
             _tableView.ReloadData();
             // Scrolling is disabled when 10 rows or fewer are loaded.
             _leaderboardScrollRect.enabled = _leaderboardData.Count < 11 ? false : true;
-        }).Subscribe(data => _leaderboardData.Add(data)).AddTo(_disposables);
+        }).Subscribe(data => {
+            if (listVersion == _listVersion) {
+                _leaderboardData.Add(data);
+            }
+        }).AddTo(_disposables);
     }
 
     private void GetOnlineStatus() {
@@ -305,12 +315,20 @@ public class LeaderboardPanel : MonoBehaviour, ITableViewDataSource, ILeaderboar
         // gives 0 to 8, and rank 50 gives 44 to 55.
         var rangeMin = Math.Max(0, _rank - maxOffset - 1);
         var rangeMax = _rank + maxOffset;
+        var listVersion = _listVersion;
 
         LeaderboardManager.ObserveGetLeaderboardRange(leaderboardId, kScoreId, rangeMin, rangeMax).DoOnCompleted(() => {
+            if (listVersion != _listVersion) {
+                return;
+            }
             _rowCount = _leaderboardData.Count;
             _tableView.ReloadData();
             _leaderboardScrollRect.enabled = _leaderboardData.Count < 11 ? false : true;
-        }).Subscribe(data => _leaderboardData.Add(data)).AddTo(_disposables);
+        }).Subscribe(data => {
+            if (listVersion == _listVersion) {
+                _leaderboardData.Add(data);
+            }
+        }).AddTo(_disposables);
     }
 
     private bool ShouldGrow(int rowToLoad) {
