@@ -87,6 +87,7 @@ public class LeaguesPanel : MonoBehaviour, ITableViewDataSource, ILeaderboardPan
 
     private IDisposable _startTimerDisposable;
     private IDisposable _clockTimerDisposable;
+    private int _leaderboardVersion;
 
 	private CompositeDisposable _disposables;
 
@@ -317,6 +318,10 @@ public class LeaguesPanel : MonoBehaviour, ITableViewDataSource, ILeaderboardPan
 		}
 
 		// A started league resets the leaderboard and requests its first page again.
+		_showInfoButton.gameObject.SetActive(true);
+		_startParticipation.gameObject.SetActive(true);
+		_cover.SetActive(false);
+
 		Clear();
 		Grow();
 
@@ -460,6 +465,8 @@ public class LeaguesPanel : MonoBehaviour, ITableViewDataSource, ILeaderboardPan
 	/// </summary>
 	private void Clear()
 	{
+		_leaderboardVersion++;
+
 		_canGrow = true;
 
 		_rowCount = 0;
@@ -499,8 +506,10 @@ public class LeaguesPanel : MonoBehaviour, ITableViewDataSource, ILeaderboardPan
 
 		_canGrow = false;
 
+		var leaderboardVersion = _leaderboardVersion;
 		LeaguesManager
 			.GetLeaderboard(_rowCount, _rowCount + kGrowthRate)
+			.Where(_ => leaderboardVersion == _leaderboardVersion)
 			.Subscribe(OnGetItems)
 			.AddTo(_disposables);
 	}
