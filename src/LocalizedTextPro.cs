@@ -39,6 +39,11 @@ public class LocalizedTextPro : MonoBehaviour
             _disposable.Dispose();
         }
 
+        if (!_updateDisposable.IsNull())
+        {
+            _updateDisposable.Dispose();
+        }
+
         _prevLang = Application.systemLanguage;
 
         _disposable = LocalizationManager.LocalizeAsObservable(LocalizationKey).Subscribe((text) =>
