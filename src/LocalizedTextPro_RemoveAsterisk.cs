@@ -91,10 +91,14 @@ public class LocalizedTextPro_RemoveAsterisk : MonoBehaviour
 
 		// Assigns the text again on the next three updates and then unsubscribes.
 		int hackUpdateCount = 0;
+		if(!_updateDisposable.IsNull())
+		{
+			_updateDisposable.Dispose();
+		}
 		_updateDisposable = UpdateManager.UpdateAsObservable().Subscribe(_ =>
 		{
 			UpdateTextHack();
-			// A new update subscription is created on every call without disposing the previous
+			// A new update subscription is created on every call after disposing the previous
 			// one.
 			if (++hackUpdateCount > 2)
 				_updateDisposable.Dispose();
