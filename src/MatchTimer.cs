@@ -63,9 +63,9 @@ public class MatchTimer : IMatchTimer, IDisposable
 
     public bool InCountdown
     {
-        // The comparison is against minutes while TimeElapsed is in seconds. A null TimeElapsed
+        // The comparison is in seconds on both sides. A null TimeElapsed
         // (before Begin) makes this false.
-        get { return TimeElapsed <= MatchTime; }
+        get { return TimeElapsed <= MatchTimeInSeconds; }
     }
 
     public float? TimeElapsed
