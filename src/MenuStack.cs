@@ -246,8 +246,8 @@ public class MenuStack : IMenuStack, IDisposable
     }
 
     // The entry is added on subscribe, not on call. This path is never blocked by Pushing or
-    // Popping. Disposing the subscription removes the entry wherever it sits, even after it is
-    // shown.
+    // Popping. Disposing the subscription before the menu is loaded removes the entry wherever it
+    // sits.
     return Observable.Create<GameObject>(observer =>
     {
       var newMenu = new MenuData(menuPrefab, menuParams, observer);
@@ -255,7 +255,10 @@ public class MenuStack : IMenuStack, IDisposable
 
       return Disposable.Create(() =>
       {
-        _MenuStack.Remove(newMenu);
+        if(newMenu.GameObject == null)
+        {
+          _MenuStack.Remove(newMenu);
+        }
       });
     });
   }
@@ -409,6 +412,8 @@ public class MenuStack : IMenuStack, IDisposable
       var currentMenuObject = _CurrentMenuData.GameObject;
       if(currentMenuObject == null)
       {
+        _CurrentMenuData = null;
+        _Loading = false;
         yield break;
       }
 
@@ -433,6 +438,12 @@ public class MenuStack : IMenuStack, IDisposable
         if(cancellationToken.IsCancellationRequested)
         {
           _loadingDisposables.Dispose();
+          yield break;
+        }
+
+        if(_CurrentMenuData == null)
+        {
+          _Loading = false;
           yield break;
         }
       }
