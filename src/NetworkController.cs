@@ -93,6 +93,7 @@ public class NetworkController : MonoBehaviour
                 if(batchManager != null)
                 {
                     int batchCount = 0;
+                    _lastBatchReceivedTime = Time.realtimeSinceStartup;
                     batchManager.ObserveBatchReceived().Subscribe(_ => 
                     { 
                         batchCount++;
