@@ -136,7 +136,10 @@ public class OffscreenIndicatorOverlay : MonoBehaviour
 			_disposables.Dispose();
 			_disposables = null;
 		}
-		Deactivate();
+		if (_activated)
+		{
+			Deactivate();
+		}
 	}
 
 	private void Start()
