@@ -188,7 +188,7 @@ public static class Overlap_Template
 	public static bool TestCircleCircle(Circle a, Circle b)
 	{
 		return ((a.Center.x - b.Center.x) * (a.Center.x - b.Center.x) +
-				(a.Center.y - b.Center.y) * (a.Center.y - b.Center.y) <
+				(a.Center.z - b.Center.z) * (a.Center.z - b.Center.z) <
 					(a.Radius + b.Radius) * (a.Radius + b.Radius));
 	}
 
