@@ -151,9 +151,9 @@ public class OverlayPanel : MonoBehaviour, IOverlayPanel
 
     // Make siblings be ordered based on their z value
     var i = 0;
-    // Sorted by ascending depth, so the nearest overlay gets sibling index 0 and farther overlays
+    // Sorted by descending depth, so the farthest overlay gets sibling index 0 and nearer overlays
     // draw over it.
-    var sortedOverlayPositions = overlayPositions.OrderBy(t => t.Item1);
+    var sortedOverlayPositions = overlayPositions.OrderByDescending(t => t.Item1);
     foreach(var tuple in sortedOverlayPositions)
     {
       tuple.Item2.SetSiblingIndex(i);
