@@ -59,7 +59,7 @@ public class PersistentDataManager : IPersistentDataManager
         var baseUri = new Uri(basePath);
         var fullUri = new Uri(fullPath);
         var relativeUri = baseUri.MakeRelativeUri(fullUri);
-        return relativeUri.ToString();        
+        return Uri.UnescapeDataString(relativeUri.ToString());        
     }
 
     /// <summary>
