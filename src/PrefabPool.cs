@@ -33,7 +33,8 @@ public class PrefabPool : MonoBehaviour
     private bool _Initialized = false;
 
     /// <summary>
-    /// Sets up from the serialized fields; Initialize does its work only once per component.
+    /// Sets up from the serialized fields; Initialize does its work only once per component once a
+    /// prefab is set.
     /// </summary>
     private void Awake()
     {
@@ -95,7 +96,7 @@ public class PrefabPool : MonoBehaviour
 
     private void Initialize(GameObject prefab, int initialSize, bool instantiate = false)
     {
-        if (_Initialized)
+        if (_Initialized && _Prefab != null)
         {
             return;
         }
