@@ -324,9 +324,13 @@ public class Projectile : MonoBehaviour
 		{
 			Vector3 startPosition = transform.position;
 			Vector3 directionalVector = (TargetPosition - startPosition);
+			// With no horizontal distance to the target, the projectile flies along its facing.
+			if (directionalVector.MagApprox_XZ() == 0f)
+			{
+				directionalVector = transform.forward;
+			}
 			// Pushes the aim point 1000 units past the target along the XZ direction, so the
-			// projectile keeps flying until the arena bounds check below stops it. A zero
-			// horizontal distance to the target divides by zero here.
+			// projectile keeps flying until the arena bounds check below stops it.
 			_stretchedTargetPosition = TargetPosition + directionalVector * (1000 / directionalVector.MagApprox_XZ());
 			// Keeps the flight level at the launch height, so the projectile does not climb or
 			// dive toward the stretched point.
