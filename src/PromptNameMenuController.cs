@@ -163,8 +163,9 @@ public class PromptNameMenuController : MonoBehaviour, IMenuControllerExit
                         {
                             _contents.SetLocalScale(f);
                         }
-                        // The ease ends at 0.9, so the pop happens on the final frame.
-                        if(f <= 0.9f)
+                        // The ease ends at 0.9, so the pop happens on the final frame. An
+                        // unavailable name has its blocker replaced below instead.
+                        if(f <= 0.9f && result != SetDisplayNameResult.Unavailable)
                         {
                             PopupStack.PopMenu();
                         }
@@ -197,17 +198,14 @@ public class PromptNameMenuController : MonoBehaviour, IMenuControllerExit
                     infoParams.Title = string.Empty;
                     infoParams.Message = LocalizationManager.Localize("display_name_unavailable");
 
-                    // The info popup is pushed only after the 0.2 s ease finishes, while the
-                    // blocker is popped at once.
+                    // The info popup replaces the blocker only after the 0.2 s ease finishes.
                     Easing.ObservableEase(Easing.Function.BackEaseIn, 0.2f, 1f, 0.9f).Subscribe(f =>
                     {
                         if(f <= 0.9f)
                         {
-                            PopupStack.PushMenu("Popups/InfoPopup", infoParams, false);
+                            PopupStack.ReplaceMenu("Popups/InfoPopup", infoParams);
                         }
                     }).AddTo(_disposables);
-
-                    PopupStack.PopMenu();
                 }
                 else
                 {
@@ -247,8 +245,6 @@ public class PromptNameMenuController : MonoBehaviour, IMenuControllerExit
                     PopupStack.PushMenu("Popups/InfoPopup", infoParams, false);
                 }
             }).AddTo(_disposables);
-
-            PopupStack.PopMenu();
         }
     }
 
