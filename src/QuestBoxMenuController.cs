@@ -53,7 +53,7 @@ public class QuestBoxMenuController : MonoBehaviour
         (this.FortressDataCache.WhenReady()).Concat((this.QuestManager.WhenReady())).Concat(
             this.UpdateManager.WhenAsObservable(() => { return this.QuestManager.QuestsUpdated; }))
           .Concat(
-            _questBoxes.Select(questBox => questBox.Instantiated.AsUnitObservable()).Merge().Take(1)
+            _questBoxes.Select(questBox => questBox.Instantiated.Where(instance => instance != null).Take(1).AsUnitObservable()).Merge()
           ).DoOnCompleted(() =>
             {
                 for(int i = 0; i < _questBoxes.Length; i++)
