@@ -108,7 +108,7 @@ public class QuestCompletionPopupController : MonoBehaviour, IMenuControllerPara
         // hurried one, does not dismiss it at once.
         TimerManager.ObserveAfter(1.0f).Subscribe(_ =>
         {
-            TouchInput.ObserveTap().Subscribe(__ =>
+            TouchInput.ObserveTap().First().Subscribe(__ =>
             {
                 AudioManager.PlaySFX(kAudioBlockPath);
                 if (_contents.IsAlive())
