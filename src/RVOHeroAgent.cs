@@ -393,16 +393,17 @@ public class RVOHeroAgent : MonoBehaviour, IRVOAgent {
 
 				// Local-team units, or owned units in single player, compute paths; the rest
 				// follow received waypoints.
-				if (Team.Team == BattleGameState.LocalTeam || CurrentMatchParameters.SinglePlayer && Entity.HasAuthority) {
+				if (Team != null && Team.Team == BattleGameState.LocalTeam || CurrentMatchParameters.SinglePlayer && Entity.HasAuthority) {
 					HostAuthoritativeInit(actor);
 				}
 				else {
-					this.UpdateManager.UpdateAsObservable()
+					var receiveUpdate = this.UpdateManager.UpdateAsObservable()
 						.Subscribe(_ => OnReceiveUpdate()).AddTo(_disposables);
 					
 					// If the opponent drops, this side takes over pathing for its units.
 					this.BattleGameState.ObserveOpponentDisconnected()
 						.Subscribe(_ => {
+							receiveUpdate.Dispose();
 							HostAuthoritativeInit(actor);
 						}).AddTo(_disposables);
 				}
