@@ -44,10 +44,10 @@ public class ScrollFollower : MonoBehaviour
             _updateDisposable = UpdateManager.UpdateAsObservable().Subscribe(_ =>
             {
                 // Only x follows the reference, scaled by the multiplier. A multiplier of 0.5 with
-                // the reference moved by -100 moves this object by -50. Both origins are added, so
-                // the result begins at the sum of the two starting positions.
-                RectTransform.anchoredPosition = new Vector2(_thisOrigin.x + _refOrigin.x + _scrollSpeedMultiplier * (_referenceRectTransform.anchoredPosition.x - _refOrigin.x), 
-                                                                                    _thisOrigin.y + _refOrigin.y);
+                // the reference moved by -100 moves this object by -50. Movement is added to this
+                // object's origin, so the result begins at its own starting position.
+                RectTransform.anchoredPosition = new Vector2(_thisOrigin.x + _scrollSpeedMultiplier * (_referenceRectTransform.anchoredPosition.x - _refOrigin.x), 
+                                                                                    _thisOrigin.y);
             });
         }
     }
