@@ -45,13 +45,15 @@ public class SerializableDictionary<TKey, TValue, TPair>
         {
             TKey key = this._data[i].Key;
             TValue value = this._data[i].Value;
-            // A duplicate key is replaced with default(TKey). A second duplicate, or a null
-            // default for a reference-type key, makes Add throw.
-            if (this.ContainsKey(key))
+            // A duplicate key is replaced with default(TKey). A pair whose key is null, or whose
+            // default key is already present, is skipped.
+            if (key != null && this.ContainsKey(key))
             {
                 key = default(TKey);
                 this._data[i].Key = key;
             }
+            if (key == null || this.ContainsKey(key))
+                continue;
             this.Add(key, value);
         }
         // After load, the dictionary holds the only copy until the next OnBeforeSerialize.
