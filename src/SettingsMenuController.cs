@@ -354,7 +354,8 @@ public class SettingsMenuController : MonoBehaviour, IMenuControllerExit
                   else
                   {
                     // Any result other than Success or Unavailable throws inside the subscription.
-                    // The cleanup below is then skipped for that request.
+                    // The pending field is cleared first, so OnCancel can still close the menu.
+                    _setDisplayNameDisposable = null;
                     throw new System.Exception("SetDisplayNameResult == Error");
                   }
 
@@ -482,7 +483,16 @@ public class SettingsMenuController : MonoBehaviour, IMenuControllerExit
     {
       // Each value is appended to a sprite tag and shown as returned. A missing key contributes no
       // number.
-      var token = JObject.Parse(response);
+      JObject token;
+      try
+      {
+        token = JObject.Parse(response);
+      }
+      catch (Exception)
+      {
+        PopupStack.PopMenu(true);
+        return;
+      }
       var freeHardCurrency = "<sprite name=Gem> " + token.TryGetValue("HardCurrencyFree");
       var freeSoftCurrency = "<sprite name=Coin> " + token.TryGetValue("SoftCurrencyFree");
       var paidHardCurrency = "<sprite name=Gem> " + token.TryGetValue("HardCurrencyPaid");
@@ -499,6 +509,9 @@ public class SettingsMenuController : MonoBehaviour, IMenuControllerExit
         "\n" + paidHardCurrency + "   " + paidSoftCurrency + "\n";
       infoParams.CloseByTap = true;
       PopupStack.PushMenu("Popups/InfoPopup", infoParams, true);
+    }, error =>
+    {
+      PopupStack.PopMenu(true);
     }).AddTo(_disposables);
   }
 
