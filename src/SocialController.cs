@@ -358,6 +358,7 @@ public class SocialController : MonoBehaviour
 			// Success clears the whole popup stack, blocker included, before the restart or
 			// restart notice.
 			PopupStack.Clear();
+			_inputBlocked = false;
 		}
 		else
 		{
