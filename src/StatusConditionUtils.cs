@@ -576,9 +576,8 @@ public static class StatusConditionUtils
             var unitType = Target.GetComponent<IActor>().UnitType;
 
             var maxData = _adders.Values.ByMax(d => d.amount[unitType]);
-            // The threshold is 1 rather than 0, so additive amounts of 1 or less are never applied
-            // or shown.
-            if (maxData.amount[unitType] <= 1) return null;
+            // Only a positive amount counts, since 0 is the neutral additive value.
+            if (maxData.amount[unitType] <= 0) return null;
             return maxData;
         }
     }
