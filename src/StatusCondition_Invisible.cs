@@ -123,6 +123,7 @@ public class StatusCondition_Invisible : IStatusConditionHandler
 
 			// Per-frame pass that hides buff particles, trails and sprites that turn on again
 			// while the unit is invisible.
+			Dispose();
 			_updateDisposable = UpdateManager.UpdateAsObservable().Subscribe(_ => OnUpdate());
 		}
 	}
