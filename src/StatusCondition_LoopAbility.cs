@@ -30,6 +30,9 @@ public class StatusCondition_LoopAbility : IStatusConditionHandler, IDisposable
 
 	private Dictionary<string, GameObject> _activeAbilities = new Dictionary<string, GameObject>();
 
+	// One entry per applied condition, so an ability granted twice stays until both are removed.
+	private List<string> _grantedAbilityIds = new List<string>();
+
 	private IDisposable _updateDisposable;
 
 	#region IStatusConditionHandler implementation
@@ -75,6 +78,11 @@ public class StatusCondition_LoopAbility : IStatusConditionHandler, IDisposable
 
 		var data = StatusConditionUtils.GetStatusConditionTypeData (DataTableManager, statusConditionId, StatusConditionType);
 		string abilityId = data.abilityId;
+		_grantedAbilityIds.Add(abilityId);
+		if (_activeAbilities.ContainsKey(abilityId))
+		{
+			return;
+		}
 		AbilityController.EquipAbility(abilityId);
 
 		//Instantiate prefab if has one
@@ -86,8 +94,7 @@ public class StatusCondition_LoopAbility : IStatusConditionHandler, IDisposable
 			prefab.transform.ClearLocalPositionAndRotation();
 		}
 
-		// Keyed by ability id, so two conditions granting the same ability make Add throw after
-		// the ability was already equipped.
+		// Keyed by ability id; a second condition granting the same ability only counts above.
 		_activeAbilities.Add(abilityId, prefab);
 
 		UpdateComponents ();
@@ -108,6 +115,11 @@ public class StatusCondition_LoopAbility : IStatusConditionHandler, IDisposable
 		string statusConditionId = parameters.StatusConditionId;
 		var data = StatusConditionUtils.GetStatusConditionTypeData (DataTableManager, statusConditionId, StatusConditionType);
 		string abilityId = data.abilityId;
+		// Only the last applied condition granting the ability removes it.
+		if (!_grantedAbilityIds.Remove(abilityId) || _grantedAbilityIds.Contains(abilityId))
+		{
+			return;
+		}
 		// The ability id comes from the data table, not from stored state, so removal depends on
 		// the same table row.
 		AbilityController.RemoveAbility(abilityId);
