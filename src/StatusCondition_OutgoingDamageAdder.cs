@@ -12,6 +12,10 @@ public class StatusCondition_OutgoingDamageAdder : IStatusConditionHandler, IDis
 	/// </summary>
 	private IGameUnit GameUnit;
 	private float _originalValue;
+	private int _ignoreStructureCount;
+	private int _ignoreHeroCount;
+	private int _ignoreAirCount;
+	private int _ignoreGroundCount;
 
 	[Inject]
 	private StatusConditionUtils.AdderContainer AdderContainer;
@@ -66,21 +70,25 @@ public class StatusCondition_OutgoingDamageAdder : IStatusConditionHandler, IDis
 		// reaches the listed types.
 		if (!statusConditionTypeData.applyTo[UnitType.Structure])
 		{
+			_ignoreStructureCount++;
 			AbilityController.OutgoingDamageAdder_IgnoreStructure = targetValue;
 		}
 		
 		if (!statusConditionTypeData.applyTo[UnitType.Hero])
 		{
+			_ignoreHeroCount++;
 			AbilityController.OutgoingDamageAdder_IgnoreHero = targetValue;
 		}
 		
 		if (!statusConditionTypeData.applyTo[UnitType.Air])
 		{
+			_ignoreAirCount++;
 			AbilityController.OutgoingDamageAdder_IgnoreAir = targetValue;
 		}
 		
 		if (!statusConditionTypeData.applyTo[UnitType.Ground])
 		{
+			_ignoreGroundCount++;
 			AbilityController.OutgoingDamageAdder_IgnoreGround = targetValue;
 		}
 	}
@@ -92,31 +100,35 @@ public class StatusCondition_OutgoingDamageAdder : IStatusConditionHandler, IDis
 			return;
 		}
 
-		// Clears the same flags the data set on add. With two conditions active, removing one
-		// clears flags the other may still need.
+		// Clears the same flags the data set on add. A flag stays set while another active
+		// condition still excludes that unit type.
 		StatusConditionTypeData statusConditionTypeData = StatusConditionUtils.GetStatusConditionTypeData(DataTableManager, parameters.StatusConditionId, StatusConditionType);
 
 		AdderContainer.RemoveValue(parameters);
 	
-		bool targetValue = false;
+		bool counted = statusConditionTypeData.applyTo[GameUnit.UnitType];
 		if (!statusConditionTypeData.applyTo[UnitType.Structure])
 		{
-			AbilityController.OutgoingDamageAdder_IgnoreStructure = targetValue;
+			if (counted) _ignoreStructureCount--;
+			AbilityController.OutgoingDamageAdder_IgnoreStructure = _ignoreStructureCount > 0;
 		}
 		
 		if (!statusConditionTypeData.applyTo[UnitType.Hero])
 		{
-			AbilityController.OutgoingDamageAdder_IgnoreHero = targetValue;
+			if (counted) _ignoreHeroCount--;
+			AbilityController.OutgoingDamageAdder_IgnoreHero = _ignoreHeroCount > 0;
 		}
 		
 		if (!statusConditionTypeData.applyTo[UnitType.Air])
 		{
-			AbilityController.OutgoingDamageAdder_IgnoreAir = targetValue;
+			if (counted) _ignoreAirCount--;
+			AbilityController.OutgoingDamageAdder_IgnoreAir = _ignoreAirCount > 0;
 		}
 		
 		if (!statusConditionTypeData.applyTo[UnitType.Ground])
 		{
-			AbilityController.OutgoingDamageAdder_IgnoreGround = targetValue;
+			if (counted) _ignoreGroundCount--;
+			AbilityController.OutgoingDamageAdder_IgnoreGround = _ignoreGroundCount > 0;
 		}
 	}
 
