@@ -14,6 +14,10 @@ public class StatusCondition_OutgoingDamageMultiplier : IStatusConditionHandler,
 
     private IGameUnit GameUnit;
     private float _originalValue;
+    private int _ignoreStructureCount;
+    private int _ignoreHeroCount;
+    private int _ignoreAirCount;
+    private int _ignoreGroundCount;
 
     [Inject]
     private StatusConditionUtils.MultiplierContainer MultiplierContainer;
@@ -70,18 +74,22 @@ public class StatusCondition_OutgoingDamageMultiplier : IStatusConditionHandler,
         bool shouldIgnore = true;
         if (!statusConditionType.applyTo[UnitType.Structure])
         {
+            _ignoreStructureCount++;
             AbilityController.OutgoingDamageMultiplier_IgnoreStructure = shouldIgnore;
         }
         if (!statusConditionType.applyTo[UnitType.Hero])
         {
+            _ignoreHeroCount++;
             AbilityController.OutgoingDamageMultiplier_IgnoreHero = shouldIgnore;
         }
         if (!statusConditionType.applyTo[UnitType.Air])
         {
+            _ignoreAirCount++;
             AbilityController.OutgoingDamageMultiplier_IgnoreAir = shouldIgnore;
         }
         if (!statusConditionType.applyTo[UnitType.Ground])
         {
+            _ignoreGroundCount++;
             AbilityController.OutgoingDamageMultiplier_IgnoreGround = shouldIgnore;
         }
 
@@ -102,24 +110,29 @@ public class StatusCondition_OutgoingDamageMultiplier : IStatusConditionHandler,
 
         MultiplierContainer.RemoveValue(parameters);
 
-        // Removal clears only the flags this condition's data excludes, so a flag set by another
-        // still-active condition of the same kind is cleared too.
+        if (statusConditionType.applyTo[GameUnit.UnitType] == false)
+        {
+            return;
+        }
+
+        // Removal clears a flag only when no other still-active condition of the same kind
+        // excludes that unit type.
         bool shouldIgnore = false;
         if (!statusConditionType.applyTo[UnitType.Structure])
         {
-            AbilityController.OutgoingDamageMultiplier_IgnoreStructure = shouldIgnore;
+            AbilityController.OutgoingDamageMultiplier_IgnoreStructure = --_ignoreStructureCount > 0 || shouldIgnore;
         }
         if (!statusConditionType.applyTo[UnitType.Hero])
         {
-            AbilityController.OutgoingDamageMultiplier_IgnoreHero = shouldIgnore;
+            AbilityController.OutgoingDamageMultiplier_IgnoreHero = --_ignoreHeroCount > 0 || shouldIgnore;
         }
         if (!statusConditionType.applyTo[UnitType.Air])
         {
-            AbilityController.OutgoingDamageMultiplier_IgnoreAir = shouldIgnore;
+            AbilityController.OutgoingDamageMultiplier_IgnoreAir = --_ignoreAirCount > 0 || shouldIgnore;
         }
         if (!statusConditionType.applyTo[UnitType.Ground])
         {
-            AbilityController.OutgoingDamageMultiplier_IgnoreGround = shouldIgnore;
+            AbilityController.OutgoingDamageMultiplier_IgnoreGround = --_ignoreGroundCount > 0 || shouldIgnore;
         }
     }
 
