@@ -7,6 +7,8 @@ public class StatusCondition_ReflectAbility : IStatusConditionHandler
 {
     private IGameUnit GameUnit;
 
+    private int ActiveConditionCount;
+
     [Inject]
     private IDataTableManager DataTableManager;
 
@@ -29,6 +31,7 @@ public class StatusCondition_ReflectAbility : IStatusConditionHandler
         {
             return;
         }
+        ActiveConditionCount++;
         // Dead units are left alone; the flag is only written on a living unit.
         if (GameUnit.IsAlive()) 
             ((Actor)GameUnit).IsReflectingAbility = true;
@@ -36,7 +39,17 @@ public class StatusCondition_ReflectAbility : IStatusConditionHandler
 
     public void RemoveCondition(StatusConditionParameters parameters)
     {
-        // No unit-type check here, so removal always clears the flag on a living unit.
+        StatusConditionTypeData statusConditionType = StatusConditionUtils.GetStatusConditionTypeData(DataTableManager, parameters.StatusConditionId, StatusConditionType);
+
+        if (statusConditionType.applyTo[GameUnit.UnitType] == false)
+        {
+            return;
+        }
+        if (ActiveConditionCount > 0)
+            ActiveConditionCount--;
+        if (ActiveConditionCount > 0)
+            return;
+        // The flag is cleared on a living unit once no reflect condition remains.
         if (GameUnit.IsAlive()) 
             ((Actor)GameUnit).IsReflectingAbility = false;
     }
