@@ -43,7 +43,7 @@ public class StatusCondition_Shield : IStatusConditionHandler, IDamageModifier
     {
         if (_gameUnit == null)
         {
-            if (_gameUnit.HasAuthority)
+            if (_parent.GetComponent<Entity>().HasAuthority)
             {
                 _statusConditionContainer.RemoveStatusCondition(parameters);
             }
