@@ -139,7 +139,7 @@ public class ThrottledUpdateManager : IThrottledUpdateManager, IDisposable
     {
         if (_coreByFps.Count > 0)
         {
-            foreach (var kvp in _coreByFps)
+            foreach (var kvp in new List<KeyValuePair<float, ThrottledUpdateManagerCore>>(_coreByFps))
             {
                 kvp.Value.Update();
             }
