@@ -132,7 +132,7 @@ public class TutorialConditions : ITutorialConditions
 		// and messages to be idle, wait 0.2 s, then check idle again so the tutorial does not
 		// start during a transition that began within that delay.
 		return Observable.Concat(
-			FrontEndReadySignal.AsObservable,
+			FrontEndReadySignal.AsObservable.Take(1).IgnoreElements(),
 			UpdateManager.WhenAsObservable(() => 
 				MenuStack.Count == 0 && 
 				PopupStack.Count == 0 && 
@@ -141,8 +141,8 @@ public class TutorialConditions : ITutorialConditions
 				!MenuStack.Pushing && 
 			    !PopupStack.Pushing && 
 			    !FrontEndMessageManager.HasPending
-			),
-			TimerManager.ObserveAfter(0.2f),
+			).Take(1).IgnoreElements(),
+			TimerManager.ObserveAfter(0.2f).Take(1).IgnoreElements(),
 			UpdateManager.WhenAsObservable(() => 
 				MenuStack.Count == 0 && 
 				PopupStack.Count == 0 && 
