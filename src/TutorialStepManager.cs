@@ -577,7 +577,12 @@ public class TutorialStepManager : MonoBehaviour, ITutorialStepManager, IDisposa
 		{
 			this._stepDisposable.Dispose();
 		}
+		if (this._messageQueueDisposable != null)
+		{
+			this._messageQueueDisposable.Dispose();
+		}
 		this._stepDisposable = new CompositeDisposable();
+		CompositeDisposable stepDisposable = this._stepDisposable;
 		TutorialStepData value = this.TutorialStepDataTable.GetValue(currentStep);
 		// Commands run in table order. Any of them may itself switch the step, for example
 		// GotoStep or PushNamePrompt.
@@ -585,6 +590,10 @@ public class TutorialStepManager : MonoBehaviour, ITutorialStepManager, IDisposa
 		{
 			this.ExecuteCommand(current.commandType, current.commandParameter);
 			UnityEngine.Debug.LogWarning("Command Type: " + current.commandType);
+			if (stepDisposable != this._stepDisposable)
+			{
+				return;
+			}
 		}
 		// The advance trigger is subscribed only after every command of the step has run.
 		if (value.nextCondition.HasValue)
@@ -650,8 +659,12 @@ public class TutorialStepManager : MonoBehaviour, ITutorialStepManager, IDisposa
 
 	private void Command_ShowRepeatingMessage(string parameter)
 	{
-		// The message is queued immediately and then every 30 s until the handle is disposed by
-		// ProceedOneStep or Dispose.
+		// The message is queued immediately and then every 30 s until the handle is disposed on a
+		// step change or by Dispose.
+		if (this._messageQueueDisposable != null)
+		{
+			this._messageQueueDisposable.Dispose();
+		}
 		this._messageQueueDisposable = Observable.Timer(TimeSpan.FromSeconds(0.0), TimeSpan.FromSeconds(30.0)).Subscribe(delegate
 		{
 			IMessageQueue messageQueue = this.InstanceProvider.Get<IMessageQueue>();
@@ -853,7 +866,7 @@ public class TutorialStepManager : MonoBehaviour, ITutorialStepManager, IDisposa
 
 	private void Command_Delay(string parameter)
 	{
-		float duration = float.Parse(parameter);
+		float duration = float.Parse(parameter, CultureInfo.InvariantCulture.NumberFormat);
 		this.StartCoroutine(this.TriggerDelay(duration, this.CurrentStep));
 	}
 
@@ -1248,7 +1261,7 @@ public class TutorialStepManager : MonoBehaviour, ITutorialStepManager, IDisposa
 			energyTracker.ThawEnergy();
 		}
 		// The parameter is the fill speed handed to the tracker.
-		energyTracker.FillEnergyWithCustomSpeed(float.Parse(parameter));
+		energyTracker.FillEnergyWithCustomSpeed(float.Parse(parameter, CultureInfo.InvariantCulture.NumberFormat));
 	}
 
 	private void Command_FreezeHero(string parameter)
