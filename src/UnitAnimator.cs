@@ -51,9 +51,12 @@ public class UnitAnimator : MonoBehaviour, IUnitAnimator
             return;
         }
 
-        // Slots are handed out by insertion order. Removed keys free their count, so a later add
-        // can reuse an index whose slot still holds an older clip until it is overwritten here.
-        int clipIndex = _actionIndexMap.Count;
+        // Slots are handed out as the lowest index not held by a mapped key, so a slot freed by a
+        // removed key can be reused and its older clip is overwritten here.
+        int clipIndex = 0;
+        while (_actionIndexMap.ContainsValue("Action" + clipIndex)) {
+            clipIndex++;
+        }
         if (clipIndex >= kMaxActionClips) {
             throw new NotSupportedException("To many action clips added, add more slots in base_unit_animcontroller");
         }
