@@ -112,9 +112,9 @@ public class UnitDamageFlash : MonoBehaviour, IUnitDamageFlash {
 
     private void Despawn() {
         if (_disposables != null) {
-			// After Dispose the composite disposes anything added later at once. A flash triggered
-			// after a respawn on the same instance therefore ends immediately.
-			_disposables.Dispose();
+			// Clear disposes the running flashes but keeps the composite usable, so a flash triggered
+			// after a respawn on the same instance still plays.
+			_disposables.Clear();
 		}
     }
 }
