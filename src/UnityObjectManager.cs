@@ -216,8 +216,13 @@ public class UnityObjectManager : IUnityObjectManager, IDisposable
 			
 			foreach (var unityObject in toDestroy)
 			{
-				// The hard cast throws for any queued object that is not a GameObject, such as a
-				// component.
+				// Any queued object that is not a GameObject, such as a component, is destroyed
+				// directly.
+				if (!(unityObject is GameObject))
+				{
+					UnityEngine.Object.Destroy(unityObject);
+					continue;
+				}
 				var component = (GameObject)unityObject;
 				if (Return(component))
 				{
