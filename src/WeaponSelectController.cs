@@ -73,6 +73,7 @@ public class WeaponSelectController : MonoBehaviour {
 	}
 
 	bool _isForLeagues = false;
+	bool _isClosing = false;
 
 	CompositeDisposable _disposables = new CompositeDisposable();
 
@@ -87,7 +88,7 @@ public class WeaponSelectController : MonoBehaviour {
 		gameObject.SetActive(false);
 		_backdropInner.SetActive(false);
 
-		var scrollRect = GetComponentInChildren<ScrollRect>();
+		var scrollRect = GetComponentInChildren<ScrollRect>(true);
 		if(scrollRect == null || scrollRect.content == null) return;
 
 		RectTransform content = scrollRect.content;
@@ -129,7 +130,7 @@ public class WeaponSelectController : MonoBehaviour {
 
 		RectTransform content = scrollRect.content;
 
-		if(!gameObject.activeSelf) return;
+		if(!gameObject.activeSelf || _isClosing) return;
 
 		if(instant) {
 			gameObject.SetActive(false);
@@ -139,6 +140,7 @@ public class WeaponSelectController : MonoBehaviour {
 
 		// In leagues the panel is only hidden and the menu is never popped.
 		if(_isForLeagues) {
+			_isClosing = true;
 			Easing.ObservableEase (Easing.Function.BackEaseIn, 0.2f, 1.0f, 0.9f)
 			.Subscribe (f => {
 				if (_contents.IsAlive ()) {
@@ -146,18 +148,21 @@ public class WeaponSelectController : MonoBehaviour {
 				}
 				// The ease ends on 0.9, so this fires once the animation has finished.
 				if(f <= 0.9f) {
+					_isClosing = false;
 					gameObject.SetActive (false);
 				}
 			}).AddTo (_disposables);
 		}
 		else {
 			if (_contents.IsAlive()) {
+				_isClosing = true;
 				Easing.ObservableEase (Easing.Function.BackEaseIn, 0.2f, 1.0f, 0.9f)
 				.Subscribe (f => {
 					if (_contents.IsAlive ()) {
 						_contents.SetLocalScale (f);
 					}
 					if(f <= 0.9f) {
+						_isClosing = false;
 						gameObject.SetActive (false);
 						MenuStack.PopMenu (false);
 					}
