@@ -31,12 +31,15 @@ public class WebImageManager : IWebImageManager
 						ex.RawErrorMessage);
                             
 					Debug.LogError(log);
+					observer.OnCompleted();
 				})
 				.Subscribe(www =>
 				{
 					// Texture is created in DXT1 with no mipmaps before the image is loaded into
 					// it.
-					Texture2D texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.DXT1, false);
+					Texture2D source = www.texture;
+					Texture2D texture = new Texture2D(source.width, source.height, TextureFormat.DXT1, false);
+					UnityEngine.Object.Destroy(source);
 					www.LoadImageIntoTexture(texture);
 					// The WWW is disposed right after copying, so its texture must not be used
 					// past this point.
