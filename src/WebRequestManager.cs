@@ -45,9 +45,9 @@ public class WebRequestManager : IWebRequestManager
 
 		UnityWebRequest handle = UnityWebRequest.Get(url);
 		handle.Send();
-		// Polled once per update; the error is checked only after the download handler reports
-		// done.
-		UpdateManager.When(() => handle.downloadHandler.isDone, () =>
+		// Polled once per update; the error is checked once the download handler reports
+		// done or the request reports an error.
+		UpdateManager.When(() => handle.downloadHandler.isDone || !string.IsNullOrEmpty(handle.error), () =>
 		{
 			if (!string.IsNullOrEmpty(handle.error))
 			{
