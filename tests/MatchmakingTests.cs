@@ -1,6 +1,7 @@
 // Matchmaking and spectating. The stand-in server never finds an opponent (MatchNotFoundMessage 10 s
 // after a MatchmakingRequest), so these are the searches' ends the game can reach here; a spectator joins the live
 // match it holds for Moss, which the real-time stand-in replays from its recorded log.
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -71,6 +72,17 @@ public class MatchmakingTests : FrontEndTest
             Assert.True(RunUntil(() => Hub != null && Idle(Menus), 20), "the front end did not come back");
             Assert.False(log.Has("Exception") || log.Has("RESTART"));
         }
+    }
+
+    [Fact]
+    public void ABattleTapAfterTheVersionFileLosesItsMaintenanceSectionStillOpensTheSearch()
+    {
+        BootNamed();
+        PlayerPrefs.SetInt("AiMatchCount", 3);
+        File.WriteAllText(Path.Combine(Root, "versions", "game-assets", "clientVersionServerInfo.json"),
+            "{\"Versions\":{\"1.0.0\":{\"server\":\"GAMESPARKS_SERVER_DEVELOP\",\"previewBuild\":\"true\"}}}");
+        Resolve<IInstanceProvider>().Get<IFrontEndGameState>().BattleButton.onClick.Invoke();
+        Shown<BattleIntroController>(Menus);
     }
 
     /// <summary>A named player past the AI matches, at the medal count given to the console, presses the battle button.</summary>
