@@ -168,7 +168,10 @@ public class NotFoundPanel : MonoBehaviour, ICardController
 				this._cardText.text = str1;
 			}
 			// The icon is greyed in both branches, but only when the text component is present.
-			this._cardIcon.material = this._grayScale;
+			if (this._cardIcon.IsAlive())
+			{
+				this._cardIcon.material = this._grayScale;
+			}
 		}
 	}
 }
