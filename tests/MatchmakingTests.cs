@@ -81,8 +81,48 @@ public class MatchmakingTests : FrontEndTest
         PlayerPrefs.SetInt("AiMatchCount", 3);
         File.WriteAllText(Path.Combine(Root, "versions", "game-assets", "clientVersionServerInfo.json"),
             "{\"Versions\":{\"1.0.0\":{\"server\":\"GAMESPARKS_SERVER_DEVELOP\",\"previewBuild\":\"true\"}}}");
-        Resolve<IInstanceProvider>().Get<IFrontEndGameState>().BattleButton.onClick.Invoke();
+        Hub.BattleButton.onClick.Invoke();
         Shown<BattleIntroController>(Menus);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void SpectateOnARowWhoseListWasSwitchedAwayTellsThePlayerIsNotInBattle(bool confirmed)
+    {
+        BootNamed();
+        using (var log = new LogCapture())
+        {
+            Tab("Leaderboard");
+            var board = GameObject.Find("Pages/Leaderboard").transform.Find("Board");
+            board.Find("World").GetComponent<Toggle>().isOn = true;
+            LeaderboardEntryPanel[] rows = null;
+            Assert.True(RunUntil(() => (rows = board.GetComponentsInChildren<LeaderboardEntryPanel>()).Length == 3 && Find<Button>(rows[1], "Spectate").interactable, 5), "Moss is not shown in battle");
+
+            // The status check before the prompt (or after its Yes) is answered; then the network drops and the player
+            // switches to the region list, whose first page waits for the network, so Moss is no longer in the panel's rows.
+            var asked = SentAll("OnlineStatusManager_GetUsersOnlineStatus").Count();
+            Press(rows[1], "Spectate");
+            if (confirmed)
+            {
+                var confirm = Shown<ConfirmController>(Popups);
+                asked = SentAll("OnlineStatusManager_GetUsersOnlineStatus").Count();
+                Press(confirm, "Yes");
+            }
+            Assert.True(RunUntil(() => SentAll("OnlineStatusManager_GetUsersOnlineStatus").Count() > asked, 2), "the status was not asked");
+            Wait(0.1f);
+            UnityEngine.StandIn.Player.InternetReachability = NetworkReachability.NotReachable;
+            Switch(board, "Region", true);
+
+            Assert.Contains("Not in Battle", Texts(Shown<InfoController>(Popups)));
+            Assert.False(log.Has("Exception"));
+        }
+    }
+
+    public override void Dispose()
+    {
+        UnityEngine.StandIn.Player.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        base.Dispose();
     }
 
     /// <summary>A named player past the AI matches, at the medal count given to the console, presses the battle button.</summary>
@@ -91,7 +131,7 @@ public class MatchmakingTests : FrontEndTest
         BootNamed();
         PlayerPrefs.SetInt("AiMatchCount", 3);
         SmartConsole.ExecuteLine(medals);
-        Resolve<IInstanceProvider>().Get<IFrontEndGameState>().BattleButton.onClick.Invoke();
+        Hub.BattleButton.onClick.Invoke();
         return Shown<BattleIntroController>(Menus);
     }
 
