@@ -440,6 +440,22 @@ public class BattleTests : FrontEndTest
 
     static void Tap(Draggable card) => card.OnPointerClick(new PointerEventData(EventSystem.current));
 
+    [Fact]
+    public void HitsOnCreepsThatFallEndAndLeaveNoEffectBehind()
+    {
+        StartAiMatch();
+        using var log = new LogCapture();
+        // The waves meet each other and the turrets, and creeps fall to their hits.
+        var seen = new System.Collections.Generic.HashSet<Creep>();
+        Assert.True(RunUntil(() => { seen.UnionWith(UnityEngine.Object.FindObjectsOfType<Creep>()); return seen.Count(c => c == null) >= 3; }, 90), "no creep fell");
+
+        // Each hit's effect ends within moments, also when its target or its caster is gone.
+        var effects = UnityEngine.Object.FindObjectsOfType<AbilityInstantEffect>();
+        RunUntil(() => false, 2);
+        Assert.Equal(0, effects.Count(e => e != null));
+        Assert.False(log.Has("Exception") || log.Has("RESTART"));
+    }
+
     // The battle's own data: cards that act, attacks and turrets that hurt, the emotes.
 
     [Fact]
