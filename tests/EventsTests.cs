@@ -144,6 +144,32 @@ public class EventsTests : FrontEndTest
     }
 
     [Fact]
+    public void ATabChosenWhileTheLastTabsRankingsLoadShowsOnlyItsOwnRows()
+    {
+        BootNamed();
+        Tab("Leaderboard");
+        Assert.True(RunUntil(() => Rows<LeaderboardEntryPanel>("Board/Table").Length == 3, 5), "no rankings");
+        foreach (var (first, then) in new[] { ("World", "Region"), ("Player", "World") })
+        {
+            Switch(Page("Board"), then, false);
+            Player.InternetReachability = NetworkReachability.NotReachable; // a slow network holds the answers back
+            Switch(Page("Board"), first, true);
+            Wait(0.5f);
+            Switch(Page("Board"), then, true);
+            Wait(0.5f);
+            Player.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Wait(1);
+            Assert.Equal(new[] { "1. Kestrel", "2. Moss", "3. Juniper" }, Rows<LeaderboardEntryPanel>("Board/Table").Select(r => Find<TextMeshProUGUI>(r, "Entry").text));
+        }
+    }
+
+    public override void Dispose()
+    {
+        Player.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        base.Dispose();
+    }
+
+    [Fact]
     public void TheStaticEventsRestartOnceIntoTheShowcaseContest()
     {
         BootNamed();
