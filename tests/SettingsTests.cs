@@ -85,6 +85,33 @@ public class SettingsTests : FrontEndTest
     }
 
     [Fact]
+    public void TheCurrencyBreakdownAskedWithNoNetworkEndsItsSpinnerAndKeepsTheSettings()
+    {
+        BootToFrontEnd();
+        var file = Directory.GetFiles(Path.Combine(Root, "data", "StandInServer")).Single();
+        var player = JObject.Parse(File.ReadAllText(file));
+        player["country"] = "JP";
+        File.WriteAllText(file, player.ToString());
+        Player.Reset();
+        BootNamed();
+
+        var settings = OpenSettings();
+        using var log = new LogCapture();
+        Player.InternetReachability = NetworkReachability.NotReachable;
+        Press(settings, "Currency");
+        Assert.NotNull(Shown<BlockerPopupController>(Popups));
+        Assert.True(RunUntil(() => Idle(Popups), 30), "the spinner stayed up");
+        Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        Assert.True(settings != null && Menus.CurrentMenu == settings.gameObject, "the settings did not stay");
+    }
+
+    public override void Dispose()
+    {
+        Player.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        base.Dispose();
+    }
+
+    [Fact]
     public void LinkingAnAccountFailsForNoOneIsSignedIn()
     {
         BootNamed();
