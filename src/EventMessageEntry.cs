@@ -40,6 +40,7 @@ public class EventMessageEntry : TableViewCell, IEventsMessageEntry {
 	private bool _obtainInProgress;
 	private RewardMessage _message;
 	private readonly CompositeDisposable _disposables = new CompositeDisposable();
+	private readonly SerialDisposable _coverLoad = new SerialDisposable();
 
 	public RewardMessage Message { get { return _message; } set { _message = value; UpdateData(); } }
 
@@ -104,21 +105,23 @@ public class EventMessageEntry : TableViewCell, IEventsMessageEntry {
 			return;
 		}
 
-		// A web URL wins over a local resource path; with neither, the cover keeps its old sprite.
+		// A web URL wins over a local resource path; with neither, the cover is left empty.
+		_coverLoad.Disposable = null;
+		_eventCoverImage.sprite = null;
 		if (!string.IsNullOrEmpty(Message.ImageUrl)) {
-			WebImageManager.GetImage(Message.ImageUrl).Subscribe(
+			_coverLoad.Disposable = WebImageManager.GetImage(Message.ImageUrl).Subscribe(
 				delegate(Texture2D texture) {
 					Rect parentRect = _eventCoverImage.gameObject.GetRectTransform().rect;
 					// Crops from the bottom-left to the cover's size: a 1024x512 texture in a
 					// 300x200 cover takes a 300x200 region.
 					var rect = new Rect(0, 0, Mathf.Min(texture.width, parentRect.size.x), Mathf.Min(texture.height, parentRect.size.y));
 					_eventCoverImage.sprite = Sprite.Create(texture, rect, Vector2.zero);
-				}).AddTo(_disposables);
+				});
 		} else if (!string.IsNullOrEmpty(Message.ImagePath)) {
-			ResourceManager.LoadAssetAsync<Sprite>(Message.ImagePath).Subscribe(
+			_coverLoad.Disposable = ResourceManager.LoadAssetAsync<Sprite>(Message.ImagePath).Subscribe(
 				delegate(Sprite sprite) {
 					_eventCoverImage.sprite = sprite;
-				}).AddTo(_disposables);
+				});
 		}
 	}
 
@@ -126,5 +129,6 @@ public class EventMessageEntry : TableViewCell, IEventsMessageEntry {
 		if (_disposables != null) {
 			_disposables.Dispose();
 		}
+		_coverLoad.Dispose();
 	}
 }
