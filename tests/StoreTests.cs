@@ -128,6 +128,30 @@ public class StoreTests : FrontEndTest
     }
 
     [Fact]
+    public void AChestOpenedAtThePlayersOwnPaceListsEachRewardOnce()
+    {
+        BootNamed();
+        using var log = new LogCapture();
+        ClaimGift();
+        Tab("CashShop");
+        Press(StoreItem("Chest"), "Buy");
+        Press(Shown<ChestInfoController>(Menus), "Buttons/Buy");
+        var chest = Shown<ChestOpenController>(Menus);
+        var summary = Find<Transform>(chest, "Summary");
+        // One tap on each reward once it has settled, none while the chest lifts to the summary.
+        for (var i = 0; i < 10 && !RunRealtimeUntil(() => summary.childCount > 0, 1.5f); i++)
+        {
+            Player.Tap(Vector2.zero);
+            Player.RunFrame();
+        }
+        Assert.True(summary.childCount > 0, "the summary did not show");
+        RunRealtimeUntil(() => false, 2);
+        Assert.Equal(2, summary.childCount); // StoreManager_BuyChest.json: 15 gold and one card
+        CloseChest(chest);
+        Assert.False(log.Has("Exception") || log.Has("RESTART"));
+    }
+
+    [Fact]
     public void NoRewardedVideoIsEverReadySoATapGivesNoReward()
     {
         BootNamed();
