@@ -90,6 +90,23 @@ public class EventsTests : FrontEndTest
     }
 
     [Fact]
+    public void TheContestRankingsStayWhenAnotherRewardIsClaimed()
+    {
+        BootNamed();
+        using (var log = new LogCapture())
+        {
+            Tab("Leaderboard");
+            Assert.True(RunUntil(() => Rows<LeaderboardEntryPanel>("Contest/Table").Length == 3, 2), "no contest rankings");
+            Press(Rows<EventMessageEntry>("Rewards/Table").Single(r => r.Message.Id == "message_gift"), "Claim");
+            Assert.True(RunUntil(() => Rows<EventMessageEntry>("Rewards/Table").All(r => r.Message.Id != "message_gift"), 2), "the claimed message stayed");
+            Settle();
+            Assert.True(Page("Contest/Ended").gameObject.activeSelf);
+            Assert.Equal(3, Rows<LeaderboardEntryPanel>("Contest/Table").Length);
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
+    }
+
+    [Fact]
     public void TheLeagueIsJoinedWithItsPriceAndItsBattleSearched()
     {
         BootNamed();
