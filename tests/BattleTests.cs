@@ -209,6 +209,25 @@ public class BattleTests : FrontEndTest
     }
 
     [Fact]
+    public void ResultsReadPastTheirRewardWaitGoOnWithoutAReconnect()
+    {
+        StartAiMatch();
+        using var log = new LogCapture();
+        SmartConsole.ExecuteLine("win");
+        var results = ShownResults(5);
+        var proceed = Find<UnityEngine.UI.Button>(results, "Proceed");
+        Assert.True(RunRealtimeUntil(() => proceed.gameObject.activeSelf, 10), "the rewards were not shown");
+        // The player reads the rewards for a while before going on.
+        Wait(20);
+        Assert.True(Idle(Popups), "a popup came over the results");
+        Assert.False(log.Has("RESTART"), "the game restarted");
+        proceed.onClick.Invoke();
+        var continueButton = Find<UnityEngine.UI.Button>(results, "Continue");
+        Assert.True(RunRealtimeUntil(() => continueButton.gameObject.activeSelf, 10), "the results did not get to their end");
+        Assert.Equal("FrontendGameStateScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void HeroWalksWhereTheGroundIsTouchedAndRevivesAtItsSpawnAfterDying()
     {
         StartAiMatch();
