@@ -141,6 +141,16 @@ public class EventsTests : FrontEndTest
     }
 
     [Fact]
+    public void TheLeagueRankingsShowEachPlayerOnce()
+    {
+        BootNamed();
+        Tab("Leaderboard");
+        Assert.True(RunUntil(() => Rows<LeaderboardEntryPanel>("League/Table").Length > 0, 5), "no league rankings");
+        Wait(2);
+        Assert.Equal(new[] { "1. Kestrel", "2. Moss", "3. Juniper" }, Rows<LeaderboardEntryPanel>("League/Table").Select(r => Find<TextMeshProUGUI>(r, "Entry").text));
+    }
+
+    [Fact]
     public void TheRankingsShowEachPlayersOnlineStatus()
     {
         BootNamed();
