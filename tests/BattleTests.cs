@@ -348,6 +348,20 @@ public class BattleTests : FrontEndTest
     }
 
     [Fact]
+    public void TheCapturedBuffEndsWhenItsTimeRunsOutBeforeThePointOpensAgain()
+    {
+        StartAiMatch();
+        var point = UnityEngine.Object.FindObjectOfType<CapturePointController>();
+
+        Assert.True(RunUntil(() => !Timer.BlockHeroMotion, 6), "the countdown did not end");
+        Player.Tap(Camera.main.WorldToScreenPoint(point.transform.position.WithY(0)));
+        Assert.True(RunUntil(() => CapturePointController.SpeedBuffOn_TeamA.Value, 30), "the point was not captured");
+        // The buff lasts 30 seconds; the point opens again only 5 seconds after that.
+        Assert.True(RunUntil(() => !CapturePointController.SpeedBuffOn_TeamA.Value, 31), "the buff outlasted its time");
+        Assert.False(point.CanCapture());
+    }
+
+    [Fact]
     public void EntityMessagesAndBatchesComeBackThroughTheNetworkLayer()
     {
         StartAiMatch();
