@@ -109,6 +109,24 @@ public class TutorialTests : FrontEndTest
     }
 
     [Fact]
+    public void APlayerWithANameBackAtTheNameStepGetsTheBattleMessageAndEndsTheTutorialWithItsTap()
+    {
+        BootNamed();
+        PlayerPrefs.SetString("CurrentStep", "step_name");
+        Player.Reset();
+        BootToFrontEnd();
+        var hub = Resolve<IInstanceProvider>().Get<IFrontEndGameState>();
+
+        // The name is valid, so the name step passes on at once to the battle page and its message.
+        var message = Shown<TutorialMessagePopupController>(Popups);
+        Assert.Equal(2, hub.CurrentPage);
+        Wait(1);
+        Assert.False(Tutorial.TutorialDone, "the tutorial ended before the message was tapped");
+        Tap(message);
+        Assert.True(RunUntil(() => Tutorial.TutorialDone, 5), "the tutorial did not end");
+    }
+
+    [Fact]
     public void SkipTutorialEndsItAndRestartsIntoTheFrontEnd()
     {
         RestartTutorial();
