@@ -209,6 +209,25 @@ public class BattleTests : FrontEndTest
     }
 
     [Fact]
+    public void ResultsReadPastTheirRewardWaitGoOnWithoutAReconnect()
+    {
+        StartAiMatch();
+        using var log = new LogCapture();
+        SmartConsole.ExecuteLine("win");
+        var results = ShownResults(5);
+        var proceed = Find<UnityEngine.UI.Button>(results, "Proceed");
+        Assert.True(RunRealtimeUntil(() => proceed.gameObject.activeSelf, 10), "the rewards were not shown");
+        // The player reads the rewards for a while before going on.
+        Wait(20);
+        Assert.True(Idle(Popups), "a popup came over the results");
+        Assert.False(log.Has("RESTART"), "the game restarted");
+        proceed.onClick.Invoke();
+        var continueButton = Find<UnityEngine.UI.Button>(results, "Continue");
+        Assert.True(RunRealtimeUntil(() => continueButton.gameObject.activeSelf, 10), "the results did not get to their end");
+        Assert.Equal("FrontendGameStateScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void HeroWalksWhereTheGroundIsTouchedAndRevivesAtItsSpawnAfterDying()
     {
         StartAiMatch();
@@ -329,6 +348,20 @@ public class BattleTests : FrontEndTest
     }
 
     [Fact]
+    public void TheCapturedBuffEndsWhenItsTimeRunsOutBeforeThePointOpensAgain()
+    {
+        StartAiMatch();
+        var point = UnityEngine.Object.FindObjectOfType<CapturePointController>();
+
+        Assert.True(RunUntil(() => !Timer.BlockHeroMotion, 6), "the countdown did not end");
+        Player.Tap(Camera.main.WorldToScreenPoint(point.transform.position.WithY(0)));
+        Assert.True(RunUntil(() => CapturePointController.SpeedBuffOn_TeamA.Value, 30), "the point was not captured");
+        // The buff lasts 30 seconds; the point opens again only 5 seconds after that.
+        Assert.True(RunUntil(() => !CapturePointController.SpeedBuffOn_TeamA.Value, 31), "the buff outlasted its time");
+        Assert.False(point.CanCapture());
+    }
+
+    [Fact]
     public void EntityMessagesAndBatchesComeBackThroughTheNetworkLayer()
     {
         StartAiMatch();
@@ -439,6 +472,22 @@ public class BattleTests : FrontEndTest
     }
 
     static void Tap(Draggable card) => card.OnPointerClick(new PointerEventData(EventSystem.current));
+
+    [Fact]
+    public void HitsOnCreepsThatFallEndAndLeaveNoEffectBehind()
+    {
+        StartAiMatch();
+        using var log = new LogCapture();
+        // The waves meet each other and the turrets, and creeps fall to their hits.
+        var seen = new System.Collections.Generic.HashSet<Creep>();
+        Assert.True(RunUntil(() => { seen.UnionWith(UnityEngine.Object.FindObjectsOfType<Creep>()); return seen.Count(c => c == null) >= 3; }, 90), "no creep fell");
+
+        // Each hit's effect ends within moments, also when its target or its caster is gone.
+        var effects = UnityEngine.Object.FindObjectsOfType<AbilityInstantEffect>();
+        RunUntil(() => false, 2);
+        Assert.Equal(0, effects.Count(e => e != null));
+        Assert.False(log.Has("Exception") || log.Has("RESTART"));
+    }
 
     // The battle's own data: cards that act, attacks and turrets that hurt, the emotes.
 

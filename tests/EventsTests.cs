@@ -90,6 +90,23 @@ public class EventsTests : FrontEndTest
     }
 
     [Fact]
+    public void TheContestRankingsStayWhenAnotherRewardIsClaimed()
+    {
+        BootNamed();
+        using (var log = new LogCapture())
+        {
+            Tab("Leaderboard");
+            Assert.True(RunUntil(() => Rows<LeaderboardEntryPanel>("Contest/Table").Length == 3, 2), "no contest rankings");
+            Press(Rows<EventMessageEntry>("Rewards/Table").Single(r => r.Message.Id == "message_gift"), "Claim");
+            Assert.True(RunUntil(() => Rows<EventMessageEntry>("Rewards/Table").All(r => r.Message.Id != "message_gift"), 2), "the claimed message stayed");
+            Settle();
+            Assert.True(Page("Contest/Ended").gameObject.activeSelf);
+            Assert.Equal(3, Rows<LeaderboardEntryPanel>("Contest/Table").Length);
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
+    }
+
+    [Fact]
     public void TheLeagueIsJoinedWithItsPriceAndItsBattleSearched()
     {
         BootNamed();
@@ -124,6 +141,16 @@ public class EventsTests : FrontEndTest
     }
 
     [Fact]
+    public void TheLeagueRankingsShowEachPlayerOnce()
+    {
+        BootNamed();
+        Tab("Leaderboard");
+        Assert.True(RunUntil(() => Rows<LeaderboardEntryPanel>("League/Table").Length > 0, 5), "no league rankings");
+        Wait(2);
+        Assert.Equal(new[] { "1. Kestrel", "2. Moss", "3. Juniper" }, Rows<LeaderboardEntryPanel>("League/Table").Select(r => Find<TextMeshProUGUI>(r, "Entry").text));
+    }
+
+    [Fact]
     public void TheRankingsShowEachPlayersOnlineStatus()
     {
         BootNamed();
@@ -141,6 +168,32 @@ public class EventsTests : FrontEndTest
             Assert.Equal(new[] { "Online", "InBattle", "Offline" }, rows.Select(r => Find<Transform>(r, "Status").Cast<Transform>().Single(s => s.gameObject.activeSelf).name));
             Assert.False(log.Has("Exception") || log.Has("RESTART"));
         }
+    }
+
+    [Fact]
+    public void ATabChosenWhileTheLastTabsRankingsLoadShowsOnlyItsOwnRows()
+    {
+        BootNamed();
+        Tab("Leaderboard");
+        Assert.True(RunUntil(() => Rows<LeaderboardEntryPanel>("Board/Table").Length == 3, 5), "no rankings");
+        foreach (var (first, then) in new[] { ("World", "Region"), ("Player", "World") })
+        {
+            Switch(Page("Board"), then, false);
+            Player.InternetReachability = NetworkReachability.NotReachable; // a slow network holds the answers back
+            Switch(Page("Board"), first, true);
+            Wait(0.5f);
+            Switch(Page("Board"), then, true);
+            Wait(0.5f);
+            Player.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Wait(1);
+            Assert.Equal(new[] { "1. Kestrel", "2. Moss", "3. Juniper" }, Rows<LeaderboardEntryPanel>("Board/Table").Select(r => Find<TextMeshProUGUI>(r, "Entry").text));
+        }
+    }
+
+    public override void Dispose()
+    {
+        Player.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        base.Dispose();
     }
 
     [Fact]
