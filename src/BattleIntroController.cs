@@ -358,6 +358,8 @@ public partial class BattleIntroController : MonoBehaviour, IMenuControllerParam
             // directly instead of replaying the intro UI and audio.
             _failedMatchAI = true;
             BattleMatchFinder.NullMatchAction();
+            // The AI match plays the player's own deck, also after a league search.
+            DecksManagerExchanger.CurrentManagerType = Zenject.Identifier.DecksManagersType.Default;
             (MenuParams as Parameters).BattleMatchParameters = new BattleMatchParameters()
             {
                 SinglePlayer            = true,

@@ -141,6 +141,33 @@ public class EventsTests : FrontEndTest
     }
 
     [Fact]
+    public void ALeagueSearchThatFindsNoOneFallsBackToAnAiMatchWithThePlayersOwnWeapon()
+    {
+        BootNamed();
+        Tab("Decks");
+        Press(Object.FindObjectOfType<DeckPanel>(), "SelectWeapon");
+        var weapons = Shown<WeaponSelectController>(Menus);
+        Press(weapons.GetComponentsInChildren<CardController>().Single(c => c.CardId == "card_ded_axe"), "Use");
+        Assert.True(RunUntil(() => Idle(Menus), 5), "the weapon menu did not close");
+        ClaimGift();
+        Tab("Leaderboard");
+        Press(Page("League"), "Join");
+        Assert.True(RunUntil(() => Resolve<ILeagueManager>().IsParticipating.Value, 2), "the league was not joined");
+
+        using (var log = new LogCapture())
+        {
+            // The league's search finds no one, and a player of few medals gets an AI match instead.
+            Press(Page("League"), "Join");
+            Assert.True(RunUntil(() => Hub == null && Resolve<IInstanceProvider>().Get<IMatchTimer>()?.TimeElapsed > 0 && Idle(Menus), 30), "the match did not start");
+            Wait(1);
+            var instances = Resolve<IInstanceProvider>();
+            var hero = (Hero)instances.Get<IBattleState>().HeroForTeam(instances.Get<IBattleGameState>().LocalTeam);
+            Assert.Equal("card_ded_axe", hero.CardIdForIndex(CardType.Weapon, 0));
+            Assert.False(log.Has("Exception") || log.Has("RESTART"));
+        }
+    }
+
+    [Fact]
     public void TheLeagueRankingsShowEachPlayerOnce()
     {
         BootNamed();
