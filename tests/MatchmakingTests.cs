@@ -41,11 +41,7 @@ public class MatchmakingTests : FrontEndTest
         BootNamed();
         using (var log = new LogCapture())
         {
-            Tab("Leaderboard");
-            var board = GameObject.Find("Pages/Leaderboard").transform.Find("Board");
-            board.Find("World").GetComponent<Toggle>().isOn = true;
-            LeaderboardEntryPanel[] rows = null;
-            Assert.True(RunUntil(() => (rows = board.GetComponentsInChildren<LeaderboardEntryPanel>()).Length == 3 && Find<Button>(rows[1], "Spectate").interactable, 5), "Moss is not shown in battle");
+            var rows = WorldRowsWithMossInBattle();
             Assert.False(Find<Button>(rows[0], "Spectate").interactable || Find<Button>(rows[2], "Spectate").interactable);
 
             Press(rows[1], "Spectate");
@@ -93,11 +89,7 @@ public class MatchmakingTests : FrontEndTest
         BootNamed();
         using (var log = new LogCapture())
         {
-            Tab("Leaderboard");
-            var board = GameObject.Find("Pages/Leaderboard").transform.Find("Board");
-            board.Find("World").GetComponent<Toggle>().isOn = true;
-            LeaderboardEntryPanel[] rows = null;
-            Assert.True(RunUntil(() => (rows = board.GetComponentsInChildren<LeaderboardEntryPanel>()).Length == 3 && Find<Button>(rows[1], "Spectate").interactable, 5), "Moss is not shown in battle");
+            var rows = WorldRowsWithMossInBattle();
 
             // The status check before the prompt (or after its Yes) is answered; then the network drops and the player
             // switches to the region list, whose first page waits for the network, so Moss is no longer in the panel's rows.
@@ -112,7 +104,7 @@ public class MatchmakingTests : FrontEndTest
             Assert.True(RunUntil(() => SentAll("OnlineStatusManager_GetUsersOnlineStatus").Count() > asked, 2), "the status was not asked");
             Wait(0.1f);
             UnityEngine.StandIn.Player.InternetReachability = NetworkReachability.NotReachable;
-            Switch(board, "Region", true);
+            Switch(Board, "Region", true);
 
             Assert.Contains("Not in Battle", Texts(Shown<InfoController>(Popups)));
             Assert.False(log.Has("Exception"));
@@ -134,6 +126,19 @@ public class MatchmakingTests : FrontEndTest
         Hub.BattleButton.onClick.Invoke();
         return Shown<BattleIntroController>(Menus);
     }
+
+    /// <summary>Opens the leaderboard's world list and waits for its three rows, Moss's second and in battle.</summary>
+    static LeaderboardEntryPanel[] WorldRowsWithMossInBattle()
+    {
+        Tab("Leaderboard");
+        var board = Board;
+        board.Find("World").GetComponent<Toggle>().isOn = true;
+        LeaderboardEntryPanel[] rows = null;
+        Assert.True(RunUntil(() => (rows = board.GetComponentsInChildren<LeaderboardEntryPanel>()).Length == 3 && Find<Button>(rows[1], "Spectate").interactable, 5), "Moss is not shown in battle");
+        return rows;
+    }
+
+    static Transform Board => GameObject.Find("Pages/Leaderboard").transform.Find("Board");
 
     static string[] Texts(Component menu) => menu.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Select(t => t.text).ToArray();
 }
