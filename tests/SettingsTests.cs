@@ -69,14 +69,7 @@ public class SettingsTests : FrontEndTest
     [Fact]
     public void APlayerInJapanSeesHisBalancesAsFreeCurrency()
     {
-        BootToFrontEnd();
-        var file = Directory.GetFiles(Path.Combine(Root, "data", "StandInServer")).Single();
-        var player = JObject.Parse(File.ReadAllText(file));
-        player["country"] = "JP";
-        player["saveData"]["CurrencyManagerData"] = new JObject { { "HardCurrency", 12 }, { "SoftCurrency", 340 } };
-        File.WriteAllText(file, player.ToString());
-        Player.Reset();
-        BootNamed();
+        BootNamedInJapan(new JObject { { "HardCurrency", 12 }, { "SoftCurrency", 340 } });
 
         Press(OpenSettings(), "Currency");
         var message = Message(Shown<InfoController>(Popups));
@@ -87,13 +80,7 @@ public class SettingsTests : FrontEndTest
     [Fact]
     public void TheCurrencyBreakdownAskedWithNoNetworkEndsItsSpinnerAndKeepsTheSettings()
     {
-        BootToFrontEnd();
-        var file = Directory.GetFiles(Path.Combine(Root, "data", "StandInServer")).Single();
-        var player = JObject.Parse(File.ReadAllText(file));
-        player["country"] = "JP";
-        File.WriteAllText(file, player.ToString());
-        Player.Reset();
-        BootNamed();
+        BootNamedInJapan();
 
         var settings = OpenSettings();
         using var log = new LogCapture();
@@ -103,6 +90,22 @@ public class SettingsTests : FrontEndTest
         Assert.True(RunUntil(() => Idle(Popups), 30), "the spinner stayed up");
         Assert.False(log.Has("Exception") || log.Has("RESTART"));
         Assert.True(settings != null && Menus.CurrentMenu == settings.gameObject, "the settings did not stay");
+    }
+
+    /// <summary>Boots again as the saved player, whose account is in Japan, with these saved balances if given.</summary>
+    void BootNamedInJapan(JObject balances = null)
+    {
+        BootToFrontEnd();
+        var file = Directory.GetFiles(Path.Combine(Root, "data", "StandInServer")).Single();
+        var player = JObject.Parse(File.ReadAllText(file));
+        player["country"] = "JP";
+        if (balances != null)
+        {
+            player["saveData"]["CurrencyManagerData"] = balances;
+        }
+        File.WriteAllText(file, player.ToString());
+        Player.Reset();
+        BootNamed();
     }
 
     public override void Dispose()
