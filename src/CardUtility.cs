@@ -203,7 +203,6 @@ sliderImage.fillAmount=v;}).AsUnitObservable());
 // The tally sound is started on subscribe and its handle is kept so that completion, error or
 // disposal cancels it and plays the finish sound once.
 var sfxGuid=System.Guid.Empty;
-var sfxDone=false;
 var onDone=Functional.Lambda((System.Guid guid)=>{
 AudioManager.CancelSFX(guid);
 AudioManager.PlaySFX(kAudioBlock_QuestTallyDone);});
@@ -214,11 +213,8 @@ if(countText!=null){
 // The count text jumps straight to finalCount after all bars finish; the tally sound alone gives
 // the counting impression.
 countText.text=finalCount;}})).DoOnSubscribe(()=>{
-sfxDone=false;
 sfxGuid=AudioManager.PlaySFX(kAudioBlock_QuestTally);}).Finally(()=>{
-if(!sfxDone){
-sfxDone=true;
-onDone(sfxGuid);}});
+onDone(sfxGuid);});
 return observable;}
 /// <summary>
 /// Mutates the equipped cards in place; each matching card gains at most one level and only if that
