@@ -205,12 +205,6 @@ public class DeckTests : FrontEndTest
         Assert.False(log.Has("Exception:") || log.Has("RESTART"));
     }
 
-    static WeaponSelectController OpenWeapons()
-    {
-        Press(Object.FindObjectOfType<DeckPanel>(), "SelectWeapon");
-        return Shown<WeaponSelectController>(Menus);
-    }
-
     static string Localize(string key, params object[] parameters) => Resolve<ILocalizationManager>().Localize(key, parameters);
 
     /// <summary>The card the deck page lists as owned and not equipped, or null.</summary>
@@ -220,7 +214,4 @@ public class DeckTests : FrontEndTest
     /// <summary>The card in that slot of the deck page's equipped cards.</summary>
     static CardController Equipped(int slot) =>
         Object.FindObjectOfType<DeckPanel>().transform.Find("EquippedCards/Slot" + slot).GetComponentInChildren<CardController>();
-
-    static CardController Weapon(WeaponSelectController weapons, string cardId) =>
-        weapons.GetComponentsInChildren<CardController>().Single(c => c.CardId == cardId);
 }

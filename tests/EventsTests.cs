@@ -145,9 +145,7 @@ public class EventsTests : FrontEndTest
     {
         BootNamed();
         Tab("Decks");
-        Press(Object.FindObjectOfType<DeckPanel>(), "SelectWeapon");
-        var weapons = Shown<WeaponSelectController>(Menus);
-        Press(weapons.GetComponentsInChildren<CardController>().Single(c => c.CardId == "card_ded_axe"), "Use");
+        Press(Weapon(OpenWeapons(), "card_ded_axe"), "Use");
         Assert.True(RunUntil(() => Idle(Menus), 5), "the weapon menu did not close");
         ClaimGift();
         Tab("Leaderboard");

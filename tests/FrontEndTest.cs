@@ -107,6 +107,16 @@ public abstract class FrontEndTest : PlayerLoopTest
         Settle();
     }
 
+    /// <summary>Presses the deck page's weapon button and waits for the weapon menu.</summary>
+    protected static WeaponSelectController OpenWeapons()
+    {
+        Press(UnityEngine.Object.FindObjectOfType<DeckPanel>(), "SelectWeapon");
+        return Shown<WeaponSelectController>(Menus);
+    }
+
+    protected static CardController Weapon(WeaponSelectController weapons, string cardId) =>
+        weapons.GetComponentsInChildren<CardController>().Single(c => c.CardId == cardId);
+
     /// <summary>Presses the battle button and waits for the match's clock.</summary>
     protected static void PressBattle()
     {
