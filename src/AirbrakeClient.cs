@@ -47,7 +47,9 @@ public class AirbrakeClient : IErrorReporter
 
 	bool MyRemoteCertificateValidationCallback(System.Object sender,System.Security.Cryptography.X509Certificates.X509Certificate certificate,System.Security.Cryptography.X509Certificates.X509Chain chain,System.Net.Security.SslPolicyErrors sslPolicyErrors) 
 	{
-		bool isOk = true; 
+		// A certificate for another name, or none, is refused; errors in the chain are
+		// looked at below.
+		bool isOk = (sslPolicyErrors & ~System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors) == System.Net.Security.SslPolicyErrors.None;
    		// If there are errors in the certificate chain, 
    		// look at each error to determine the cause.
    		if(sslPolicyErrors != System.Net.Security.SslPolicyErrors.None) 
@@ -120,6 +122,7 @@ public class AirbrakeClient : IErrorReporter
 			{
 				Debug.LogError("Code: " + response.StatusCode + "\tDescription: " + response.StatusDescription);
 			}
+			response.Close();
 		}
 		catch(System.Exception e)
 		{
