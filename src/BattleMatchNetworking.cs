@@ -13,6 +13,7 @@ public class BattleMatchNetworking : INetworking, IBattleMatchRewards, IBattleMa
 		kSerializerSettings.TypeNameHandling = TypeNameHandling.All;
 		kSerializerSettings.ReferenceLoopHandling = ReferenceLoopHandling.Ignore;
 		kSerializerSettings.ContractResolver = new UntypedToTypedValueContractResolver();
+		kSerializerSettings.SerializationBinder = new NetworkMessageSerializationBinder();
 	}
 	/********************************************************************************************/
 	private readonly object _packetLock = new object();
