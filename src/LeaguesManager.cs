@@ -122,7 +122,8 @@ public class LeaguesManager :
 
         // Gems are debited on the client before the server request is sent. Here a failed debit
         // means the player cannot pay, so the price is not sent to the server.
-        if (!CurrencyManager.DebitHardCurrency(_currentLeague.Value.ParticipationPrice))
+        int participationPrice = _currentLeague.Value.ParticipationPrice;
+        if (!CurrencyManager.DebitHardCurrency(participationPrice))
         {
             var infoController = new InfoController.InfoParams
                 {
@@ -157,8 +158,9 @@ public class LeaguesManager :
                     });
 
         // Participation is applied locally from the server's boolean result. The same observable
-        // is returned to the caller.
+        // is returned to the caller. A refusal gives the debited gems back.
         result
+            .Do(isParticipating => { if (!isParticipating) CurrencyManager.CreditHardCurrency(participationPrice, CreditReason.LeagueEntryFee); })
             .Subscribe(OnParticipationChanged)
             .AddTo(_disposables);
 
