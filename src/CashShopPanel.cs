@@ -68,11 +68,11 @@ public class CashShopPanel : MonoBehaviour
         SetupStoreItems(chestKeys, ChestPanels, SetupChestStoreItem);
 
         var hcPackKeys = HCPackDataTable.Keys.ToList();
-        hcPackKeys.OrderBy(k => StoreChestDataTable[k].sortPriority);
+        hcPackKeys = hcPackKeys.OrderBy(k => HCPackDataTable[k].sortPriority).ToList();
         SetupStoreItems(hcPackKeys, HardCurrencyPanels, SetupHardCurrencyStoreItem);
 
         var scPackKeys = SCPackDataTable.Keys.ToList();
-        scPackKeys.OrderBy(k => StoreChestDataTable[k].sortPriority);
+        scPackKeys = scPackKeys.OrderBy(k => SCPackDataTable[k].sortPriority).ToList();
         SetupStoreItems(scPackKeys, SoftCurrencyPanels, SetupSoftCurrencyStoreItem);
 
         // This forces a layout rebuild on the next frame so that children objects are positioned properly

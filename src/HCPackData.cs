@@ -10,4 +10,5 @@ public class HCPackData
 	public string unityProductId;
 	public string appleProductId;
 	public string googleProductId;
+	public int sortPriority;
 }

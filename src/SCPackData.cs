@@ -9,4 +9,5 @@ public class SCPackData
 	public int scReward;
 	public int hcCost;
 	public string selectAudio;
+	public int sortPriority;
 }
